@@ -1,0 +1,65 @@
+using System;
+
+namespace Craft
+{
+    /// <summary>
+    /// Raises OnLongTap once a press has been held for longTapInterval seconds, and OnTap on the
+    /// button's click.
+    /// </summary>
+    [UnityEngine.RequireComponent(typeof(UIButton))]
+    public class LongTapButton : UnityEngine.MonoBehaviour
+    {
+        private float longTapInterval = 0.5f;
+
+        private float nextTime = 0.0f;
+        private bool pressed = false;
+        private bool doneLongTapAction = false;
+        private bool initialized = false;
+
+        public event Action OnTap;
+        public event Action OnLongTap;
+
+        void Update() {
+            // Uses real time, so the delay holds even when Time.timeScale is 0. doneLongTapAction
+            // limits it to one long tap per press.
+            if (this.pressed && !this.doneLongTapAction && this.nextTime < UnityEngine.Time.realtimeSinceStartup) {
+                this.doneLongTapAction = true;
+                this.DispatchLongTap();
+            }
+        }
+
+        void OnPress(bool pressed)
+        {
+            // The click handler is added on the first press, not at startup, and only once.
+            if (!this.initialized) {
+                this.initialized = true;
+                EventDelegate.Add(this.GetComponent<UIButton>().onClick, () =>
+                {
+                    this.DispatchTap();
+                });
+            }
+            this.pressed = pressed;
+            if (pressed) {
+                this.doneLongTapAction = false;
+                // A press at 10.0 s fires the long tap on the first frame after 10.5 s.
+                this.nextTime = UnityEngine.Time.realtimeSinceStartup + this.longTapInterval;
+            }
+        }
+
+        private void DispatchTap()
+        {
+            if (this.OnTap != null)
+            {
+                this.OnTap();
+            }
+        }
+
+        private void DispatchLongTap()
+        {
+            if (this.OnLongTap != null)
+            {
+                this.OnLongTap();
+            }
+        }
+	}
+}

@@ -1,0 +1,11 @@
+namespace EventRaidGacha
+{
+	/// <summary>
+	/// Normal is 0, so an unset field reads as Normal.
+	/// </summary>
+	public enum RaidGachaCategory
+	{
+		Normal,
+		Premium,
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace FriendPopup
+{
+	/// <summary>
+	/// Declares no members.
+	/// </summary>
+	public class FriendPopupUnitUtility
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using GooglePlayGames;
+
+/// <summary>
+/// Callers use the constant names; declaration order carries no meaning.
+/// </summary>
+public static class GPGSIds
+{
+	public const string achievement_5 = "ACHIEVEMENT_ID_5";
+	public const string achievement_1 = "ACHIEVEMENT_ID_1";
+	public const string achievement_2 = "ACHIEVEMENT_ID_2";
+	public const string achievement_3 = "ACHIEVEMENT_ID_3";
+	public const string achievement_4 = "ACHIEVEMENT_ID_4";
+}

@@ -1,0 +1,7 @@
+namespace ScriptEngine
+{
+    /// <summary>
+    /// Callback taking an ArticleAlarm; as a delegate, it may hold several subscribers.
+    /// </summary>
+    public delegate void AlarmHandler(ArticleAlarm alarm);
+}
