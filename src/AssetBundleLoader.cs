@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.IO;
-using AssetManagerForRuntime;
 
 /// <summary>
 /// Holds one bundle at a time. Unload(false) releases the bundle but keeps objects already loaded

@@ -320,7 +320,7 @@ public static class PopupUtility {
 						SceneNameType nextScene = SceneNameType.HOME;
 						if (param.ContainsKey ("next_scene") && param["next_scene"] != null) {
 							nextScene = SceneNameUtility.GetSceneTypeByName (Convert.ToString (param["next_scene"]));
-							if (nextScene == SceneNameType.UNKNOWN) {
+							if (nextScene == SceneNameType.NONE) {
 								nextScene = SceneNameType.HOME;
 							}
 						}
@@ -373,7 +373,7 @@ public static class PopupUtility {
 					}
 					return;
 				} else {
-					if (SceneNameUtility.GetSceneTypeByName(messageParams[0]) != SceneNameType.UNKNOWN) {
+					if (SceneNameUtility.GetSceneTypeByName(messageParams[0]) != SceneNameType.NONE) {
 						unit.Controller.GotoScene(
 							SceneNameUtility.GetSceneTypeByName(messageParams[0]),
 							param, true, SceneTransition.FadeAnimationType.FADE_BLACK);

@@ -172,7 +172,7 @@ public class SceneController : MonoBehaviour
     string message = string.Empty;
     string errorString = string.Empty;
 
-    if(e.Status == ApiRequest.ReceiveEvent.State.Success)
+    if(e.Status == ApiRequest.ReceiveEvent.State.Succeeded)
     {
       retryRestCount = 3;
     }
@@ -701,8 +701,8 @@ public class SceneController : MonoBehaviour
         bodySpaceY = 5,
         showIcon = true,        
         panelDepth = 9999,
-        bottomAnchor = -224.0f,
-        topAnchorOffset = -195.0f,
+        bottomAnchor = -224,
+        topAnchorOffset = -195,
         bg = ScriptPopupController.PopupBG.BOADER,
         callback = callback},     
       ExternalTextController.Instance.GetText("common_button_ok"),
@@ -720,8 +720,8 @@ public class SceneController : MonoBehaviour
         bodySpaceY = 5,
         showIcon = true,        
         panelDepth = 9999,
-        bottomAnchor = -224.0f,
-        topAnchorOffset = -195.0f,
+        bottomAnchor = -224,
+        topAnchorOffset = -195,
         bg = ScriptPopupController.PopupBG.BOADER,
         callback = callback},     
       button1, button2,
@@ -739,8 +739,8 @@ public class SceneController : MonoBehaviour
         bodySpaceY = 5,
         showIcon = true,
         panelDepth = 10001,
-        bottomAnchor = -224.0f,
-        topAnchorOffset = -195.0f,
+        bottomAnchor = -224,
+        topAnchorOffset = -195,
         bg = ScriptPopupController.PopupBG.BOADER,
         callback = callback },    
       button1, button2,

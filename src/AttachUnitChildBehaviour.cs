@@ -1,0 +1,33 @@
+using System;
+using LitJson;
+using UnityEngine;
+
+/// <summary>
+/// A view inside a unit's object tree. Its calls go through the unit above it.
+/// </summary>
+public class AttachUnitChildBehaviour : MonoBehaviour
+{
+	private AttachUnitBehaviour parentUnit;
+
+	public AttachUnitBehaviour ParentUnit
+	{
+		get
+		{
+			if (parentUnit == null)
+			{
+				parentUnit = GetComponentInParent<AttachUnitBehaviour>();
+			}
+			return parentUnit;
+		}
+	}
+
+	public void DoRequest(string apiName, object requestData, Action<ApiRequest.Response> onResponse)
+	{
+		ParentUnit.DoRequest(apiName, requestData, onResponse);
+	}
+
+	public T TryGetJsonToObject<T>(JsonData data)
+	{
+		return ParentUnit.TryGetJsonToObject<T>(data);
+	}
+}

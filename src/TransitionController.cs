@@ -1,0 +1,60 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The scene's fade and now-loading views.
+/// </summary>
+public class TransitionController : SingletonBehaviour<TransitionController>
+{
+	private const float FADE_TIME = 0.3f;
+
+	/// <summary>Black cover over the whole screen; alpha 1 hides the scene.</summary>
+	[SerializeField]
+	private UIWidget fade;
+
+	[SerializeField]
+	private GameObject nowLoading;
+
+	public void ShowNowLoadingAnimation()
+	{
+		nowLoading.SetActive(true);
+	}
+
+	public void HideNowLoadingAnimation()
+	{
+		nowLoading.SetActive(false);
+	}
+
+	public void FadeIn(SceneTransition.FadeAnimationType type)
+	{
+		Fade(0f, type, null);
+	}
+
+	public void FadeOut(SceneTransition.FadeAnimationType type, Action onFinished = null)
+	{
+		Fade(1f, type, onFinished);
+	}
+
+	/// <summary>
+	/// FADE_BLACK tweens the cover; the other types change nothing on screen and finish at once.
+	/// </summary>
+	private void Fade(float alpha, SceneTransition.FadeAnimationType type, Action onFinished)
+	{
+		if (type != SceneTransition.FadeAnimationType.FADE_BLACK)
+		{
+			if (onFinished != null)
+			{
+				onFinished();
+			}
+			return;
+		}
+		TweenAlpha tween = TweenAlpha.Begin(fade.gameObject, FADE_TIME, alpha);
+		tween.SetOnFinished(() =>
+		{
+			if (onFinished != null)
+			{
+				onFinished();
+			}
+		});
+	}
+}

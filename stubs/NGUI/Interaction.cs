@@ -1,0 +1,117 @@
+// Stand-in for NGUI's input side: buttons, text inputs, event delegates and NGUITools.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>A callback NGUI runs on a click or a change: a delegate, or a method named on a target behaviour.</summary>
+[Serializable]
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	public MonoBehaviour target;
+	public string methodName;
+	Callback callback;
+
+	public EventDelegate() { }
+	public EventDelegate(Callback call) { callback = call; }
+	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+
+	public void Execute()
+	{
+		if (callback != null) callback();
+		else if (target) target.SendMessage(methodName);
+	}
+
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null) return;
+		foreach (EventDelegate d in list.ToArray()) d.Execute();
+	}
+
+	public static void Set(List<EventDelegate> list, Callback callback) { list.Clear(); list.Add(new EventDelegate(callback)); }
+	public static void Add(List<EventDelegate> list, Callback callback) { list.Add(new EventDelegate(callback)); }
+	public static void Add(List<EventDelegate> list, EventDelegate d) { list.Add(d); }
+}
+
+public class UIButton : UIWidget
+{
+	public static UIButton current;
+
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+	[SerializeField] bool mIsEnabled = true;
+
+	public bool isEnabled { get { return mIsEnabled && enabled; } set { mIsEnabled = value; } }
+
+	/// <summary>What the UI camera does when the player taps this button.</summary>
+	protected virtual void OnClick()
+	{
+		if (!isEnabled) return;
+		UIButton before = current;
+		current = this;
+		EventDelegate.Execute(onClick);
+		current = before;
+	}
+}
+
+public class UIInput : MonoBehaviour
+{
+	public static UIInput current;
+
+	public UILabel label;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+	[SerializeField] string mValue = "";
+
+	public string value
+	{
+		get { return mValue; }
+		set
+		{
+			if (mValue == (value ?? "")) return;
+			mValue = value ?? "";
+			if (label != null) label.text = mValue;
+			UIInput before = current;
+			current = this;
+			EventDelegate.Execute(onChange);
+			current = before;
+		}
+	}
+
+	public void Submit()
+	{
+		UIInput before = current;
+		current = this;
+		EventDelegate.Execute(onSubmit);
+		current = before;
+	}
+}
+
+public static class NGUITools
+{
+	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	{
+		GameObject go = UnityEngine.Object.Instantiate(prefab);
+		go.name = prefab.name;
+		if (parent != null) go.transform.SetParent(parent.transform, false);
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localScale = Vector3.one;
+		return go;
+	}
+
+	public static AudioSource PlaySound(AudioClip clip, float volume = 1f, float pitch = 1f)
+	{
+		return null;
+	}
+
+	public static T FindInParents<T>(GameObject go) where T : Component
+	{
+		return go == null ? null : go.GetComponentInParent<T>();
+	}
+}
+
+/// <summary>The NGUI camera that sends taps to widgets; here the host sends them.</summary>
+public class UICamera : MonoBehaviour
+{
+	public LayerMask eventReceiverMask = -1;
+}

@@ -1,0 +1,37 @@
+// Stand-in for NGUI's layout: a grid that places its active children in rows and columns.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public int maxPerLine;
+	public bool hideInactive = true;
+	public bool sorting;
+
+	public List<Transform> GetChildList()
+	{
+		List<Transform> children = transform.Cast<Transform>().Where(t => !hideInactive || t.gameObject.activeSelf).ToList();
+		if (sorting) children = children.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
+		return children;
+	}
+
+	/// <summary>Places the children by name order (when sorting) or sibling order.</summary>
+	public void Reposition()
+	{
+		List<Transform> children = GetChildList();
+		for (int i = 0; i < children.Count; i++)
+		{
+			int line = maxPerLine > 0 ? i / maxPerLine : 0;
+			int pos = maxPerLine > 0 ? i % maxPerLine : i;
+			children[i].localPosition = arrangement == Arrangement.Horizontal
+				? new Vector3(pos * cellWidth, -line * cellHeight)
+				: new Vector3(line * cellWidth, -pos * cellHeight);
+		}
+	}
+}

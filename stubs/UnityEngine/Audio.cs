@@ -1,0 +1,26 @@
+// Stand-in for Unity's sound: nothing is played; each part keeps the values it is given.
+namespace UnityEngine
+{
+	public enum AudioType { MPEG, OGGVORBIS, WAV }
+
+	public class AudioClip : Object
+	{
+	}
+
+	public class AudioListener : Behaviour
+	{
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public bool loop;
+		public float volume = 1f;
+		public float pitch = 1f;
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = clip != null; }
+		public void Stop() { isPlaying = false; }
+		public void PlayOneShot(AudioClip shot, float volumeScale = 1f) { }
+	}
+}

@@ -1,0 +1,123 @@
+// Stand-in for UnityEngine.Transform: the hierarchy, lookups by name or path, and plain positions.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		internal readonly List<Transform> children = new List<Transform>();
+		Transform parentTransform;
+
+		public Vector3 localPosition { get; set; }
+		public Vector3 localScale { get; set; } = Vector3.one;
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+		public Vector3 localEulerAngles
+		{
+			get { return localRotation.eulerAngles; }
+			set { localRotation = Quaternion.Euler(value); }
+		}
+
+		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
+		public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
+
+		public Vector3 lossyScale
+		{
+			get { return parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale); }
+		}
+
+		public Vector3 position
+		{
+			get { return parent == null ? localPosition : parent.position + Vector3.Scale(parent.lossyScale, localPosition); }
+			set { localPosition = parent == null ? value : Vector3.Scale(value - parent.position, Vector3.Inverse(parent.lossyScale)); }
+		}
+
+		public Transform parent
+		{
+			get { return parentTransform; }
+			set { SetParent(value, true); }
+		}
+
+		public Transform root { get { return parent == null ? this : parent.root; } }
+		public int childCount { get { return children.Count; } }
+
+		public void SetParent(Transform newParent) { SetParent(newParent, true); }
+
+		public void SetParent(Transform newParent, bool worldPositionStays)
+		{
+			bool wasActive = gameObject.activeInHierarchy;
+			Vector3 world = position;
+			Detach();
+			if (newParent != null) AttachTo(newParent);
+			if (worldPositionStays) position = world;
+			if (newParent != null && newParent.gameObject.registered) gameObject.Register();
+			if (!wasActive && gameObject.activeInHierarchy) gameObject.ActivateTree();
+		}
+
+		internal void AttachTo(Transform newParent)
+		{
+			parentTransform = newParent;
+			newParent.children.Add(this);
+		}
+
+		internal void Detach()
+		{
+			if (parentTransform != null) parentTransform.children.Remove(this);
+			parentTransform = null;
+		}
+
+		public Transform GetChild(int index) { return children[index]; }
+		public int GetSiblingIndex() { return parent == null ? 0 : parent.children.IndexOf(this); }
+
+		public void SetSiblingIndex(int index)
+		{
+			if (parent == null) return;
+			parent.children.Remove(this);
+			parent.children.Insert(System.Math.Min(index, parent.children.Count), this);
+		}
+
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+
+		public void DetachChildren()
+		{
+			foreach (Transform child in children.ToArray()) child.SetParent(null);
+		}
+
+		public bool IsChildOf(Transform other)
+		{
+			for (Transform p = this; p != null; p = p.parent) if (p == other) return true;
+			return false;
+		}
+
+		/// <summary>Finds a child by name or by a path such as "ButtonArea/OKButton"; a placeholder creates the missing steps.</summary>
+		public Transform Find(string path)
+		{
+			Transform current = this;
+			foreach (string part in path.Split('/'))
+			{
+				Transform next = current.children.FirstOrDefault(c => c && c.name == part);
+				if (next == null)
+				{
+					if (!current.gameObject.placeholder) return null;
+					next = current.gameObject.ChildPlaceholder(part).transform;
+				}
+				current = next;
+			}
+			return current;
+		}
+
+		public Transform FindChild(string path) { return Find(path); }
+
+		public void Translate(Vector3 delta) { localPosition += delta; }
+		public void Rotate(Vector3 euler) { localEulerAngles += euler; }
+		public void LookAt(Transform target) { }
+
+		public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
+		public Vector3 InverseTransformPoint(Vector3 p) { return Vector3.Scale(p - position, Vector3.Inverse(lossyScale)); }
+
+		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+	}
+}
