@@ -11,6 +11,7 @@ using UnityEngine.SceneManagement;
 public class AttachSceneController : SceneController
 {
 	private const string STORY_ID = "story_id";
+	private const string STORY_TYPE = "story_type";
 	private const string STORY_FILE = "story_file";
 	private const string NEXT_SCENE = "next_scene";
 	private const string NEXT_SCENE_PARAMS = "next_scene_params";
@@ -23,6 +24,10 @@ public class AttachSceneController : SceneController
 
 	public TransitionController sceneTransition;
 	public MainMenu.MainMenuUnit mainMenu;
+	public StatusBar.StatusBarUnit statusBar;
+
+	/// <summary>When set before the first reply, the scene appears only after the images are downloaded.</summary>
+	public bool RequirePreloadImage { get; set; }
 
 	private bool isLeaving;
 
@@ -84,7 +89,61 @@ public class AttachSceneController : SceneController
 		{
 			yield return null;
 		}
+		if (RequirePreloadImage)
+		{
+			RequirePreloadImage = false;
+			bool downloaded = false;
+			StartPreDownloadImage(() => downloaded = true);
+			while (!downloaded)
+			{
+				yield return null;
+			}
+		}
 		sceneTransition.FadeIn(SceneTransition.FadeAnimationType.FADE_BLACK);
+	}
+
+	/// <summary>
+	/// Downloads the images queued on the ImageLoader, then runs onFinished. A failed download
+	/// offers a retry. keepLoadingIcon leaves the loading icon shown for the caller to hide.
+	/// </summary>
+	public void StartPreDownloadImage(System.Action onFinished, bool keepLoadingIcon = false)
+	{
+		ImageLoader loader = SingletonBehaviour<ImageLoader>.Instance;
+		if (!loader.IsPreDownloadRequired())
+		{
+			onFinished();
+			return;
+		}
+		ShowLoadingIconAnime();
+		loader.StartPreDownload((success) =>
+		{
+			if (!keepLoadingIcon)
+			{
+				HideLoadingIconAnime();
+			}
+			if (success)
+			{
+				onFinished();
+				return;
+			}
+			PopupUtility.ShowOKOnlyMessagePopup(ExternalTextController.Instance.GetText("common_label_connection_error"),
+				ExternalTextController.Instance.GetText("common_label_connection_no_error_code"),
+				(button) => StartPreDownloadImage(onFinished, keepLoadingIcon));
+		});
+	}
+
+	/// <summary>
+	/// Sends the message to every unit of the scene but the sender.
+	/// </summary>
+	public void SendUnitMessage(UnitBehaviour sender, string message, object value)
+	{
+		foreach (UnitBehaviour unit in units)
+		{
+			if (unit && unit != sender)
+			{
+				unit.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+			}
+		}
 	}
 
 	/// <summary>
@@ -121,9 +180,19 @@ public class AttachSceneController : SceneController
 		});
 	}
 
-	public void GotoStoryPlay(int storyId)
+	/// <summary>
+	/// Plays the story, then moves to nextScene with its parameters. storyType 0 is a main story.
+	/// </summary>
+	public void GotoStoryPlay(int storyId, SceneNameType nextScene = SceneNameType.HOME, Dictionary<string, object> nextSceneParams = null, int storyType = 0)
 	{
-		GotoScene(SceneNameType.STORY_ENGINE, new Dictionary<string, object> { { STORY_ID, storyId } }, true, SceneTransition.FadeAnimationType.FADE_BLACK);
+		var param = new Dictionary<string, object>
+		{
+			{ STORY_ID, storyId },
+			{ STORY_TYPE, storyType },
+			{ NEXT_SCENE, SceneNameUtility.GetSceneNameByType(nextScene) },
+			{ NEXT_SCENE_PARAMS, nextSceneParams },
+		};
+		GotoScene(SceneNameType.STORY_ENGINE, param, true, SceneTransition.FadeAnimationType.FADE_BLACK);
 	}
 
 	public void GotoStoryPlayWithFilePath(string storyFile, SceneNameType nextScene, Dictionary<string, object> nextSceneParams)

@@ -12,9 +12,17 @@ public class AttachUnitBehaviour : UnitBehaviour
 {
 	public AttachSceneController controller;
 
+	/// <summary>The panel the unit's views are created under.</summary>
+	public UIPanel BaseUiPanel;
+
 	public AttachSceneController Controller
 	{
 		get { return controller; }
+	}
+
+	public void StartPreDownloadImage(Action onFinished, bool keepLoadingIcon = false)
+	{
+		controller.StartPreDownloadImage(onFinished, keepLoadingIcon);
 	}
 
 	public bool IsExclusion { get; private set; }

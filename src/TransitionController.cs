@@ -15,14 +15,30 @@ public class TransitionController : SingletonBehaviour<TransitionController>
 	[SerializeField]
 	private GameObject nowLoading;
 
-	public void ShowNowLoadingAnimation()
+	/// <summary>immediate shows the icon without its fade.</summary>
+	public void ShowNowLoadingAnimation(bool immediate = false)
 	{
 		nowLoading.SetActive(true);
 	}
 
-	public void HideNowLoadingAnimation()
+	public void HideNowLoadingAnimation(bool immediate = false)
 	{
 		nowLoading.SetActive(false);
+	}
+
+	/// <summary>Hides the icon even while a request keeps it shown.</summary>
+	public void ForceHideNowLoadingView()
+	{
+		nowLoading.SetActive(false);
+	}
+
+	/// <summary>
+	/// Opens the page in the web view popup. callback gets each message the page sends;
+	/// closeCallback runs when the popup's close button is tapped.
+	/// </summary>
+	public void GotoURL(string url, Action<string> callback = null, Action closeCallback = null)
+	{
+		PopupUtility.ShowWebViewPopup(url, true, callback, closeCallback);
 	}
 
 	public void FadeIn(SceneTransition.FadeAnimationType type)

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public partial class AndroidJavaObject : IDisposable
 	{
 		readonly JavaStandIn target;
 

@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace GameServer
 {
-	public sealed class ReceivedRequest
+	public sealed partial class ReceivedRequest
 	{
 		public string Api;
 		public string Path;
@@ -18,7 +18,7 @@ namespace GameServer
 		public Dictionary<string, List<string>> Form;
 	}
 
-	public sealed class StandInServer : IDisposable
+	public sealed partial class StandInServer : IDisposable
 	{
 		static readonly byte[] BlankPng = Convert.FromBase64String(
 			"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR42mNgAAIAAAUAAen63NgAAAAASUVORK5CYII=");

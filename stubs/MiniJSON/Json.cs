@@ -5,7 +5,7 @@ using LitJson;
 
 namespace MiniJSON
 {
-	public static class Json
+	public static partial class Json
 	{
 		public static string Serialize(object obj) { return JsonMapper.ToJson(obj); }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>A callback NGUI runs on a click or a change: a delegate, or a method named on a target behaviour.</summary>
 [Serializable]
-public class EventDelegate
+public partial class EventDelegate
 {
 	public delegate void Callback();
 
@@ -34,7 +34,7 @@ public class EventDelegate
 	public static void Add(List<EventDelegate> list, EventDelegate d) { list.Add(d); }
 }
 
-public class UIButton : UIWidget
+public partial class UIButton : UIWidget
 {
 	public static UIButton current;
 
@@ -54,7 +54,7 @@ public class UIButton : UIWidget
 	}
 }
 
-public class UIInput : MonoBehaviour
+public partial class UIInput : MonoBehaviour
 {
 	public static UIInput current;
 
@@ -87,7 +87,7 @@ public class UIInput : MonoBehaviour
 	}
 }
 
-public static class NGUITools
+public static partial class NGUITools
 {
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
@@ -111,7 +111,7 @@ public static class NGUITools
 }
 
 /// <summary>The NGUI camera that sends taps to widgets; here the host sends them.</summary>
-public class UICamera : MonoBehaviour
+public partial class UICamera : MonoBehaviour
 {
 	public LayerMask eventReceiverMask = -1;
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+public partial class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
 

@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public abstract class UITweener : MonoBehaviour
+public abstract partial class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
 	public enum Style { Once, Loop, PingPong }
@@ -98,7 +98,7 @@ public abstract class UITweener : MonoBehaviour
 	}
 }
 
-public class TweenScale : UITweener
+public partial class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
@@ -116,7 +116,7 @@ public class TweenScale : UITweener
 	}
 }
 
-public class TweenPosition : UITweener
+public partial class TweenPosition : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
@@ -134,7 +134,7 @@ public class TweenPosition : UITweener
 	}
 }
 
-public class TweenTransform : UITweener
+public partial class TweenTransform : UITweener
 {
 	public Transform from;
 	public Transform to;
@@ -157,7 +157,7 @@ public class TweenTransform : UITweener
 	}
 }
 
-public class TweenRotation : UITweener
+public partial class TweenRotation : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
@@ -173,7 +173,7 @@ public class TweenRotation : UITweener
 	}
 }
 
-public class TweenAlpha : UITweener
+public partial class TweenAlpha : UITweener
 {
 	public float from = 1f;
 	public float to = 1f;

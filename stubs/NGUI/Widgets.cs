@@ -2,9 +2,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIRect : MonoBehaviour
+public partial class UIRect : MonoBehaviour
 {
-	public class AnchorPoint
+	public partial class AnchorPoint
 	{
 		public Transform target;
 		public float relative;
@@ -36,7 +36,7 @@ public class UIRect : MonoBehaviour
 	public void ResetAndUpdateAnchors() { }
 }
 
-public class UIWidget : UIRect
+public partial class UIWidget : UIRect
 {
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
@@ -70,16 +70,16 @@ public class UIWidget : UIRect
 	}
 }
 
-public class UIFont : MonoBehaviour
+public partial class UIFont : MonoBehaviour
 {
 }
 
-public static class NGUIText
+public static partial class NGUIText
 {
 	public enum Alignment { Automatic, Left, Center, Right, Justified }
 }
 
-public class UILabel : UIWidget
+public partial class UILabel : UIWidget
 {
 	public enum Effect { None, Shadow, Outline, Outline8 }
 
@@ -94,12 +94,12 @@ public class UILabel : UIWidget
 	public UIFont bitmapFont;
 }
 
-public class UISprite : UIWidget
+public partial class UISprite : UIWidget
 {
 	public string spriteName;
 }
 
-public class UITexture : UIWidget
+public partial class UITexture : UIWidget
 {
 	public Texture mainTexture;
 
@@ -107,12 +107,12 @@ public class UITexture : UIWidget
 	public UIDrawCall drawCall = new UIDrawCall();
 }
 
-public class UIDrawCall
+public partial class UIDrawCall
 {
 	public Material dynamicMaterial = new Material();
 }
 
-public class UIPanel : UIRect
+public partial class UIPanel : UIRect
 {
 	public static readonly List<UIPanel> list = new List<UIPanel>();
 
@@ -120,7 +120,7 @@ public class UIPanel : UIRect
 	public int sortingOrder;
 }
 
-public class UIRoot : MonoBehaviour
+public partial class UIRoot : MonoBehaviour
 {
 	public int manualHeight = 1136;
 	public int manualWidth = 640;
@@ -128,13 +128,13 @@ public class UIRoot : MonoBehaviour
 	public bool fitHeight = true;
 }
 
-public class UIProgressBar : UIWidget
+public partial class UIProgressBar : UIWidget
 {
 	[SerializeField] float mValue;
 
 	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
 }
 
-public class UISlider : UIProgressBar
+public partial class UISlider : UIProgressBar
 {
 }

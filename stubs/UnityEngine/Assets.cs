@@ -6,7 +6,7 @@ using LitJson;
 
 namespace UnityEngine
 {
-	public class TextAsset : Object
+	public partial class TextAsset : Object
 	{
 		public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { this.bytes = bytes; text = System.Text.Encoding.UTF8.GetString(bytes); }
@@ -14,7 +14,7 @@ namespace UnityEngine
 		public byte[] bytes { get; }
 	}
 
-	public class Texture : Object
+	public partial class Texture : Object
 	{
 		public int width { get; protected set; }
 		public int height { get; protected set; }
@@ -25,7 +25,7 @@ namespace UnityEngine
 	public enum TextureWrapMode { Repeat, Clamp }
 
 	/// <summary>Keeps the size and the encoded bytes it is given; pixels are not decoded beyond the PNG header.</summary>
-	public class Texture2D : Texture
+	public partial class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
@@ -51,7 +51,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>An asset bundle file: prefabs inside it are blank placeholders named as asked.</summary>
-	public class AssetBundle : Object
+	public partial class AssetBundle : Object
 	{
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
@@ -69,24 +69,24 @@ namespace UnityEngine
 		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
 	}
 
-	public class AssetBundleCreateRequest : AsyncOperation
+	public partial class AssetBundleCreateRequest : AsyncOperation
 	{
 		public AssetBundle assetBundle { get; internal set; }
 	}
 
-	public class Collider : Component
+	public partial class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 	}
 
-	public class BoxCollider : Collider
+	public partial class BoxCollider : Collider
 	{
 		public Vector3 size { get; set; }
 		public Vector3 center { get; set; }
 	}
 
 	/// <summary>Resources.Load: a text asset from Resources/ beside the build output; anything else is a blank placeholder.</summary>
-	public static class Resources
+	public static partial class Resources
 	{
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -114,7 +114,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>PlayerPrefs kept in memory and written as JSON under persistentDataPath on Save.</summary>
-	public static class PlayerPrefs
+	public static partial class PlayerPrefs
 	{
 		static Dictionary<string, object> values;
 
@@ -169,7 +169,7 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single, Additive }
 
-	public static class SceneManager
+	public static partial class SceneManager
 	{
 		public static void LoadScene(string sceneName) { EngineLoop.pendingScene = sceneName; }
 

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public static class EngineLoop
+	public static partial class EngineLoop
 	{
 		internal sealed class Delayed
 		{

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public struct Vector2
+	public partial struct Vector2
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
@@ -17,7 +17,7 @@ namespace UnityEngine
 		public override string ToString() { return "(" + x + ", " + y + ")"; }
 	}
 
-	public struct Vector3
+	public partial struct Vector3
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z = 0f) { this.x = x; this.y = y; this.z = z; }
@@ -43,7 +43,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Keeps the Euler angles it was made from; nothing is rotated here.</summary>
-	public struct Quaternion
+	public partial struct Quaternion
 	{
 		Vector3 euler;
 		public static Quaternion identity { get { return new Quaternion(); } }
@@ -53,7 +53,7 @@ namespace UnityEngine
 		public static Quaternion AngleAxis(float angle, Vector3 axis) { return Euler(axis * angle); }
 	}
 
-	public struct Color
+	public partial struct Color
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
@@ -64,7 +64,7 @@ namespace UnityEngine
 		public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
 	}
 
-	public static class Mathf
+	public static partial class Mathf
 	{
 		public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
@@ -86,7 +86,7 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-	public struct LayerMask
+	public partial struct LayerMask
 	{
 		public int value;
 		public static implicit operator int(LayerMask mask) { return mask.value; }

@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction, IDisposable
+	public partial class WWW : CustomYieldInstruction, IDisposable
 	{
 		const string FormType = "application/x-www-form-urlencoded";
 		readonly HttpFetch fetch;
@@ -63,7 +63,7 @@ namespace UnityEngine
 		public void Dispose() { fetch.Abort(); }
 	}
 
-	public sealed class WWWForm
+	public sealed partial class WWWForm
 	{
 		readonly StringBuilder body = new StringBuilder();
 

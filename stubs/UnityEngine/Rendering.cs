@@ -1,7 +1,7 @@
 // Stand-in for Unity's renderers and particles: nothing is drawn; each keeps the values it is given.
 namespace UnityEngine
 {
-	public class Material : Object
+	public partial class Material : Object
 	{
 		readonly System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
 
@@ -13,7 +13,7 @@ namespace UnityEngine
 		public Color GetColor(string name) { return values.TryGetValue(name, out object v) ? (Color)v : Color.white; }
 	}
 
-	public class Renderer : Component
+	public partial class Renderer : Component
 	{
 		Material m;
 
@@ -22,16 +22,16 @@ namespace UnityEngine
 		public int sortingOrder { get; set; }
 	}
 
-	public class MeshRenderer : Renderer
+	public partial class MeshRenderer : Renderer
 	{
 	}
 
-	public class ParticleSystemRenderer : Renderer
+	public partial class ParticleSystemRenderer : Renderer
 	{
 		public float lengthScale { get; set; }
 	}
 
-	public class ParticleSystem : Component
+	public partial class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
 		public float emissionRate { get; set; }

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public static class Time
+	public static partial class Time
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get { return 1f / 30f * timeScale; } }
@@ -32,7 +32,7 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, WindowsPlayer, OSXEditor }
 
-	public static class Application
+	public static partial class Application
 	{
 		internal static bool quitRequested;
 		internal static readonly List<string> openedUrls = new List<string>();
@@ -59,7 +59,7 @@ namespace UnityEngine
 
 	}
 
-	public static class Screen
+	public static partial class Screen
 	{
 		public static int width { get { return 640; } }
 		public static int height { get { return 1136; } }
@@ -67,7 +67,7 @@ namespace UnityEngine
 
 	public enum KeyCode { None, Escape, Return, Space }
 
-	public static class Input
+	public static partial class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
@@ -87,12 +87,12 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute { internal readonly Type type; public RequireComponent(Type type) { this.type = type; } }
+	public sealed partial class RequireComponent : Attribute { internal readonly Type type; public RequireComponent(Type type) { this.type = type; } }
 }

@@ -2,7 +2,7 @@
 using System;
 using UnityEngine;
 
-public class WebViewObject : MonoBehaviour
+public partial class WebViewObject : MonoBehaviour
 {
 	Action<string> callback;
 
