@@ -16,6 +16,8 @@ public static class Config
 	/// </summary>
 	public enum ERROR_CODE
 	{
+		/// <summary>No answer, or no code: a connection error, offered for retry.</summary>
+		CONNECTION_ERROR = 0,
 		NO_USER_ERROR = 1001,
 		NO_DLAP_UID_ERROR = 1002,
 		STOP_ACCOUNT_ID = 1003,

@@ -22,6 +22,9 @@ namespace UnityEngine
 		internal static string pendingScene;
 		internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
 
+		/// <summary>True while a request is on the network or a scene load is pending.</summary>
+		internal static bool Busy { get { return System.Threading.Volatile.Read(ref HttpFetch.running) > 0 || pendingScene != null; } }
+
 		/// <summary>Registers what loading a scene builds (the host's part: scene content is not written).</summary>
 		internal static void AddScene(string name, Action build) { scenes[name] = build; }
 

@@ -126,6 +126,9 @@ namespace UnityEngine
 			internal Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		}
 
+		/// <summary>Requests not yet finished: while any runs, the game is waiting on the network.</summary>
+		internal static int running;
+
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool aborted;
 		Outcome outcome;
@@ -136,6 +139,7 @@ namespace UnityEngine
 		{
 			if (timeoutSeconds > 0)
 				cancel.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
+			Interlocked.Increment(ref running);
 			Task.Run(() => Run(url, body, contentType, headers));
 		}
 
@@ -187,6 +191,7 @@ namespace UnityEngine
 				result.Error = cancelled ? (aborted ? "aborted" : "timed out") : e.Message;
 			}
 			Volatile.Write(ref outcome, result);
+			Interlocked.Decrement(ref running);
 		}
 
 		async Task Send(Uri uri, byte[] body, string contentType, IDictionary<string, string> headers, Outcome result)

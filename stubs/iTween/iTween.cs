@@ -163,7 +163,6 @@ public partial class iTween : MonoBehaviour
 			delay -= dt;
 			if (delay > 0.0001f) return;
 			Begin();
-			if (stopped) return;
 			begun = true;
 		}
 		elapsed += dt;

@@ -1,0 +1,127 @@
+// The start: plays the engine's part. It serves the replies folder through the server stand-in, loads a
+// scene, runs frames until the scene waits for the player, prints the screen, and reads the player's commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+	public static class Program
+	{
+		/// <summary>Popup prefab buttons and the popup method each one's wiring calls.</summary>
+		static readonly Dictionary<string, string> popupButtons = new Dictionary<string, string>
+		{
+			{ "Button_1", "OnBtn1" }, { "Button_2", "OnBtn2" }, { "Button_3", "OnBtn3" },
+			{ "OKButton", "OnBtnOK" }, { "CloseButton", "OnBtnClose" }, { "WebViewCloseButton", "OnBtnClose" },
+		};
+
+		public static int Main(string[] args)
+		{
+			string scene = args.Length > 0 ? args[0] : Scenes.Default;
+			string replies = args.Length > 1 ? args[1] : Path.Combine("examples", "replies");
+			var sceneParams = new Dictionary<string, object>();
+			foreach (string pair in args.Skip(2))
+			{
+				int eq = pair.IndexOf('=');
+				if (eq > 0) sceneParams[pair.Substring(0, eq)] = pair.Substring(eq + 1);
+			}
+
+			using (var server = new GameServer.StandInServer(replies))
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
+				Scenes.RegisterAll();
+				Scenes.Load(scene, sceneParams.Count > 0 ? sceneParams : null);
+				Settle();
+				Console.Write(Screen());
+				string line;
+				while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+				{
+					string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+					if (words.Length == 0) continue;
+					if (words[0] == "quit") break;
+					Console.WriteLine(Command(words));
+					Settle();
+					Console.Write(Screen());
+				}
+			}
+			return 0;
+		}
+
+		/// <summary>Carries out one player command; returns what it did.</summary>
+		public static string Command(string[] words)
+		{
+			switch (words[0])
+			{
+				case "click":
+					return words.Length > 1 && Click(string.Join(" ", words.Skip(1))) ? "> clicked" : "> nothing to click there";
+				case "type":
+					if (words.Length < 3) return "> type <input name> <text>";
+					GameObject input = GameObject.Find(words[1]);
+					UIInput field = input != null ? input.GetComponent<UIInput>() : null;
+					if (field == null) return "> no input " + words[1];
+					field.value = words[2];
+					return "> typed";
+				case "key":
+					if (words.Length < 2 || words[1] != "escape") return "> key escape";
+					Input.Press(KeyCode.Escape);
+					return "> escape";
+				case "frames":
+					int n;
+					if (words.Length < 2 || !int.TryParse(words[1], out n)) return "> frames <n>";
+					EngineLoop.Step(n);
+					return "> ran " + n + " frames";
+				default:
+					return "> commands: click <object>, type <input> <text>, key escape, frames <n>, quit";
+			}
+		}
+
+		/// <summary>A tap: the object's click handlers run, and a popup prefab button runs its popup's handler.</summary>
+		public static bool Click(string path)
+		{
+			GameObject target = GameObject.Find(path);
+			if (target == null) return false;
+			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+			string method;
+			ScriptPopupController popup = target.GetComponentInParent<ScriptPopupController>();
+			if (popup != null && popupButtons.TryGetValue(target.name, out method)) popup.SendMessage(method);
+			TutorialPopupController tutorial = target.GetComponentInParent<TutorialPopupController>();
+			if (tutorial != null) tutorial.OnTapClose();
+			return true;
+		}
+
+		/// <summary>Runs frames until the screen has stayed the same for half a second of game time.</summary>
+		public static void Settle(int maxFrames = 900)
+		{
+			string last = null;
+			int still = 0;
+			for (int i = 0; i < maxFrames && still < 15; i++)
+			{
+				EngineLoop.Step();
+				string now = Screen();
+				still = now == last && !EngineLoop.Busy ? still + 1 : 0;
+				last = now;
+			}
+		}
+
+		/// <summary>Every active label's text and every open popup, with their object paths.</summary>
+		public static string Screen()
+		{
+			var text = new StringBuilder();
+			text.AppendLine("== " + Application.loadedLevelName);
+			foreach (Component popup in UnityEngine.Object.FindObjectsOfType<ScriptPopupController>().Cast<Component>()
+				.Concat(UnityEngine.Object.FindObjectsOfType<TutorialPopupController>()))
+				text.AppendLine("[popup] " + PathOf(popup.transform));
+			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+				if (!string.IsNullOrEmpty(label.text)) text.AppendLine(PathOf(label.transform) + ": " + label.text);
+			return text.ToString();
+		}
+
+		static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
+	}
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// A fresh engine, a data folder and the server stand-in on a replies folder of the test's own.
+	/// </summary>
+	public abstract class GameTest : IDisposable
+	{
+		protected readonly string Replies = Directory.CreateTempSubdirectory("replies").FullName;
+		protected readonly string DataPath = Directory.CreateTempSubdirectory("data").FullName;
+		protected readonly GameServer.StandInServer Server;
+
+		protected GameTest()
+		{
+			EngineLoop.Reset();
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+			Server = new GameServer.StandInServer(Replies);
+			Environment.SetEnvironmentVariable("GAME_SERVER", Server.Url);
+			Host.Scenes.RegisterAll();
+		}
+
+		/// <summary>A successful reply with the given data and user sections.</summary>
+		protected static string Ok(string data, string user = "{}")
+		{
+			return "{\"result\":true,\"data\":" + data + ",\"user\":" + user + ",\"system\":{},\"popup\":null,\"menu\":{}}";
+		}
+
+		protected static string Error(int code)
+		{
+			return "{\"result\":false,\"data\":null,\"error\":{\"error_status\":" + code + ",\"error_message\":\"\"}}";
+		}
+
+		protected void Reply(string api, string body)
+		{
+			File.WriteAllText(Path.Combine(Replies, api + ".json"), body);
+		}
+
+		protected List<GameServer.ReceivedRequest> Sent(string api)
+		{
+			return Server.Received.Where(r => r.Api == api).ToList();
+		}
+
+		protected static string Field(GameServer.ReceivedRequest request, string key)
+		{
+			List<string> values;
+			return request.Form.TryGetValue(key, out values) ? values[0] : null;
+		}
+
+		protected static void Load(string scene)
+		{
+			Host.Scenes.Load(scene);
+			Host.Program.Settle();
+		}
+
+		protected static void Click(string path)
+		{
+			Assert.True(Host.Program.Click(path), "nothing to click at " + path);
+			Host.Program.Settle();
+		}
+
+		protected static ScriptPopupController Popup()
+		{
+			return UnityEngine.Object.FindObjectOfType<ScriptPopupController>();
+		}
+
+		protected static string PopupText(string label)
+		{
+			return Popup().transform.Find("ScriptPopupPanel/" + label).GetComponent<UILabel>().text;
+		}
+
+		public void Dispose()
+		{
+			Server.Dispose();
+			EngineLoop.Reset();
+		}
+	}
+}
