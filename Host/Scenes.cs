@@ -2,6 +2,7 @@
 // its AttachSceneController and its units on placeholder objects, and the button wiring of its content.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -18,9 +19,25 @@ namespace Host
 
 		public static IEnumerable<string> Names { get { return builders.Keys; } }
 
+		/// <summary>Prefab content that the game's code reads beyond what a placeholder makes.</summary>
+		static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>
+		{
+			{ "ScriptPopup", ScriptPopup },
+		};
+
 		public static void RegisterAll()
 		{
 			foreach (var pair in builders) EngineLoop.AddScene(pair.Key, pair.Value);
+			foreach (var pair in prefabs) EngineLoop.AddPrefab(pair.Key, pair.Value);
+		}
+
+		/// <summary>The popup prefab: a font for each EScriptPopupFont.</summary>
+		static GameObject ScriptPopup()
+		{
+			GameObject prefab = GameObject.Placeholder("ScriptPopup", false);
+			ScriptPopupController popup = prefab.AddComponent<ScriptPopupController>();
+			popup.uiFont = Enum.GetNames(typeof(EScriptPopupFont)).Select(font => prefab.ChildPlaceholder(font).AddComponent<UIFont>()).ToArray();
+			return prefab;
 		}
 
 		/// <summary>Loads the scene the way the game moves between scenes, handing it its parameters.</summary>

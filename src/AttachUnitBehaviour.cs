@@ -10,6 +10,8 @@ using UnityEngine;
 /// </summary>
 public class AttachUnitBehaviour : UnitBehaviour
 {
+	/// <summary>Set by the scene's controller before the first request.</summary>
+	[NonSerialized]
 	public AttachSceneController controller;
 
 	/// <summary>The panel the unit's views are created under.</summary>

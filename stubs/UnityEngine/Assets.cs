@@ -97,8 +97,8 @@ namespace UnityEngine
 				string file = Path.Combine(Root, path + ext);
 				if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
 			}
-			GameObject prefab = GameObject.Placeholder(Path.GetFileName(path), false);
-			return prefab;
+			if (EngineLoop.prefabs.TryGetValue(path, out Func<GameObject> build)) return build();
+			return GameObject.Placeholder(Path.GetFileName(path), false);
 		}
 
 		public static void UnloadAsset(Object asset) { }

@@ -19,6 +19,7 @@ namespace UnityEngine
 		internal static readonly List<Delayed> delayed = new List<Delayed>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+		internal static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
 		internal static string pendingScene;
 		internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
 
@@ -27,6 +28,9 @@ namespace UnityEngine
 
 		/// <summary>Registers what loading a scene builds (the host's part: scene content is not written).</summary>
 		internal static void AddScene(string name, Action build) { scenes[name] = build; }
+
+		/// <summary>Registers the content of a prefab that Resources.Load hands out (the host's part).</summary>
+		internal static void AddPrefab(string path, Func<GameObject> build) { prefabs[path] = build; }
 
 		public static void Step(int frames = 1)
 		{
@@ -52,6 +56,7 @@ namespace UnityEngine
 			delayed.Clear();
 			pendingDestroy.Clear();
 			scenes.Clear();
+			prefabs.Clear();
 			pendingScene = null;
 			loads.Clear();
 			Time.Reset();
@@ -86,7 +91,7 @@ namespace UnityEngine
 			foreach (Delayed d in delayed.Where(d => d.time <= Time.time).ToArray())
 			{
 				delayed.Remove(d);
-				if (d.owner == null || d.owner) d.action();
+				if ((object)d.owner == null || d.owner) d.action();
 			}
 			foreach (Coroutine co in coroutines.ToArray())
 			{

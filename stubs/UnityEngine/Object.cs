@@ -20,7 +20,7 @@ namespace UnityEngine
 
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		static bool IsDead(Object o) { return (object)o == null || o.destroyed; }
+		static bool IsDead(Object o) { return (object)o == null || o.destroyed || o is Component c && (object)c.owner != null && c.owner.destroyed; }
 
 		public static implicit operator bool(Object o) { return !IsDead(o); }
 

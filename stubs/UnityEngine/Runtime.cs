@@ -11,7 +11,9 @@ namespace UnityEngine
 		public static float deltaTime { get { return 1f / 30f * timeScale; } }
 		public static float unscaledDeltaTime { get { return 1f / 30f; } }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
+		/// <summary>Real seconds since the start, as in Unity: network timeouts count these.</summary>
+		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
+		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 

@@ -13,15 +13,15 @@ namespace Game.Tests
 		[Fact]
 		public void TheCommonSectionsOfAReplyReachGlobalData()
 		{
-			Reply(API, "{\"result\":true,\"data\":{},\"user\":{\"tutorial\":7,\"battle_stamina\":12},\"system\":{},"
-				+ "\"popup\":[{}],\"menu\":{}}");
+			Reply(API, "{\"result\":true,\"data\":{},\"user\":{\"tutorial\":7,\"battle_stamina\":12},\"system\":{\"pending_flag\":false},"
+				+ "\"popup\":[{\"title\":\"News\"}],\"menu\":{}}");
 
 			Load("NAME");
 
 			DataHolder.APICommonDataHolder common = SingletonBehaviour<DataHolder.GlobalData>.Instance.apiCommon;
 			Assert.Equal(7, common.GetUserData().tutorial);
 			Assert.Equal(12, common.GetUserData().battle_stamina);
-			Assert.Single(common.GetPopupData());
+			Assert.Equal("News", Assert.Single(common.GetPopupData()).title);
 		}
 
 		[Fact]
@@ -75,7 +75,7 @@ namespace Game.Tests
 			MonoBehaviour runner = new GameObject("runner").AddComponent<Runner>();
 
 			runner.StartCoroutine(request.SendRequests());
-			EngineLoop.RunUntil(() => answer != 0, 300);
+			Host.Program.Settle();
 
 			string body = Sent("enc_test_2_api")[0].Body;
 			Assert.StartsWith("d=", body);

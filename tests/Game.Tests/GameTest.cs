@@ -28,9 +28,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>A successful reply with the given data and user sections.</summary>
-		protected static string Ok(string data, string user = "{}")
+		protected static string Ok(string data, string user = "{\"tutorial\":5}")
 		{
-			return "{\"result\":true,\"data\":" + data + ",\"user\":" + user + ",\"system\":{},\"popup\":null,\"menu\":{}}";
+			return "{\"result\":true,\"data\":" + data + ",\"user\":" + user + ",\"system\":{\"pending_flag\":false},\"popup\":null,\"menu\":{}}";
 		}
 
 		protected static string Error(int code)

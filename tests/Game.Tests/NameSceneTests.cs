@@ -11,7 +11,7 @@ namespace Game.Tests
 
 		NameUnit Unit { get { return Object.FindObjectOfType<NameUnit>(); } }
 
-		GameObject Dialog { get { return GameObject.Find("UI Root/ConfirmDialog"); } }
+		GameObject Dialog { get { return ConfirmDialog.Singleton().gameObject; } }
 
 		void StartScene(string user = "{\"tutorial\":5}")
 		{
