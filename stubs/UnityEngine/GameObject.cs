@@ -106,15 +106,30 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
+		/// <summary>How deep placeholder content is made: fields of fields stop here, so chains that refer back end.</summary>
+		const int FillDepth = 6;
+		static int filling;
+
 		void FillPlaceholderFields(Component c)
 		{
-			foreach (FieldInfo f in Clone.SerializedFields(c.GetType()))
+			if (filling >= FillDepth) return;
+			filling++;
+			try
 			{
-				if (f.GetValue(c) != null) continue;
-				if (f.FieldType == typeof(GameObject))
-					f.SetValue(c, ChildPlaceholder(f.Name));
-				else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-					f.SetValue(c, f.FieldType == typeof(Transform) ? ChildPlaceholder(f.Name).transform : ChildPlaceholder(f.Name).GetComponent(f.FieldType));
+				foreach (FieldInfo f in Clone.SerializedFields(c.GetType()))
+				{
+					if (f.GetValue(c) != null) continue;
+					if (f.FieldType == typeof(GameObject))
+						f.SetValue(c, ChildPlaceholder(f.Name));
+					else if (f.FieldType.IsInstanceOfType(c))
+						f.SetValue(c, c);
+					else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+						f.SetValue(c, f.FieldType == typeof(Transform) ? ChildPlaceholder(f.Name).transform : ChildPlaceholder(f.Name).GetComponent(f.FieldType));
+				}
+			}
+			finally
+			{
+				filling--;
 			}
 		}
 
