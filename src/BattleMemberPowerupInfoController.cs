@@ -2,7 +2,6 @@ using BattlePlay;
 using DataHolder;
 using UnityEngine;
 using System.Collections;
-using MasterData;
 
 /// <summary>
 /// Result screen card for one member, showing level, stats, experience and a level-up effect.

@@ -73,8 +73,10 @@ public class BattleMemberPowerupPopupController : MonoBehaviour
 		yield return new WaitForSeconds (0.5f);
 
 		if (preList != null) {
-			for (int i = 0; i < memberGrowthData.Count; i++) {
-				if (memberGrowthData [i].level_up_flag) {
+			// Rows exist only for entries with a card, so each row finds its entry by its name,
+			// which is the entry's index.
+			for (int i = 0; i < preList.Count; i++) {
+				if (memberGrowthData [int.Parse (preList [i].name)].level_up_flag) {
 					Sound.SceneSoundManager.instance.SetSE ("SE_battle_member_levelup", 1.0f);
 					isPlaySe = true;
 				} else {
@@ -83,7 +85,7 @@ public class BattleMemberPowerupPopupController : MonoBehaviour
 				}
 				// Rows animate one at a time, each waiting for the previous one plus 0.1 s. The
 				// callback runs after the last row.
-				yield return StartCoroutine (preList [i].transform.GetComponent<BattleMemberPowerupInfoController> ().DiplayAnimation (memberGrowthData [i]));
+				yield return StartCoroutine (preList [i].transform.GetComponent<BattleMemberPowerupInfoController> ().DiplayAnimation (memberGrowthData [int.Parse (preList [i].name)]));
 				yield return new WaitForSeconds (0.1f);
 			}
 		}

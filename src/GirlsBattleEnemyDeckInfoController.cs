@@ -133,7 +133,7 @@ public class GirlsBattleEnemyDeckInfoController : MonoBehaviour
 		);
 
 		//リソース取得
-		List<EnemyCardData> getCharacterList = enemyData.enemy_deck_data.deck_data;
+		List<DeckData> getCharacterList = enemyData.enemy_deck_data.deck_data;
 
 		//各カードを配置
 		for(int i=0; i<getCharacterList.Count; i++){

@@ -13,6 +13,10 @@ public class GirlsBattleResultUnit : AttachUnitChildBehaviour
 	internal static GirlsBattleResultUnit girlsBattleResult;
 	FriendPopupUnit friendPopupUnit;
 	CardDetailUnit cardDetailUnit;
+	/// <summary>
+	/// The battle manager this result reads, which is the static BattleManagerUnit.battleManager.
+	/// </summary>
+	BattleManagerUnit battleManager { get { return BattleManagerUnit.battleManager; } }
 
 	[SerializeField][Header("Object_UI")] GameObject Object_UI;
 	[SerializeField] UIPanel Panel_Result;

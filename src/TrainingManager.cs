@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BattlePointRecovery;
 
 /// <summary>
-/// Builds the training top UI under TR_Panel when BattleManagerUnit raises OnTrainingStart. It also
+/// Builds the training top UI under TR_Panel when BattleManagerUnit raises OnGirlsBattleTopStart. It also
 /// keeps the response lists and assembles the play request.
 /// </summary>
 public class TrainingManager : AttachUnitChildBehaviour
@@ -32,12 +32,12 @@ public class TrainingManager : AttachUnitChildBehaviour
 
     private void OnEnable()
     {
-        Battle.BattleManagerUnit.OnTrainingStart += OnStart;
+        Battle.BattleManagerUnit.OnGirlsBattleTopStart += OnStart;
     }
 
     private void OnDisable()
     {
-        Battle.BattleManagerUnit.OnTrainingStart -= OnStart;
+        Battle.BattleManagerUnit.OnGirlsBattleTopStart -= OnStart;
     }
 
     private void OnStart()

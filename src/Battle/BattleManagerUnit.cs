@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BattlePresetResource;
 using BattlePlay;
 using DataHolder;
 using StatusBar;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Battle;
 using BattleConfig;
 using BattlePlay;
-using CommonUserInterface;
-using LobbyData;
 using UnityEngine;
 
 namespace Battle
@@ -30,7 +28,7 @@ namespace Battle
 
 		private IEnumerator effect_0()
 		{
-			BattleGameEffectController.effectController.EnemyAttak(this.enemyCardAttack);
+			BattleGameEffectController.effectController.EnemyAttack(this.enemyCardAttack);
 			yield return new WaitForSeconds(2f);
 			yield break;
 		}

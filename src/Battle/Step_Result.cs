@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Battle;
 using BattleConfig;
 using BattlePlay;
-using CommonUserInterface;
-using LobbyData;
 using UnityEngine;
 
 namespace Battle

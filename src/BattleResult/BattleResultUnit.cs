@@ -2014,13 +2014,13 @@ namespace BattleResult
                     {
                         if (rewardType == RewardType.DROP)
                         {
-                            Invoke("", 0.5f);
-                            this.NextCheckLoop();
+                            StartCoroutine(this.DelayCall(0.5f, () =>
+                            this.NextCheckLoop()));
                         }
                         else if (rewardType == RewardType.UP)
                         {
-                            Invoke("", 0.5f);
-                            NextCheckUpRewardLoop(reward_list);
+                            StartCoroutine(this.DelayCall(0.5f, () =>
+                            NextCheckUpRewardLoop(reward_list)));
                         }
                         else
                         {
@@ -2029,6 +2029,16 @@ namespace BattleResult
                     });
             }
         }
+        /// <summary>
+        /// Runs the action after a wait, so the card detail has closed before the next reward
+        /// shows.
+        /// </summary>
+        private System.Collections.IEnumerator DelayCall(float seconds, Action action)
+        {
+            yield return new WaitForSeconds(seconds);
+            action();
+        }
+
         /// <summary>
         /// Starts the member growth animation. Skip is hidden, and skipMember is the only way to
         /// shorten it.

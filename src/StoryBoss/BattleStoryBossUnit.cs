@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Common_Layout_UIScene;
 using BattlePointRecovery;
 using StoryBoss;
 using Battle;
@@ -422,8 +421,8 @@ namespace StoryBoss
 
 
         /// <summary>
-        /// Replaces the start button's handler instead of acting. The chosen action runs on the
-        /// next tap, and stamina is not checked again until recovery succeeds.
+        /// Start button: with enough BP the battle starts, otherwise the BP recovery popup opens,
+        /// and a successful recovery checks again.
         /// </summary>
         public void CheckBattleStart()
         {
@@ -431,11 +430,11 @@ namespace StoryBoss
             bool stamina = Battle.BattleManagerUnit.battleManager.CheckStamina(usePoint);
             if (stamina)
             {
-                EventDelegate.Set(Start_Button.onClick, GoToNextScene);
+                GoToNextScene();
             }
             else
             {
-                EventDelegate.Set(Start_Button.onClick, OnTapStaminaButton);
+                OnTapStaminaButton();
             }
         }
         
