@@ -137,9 +137,12 @@ public class HpContloller : MonoBehaviour
 		UpdateGauge(_HP_Gauge, hp_rate);
 	}
 
-	void OnUpdateHPCount(int hp_value)
+	/// <summary>
+	/// iTween hands the value over as a float, even when it tweens between ints.
+	/// </summary>
+	void OnUpdateHPCount(float hp_value)
 	{
-		_HP_Count.text = hp_value.ToString();
+		_HP_Count.text = ((int)hp_value).ToString();
 	}
 
 	void OnUpdateHPEffect(float hp_rate)

@@ -23,15 +23,16 @@ public class TeamContloller : MonoBehaviour
     public int maxHp;
 
     /// <summary>
-    /// Shows the deck and sets the gauge at once, without animation.
+    /// Shows the deck and sets the gauge at once, without animation. A leader card id of 0 loads
+    /// no image.
     /// </summary>
-    public void InitTeam(string deckName, object leaderCardId, int k_hp, int k_maxHp)
+    public void InitTeam(string deckName, int leaderCardId, int k_hp, int k_maxHp)
     {
         if (_DeckNameLabel != null)
         {
             _DeckNameLabel.text = deckName;
         }
-        if (_LeaderTexture != null && leaderCardId != null)
+        if (_LeaderTexture != null && leaderCardId != 0)
         {
             SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(ImageLoader.CardImageType.THUMB_SQUARE, _LeaderTexture, leaderCardId, null);
         }

@@ -81,7 +81,6 @@ namespace BattlePlay
 			labelEnemyDeckName.text = enemyDeck.deck_name;
 			LoadLeader(textureSelfLeader, selfDeck);
 			LoadLeader(textureEnemyLeader, enemyDeck);
-			Sound.SceneSoundManager.instance.SetSE("SE_battle_vs", 1.0f);
 		}
 
 		public void DeckAppearEnd()
@@ -246,7 +245,6 @@ namespace BattlePlay
 		{
 			TeamContloller team = _BattleController.enemyTeamContloller;
 			team.Hit(selfAttackList, team.transform.position);
-			Sound.SceneSoundManager.instance.SetSE("SE_battle_self_attack", 1.0f);
 		}
 
 		public void SelfAttackSkip(SelfAttackList selfAttackList)
@@ -258,7 +256,6 @@ namespace BattlePlay
 		{
 			TeamContloller team = _BattleController.selfTeamContloller;
 			team.Hit(enemyCardAttack, team.transform.position);
-			Sound.SceneSoundManager.instance.SetSE("SE_battle_enemy_attack", 1.0f);
 		}
 
 		public void EnemyAttackSkip(EnemyCardAttack enemyCardAttack)
@@ -289,7 +286,6 @@ namespace BattlePlay
 			}
 			if (callback != null)
 			{
-				Sound.SceneSoundManager.instance.SetSE(resultList.result == 1 ? "SE_battle_win" : "SE_battle_lose", 1.0f);
 				StartCoroutine(WaitResult(callback));
 			}
 		}

@@ -68,7 +68,7 @@ namespace GetItemEffect
 
 		/// <summary>
 		/// A card got, with its full card presentation: rarity, new mark and comment. soundType
-		/// true plays the card fanfare, false the plain get sound.
+		/// true plays the reward sound with it, false shows it silently.
 		/// </summary>
 		public void ShowGetCardEffect(object cardID, string name, Action afterAction, int rareNo, bool isNew, string comment, Action buttonAction, PopupTitleType titleType = PopupTitleType.GET_CARD, bool soundType = true)
 		{
@@ -79,7 +79,10 @@ namespace GetItemEffect
 			newMark.SetActive(isNew);
 			labelComment.gameObject.SetActive(!string.IsNullOrEmpty(comment));
 			labelComment.text = comment;
-			Sound.SceneSoundManager.instance.SetSE(soundType ? "SE_get_card" : "SE_get_item", 1.0f);
+			if (soundType)
+			{
+				Sound.SceneSoundManager.instance.SetSE("SE_battle_reward", 1.0f);
+			}
 			Shown(afterAction);
 		}
 
@@ -90,7 +93,6 @@ namespace GetItemEffect
 		{
 			Show(titleType, name, buttonAction);
 			SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(ImageLoader.CardImageType.THUMB_SQUARE, textureItem, cardID, null);
-			Sound.SceneSoundManager.instance.SetSE("SE_get_item", 1.0f);
 			Shown(afterAction);
 		}
 
@@ -98,7 +100,6 @@ namespace GetItemEffect
 		{
 			Show(titleType, name, buttonAction);
 			SingletonBehaviour<ImageLoader>.Instance.LoadGeneralImage(textureItem, imageFileName, null, ImageLoader.SaveDirectoryType.PERSISTENT);
-			Sound.SceneSoundManager.instance.SetSE("SE_get_item", 1.0f);
 			Shown(afterAction);
 		}
 
@@ -106,7 +107,6 @@ namespace GetItemEffect
 		{
 			Show(titleType, name, buttonAction);
 			SingletonBehaviour<ImageLoader>.Instance.LoadAccessoryImage(ImageLoader.AccessoryImageType.THUMB_SQUARE, textureItem, accessoryId);
-			Sound.SceneSoundManager.instance.SetSE("SE_get_item", 1.0f);
 			Shown(afterAction);
 		}
 
@@ -114,7 +114,6 @@ namespace GetItemEffect
 		{
 			Show(titleType, name, buttonAction);
 			SingletonBehaviour<ImageLoader>.Instance.LoadCraftImage(textureItem, imageFileName, null, ImageLoader.SaveDirectoryType.PERSISTENT);
-			Sound.SceneSoundManager.instance.SetSE("SE_get_item", 1.0f);
 			Shown(afterAction);
 		}
 
