@@ -25,11 +25,11 @@ namespace BattlePlay
 		public string next_webview_url;
 		public string return_transit_scene;
 
-		// クリスタルレイドの結果
-		public EventRaidResultDisplayInfo result_info;
-		public List<EventRaidFriendInfo> friend_info;
-		public EventRaidRareBossInfo encount_enemy_info;
-		public List<EventDropRewordInfo> drop_reward_info;
+		// クリスタルレイドの結果（型はEventRaidBattleのもの）
+		public EventRaidBattle.EventRaidResultDisplayInfo result_info;
+		public List<EventRaidBattle.EventRaidFriendInfo> friend_info;
+		public EventRaidBattle.EventRaidRareBossInfo encount_enemy_info;
+		public List<EventRaidBattle.EventDropRewordInfo> drop_reward_info;
 	}
 
 	/// <summary>
