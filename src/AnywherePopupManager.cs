@@ -3,7 +3,6 @@ using System;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 using DataHolder;
 
 /// <summary>
@@ -176,7 +175,7 @@ public class AnywherePopupManager
 	#region public methods
 	private void DestoyPopup()
 	{
-		AnywherePopupController apc = new AnywherePopupController ();
+		AnywherePopupController apc = popup.GetComponent<AnywherePopupController> ();
 		apc.DestroyPopup (popup);
 	}
 	#endregion

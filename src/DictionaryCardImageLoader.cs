@@ -51,10 +51,13 @@ public class DictionaryCardImageLoader
 		List<object> cardIdList)
 	{
 		SingleTypeImageLoader loader = loaders[imageType];
-		// cardIdList must not be null, and each entry must be non-null for ToString().
+		// cardIdList must not be null, and each entry must be non-null for ToString(). The queue
+		// formats the id as a string, where {0:D3} does not pad, so a numeric id is padded here
+		// ("7" becomes "007") to name the same file as LoadImage.
 		foreach (object charaId in cardIdList)
 		{
-			loader.AddDownloadList(downloader, charaId.ToString());
+			int charaIdInt;
+			loader.AddDownloadList(downloader, int.TryParse(charaId.ToString(), out charaIdInt) ? charaIdInt.ToString("D3") : charaId.ToString());
 		}
 	}
 

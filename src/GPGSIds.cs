@@ -1,5 +1,3 @@
-using GooglePlayGames;
-
 /// <summary>
 /// Callers use the constant names; declaration order carries no meaning.
 /// </summary>

@@ -670,6 +670,7 @@ public class ScriptPopupController : MonoBehaviour
 		}
 		base.gameObject.SetActive(true);
 		this.rotTimer = this.CurrentTime;
+		this.eState = ScriptPopupController.EState.Open;
 		if (this.size == ScriptPopupController.ScriptPopupSize.WebView)
 		{
 			this.openWebView();
@@ -1108,6 +1109,15 @@ public class ScriptPopupController : MonoBehaviour
 		if (this.OnButton != null)
 		{
 			this.OnButton(ScriptPopupButton.Button_3);
+		}
+		this.AutoClosePopup();
+	}
+
+	public void OnBtn4()
+	{
+		if (this.OnButton != null)
+		{
+			this.OnButton(ScriptPopupButton.Button_4);
 		}
 		this.AutoClosePopup();
 	}

@@ -104,11 +104,12 @@ namespace Download
 					maxSize = req.dataLength;
 
 					// Update reads the Retry status and shows the dialog. lastRetryURL goes into
-					// the report sent on the third retry.
+					// the report sent on the third retry. The run stops here; the dialog's retry
+					// starts it again from the first file not yet downloaded.
 					if (req.code != 200) {
 						dlStatus = DownloadStatusType.Retry;
 						lastRetryURL = url;
-						yield return null;
+						yield break;
 					} else {
 						yield return null;
 					}

@@ -81,6 +81,23 @@ namespace Download
 		}
 
 		/// <summary>
+		/// Asks for the DLC list. Its reply is kept on the DownloadManager and starts the check
+		/// and the download of the files not yet on the device; the unit holds the exclusion
+		/// until they are done.
+		/// </summary>
+		public override void PreRequest (ApiRequest request) {
+			base.PreRequest (request);
+
+			AddPreRequest (request, "dlc_list_api", null, (response) => {
+				DownloadManager.I.SetDownloadItem (TryGetJsonToObject<DownloadItem> (response.data));
+				OnLoadedFile (false);
+				if (IsDownLoading ()) {
+					ActivateLoadingPanel ();
+				}
+			});
+		}
+
+		/// <summary>
 		/// Returns at once while a download is running or when there is no remote list.
 		/// </summary>
 		public void OnLoadedFile(bool alwaysCheckMD5) 

@@ -14,6 +14,8 @@ namespace UnityEngine
 				target = new VHttpPlugin();
 			else if (className == JavaIoFile.Name)
 				target = new JavaIoFile(args != null && args.Length > 0 ? (string)args[0] : null);
+			else if (className == PurchasePlugin.Name)
+				target = new PurchasePlugin();
 			else
 				throw new NotSupportedException("AndroidJavaObject: no stand-in for the Java class " + className);
 		}
