@@ -5,8 +5,6 @@ public partial class UISprite
 {
 	float mFillAmount = 1f;
 
-	public UIAtlas atlas;
-
 	public float fillAmount
 	{
 		get { return mFillAmount; }
