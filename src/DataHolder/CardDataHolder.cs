@@ -520,7 +520,7 @@ namespace DataHolder {
 				return false;
 			}
 			
-			if ( card.Item.option_01 == "1" && card.Item.option_01 == "2" )
+			if ( card.Item.option_01 == "1" || card.Item.option_01 == "2" )
 			{
 				return false;
 			}

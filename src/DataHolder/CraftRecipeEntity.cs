@@ -1,0 +1,20 @@
+namespace DataHolder
+{
+	/// <summary>
+	/// クラフトのレシピ。
+	/// </summary>
+	public class CraftRecipeEntity
+	{
+		public long recipe_id;
+		
+		public long craft_id;
+		
+		public string name;
+		
+		public int rare;
+		
+		public string file_name;
+		
+		public long sort_number;
+	}
+}
