@@ -194,7 +194,7 @@ namespace CardPowerUp
                     int beforeExpMax = shareData.cardDataHolder.GetExpToAnyLevelUp(shareData.cardData, beforeLevel.level + 1);
 
                     UpData._level_before = beforeLevel.level;
-                    UpData._rare_after = beforeData.rare;
+                    UpData._rare_before = beforeData.rare;
                     // Bar values are relative to the current level. With exp 1500, 1200 needed to
                     // reach this level and 1800 for the next, the bar shows 300 of 600.
                     UpData._exp_before = beforeLevel.exp - beforeExp;

@@ -168,7 +168,7 @@ namespace CardPowerUp
             // does not keep the previous style.
             if (diff != 0)
             {
-                target.effectStyle = UILabel.Effect.EXILE;
+                target.effectStyle = UILabel.Effect.Shadow;
                 target.effectDistance = new Vector2(2f, 16f);
                 target.effectColor = new Color(0, 0, 0);
             }

@@ -1,5 +1,4 @@
 using DataHolder;
-using CardTypes;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

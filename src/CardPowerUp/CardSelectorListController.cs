@@ -645,7 +645,7 @@ namespace CardPowerUp
         /// <summary>
         /// 全てのアイテムの選択可能状態を変更する
         /// </summary>
-        public void SetSelectableAll(bool selectable, bool forceUnselect)
+        public void SetSelectableAll(bool selectable, bool forceUnselect = false)
         {
             if (forceUnselect)
             {

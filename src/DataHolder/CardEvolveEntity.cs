@@ -14,11 +14,6 @@ namespace DataHolder
 		/// </summary>
 		public long after_card_id;
 		
-		/// <summary>
-		/// 消費育成ポイント
-		/// </summary>
-		public int use_appli_point;
-		
 		public List<CardEvolveMaterialEntity> material_list;
 	}
 }

@@ -1,0 +1,10 @@
+namespace CardPowerUp
+{
+    /// <summary>
+    /// One row of a point table of the top reply: the training points one step costs.
+    /// </summary>
+    public class CardExperienceConsumePointTable
+    {
+        public int use_appli_point;
+    }
+}

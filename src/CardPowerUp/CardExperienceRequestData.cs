@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using DataHolder;
+
+namespace CardPowerUp
+{
+    /// <summary>
+    /// 経験値強化リクエストデータ
+    /// </summary>
+    public class CardExperienceRequestData
+    {
+        public static readonly string API_NAME = "card_experience_api";
+
+        public long target_collect_id;
+
+        public List<long> material_collect_ids;
+
+        public CardExperienceRequestData(long targetCollectId, List<CardEntity> materialList)
+        {
+            this.target_collect_id = targetCollectId;
+            this.material_collect_ids = new List<long>();
+            foreach (CardEntity material in materialList)
+            {
+                this.material_collect_ids.Add(material.Collect.collect_id);
+            }
+        }
+    }
+}
