@@ -148,7 +148,12 @@ namespace EventRaidGacha
             // The black fade and the loading overlay cover the screen until the completion
             // callback hides them.
             ParentUnit.Controller.sceneTransition.FadeOut(SceneTransition.FadeAnimationType.FADE_BLACK);
-            EventGachaEffectManager._Instance.LoadEffect(itemList, resPlayData.direction_name);
+            // The drawn cards come from the reply's card list, paired with their marks.
+            DataHolder.CardDataHolder cardDataHolder = new DataHolder.CardDataHolder();
+            cardDataHolder.InitWithJson(resPlayData.card_list);
+            GachaEffectManager._Instance.LoadEffect(itemList.ConvertAll(item => cardDataHolder.GetCardByCollectId(item.card_collect_id)),
+                itemList.ConvertAll(item => new Gacha.GachaOptions { is_new_mark = item.is_new_mark, is_to_present_box = item.is_to_present_box }),
+                resPlayData.direction_name, false);
         }
 
         /// <summary>

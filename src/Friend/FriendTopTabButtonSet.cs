@@ -95,6 +95,7 @@ namespace Friend
 			UIButton button = UIButton.current;
 			int index = buttonList.IndexOf(button);
 			if (index == -1) {
+				changeTabFlag = false;
 				return;
 			}
 			SetSelectedType(typeList[index]);

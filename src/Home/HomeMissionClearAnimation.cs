@@ -41,7 +41,7 @@ namespace Home {
             _TextSprite.spriteName = setString;
             UISpriteData data = _TextSprite.GetAtlasSprite();
 
-            UIRect rect = _TextSprite.GetComponent<UIRect>();
+            UIWidget rect = _TextSprite.GetComponent<UIWidget>();
             // The position is saved and restored around SetRect so that resizing to the sprite's
             // atlas size does not move it; if the sprite is not in the atlas, the size is kept.
             Vector3 tmpPos = rect.transform.localPosition;

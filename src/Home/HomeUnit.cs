@@ -11,6 +11,9 @@ namespace Home
 
 		public InfoIconController infoIconController;
 
+		/// <summary>The last home reply; the tutorial guide reads its balloon type.</summary>
+		public HomeApiResponse homeApiResponse;
+
 		protected override void Awake()
 		{
 			base.Awake();
