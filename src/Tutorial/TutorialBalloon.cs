@@ -27,12 +27,15 @@ namespace Tutorial
 		[SerializeField]
 		private UISprite balloonSprite;
 
-		public BallonType Type { get; private set; }
+		/// <summary>Covers the screen around the target, so only the target takes taps.</summary>
+		[SerializeField]
+		private GameObject tapMask;
 
 		/// <summary>
 		/// Creates a balloon as a child of target at the local offset, turned by angle degrees.
+		/// showMask blocks the taps that miss the target while the balloon is attached.
 		/// </summary>
-		public static TutorialBalloon Attach(GameObject target, Vector3 offset, float angle, BallonType type)
+		public static TutorialBalloon Attach(GameObject target, Vector3 offset, float angle, BallonType type, bool showMask = false)
 		{
 			GameObject balloonObject = NGUITools.AddChild(target, (GameObject)Resources.Load(PREFAB_PATH));
 			balloonObject.transform.localPosition = offset;
@@ -42,10 +45,13 @@ namespace Tutorial
 			{
 				balloon = balloonObject.AddComponent<TutorialBalloon>();
 			}
-			balloon.Type = type;
 			if (balloon.balloonSprite != null)
 			{
 				balloon.balloonSprite.spriteName = "object_tutorial_balloon_" + type.ToString().ToLower();
+			}
+			if (balloon.tapMask != null)
+			{
+				balloon.tapMask.SetActive(showMask);
 			}
 			attachedList.Add(balloon);
 			return balloon;
