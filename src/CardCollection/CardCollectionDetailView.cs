@@ -61,7 +61,7 @@ namespace CardCollection
 					cardDataHolder.InitWithJson(responseData.card_list);
 					List<CardEntity> cardList = cardDataHolder.GetCardList();
 					CardEntity cardData = cardList.Find(
-						card => null != card.Item && card.Item.card_id.ToString() == cardId.ToString());
+						card => null != card.Item && card.Item.card_id == cardId);
 					if (null == cardData) {
 						return;
 					}
