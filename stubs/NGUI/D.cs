@@ -1,7 +1,0 @@
-// Stand-in for NGUI's UISpriteData: the name and size of one sprite of an atlas.
-public partial class UISpriteData
-{
-	public string name;
-	public int width;
-	public int height;
-}
