@@ -71,7 +71,7 @@ public class AttachUnitBehaviour : UnitBehaviour
 	/// <summary>
 	/// Sends what has been queued on the scene's shared request.
 	/// </summary>
-	public void ExecuteAddedRequest(ApiRequest request)
+	public void ExecuteAddedRequest(ApiRequest request = null)
 	{
 		controller.ExecuteRequest();
 	}

@@ -1,7 +1,9 @@
+using System;
 using UnityEngine;
 
 /// <summary>
-/// Shows the time left as h:mm:ss and counts it down while running.
+/// Shows the time left as h:mm:ss and counts it down while running. TimeoutCallback runs once
+/// when a running countdown reaches zero.
 /// </summary>
 public class CountdownTimer : MonoBehaviour
 {
@@ -10,6 +12,21 @@ public class CountdownTimer : MonoBehaviour
 
 	private float restSecond;
 	private bool running;
+
+	public Action TimeoutCallback;
+
+	public float RestSecond
+	{
+		get { return restSecond; }
+	}
+
+	/// <summary>
+	/// Starts counting down from second.
+	/// </summary>
+	public void SetRestSecond(float second)
+	{
+		SetRestSecond(second, true);
+	}
 
 	public void SetRestSecond(float second, bool run)
 	{
@@ -27,6 +44,10 @@ public class CountdownTimer : MonoBehaviour
 		restSecond = Mathf.Max(0f, restSecond - Time.deltaTime);
 		running = restSecond > 0f;
 		ShowTime();
+		if (!running && TimeoutCallback != null)
+		{
+			TimeoutCallback();
+		}
 	}
 
 	private void ShowTime()

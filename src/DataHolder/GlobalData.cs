@@ -8,5 +8,11 @@ namespace DataHolder
 	public class GlobalData : SingletonBehaviour<GlobalData>
 	{
 		public APICommonDataHolder apiCommon = new APICommonDataHolder();
+
+		/// <summary>What the current raid calls its points; set from the raid top reply.</summary>
+		public string raidPointName;
+
+		/// <summary>The raid reward button's new badge, kept between raid screens.</summary>
+		public bool raidRewardNewBadgeFlag;
 	}
 }

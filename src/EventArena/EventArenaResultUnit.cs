@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using BattleUtil;
 using DataHolder;
 using GetItemEffect;
 
@@ -520,7 +519,7 @@ namespace EventArena
                 this.isPopup = true;
                 arenaResultDetailPopup.OpenPopup(this.isRewardOpenFlag, this.total_battle_result_info.battle_result, result_reward_info, fever_start_flag, commonData.fever_info, 
                     () => {
-                    arenaResultTresurePopup.gameObject.SetActive(false);
+                    arenaResultDetailPopup.gameObject.SetActive(false);
                         isPopup = false;
 
                         if(this.isRewardOpenFlag)

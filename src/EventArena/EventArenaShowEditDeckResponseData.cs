@@ -16,7 +16,7 @@ namespace EventArena
         public ArenaRankMapEntity rank_map_info; // エリアランクマップ情報
         public List<long> deck_card_id_info; // デッキID情報
 
-        public List<BannerInfoData> banner_info; // バナー情報.
+        public List<EventQuest.BannerInfoData> banner_info; // バナー情報.
         /// <summary>
         /// card_list and accessory_list stay raw JsonData, so the receiver parses them itself.
         /// </summary>

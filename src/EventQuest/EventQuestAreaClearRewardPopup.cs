@@ -167,7 +167,7 @@ namespace EventQuest
 		private System.Action callbackEnd;
 		private System.Action onTapCloseButton;
 		private bool isPlaySe;
-		private EventQuestAreaClearView eventQuestAreaClearView = new EventQuestAreaClearView();
+		private EventQuestAreaClearView eventQuestAreaClearView;
 
 		/// <summary>
 		/// Values start at 1 to match LotReward.category_type, so category 0 matches no slot.
@@ -428,7 +428,7 @@ namespace EventQuest
 				{
 					if (rewardData[i].retry_success)
 					{
-						string spriteName = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("arena_result_treasure_box_image"), rewardData[i].after_rare);
+						string spriteName = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("eventraid_result_image_name_treasure_box"), rewardData[i].after_rare);
 						string spriteNameBg = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("eventraid_result_image_name_shine"), rewardData[i].after_rare);
 						tresureImageList[i].spriteName = spriteName;
 						bgImageList[i].spriteName = spriteNameBg;

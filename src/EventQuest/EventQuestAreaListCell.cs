@@ -113,6 +113,9 @@ namespace EventQuest
 
             // 新規マークが表示されるか？
             newMark.SetActive(areaData.area_status == EventQuestAreaEntity.AreaStatusType.NEW);
+
+            // クリアマークが表示されるか？
+            clearMark.SetActive(areaData.area_status == EventQuestAreaEntity.AreaStatusType.CLEAR);
         }
     }
 }

@@ -14,8 +14,8 @@ namespace EventQuest
         /// <param name="onTapOKButton">ボタンをタップした時に実行するアクション</param>
         public static void ShowEventEndPopup(Action onTapOKButton)
         {
-            // A null onTapOKButton is allowed, and the popup then just closes. showDim dims the
-            // screen behind it.
+            // A null onTapOKButton is allowed, and the popup then just closes. centering centres
+            // the message text.
             PopupUtility.ShowOKOnlyMessagePopup(
                 ExternalTextController.Instance.GetText("quest_comon_label_event_end_title"),
                 ExternalTextController.Instance.GetText("quest_comon_label_event_end_message"),
@@ -25,7 +25,7 @@ namespace EventQuest
                     {
                         onTapOKButton();
                     }
-                }, showDim: true);
+                }, centering: true);
         }
     }
 }

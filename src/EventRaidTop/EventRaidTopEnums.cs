@@ -30,7 +30,7 @@ namespace EventRaidTop
 		NOMAL = 1,
 		FULL_POWER,
 		SP_RESCUE,
-		RESULT
+		REPLAY
 	}
 
 	/// <summary>

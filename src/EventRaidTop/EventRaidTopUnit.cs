@@ -601,7 +601,7 @@ namespace EventRaidTop
                 sceneParamSet.Add("view", "areaList");
             }
 
-            this.Controller.GotoStoryPlay(storyId, SceneNameType.EVENT_RAID_TOP, sceneParamSet, SPECIAL_STORY_TYPE);
+            this.Controller.GotoStoryPlay(int.Parse(storyId), SceneNameType.EVENT_RAID_TOP, sceneParamSet, SPECIAL_STORY_TYPE);
         }
 
         public void GotoBattle(JsonData battlePlayResponseJson,int enemy_type , int battlePlayType)

@@ -3,6 +3,7 @@ using UnityEngine;
 using DataHolder;
 using EventRaidHeader;
 using EventRaidBattle;
+using EventQuest;
 
 namespace EventRaidTop
 {
