@@ -618,12 +618,14 @@ namespace EventArena
                 this.arenaResultReleaseFullBattlePopup.OpenPopup(this.commonData, () => {
                     arenaResultReleaseFullBattlePopup.gameObject.SetActive(false);
                     isPopup = false;
-                    this.NextPopupCheck();
+                    // The release popup belongs to no list, so the chain goes on without
+                    // NextPopupCheck, which would drop the first battle reward unseen.
+                    this.StartCoroutine(this.NextPopup());
                 });
             }
             else
             {
-                this.NextPopupCheck();
+                this.StartCoroutine(this.NextPopup());
             }
         }
 

@@ -155,6 +155,8 @@ namespace EventQuest
 		private const string OBJECT_NAME_SECOND = "SecondBonus";
 		private const string OBJECT_NAME_THIRD = "ThirdBonus";
 
+		// Set at run time to this popup itself, so it is not serialized.
+		[System.NonSerialized]
 		public EventQuestAreaClearRewardPopup rewardPopup;
 
 		private List<LotReward> rewardData;

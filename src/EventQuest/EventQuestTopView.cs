@@ -65,6 +65,8 @@ namespace EventQuest
 		
 		public Action<bool> OnTimeout;
 		
+		// Set by Initialize to the unit that owns the view, so it is not serialized.
+		[System.NonSerialized]
 		public EventQuestTopUnit questUnit;
 
 		private EventQuestTopResponseData lastResponseData;
