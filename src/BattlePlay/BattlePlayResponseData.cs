@@ -343,12 +343,4 @@ namespace BattlePlay
 		public int m_card_item_id;
 		public string comment;
 	}
-
-	/// <summary>
-	/// Per owned card (keyed by collect_id) options of the reply.
-	/// </summary>
-	public class BattleOptions
-	{
-		public bool is_new_mark;
-	}
 }
