@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Host
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
 		/// <summary>The first scene that the game's code holds.</summary>
 		public const string Default = "NAME";
@@ -24,6 +24,16 @@ namespace Host
 		{
 			{ "ScriptPopup", ScriptPopup },
 		};
+
+		static Scenes()
+		{
+			AddDownloads(builders, prefabs);
+			AddPowerUp(builders, prefabs);
+			AddDeckCraftShop(builders, prefabs);
+			AddGachaFriends(builders, prefabs);
+			AddBattle(builders, prefabs);
+			AddEvents(builders, prefabs);
+		}
 
 		public static void RegisterAll()
 		{
