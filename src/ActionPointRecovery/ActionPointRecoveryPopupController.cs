@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Extensions;
 using UnityEngine;
 using DataHolder;
 
@@ -290,6 +289,8 @@ namespace ActionPointRecovery
             recoveryAfterAp = actionRecoveryResponseData.quest_common.user_data.quest_stamina;
             recoveryBeforeAp = actionRecoveryResponseData.before_quest_stamina;
             maxAp = actionRecoveryResponseData.quest_common.user_data.quest_stamina_max;
+
+            SetRecoveryProgressBar(recoveryAfterAp, maxAp);
 
             labelBpBefore.text = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("action_stamina_popup_label_before_bp"), recoveryBeforeAp);
             labelBpAfter.text = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("action_stamina_popup_label_after_bp"), recoveryAfterAp);

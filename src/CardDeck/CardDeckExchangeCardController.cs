@@ -17,7 +17,7 @@ namespace CardDeck
         /// カード一覧を表示するコンポーネント
         /// </summary>
 		[SerializeField, Header("Components")]
-        CardSelector.CardSelectorListController cardListController;
+        CardSelector.CardSelectorCraftListController cardListController;
 
         /// <summary>
         /// 切り替え前のカード情報を表示するView（左側）

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Sound;
-using Monster;
 
 /// <summary>
 ///アタッチされているGrid下に、アイコンアセットを動的に並べるコントローラクラス

@@ -2,7 +2,6 @@ using DataHolder;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
 
 namespace Craft
 {
@@ -137,7 +136,7 @@ namespace Craft
             {
                 if (targetCardData.CraftList[i] != null)
                 {
-                    equipmentList[0].ViewSupportCraftData(targetCardData.CraftList[i], i);
+                    equipmentList[i].ViewSupportCraftData(targetCardData.CraftList[i], i);
                 }
             }
 

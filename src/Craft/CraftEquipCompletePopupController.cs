@@ -43,8 +43,8 @@ namespace Craft
             );
             
             //パラメータ：元々クラフトセットしてたかどうか
-            if(craftData.Collect.turn_off_flag && beforeCraftNameText != null){
-                // The replacement text is used only when the craft's Collect.turn_off_flag is set
+            if(craftData.Item.turn_off_flag && beforeCraftNameText != null){
+                // The replacement text is used only when the craft's Item.turn_off_flag is set
                 // and a previous craft name was passed. Otherwise the effect description is shown.
                 this.explain.text = String.Format(
                     SingletonBehaviour<ExternalTextController>.Instance.GetText("craft_label_equip_check_detail_5"), 

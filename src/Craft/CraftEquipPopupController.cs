@@ -134,8 +134,8 @@ namespace Craft
             // カードサムネ読み込み
             SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                 imageType: ImageLoader.CardImageType.THUMB_SQUARE,
-                uiTexture: this.cardTexture,
-                file_name: cardItem.card_id.ToString()
+                targetTexture: this.cardTexture,
+                cardId: cardItem.card_id.ToString()
             );
 
             // かーどの各パラメータ

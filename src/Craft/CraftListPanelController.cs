@@ -7,7 +7,7 @@ namespace Craft
         private CraftMaterialSelectorListController craftListController;
 
         [UnityEngine.SerializeField]
-        private CrafMaterialDetailController craftDetailController;
+        private CraftDetailPopupController craftDetailController;
 
         DataHolder.CraftEntity craftData;
 

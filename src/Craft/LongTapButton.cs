@@ -1,7 +1,5 @@
 using System;
 
-namespace Craft
-{
     /// <summary>
     /// Raises OnLongTap once a press has been held for longTapInterval seconds, and OnTap on the
     /// button's click.
@@ -61,5 +59,14 @@ namespace Craft
                 this.OnLongTap();
             }
         }
+
+        /// <summary>
+        /// Drops every tap and long-tap handler, so a reused button opens nothing of its earlier
+        /// owner.
+        /// </summary>
+        public void RemoveAllLongTapEvent()
+        {
+            this.OnTap = null;
+            this.OnLongTap = null;
+        }
 	}
-}

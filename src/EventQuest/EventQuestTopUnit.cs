@@ -20,7 +20,17 @@ namespace EventQuest
 		}
 
 		[SerializeField]
-		private EventQuestCommonStatusView commonStatusView;
+		public EventQuestCommonStatusView commonStatusView;
+
+		/// <summary>The player's quest stamina (AP) and its maximum, as the last reply gave them.</summary>
+		public int QuestStamina { get; private set; }
+		public int QuestStaminaMax { get; private set; }
+
+		public void SetQuestStamina(EventQuestCommonEntity commonData)
+		{
+			QuestStamina = commonData.user_data.quest_stamina;
+			QuestStaminaMax = commonData.user_data.quest_stamina_max;
+		}
 
 		/// <summary>
 		/// The quest can be played while it is open; an unset status counts as open.

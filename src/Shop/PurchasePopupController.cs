@@ -1,6 +1,4 @@
 using UnityEngine;
-using Global;
-using UniRx;
 using System;
 using System.Collections.Generic;
 using DataHolder;
@@ -107,12 +105,15 @@ public class PurchasePopupController : MonoBehaviour {
     /// <summary>
     /// The pool grows only up to the list size. All pooled objects are reset and hidden, then the
     /// first listCount are shown. For example, with 5 pooled objects and 3 packs, 3 are shown and 2
-    /// stay hidden. An empty list only turns on the nothing message.
+    /// stay hidden. The nothing message and every pooled row are hidden first, so an empty list
+    /// shows only the nothing message.
     /// </summary>
     private void SetPurchaseItemList(){
         int counter = 0;
         int listCount = 0;
         var user = GlobalData.Instance.apiCommon.GetUserData();
+        nothingMessage.gameObject.SetActive(false);
+        itemObjectList.ForEach(itemObject => itemObject.SetActive(false));
         switch(currentTab)
         {
             case PurchaseTabType.Crystal:

@@ -1,6 +1,5 @@
 using UnityEngine;
 using StatusBar;
-using Global;
 using DataHolder;
 
 namespace Shop {

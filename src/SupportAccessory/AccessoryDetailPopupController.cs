@@ -1,9 +1,9 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using System.Collections;
 using System.Collections.Generic;
 
 using DataHolder;
+using Craft;
 
 namespace SupportAccessory{
 

@@ -34,7 +34,7 @@ public class SellAccessoryCheckPopupController : MonoBehaviour
 	/// </summary>
 	public void SetCallback()
 	{
-		EventDelegate.Add(executeButton.onClick, new EventDelegate.Callback(() =>
+		EventDelegate.Set(executeButton.onClick, new EventDelegate.Callback(() =>
 		{
 			if (OnClickExecuteButton != null)
 			{
@@ -42,7 +42,7 @@ public class SellAccessoryCheckPopupController : MonoBehaviour
 			}
 		}));
 
-		EventDelegate.Add(cancelButton.onClick, new EventDelegate.Callback(() =>
+		EventDelegate.Set(cancelButton.onClick, new EventDelegate.Callback(() =>
 		{
 			if (OnClickCancelButton != null)
 			{
