@@ -85,19 +85,20 @@ namespace CardDeck
             levelLabel.text = string.Format(ExternalTextController.Instance.GetText("carddeck_template_card_lv"), card.Collect.level);
             costLabel.text = string.Format(ExternalTextController.Instance.GetText("carddeck_template_card_cost"), card.Item.cost);
 
-            hpLabel.text = GetParamText(card.Collect.hp + card.HpBuff, compareCard == null ? (int?)null : compareCard.Collect.hp + compareCard.HpBuff);
-            powLabel.text = GetParamText(card.Collect.pow + card.PowBuff, compareCard == null ? (int?)null : compareCard.Collect.pow + compareCard.PowBuff);
-            tecLabel.text = GetParamText(card.Collect.tec + card.TecBuff, compareCard == null ? (int?)null : compareCard.Collect.tec + compareCard.TecBuff);
-            spdLabel.text = GetParamText(card.Collect.spd + card.SpdBuff, compareCard == null ? (int?)null : compareCard.Collect.spd + compareCard.SpdBuff);
+            hpLabel.text = GetParamText(card, compareCard, c => c.Collect.hp + c.HpBuff);
+            powLabel.text = GetParamText(card, compareCard, c => c.Collect.pow + c.PowBuff);
+            tecLabel.text = GetParamText(card, compareCard, c => c.Collect.tec + c.TecBuff);
+            spdLabel.text = GetParamText(card, compareCard, c => c.Collect.spd + c.SpdBuff);
         }
 
-        string GetParamText(int value, int? compareValue)
+        string GetParamText(CardEntity card, CardEntity compareCard, System.Func<CardEntity, int> param)
         {
-            if (compareValue == null)
+            int value = param(card);
+            if (compareCard == null)
             {
                 return value.ToString();
             }
-            return string.Format(ExternalTextController.Instance.GetText("carddeck_template_param_diff"), value, value - compareValue.Value);
+            return string.Format(ExternalTextController.Instance.GetText("carddeck_template_param_diff"), value, value - param(compareCard));
         }
     }
 }

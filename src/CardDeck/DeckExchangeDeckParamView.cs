@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Collections.Generic;
 using DataHolder;
 
@@ -36,50 +37,48 @@ namespace CardDeck
         public void SetData(CardEntity beforeCard, CardEntity afterCard, DeckEntity deckData)
         {
             CardDeckSharedData sharedData = CardDeckSharedData.Instance;
-            List<CardEntity> deckCardList = sharedData.cardDataHolder.GetCardListByCollectIdList(deckData.deck_card_list);
+            List<CardEntity> beforeCardList = sharedData.cardDataHolder.GetCardListByCollectIdList(deckData.deck_card_list);
 
-            // Totals now, in order cost, HP, POW, TEC, SPD. The totals after the exchange take the
-            // outgoing card out and the incoming one in.
-            int[] beforeTotal = new int[5];
-            foreach (CardEntity card in deckCardList)
-            {
-                AddCardParam(beforeTotal, card, 1);
-            }
-            int[] afterTotal = (int[])beforeTotal.Clone();
+            // After the exchange the outgoing card is out and the incoming one in. With no card
+            // chosen yet, both sides show the deck as it is.
+            List<CardEntity> afterCardList = new List<CardEntity>(beforeCardList);
             if (afterCard != null)
             {
-                AddCardParam(afterTotal, beforeCard, -1);
-                AddCardParam(afterTotal, afterCard, 1);
+                if (beforeCard != null)
+                {
+                    afterCardList.RemoveAll(card => beforeCard.IsSameAs(card));
+                }
+                afterCardList.Add(afterCard);
             }
 
             deckNameLabel.text = deckData.deck_name;
-            costLabel.text = string.Format(ExternalTextController.Instance.GetText("carddeck_template_deck_cost"), beforeTotal[0], afterTotal[0], sharedData.maxCost);
-            hpLabel.text = GetChangeText(beforeTotal[1], afterTotal[1]);
-            powLabel.text = GetChangeText(beforeTotal[2], afterTotal[2]);
-            tecLabel.text = GetChangeText(beforeTotal[3], afterTotal[3]);
-            spdLabel.text = GetChangeText(beforeTotal[4], afterTotal[4]);
+            costLabel.text = string.Format(ExternalTextController.Instance.GetText("carddeck_template_deck_cost"),
+                Sum(beforeCardList, card => card.Item.cost), Sum(afterCardList, card => card.Item.cost), sharedData.maxCost);
+            hpLabel.text = GetChangeText(beforeCardList, afterCardList, card => card.Collect.hp + card.HpBuff);
+            powLabel.text = GetChangeText(beforeCardList, afterCardList, card => card.Collect.pow + card.PowBuff);
+            tecLabel.text = GetChangeText(beforeCardList, afterCardList, card => card.Collect.tec + card.TecBuff);
+            spdLabel.text = GetChangeText(beforeCardList, afterCardList, card => card.Collect.spd + card.SpdBuff);
         }
 
         /// <summary>
-        /// Adds (sign 1) or takes out (sign -1) the card's cost and its stats with buffs. A null
-        /// card, an empty slot, adds nothing.
+        /// The total over the cards; a null entry, an empty slot, adds nothing.
         /// </summary>
-        void AddCardParam(int[] total, CardEntity card, int sign)
+        int Sum(List<CardEntity> cardList, Func<CardEntity, int> param)
         {
-            if (card == null)
+            int total = 0;
+            foreach (CardEntity card in cardList)
             {
-                return;
+                if (card != null)
+                {
+                    total += param(card);
+                }
             }
-            total[0] += sign * card.Item.cost;
-            total[1] += sign * (card.Collect.hp + card.HpBuff);
-            total[2] += sign * (card.Collect.pow + card.PowBuff);
-            total[3] += sign * (card.Collect.tec + card.TecBuff);
-            total[4] += sign * (card.Collect.spd + card.SpdBuff);
+            return total;
         }
 
-        string GetChangeText(int before, int after)
+        string GetChangeText(List<CardEntity> beforeCardList, List<CardEntity> afterCardList, Func<CardEntity, int> param)
         {
-            return string.Format(ExternalTextController.Instance.GetText("carddeck_template_param_change"), before, after);
+            return string.Format(ExternalTextController.Instance.GetText("carddeck_template_param_change"), Sum(beforeCardList, param), Sum(afterCardList, param));
         }
     }
 }
