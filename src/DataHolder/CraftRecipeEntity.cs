@@ -14,6 +14,8 @@ namespace DataHolder
 		public int rare;
 		
 		public string file_name;
+
+		public string description;
 		
 		public long sort_number;
 	}

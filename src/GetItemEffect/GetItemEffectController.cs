@@ -45,12 +45,12 @@ namespace GetItemEffect
 		public string TitleText { get; set; }
 
 		/// <summary>
-		/// Makes the popup under the UI root.
+		/// Makes the popup under parent, or under the UI root without one.
 		/// </summary>
-		public static GetItemEffectController Create()
+		public static GetItemEffectController Create(GameObject parent = null)
 		{
 			GameObject obj = SingletonBehaviour<InstatiateController>.Instance.Instantiate(Resources.Load(PREFAB_PATH));
-			GameObject uiRoot = GameUtility.FindGameObject("UI Root");
+			GameObject uiRoot = parent != null ? parent : GameUtility.FindGameObject("UI Root");
 			if (uiRoot != null)
 			{
 				obj.transform.SetParent(uiRoot.transform);

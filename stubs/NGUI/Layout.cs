@@ -7,21 +7,25 @@ public partial class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
 
+	public enum Sorting { None, Alphabetic, Custom }
+
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public int maxPerLine;
 	public bool hideInactive = true;
-	public bool sorting;
+	public Sorting sorting = Sorting.None;
+	public System.Comparison<Transform> onCustomSort;
 
 	public List<Transform> GetChildList()
 	{
 		List<Transform> children = transform.Cast<Transform>().Where(t => !hideInactive || t.gameObject.activeSelf).ToList();
-		if (sorting) children = children.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
+		if (sorting == Sorting.Alphabetic) children = children.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
+		else if (sorting == Sorting.Custom && onCustomSort != null) children.Sort(onCustomSort);
 		return children;
 	}
 
-	/// <summary>Places the children by name order (when sorting) or sibling order.</summary>
+	/// <summary>Places the children in the order of the grid's sorting (sibling order for None).</summary>
 	public void Reposition()
 	{
 		List<Transform> children = GetChildList();
