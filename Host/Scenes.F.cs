@@ -9,6 +9,21 @@ namespace Host
 	{
 		static void AddEvents(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
+			scenes["EVENT_QUEST_TOP"] = BuildEventQuestTop;
+		}
+
+		/// <summary>The quest top: its unit holds the header, status, top, area list and area-clear views.</summary>
+		static void BuildEventQuestTop()
+		{
+			GameObject root = EventRoot();
+			Unit<EventQuest.EventQuestTopUnit>(root, "EventQuestTopUnit");
+		}
+
+		/// <summary>The UI root, and the sound manager that the boot scene would have left alive.</summary>
+		static GameObject EventRoot()
+		{
+			if (Sound.SceneSoundManager.instance == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
+			return Root();
 		}
 	}
 }
