@@ -10,6 +10,7 @@ namespace Host
 		static void AddEvents(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
 			scenes["EVENT_QUEST_TOP"] = BuildEventQuestTop;
+			scenes["EVENT_ARENA_RESULT"] = BuildEventArenaResult;
 		}
 
 		/// <summary>The quest top: its unit holds the header, status, top, area list and area-clear views.</summary>
@@ -17,6 +18,14 @@ namespace Host
 		{
 			GameObject root = EventRoot();
 			Unit<EventQuest.EventQuestTopUnit>(root, "EventQuestTopUnit");
+		}
+
+		/// <summary>The arena result: its unit holds the top view and the popups; a new card opens the card detail.</summary>
+		static void BuildEventArenaResult()
+		{
+			GameObject root = EventRoot();
+			Unit<EventArena.EventArenaResultUnit>(root, "EventArenaResultUnit");
+			Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
 		}
 
 		/// <summary>The UI root, and the sound manager that the boot scene would have left alive.</summary>
