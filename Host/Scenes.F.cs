@@ -11,6 +11,7 @@ namespace Host
 		{
 			scenes["EVENT_QUEST_TOP"] = BuildEventQuestTop;
 			scenes["EVENT_ARENA_RESULT"] = BuildEventArenaResult;
+			scenes["EVENT_RAID_TOP"] = BuildEventRaidTop;
 		}
 
 		/// <summary>The quest top: its unit holds the header, status, top, area list and area-clear views.</summary>
@@ -26,6 +27,13 @@ namespace Host
 			GameObject root = EventRoot();
 			Unit<EventArena.EventArenaResultUnit>(root, "EventArenaResultUnit");
 			Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
+		}
+
+		/// <summary>The raid top: its unit holds the five views and the battle confirm popup; header and status come from prefabs.</summary>
+		static void BuildEventRaidTop()
+		{
+			GameObject root = EventRoot();
+			Unit<EventRaidTop.EventRaidTopUnit>(root, "EventRaidTopUnit");
 		}
 
 		/// <summary>The UI root, and the sound manager that the boot scene would have left alive.</summary>
