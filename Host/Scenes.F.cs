@@ -12,6 +12,7 @@ namespace Host
 			scenes["EVENT_QUEST_TOP"] = BuildEventQuestTop;
 			scenes["EVENT_ARENA_RESULT"] = BuildEventArenaResult;
 			scenes["EVENT_RAID_TOP"] = BuildEventRaidTop;
+			prefabs["PhasePrefabs/EventRaidBossResultUnit"] = EventRaidBossResult;
 		}
 
 		/// <summary>The quest top: its unit holds the header, status, top, area list and area-clear views.</summary>
@@ -34,6 +35,14 @@ namespace Host
 		{
 			GameObject root = EventRoot();
 			Unit<EventRaidTop.EventRaidTopUnit>(root, "EventRaidTopUnit");
+		}
+
+		/// <summary>The raid battle result phase that the battle scene adds: the prefab carries its component.</summary>
+		static GameObject EventRaidBossResult()
+		{
+			GameObject prefab = GameObject.Placeholder("EventRaidBossResultUnit", false);
+			prefab.AddComponent<EventRaidBattle.EventRaidBossResultUnit>();
+			return prefab;
 		}
 
 		/// <summary>The UI root, and the sound manager that the boot scene would have left alive.</summary>
