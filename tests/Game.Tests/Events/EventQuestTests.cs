@@ -58,6 +58,286 @@ namespace Game.Tests.Events
 			Assert.Equal("https://game.example/webview/quest_vote_list.php?ns=4711&pfid=2", WebViewUrl());
 		}
 
+		[Fact]
+		public void TheTopButtonsFollowTheAreaApAndOpenStatus()
+		{
+			StartQuest(data => data["area_info"]["area_clear_flag"] = true);
+			Assert.True(Active(VIEW + "selectAreaButton"));
+			Assert.False(Active(VIEW + "proceedAreaButton"));
+
+			StartQuest(data => { data["quest_common"]["ap_recovery_display_flag"] = true; data["quest_bonus_info"]["bonus_flag"] = false; });
+			Assert.True(Active(VIEW + "apRecoveryButton"));
+			Assert.False(Active(VIEW + "proceedAreaButton"));
+			Assert.True(Active(VIEW + "bonusAreaLockSprite"));
+			Assert.False(Active(VIEW + "restTimer"));
+
+			StartQuest(data => data["quest_common"]["quest_open_status"] = 2);
+			Assert.True(Active(VIEW + "endEventContainer"));
+			Assert.False(Active(VIEW + "voteButton"));
+			Assert.False(Active(VIEW + "proceedAreaButton") || Active(VIEW + "selectAreaButton") || Active(VIEW + "apRecoveryButton"));
+			Assert.True(Shown(VIEW + "rankingButton").GetComponent<UIButton>().isEnabled);
+			Assert.False(Active(STATUS + "teamSettingButton"));
+		}
+
+		[Fact]
+		public void TheEndOfTheBonusCountdownReloadsTheTop()
+		{
+			StartQuest(data => data["quest_bonus_info"]["limit_bonus_time"] = 1);
+			Serve(TOP);
+
+			Frames(45);
+
+			Assert.Equal(2, Sent(TOP).Count);
+		}
+
+		[Fact]
+		public void ProceedingWalksToTheRepliedSpotAndOffersApRecoveryThere()
+		{
+			StartQuest();
+
+			Proceed(2);
+			Frames(90);
+
+			Assert.Equal("5", Field(Sent(PROGRESS)[0], "quest_id"));
+			Assert.Equal(Shown(MAP + "spotRoot/Spot_2").transform.localPosition, Shown(MAP + "playerIcon").transform.localPosition);
+			Assert.False(Active(MAP + "spotRoot/Spot_1/itemContainer"));
+			Assert.False(Active(UNIT + "tapBlocker"));
+			Assert.False(Active(VIEW + "proceedAreaButton"));
+			Assert.True(Active(VIEW + "apRecoveryButton"));
+			Assert.NotNull(Find<ActionPointRecovery.ActionPointRecoveryPopupController>());
+		}
+
+		[Fact]
+		public void AGoalOpensTheAreaClearRewardsAndTheLotteryPopupWithItsBoxesDrinksAndTicket()
+		{
+			const string POPUP = VIEW + "eventQuestAreaClearView/rewardPopup/";
+			StartQuest();
+
+			Proceed(3);
+			Frames(120);
+			Assert.Equal("Area clear", PopupText("TitleLabel"));
+			Assert.Equal("Gems x5", PopupText("BodyLabel"));
+
+			Click("Button_1");
+			Frames(240);
+			Assert.Equal("object_battle_treasure_box_rare_3", Shown(POPUP + "spriteFirstTresureBox").GetComponent<UISprite>().spriteName);
+			Assert.Equal("object_battle_treasure_box_shine_rare_3", Shown(POPUP + "spriteFirstBg").GetComponent<UISprite>().spriteName);
+			Assert.Equal("object_battle_treasure_box_rare_1", Shown(POPUP + "spriteSecondTresureBox").GetComponent<UISprite>().spriteName);
+			Assert.False(Active(POPUP + "objectThirdImage"));
+			Assert.True(Fetched("1001_thumb_square.png"));
+			Assert.True(Fetched("gem.png"));
+			Assert.True(Fetched("drink.png"));
+			Assert.Equal(1, Shown(POPUP + "grid_reward").transform.childCount);
+			Assert.Equal("Queen ticket x1", Text(POPUP + "getQueenTicketLabe"));
+			Assert.Equal("Limited: 30 players", Text(POPUP + "limitedMemberCountLabel"));
+			Assert.Equal("Effect: x2", Text(POPUP + "limitedEffectDetailLabel"));
+
+			Click(POPUP + "okButton");
+			Assert.False(Active(POPUP));
+			Assert.Equal("Complete", PopupText("TitleLabel"));
+		}
+
+		[Fact]
+		public void WithoutLotteryTheClearPopupsEndWithTheBonusAreaAndTheTopReloads()
+		{
+			StartQuest();
+
+			Proceed(3, data =>
+			{
+				data["result_reward_info"]["lot_reward"] = null;
+				data["result_reward_info"]["drink_reward"] = null;
+				data["result_reward_info"]["queen_ticket_reward"] = null;
+				data["bonus_area_info"]["limited_flag"] = true;
+				data["bonus_area_info"]["limited_member_count"] = 50;
+				data["bonus_area_info"]["limited_add_time"] = "1h";
+			});
+			Frames(120);
+			Click("Button_1");
+			Assert.Equal("Complete", PopupText("TitleLabel"));
+			Click("Button_1");
+			Assert.Equal("Bonus area", PopupText("TitleLabel"));
+			Assert.Equal("The bonus area is open. Time: 24h\nLimited to 50 players, +1h", PopupText("BodyLabel"));
+			Assert.Equal(1, Sent(TOP).Count);
+
+			Click("Button_1");
+
+			Assert.Null(Popup());
+			Assert.Equal(2, Sent(TOP).Count);
+			Assert.False(Active(VIEW + "eventQuestAreaClearView"));
+		}
+
+		[Fact]
+		public void AClosedQuestShowsTheEventEndPopupThatReloadsOrLeavesForHome()
+		{
+			var home = Capture("HOME");
+			StartQuest();
+
+			Proceed(2, data => data["quest_common"]["quest_open_status"] = 2);
+			Assert.Equal("Event over", PopupText("TitleLabel"));
+			Assert.Equal("This quest event has ended.", PopupText("BodyLabel"));
+			Click("Button_1");
+			Assert.Equal(2, Sent(TOP).Count);
+			Assert.Equal(Shown(MAP + "spotRoot/Spot_0").transform.localPosition, Shown(MAP + "playerIcon").transform.localPosition);
+
+			Proceed(2, data => data["quest_common"]["quest_open_status"] = 3);
+			Click("Button_1");
+			Assert.True(home.ContainsKey("loaded"));
+		}
+
+		[Fact]
+		public void TheAreaListShowsItsCellsAndConfirmSelectsTheArea()
+		{
+			StartQuest(data => data["area_list_display_flag"] = true);
+
+			Click(VIEW + "selectAreaButton");
+			Transform grid = Shown(LIST + "listGrid").transform;
+			Transform forest = grid.GetChild(0), harbor = grid.GetChild(1);
+			Assert.Equal("1", Label(forest, "areaNumberLabel"));
+			Assert.Equal("Forest", Label(forest, "areaNameLabel"));
+			Assert.Equal("5", Label(forest, "areaConsumeStaminaLabel"));
+			Assert.True(forest.Find("clearMark").gameObject.activeSelf);
+			Assert.False(forest.Find("newMark").gameObject.activeSelf);
+			Assert.Equal(1, forest.Find("ornamentGrid").childCount);
+			Assert.True(harbor.Find("newMark").gameObject.activeSelf);
+			Assert.False(harbor.Find("clearMark").gameObject.activeSelf);
+
+			Tap(harbor.Find("selectButton"));
+			Assert.Equal("Area 2", Text(LIST + "areaConfirmPopup/areaNumberLabel"));
+			Assert.Equal("Harbor", Text(LIST + "areaConfirmPopup/areaNameLabel"));
+			Serve("quest_area_select_api");
+			Click(LIST + "areaConfirmPopup/okButton");
+			Frames(10);
+
+			Assert.Equal("12", Field(Sent("quest_area_select_api")[0], "area_id"));
+			Assert.Equal("5", Field(Sent("quest_area_select_api")[0], "quest_id"));
+			Assert.False(Active(LIST));
+			Assert.Equal(2, Sent(TOP).Count);
+		}
+
+		[Fact]
+		public void TheGroupButtonSendsTheQuestAndShowsTheGroups()
+		{
+			StartQuest(data => data["area_list_display_flag"] = true);
+			Click(VIEW + "selectAreaButton");
+			Serve("quest_area_group_list_api");
+
+			Click(LIST + "areaGroupButton");
+
+			Assert.Equal("5", Field(Sent("quest_area_group_list_api")[0], "quest_id"));
+			Assert.Equal("Chapter 1", Text(LIST + "areaGroupController/listGrid/AreaGroup_1/Label_GroupName"));
+			Assert.Equal("Chapter 2", Text(LIST + "areaGroupController/listGrid/AreaGroup_2/Label_GroupName"));
+		}
+
+		[Fact]
+		public void TheBackButtonClosesTheAreaListBeforeLeavingForHome()
+		{
+			var home = Capture("HOME");
+			StartQuest(data => data["area_list_display_flag"] = true);
+			Click(VIEW + "selectAreaButton");
+
+			Click(UNIT + "headerView/backButton");
+			Assert.False(Active(LIST));
+			Assert.False(home.ContainsKey("loaded"));
+
+			Click(UNIT + "headerView/backButton");
+			Assert.True(home.ContainsKey("loaded"));
+		}
+
+		[Fact]
+		public void TheStatusAndHeaderShowTheCommonDataAndTheTicketsFollowThePage()
+		{
+			var shop = Capture("SHOP");
+			StartQuest();
+
+			Assert.Matches("^(1:00:00|0:59:[45]\\d)$", Text(STATUS + "earlyRewardRestTimer/timeLabel"));
+			Assert.Equal("2", Text(STATUS + "currentAreaNumber"));
+			Assert.Equal("Harbor", Text(STATUS + "currentAreaName"));
+			Assert.Equal("AP recovery: 12", Text(STATUS + "currentApRecoveryLabel"));
+			Assert.Equal("Tickets: 3", Text(STATUS + "currentVoteTicketLabel"));
+			Assert.Equal("Team: Main team", Text(STATUS + "currentTeamLabel"));
+			Assert.Equal("4", Text(STATUS + "countOrnamentType1"));
+			Assert.Equal("1", Text(STATUS + "countOrnamentType2"));
+			Assert.True(Active(STATUS + "teamSettingButton"));
+			Assert.Equal("Open: 5/1 - 5/14", Text(UNIT + "headerView/eventDateLabel"));
+			Assert.True(Fetched("quest_title_top.png"));
+
+			Click(VIEW + "voteButton");
+			Find<WebViewObject>().ReceiveMessage("EventQuest&ticket_count=7");
+			Assert.Equal("Tickets: 7", Text(STATUS + "currentVoteTicketLabel"));
+
+			Click(STATUS + "exchangeApRecoveryButton");
+			Assert.Equal("ApRecoveryDrinkPopup", shop["mode"]);
+		}
+
+		[Fact]
+		public void TheTeamPopupListsTheDecksAndOkSelectsTheChosenOne()
+		{
+			const string TEAM = STATUS + "teamSettingController/";
+			const string DECKS = TEAM + "selfDeckController/deckGrid/";
+			StartQuest();
+
+			Click(STATUS + "teamSettingButton");
+			Assert.Equal("Main team", Text(DECKS + "Deck_1/Label_DeckName"));
+			Assert.Equal("Total HP 900", Text(DECKS + "Deck_2/Label_TotalHp"));
+			Assert.True(Active(DECKS + "Deck_1/Sprite_Selected"));
+
+			Click(DECKS + "Deck_2");
+			Assert.Equal("Second team", Text(TEAM + "selfDeckController/deckNameLabel"));
+			Assert.Equal("Guard", Text(TEAM + "selfDeckController/leaderSkillLabel"));
+			Assert.False(Active(DECKS + "Deck_1/Sprite_Selected"));
+			Serve("quest_deck_select_api");
+			Click(TEAM + "okButton");
+
+			Assert.Equal("2", Field(Sent("quest_deck_select_api")[0], "deck_id"));
+			Assert.Equal("5", Field(Sent("quest_deck_select_api")[0], "quest_id"));
+			Assert.False(Active(TEAM));
+		}
+
+		[Fact]
+		public void TheMapShowsEachSpotTypeItsItemAndLinesBetweenTheSpots()
+		{
+			StartQuest(data =>
+			{
+				data["quest_bonus_info"]["bonus_flag"] = false;
+				data["area_info"]["area_spot_list"][2]["item_info"] = LitJson.JsonMapper.ToObject("{\"item_type\":2,\"item_num\":1,\"image_file_name\":\"box.png\"}");
+			});
+
+			Assert.True(Active(MAP + "spotRoot/Spot_0/spotStartBase"));
+			Assert.False(Active(MAP + "spotRoot/Spot_0/spotNormalBase"));
+			Assert.True(Active(MAP + "spotRoot/Spot_1/spotNormalBase"));
+			Assert.True(Active(MAP + "spotRoot/Spot_2/spotBossBase"));
+			Assert.True(Active(MAP + "spotRoot/Spot_3/spotGoalBase"));
+			Assert.True(Active(MAP + "spotRoot/Spot_1/itemTexture"));
+			Assert.False(Active(MAP + "spotRoot/Spot_1/treasureBoxTexture"));
+			Assert.True(Active(MAP + "spotRoot/Spot_2/treasureBoxTexture"));
+			Assert.False(Active(MAP + "spotRoot/Spot_2/itenNumLabel"));
+			Assert.True(Fetched("box.png"));
+			Assert.Equal(new Vector3(360, 120, 0), Shown(MAP + "spotRoot/Spot_3").transform.localPosition);
+			Assert.Equal(120, Shown(MAP + "lineRoot/Line_1/line").GetComponent<UISprite>().height);
+			Assert.Equal(169, Shown(MAP + "lineRoot/Line_2/line").GetComponent<UISprite>().height);
+			Assert.Equal(Shown(MAP + "spotRoot/Spot_1").transform.localPosition, Shown(MAP + "lineRoot/Line_2").transform.localPosition);
+		}
+
+		[Fact]
+		public void TheBannerCarouselMovesToTheNextBanner()
+		{
+			const string BANNER = VIEW + "bannerController/";
+			StartQuest(data => data["banner_info"].Add(LitJson.JsonMapper.ToObject("{\"image_path\":\"banner2.png\",\"transit_url\":\"\"}")));
+			Assert.Equal("object_carousel_on", Shown(BANNER + "carouselGrid/0").GetComponent<UISprite>().spriteName);
+			Assert.Equal("object_carousel_off", Shown(BANNER + "carouselGrid/1").GetComponent<UISprite>().spriteName);
+
+			Frames(110);
+
+			Assert.Equal("object_carousel_off", Shown(BANNER + "carouselGrid/0").GetComponent<UISprite>().spriteName);
+			Assert.Equal("object_carousel_on", Shown(BANNER + "carouselGrid/1").GetComponent<UISprite>().spriteName);
+			Assert.True(Fetched("banner2.png"));
+		}
+
+		static string Label(Transform cell, string name)
+		{
+			return cell.Find(name).GetComponent<UILabel>().text;
+		}
+
 		static string[] Children(string path)
 		{
 			Transform parent = Shown(path).transform;

@@ -51,6 +51,13 @@ namespace Game.Tests.Events
 			Host.Program.Settle();
 		}
 
+		/// <summary>A tap on the object, as the host gives one.</summary>
+		protected static void Tap(Component target)
+		{
+			target.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+			Host.Program.Settle();
+		}
+
 		protected static T Find<T>() where T : Object
 		{
 			return Object.FindObjectOfType<T>();
