@@ -54,8 +54,14 @@ namespace Game.Tests.Events
 			Assert.False(Active(VIEW + "endEventContainer"));
 			Assert.Equal("AP 40/50", Text(UNIT + "questStaminaLabel"));
 
-			Click(VIEW + "voteButton");
-			Assert.Equal("https://game.example/webview/quest_vote_list.php?ns=4711&pfid=2", WebViewUrl());
+			var pages = new[] { ("voteButton", "quest_vote_list"), ("howToPlayButton", "quest_user_setting_help"), ("rewardButton", "quest_reward_list"), ("rankingButton", "quest_ranking") };
+			foreach (var page in pages)
+			{
+				Click(VIEW + page.Item1);
+				Assert.Equal("https://game.example/webview/" + page.Item2 + ".php?ns=4711&pfid=2", WebViewUrl());
+				Object.Destroy(Popup().gameObject);
+				Frames(1);
+			}
 		}
 
 		[Fact]
@@ -123,11 +129,13 @@ namespace Game.Tests.Events
 			Assert.Equal("object_battle_treasure_box_rare_3", Shown(POPUP + "spriteFirstTresureBox").GetComponent<UISprite>().spriteName);
 			Assert.Equal("object_battle_treasure_box_shine_rare_3", Shown(POPUP + "spriteFirstBg").GetComponent<UISprite>().spriteName);
 			Assert.Equal("object_battle_treasure_box_rare_1", Shown(POPUP + "spriteSecondTresureBox").GetComponent<UISprite>().spriteName);
-			Assert.False(Active(POPUP + "objectThirdImage"));
+			Assert.Equal("object_battle_treasure_box_rare_2", Shown(POPUP + "spriteThirdTresureBox").GetComponent<UISprite>().spriteName);
 			Assert.True(Fetched("1001_thumb_square.png"));
 			Assert.True(Fetched("gem.png"));
+			Assert.True(Fetched("31_accessory.png"));
 			Assert.True(Fetched("drink.png"));
-			Assert.Equal(1, Shown(POPUP + "grid_reward").transform.childCount);
+			Assert.True(Fetched("craft_7.png"));
+			Assert.Equal(2, Shown(POPUP + "grid_reward").transform.childCount);
 			Assert.Equal("Queen ticket x1", Text(POPUP + "getQueenTicketLabe"));
 			Assert.Equal("Limited: 30 players", Text(POPUP + "limitedMemberCountLabel"));
 			Assert.Equal("Effect: x2", Text(POPUP + "limitedEffectDetailLabel"));

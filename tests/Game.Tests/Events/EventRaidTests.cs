@@ -275,6 +275,8 @@ namespace Game.Tests.Events
 			Load("EVENT_RAID_TOP", new Dictionary<string, object> { { "raid_id", "4" } });
 			Assert.True(Active(TOP + "recoverBpButton"));
 			Assert.False(Active(TOP + "restartBattleButton"));
+			Assert.Equal("0/10", Text(STATUS + "bpBarController/barLabel"));
+			Assert.Matches("^00:0[12]$", Text(STATUS + "bpBarController/timeLabel"));
 
 			Click(TOP + "recoverBpButton");
 			Assert.NotNull(Find<BattlePointRecovery.BattlePointRecoveryPopupController>());
