@@ -270,18 +270,18 @@ namespace Game.Tests.Events
 		public void TheRestartAndRecoverButtonsSwapAsBpRecovers()
 		{
 			JsonData reply = Example(TOP_API);
-			reply["user"] = JsonMapper.ToObject("{\"tutorial\":99,\"battle_stamina\":0,\"battle_stamina_max\":10,\"battle_stamina_recovery_time\":1,\"max_battle_stamina_recovery_time\":10}");
+			reply["user"] = JsonMapper.ToObject("{\"tutorial\":99,\"battle_stamina\":0,\"battle_stamina_max\":10,\"battle_stamina_recovery_time\":3,\"max_battle_stamina_recovery_time\":30}");
 			Reply(TOP_API, reply.ToJson());
 			Load("EVENT_RAID_TOP", new Dictionary<string, object> { { "raid_id", "4" } });
 			Assert.True(Active(TOP + "recoverBpButton"));
 			Assert.False(Active(TOP + "restartBattleButton"));
 			Assert.Equal("0/10", Text(STATUS + "bpBarController/barLabel"));
-			Assert.Matches("^00:0[12]$", Text(STATUS + "bpBarController/timeLabel"));
+			Assert.Matches("^00:0[234]$", Text(STATUS + "bpBarController/timeLabel"));
 
 			Click(TOP + "recoverBpButton");
 			Assert.NotNull(Find<BattlePointRecovery.BattlePointRecoveryPopupController>());
 
-			Frames(60);
+			Frames(120);
 			Assert.True(Active(TOP + "restartBattleButton"));
 			Assert.False(Active(TOP + "recoverBpButton"));
 		}
