@@ -9,6 +9,25 @@ namespace Host
 	{
 		static void AddDownloads(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
+			scenes["INIT_DL"] = BuildDownload;
+		}
+
+		/// <summary>
+		/// The download scene: the UI camera, the unit with its bar, tips and carousel, the retry dialog with its
+		/// message and tap-sound buttons, and the sound manager that the boot scene leaves behind.
+		/// </summary>
+		static void BuildDownload()
+		{
+			GameObject root = Root();
+			root.ChildPlaceholder("Camera").AddComponent<UICamera>();
+			Unit<Download.DownloadUnit>(root, "DownloadUnit");
+			GameObject retry = root.ChildPlaceholder("DownloadRetry");
+			retry.ChildPlaceholder("Message").AddComponent<UILabel>().text = "The download failed. Check the connection and retry.";
+			retry.ChildPlaceholder("ButtonYes").AddComponent<ButtonActionManager>();
+			retry.ChildPlaceholder("ButtonSupport").AddComponent<ButtonActionManager>();
+			retry.AddComponent<DownloadRetryController>();
+			if (!Sound.SceneSoundManager.instance)
+				new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
 		}
 	}
 }

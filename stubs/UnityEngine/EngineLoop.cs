@@ -123,6 +123,10 @@ namespace UnityEngine
 			Application.loadedLevelName = name;
 			if (scenes.TryGetValue(name, out Action build)) build();
 			else Debug.LogWarning("EngineLoop: no scene registered as " + name);
+			// Unity's scene-loaded message, to every active behaviour, the ones kept from the last scene too.
+			foreach (Behaviour b in Live().ToArray())
+				if (Lifecycle.Find(b.GetType(), "OnLevelWasLoaded", 1) != null) Lifecycle.Call(b, "OnLevelWasLoaded", 0);
+				else Lifecycle.Call(b, "OnLevelWasLoaded");
 			foreach (AsyncOperation op in loads) op.isDone = true;
 			loads.Clear();
 		}
