@@ -96,6 +96,7 @@ namespace GameServer
 			bool isForm = (request.ContentType ?? "").Contains("x-www-form-urlencoded");
 			var record = new ReceivedRequest { Api = api, Path = path, Query = request.Url.Query.TrimStart('?'), Body = body };
 			record.Form = ParseForm(isForm ? body : "");
+			foreach (string name in request.Headers.AllKeys) record.Headers[name] = request.Headers[name];
 			lock (received)
 				received.Add(record);
 

@@ -17,6 +17,13 @@ namespace Game.Tests.Downloads
 	/// </summary>
 	public abstract class DownloadsTest : GameTest
 	{
+		protected readonly string CachePath = Directory.CreateTempSubdirectory("cache").FullName;
+
+		protected DownloadsTest()
+		{
+			Environment.SetEnvironmentVariable("GAME_CACHE_PATH", CachePath);
+		}
+
 		/// <summary>A file the server stand-in serves at /path.</summary>
 		protected void Serve(string path, string content)
 		{
@@ -97,7 +104,7 @@ namespace Game.Tests.Downloads
 		{
 			bool done = false;
 			new GameObject("runner").AddComponent<Runner>().StartCoroutine(ThenMark(routine, () => done = true));
-			Assert.True(EngineLoop.RunUntil(() => done, 900), "the coroutine did not end");
+			WaitFor(() => done, "the coroutine did not end");
 		}
 
 		static IEnumerator ThenMark(IEnumerator routine, Action mark)
