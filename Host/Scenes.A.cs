@@ -13,14 +13,15 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The download scene: the UI camera, the unit with its bar, tips and carousel, the retry dialog with its
-		/// message and tap-sound buttons, and the sound manager that the boot scene leaves behind.
+		/// The download scene: the UI camera, the unit with its bar, tips (their button with a tap sound) and carousel,
+		/// the retry dialog with its message and tap-sound buttons, and the sound manager that the boot scene leaves behind.
 		/// </summary>
 		static void BuildDownload()
 		{
 			GameObject root = Root();
 			root.ChildPlaceholder("Camera").AddComponent<UICamera>();
-			Unit<Download.DownloadUnit>(root, "DownloadUnit");
+			Download.DownloadUnit unit = Unit<Download.DownloadUnit>(root, "DownloadUnit");
+			unit.downloadSmallTipsController.transform.Find("smallTipsButton").gameObject.AddComponent<ButtonActionManager>();
 			GameObject retry = root.ChildPlaceholder("DownloadRetry");
 			retry.ChildPlaceholder("Message").AddComponent<UILabel>().text = "The download failed. Check the connection and retry.";
 			retry.ChildPlaceholder("ButtonYes").AddComponent<ButtonActionManager>();

@@ -99,9 +99,16 @@ public static partial class NGUITools
 		return go;
 	}
 
+	/// <summary>As NGUI: a one-shot on the AudioSource of the active AudioListener's object; nothing without a clip, a volume or a listener.</summary>
 	public static AudioSource PlaySound(AudioClip clip, float volume = 1f, float pitch = 1f)
 	{
-		return null;
+		AudioListener listener = clip != null && volume > 0.01f ? UnityEngine.Object.FindObjectOfType<AudioListener>() : null;
+		if (listener == null || !listener.enabled) return null;
+		AudioSource source = listener.GetComponent<AudioSource>();
+		if (source == null) source = listener.gameObject.AddComponent<AudioSource>();
+		source.pitch = pitch;
+		source.PlayOneShot(clip, volume);
+		return source;
 	}
 
 	public static T FindInParents<T>(GameObject go) where T : Component

@@ -98,6 +98,8 @@ namespace UnityEngine
 				if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
 			}
 			if (EngineLoop.prefabs.TryGetValue(path, out Func<GameObject> build)) return build();
+			// The game keeps its sounds under Audio/: a sound that is not there is a blank clip.
+			if (path.StartsWith("Audio/", StringComparison.Ordinal)) return new AudioClip { name = Path.GetFileName(path) };
 			return GameObject.Placeholder(Path.GetFileName(path), false);
 		}
 

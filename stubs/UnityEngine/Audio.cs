@@ -21,6 +21,10 @@ namespace UnityEngine
 
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip shot, float volumeScale = 1f) { }
+		/// <summary>The last clip played as a one-shot, and its volume scale.</summary>
+		internal AudioClip lastOneShot;
+		internal float lastOneShotVolume;
+
+		public void PlayOneShot(AudioClip shot, float volumeScale = 1f) { lastOneShot = shot; lastOneShotVolume = volumeScale; }
 	}
 }

@@ -87,11 +87,31 @@ namespace Game.Tests.Downloads
 			Assert.True(done(), what);
 		}
 
-		/// <summary>The download scene with nothing to download: a scene whose unit can send requests.</summary>
-		protected void LoadQuietScene()
+		/// <summary>
+		/// The download scene with nothing to download (its one file is of another group), given the reply's user
+		/// and menu sections: a scene whose unit can send requests.
+		/// </summary>
+		protected void LoadQuietScene(string user = "{\"tutorial\":5}", string menu = "{\"new_badge_info\":{\"shop\":false}}")
 		{
-			DlcList("null");
+			Reply("dlc_list_api", "{\"result\":true,\"data\":{\"dlc_data\":{\"dlc_list\":[" + Dlc("raid.txt", "", 2) + "]}},\"user\":" + user
+				+ ",\"system\":{\"pending_flag\":false},\"popup\":null,\"menu\":" + menu + "}");
 			LoadDownloadScene();
+		}
+
+		/// <summary>A tap as the UI camera sends it, press, release and click, with no frame run after it.</summary>
+		protected static void Tap(string path)
+		{
+			GameObject target = GameObject.Find(path);
+			target.SendMessage("OnPress", true);
+			target.SendMessage("OnPress", false);
+			Assert.True(Host.Program.Click(path));
+		}
+
+		/// <summary>A new run of the app: a fresh engine, the saved files kept.</summary>
+		protected static void Restart()
+		{
+			EngineLoop.Reset();
+			Host.Scenes.RegisterAll();
 		}
 
 		protected static string Label(string path)

@@ -20,13 +20,6 @@ namespace Game.Tests.Downloads
 			return texture;
 		}
 
-		/// <summary>A new run of the app: a fresh engine and loader, the saved files kept.</summary>
-		void Restart()
-		{
-			EngineLoop.Reset();
-			Host.Scenes.RegisterAll();
-		}
-
 		[Fact]
 		public void ACardImageComesFromTheServerThenFromMemoryThenFromTheSavedFile()
 		{
