@@ -10,6 +10,19 @@ namespace Host
 		static void AddDownloads(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
 			scenes["INIT_DL"] = BuildDownload;
+			prefabs["EvrelioCommon/AnywherePopup"] = AnywherePopup;
+		}
+
+		/// <summary>The image announcement: its controller, with the link and close buttons wired to it; the link button and the image wait hidden.</summary>
+		static GameObject AnywherePopup()
+		{
+			GameObject prefab = GameObject.Placeholder("AnywherePopup", false);
+			AnywherePopupController popup = prefab.AddComponent<AnywherePopupController>();
+			OnClick(prefab.transform.Find("okButton"), popup.OnPositiveButton);
+			OnClick(prefab.transform.Find("closeButton"), popup.OnCloseButton);
+			prefab.transform.Find("okButton").gameObject.SetActive(false);
+			prefab.transform.Find("texture").gameObject.SetActive(false);
+			return prefab;
 		}
 
 		/// <summary>

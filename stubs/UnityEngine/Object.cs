@@ -275,6 +275,7 @@ namespace UnityEngine
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
+			if (value is EventDelegate d) return d.Remapped(x => map.TryGetValue(x, out Object copied) ? copied : x);
 			if (value is Array arr)
 			{
 				Array copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
