@@ -64,7 +64,7 @@ namespace Game.Tests.Downloads
 		}
 
 		[Fact]
-		public void TheBillingStandInReportsNothingPurchasedUnlessATestMarksIt()
+		public void PurchaseObjectReportsNothingPurchasedAndAFailedPurchaseUnlessATestMarksItBought()
 		{
 			PurchaseObject purchase = new GameObject("PurchaseObject").AddComponent<PurchaseObject>();
 			string owned = null, answer = null;
