@@ -78,11 +78,13 @@ namespace Host
 			}
 		}
 
-		/// <summary>A tap: the object's click handlers run, and a popup prefab button runs its popup's handler.</summary>
+		/// <summary>A tap: the object is pressed, released and clicked, and a popup prefab button runs its popup's handler.</summary>
 		public static bool Click(string path)
 		{
 			GameObject target = GameObject.Find(path);
 			if (target == null) return false;
+			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 			string method;
 			ScriptPopupController popup = target.GetComponentInParent<ScriptPopupController>();
