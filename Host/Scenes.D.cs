@@ -1,6 +1,7 @@
 // Scene and prefab content of the gacha, present box, friends, collection and home (issues 8 and 9).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -9,6 +10,70 @@ namespace Host
 	{
 		static void AddGachaFriends(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
+			scenes["FRIEND"] = BuildFriend;
+			scenes["CARD_COLLECTION"] = BuildCardCollection;
+		}
+
+		/// <summary>A serialized field that the scene file fills (an array, a prefab, a link).</summary>
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		static T Get<T>(object target, string field)
+		{
+			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		/// <summary>A prefab field: a prefab asset, not an object of the scene.</summary>
+		static void Prefab(Component owner, string field, string name)
+		{
+			UnityEngine.Object.DestroyImmediate(Get<GameObject>(owner, field));
+			Set(owner, field, GameObject.Placeholder(name, false));
+		}
+
+		static UIButton[] Buttons(Component parent, string name)
+		{
+			return new[] { parent.transform.Find(name).GetComponent<UIButton>() };
+		}
+
+		/// <summary>The popup's views lie on its panel.</summary>
+		static void OnPanel(Component popup, string panel)
+		{
+			Transform on = popup.transform.Find(panel);
+			foreach (Transform child in popup.transform) if (child != on) child.SetParent(on, false);
+		}
+
+		static void BuildFriend()
+		{
+			GameObject root = Root();
+			Friend.FriendUnit unit = Unit<Friend.FriendUnit>(root, "FriendUnit");
+			Friend.FriendTopController top = Get<Friend.FriendTopController>(unit, "topController");
+			Friend.FriendTopTabButtonSet tabs = Get<Friend.FriendTopTabButtonSet>(top, "tabButtonSet");
+			Set(tabs, "friendListTabButtons", Buttons(tabs, "FriendListTab"));
+			Set(tabs, "applyingTabButtons", Buttons(tabs, "ApplyingTab"));
+			Set(tabs, "acceptTabButtons", Buttons(tabs, "AcceptTab"));
+			Prefab(Get<Friend.FriendListView>(top, "friendListView"), "itemPrefab", "FriendListItem");
+			Prefab(Get<Friend.FriendListView>(Get<Friend.FriendSearchController>(unit, "searchController"), "friendListView"), "itemPrefab", "FriendListItem");
+			OnPanel(Get<Friend.FriendEditProfileController>(unit, "editProfileController"), "popup");
+			OnPanel(Get<Friend.FriendDenyAllController>(unit, "denyAllController"), "popup");
+			OnPanel(Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit"), "popupPanel");
+		}
+	
+		static void BuildCardCollection()
+		{
+			GameObject root = Root();
+			CardCollection.CardCollectionUnit unit = Unit<CardCollection.CardCollectionUnit>(root, "CardCollectionUnit");
+			CardCollection.CardCollectionTopView top = Get<CardCollection.CardCollectionTopView>(unit, "topView");
+			CardCollection.CardCollectionListController list = Get<CardCollection.CardCollectionListController>(top, "listController");
+			Prefab(list, "itemPrefab", "CardCollectionListItem");
+			UIGrid grid = Get<UIGrid>(list, "cardGrid");
+			grid.maxPerLine = 5;
+			grid.cellWidth = grid.cellHeight = 120;
+			CardCollection.CardCollectionFilterPopup filter = Get<CardCollection.CardCollectionFilterPopup>(top, "filterPopup");
+			foreach (string prefab in new[] { "filterLabelButtonPrefab", "filterThumbButtonPrefab", "filterSubtitlePrefab", "rarityCheckPrefab" })
+				Prefab(filter, prefab, prefab.Replace("Prefab", ""));
+			filter.gameObject.SetActive(false);
 		}
 	}
 }
