@@ -12,6 +12,8 @@ namespace Host
 		{
 			scenes["FRIEND"] = BuildFriend;
 			scenes["CARD_COLLECTION"] = BuildCardCollection;
+			scenes["EVENT_RAID_GACHA"] = BuildRaidGacha;
+			scenes["GachaEffect"] = BuildGachaEffect;
 		}
 
 		/// <summary>A serialized field that the scene file fills (an array, a prefab, a link).</summary>
@@ -74,6 +76,41 @@ namespace Host
 			foreach (string prefab in new[] { "filterLabelButtonPrefab", "filterThumbButtonPrefab", "filterSubtitlePrefab", "rarityCheckPrefab" })
 				Prefab(filter, prefab, prefab.Replace("Prefab", ""));
 			filter.gameObject.SetActive(false);
+		}
+	
+		/// <summary>The sound manager that the boot scene leaves behind, when no earlier scene made it.</summary>
+		static void SoundManager()
+		{
+			if (Sound.SceneSoundManager.instance == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
+		}
+
+		static void BuildRaidGacha()
+		{
+			SoundManager();
+			GameObject root = Root();
+			Unit<Gacha.Effect.GachaEffectManager>(root, "GachaEffectManager");
+			EventRaidGacha.EventRaidGachaUnit unit = Unit<EventRaidGacha.EventRaidGachaUnit>(root, "EventRaidGachaUnit");
+			EventRaidGacha.EventRaidGachaTopController top = unit.topController;
+			Prefab(top, "raidGachaPrefab", "RaidGachaType");
+			OnClick(top.autoSellSettingButton, top.OnSellSettingButton);
+			OnClick(top.transform.Find("RewardListButton"), top.OnGachaRewardListButton);
+			EventRaidGacha.EventRaidGachaResultController result = unit.resultController;
+			Prefab(result, "resultListObjectPrefab", "ResultListObject");
+			OnClick(Get<UIButton>(result, "leftButton"), result.OnLeftButton);
+			OnClick(Get<UIButton>(result, "rightButton"), result.OnRightButton);
+			unit.topController.transform.SetParent(unit.topPanel.transform, false);
+			result.transform.SetParent(unit.resultPanel.transform, false);
+			OnPanel(unit.popupController, "popup");
+			OnPanel(unit.autoSellPopupController, "popup");
+			OnPanel(unit.autoSellResultPopupController, "popup");
+		}
+	
+		/// <summary>The draw effect scene of the gacha_effect bundle, loaded beside the gacha scene.</summary>
+		static void BuildGachaEffect()
+		{
+			GameObject root = GameObject.Placeholder("GachaRoot");
+			root.AddComponent<Gacha.Effect.GachaRootController>();
+			root.ChildPlaceholder("EffectController").AddComponent<Gacha.Effect.EffectController>();
 		}
 	}
 }
