@@ -101,6 +101,7 @@ namespace Host
 			unit.topController.transform.SetParent(unit.topPanel.transform, false);
 			result.transform.SetParent(unit.resultPanel.transform, false);
 			OnPanel(unit.popupController, "popup");
+			Get<GameObject>(unit.popupController, "popup").SetActive(false);
 			OnPanel(unit.autoSellPopupController, "popup");
 			OnPanel(unit.autoSellResultPopupController, "popup");
 		}

@@ -9,7 +9,7 @@ namespace EventRaidGacha
     public class EventRaidGachaTopController : MonoBehaviour
     {
         // 排出率ページのサイトURL
-        private const string SITE_HEAD = "https://game.example/";
+        private const string SITE_HEAD = "https://game.example";
 
         // 各ガチャのコントローラ
         [Header("Controller")]

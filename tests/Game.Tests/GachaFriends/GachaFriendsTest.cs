@@ -115,7 +115,7 @@ namespace Game.Tests.GachaFriends
 
 		protected static string WebViewUrl()
 		{
-			WebViewObject view = Object.FindObjectOfType<WebViewObject>();
+			WebViewObject view = Object.FindObjectsOfType<WebViewObject>().LastOrDefault();
 			return view != null ? view.url : null;
 		}
 	}
