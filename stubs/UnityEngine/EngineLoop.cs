@@ -79,6 +79,8 @@ namespace UnityEngine
 
 		static void Frame()
 		{
+			// A frame takes real time in Unity: while a request is out, a frame lets the network run.
+			if (Busy) System.Threading.Thread.Sleep(1);
 			Time.Advance();
 			foreach (Behaviour b in Live().ToArray())
 			{
