@@ -61,7 +61,7 @@ namespace Host
 			OnPanel(Get<Friend.FriendDenyAllController>(unit, "denyAllController"), "popup");
 			OnPanel(Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit"), "popupPanel");
 		}
-	
+
 		static void BuildCardCollection()
 		{
 			GameObject root = Root();
@@ -77,7 +77,7 @@ namespace Host
 				Prefab(filter, prefab, prefab.Replace("Prefab", ""));
 			filter.gameObject.SetActive(false);
 		}
-	
+
 		/// <summary>The sound manager that the boot scene leaves behind, when no earlier scene made it.</summary>
 		static void SoundManager()
 		{
@@ -105,7 +105,7 @@ namespace Host
 			OnPanel(unit.autoSellPopupController, "popup");
 			OnPanel(unit.autoSellResultPopupController, "popup");
 		}
-	
+
 		/// <summary>The draw effect scene of the gacha_effect bundle, loaded beside the gacha scene.</summary>
 		static void BuildGachaEffect()
 		{
