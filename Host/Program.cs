@@ -94,13 +94,18 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>Runs frames until the screen has stayed the same for half a second of game time.</summary>
+		/// <summary>
+		/// Runs frames until the screen has stayed the same for half a second of game time. Frames
+		/// while a request is out don't count toward the limit, up to 20 real seconds.
+		/// </summary>
 		public static void Settle(int maxFrames = 900)
 		{
 			string last = null;
 			int still = 0;
+			var clock = System.Diagnostics.Stopwatch.StartNew();
 			for (int i = 0; i < maxFrames && still < 15; i++)
 			{
+				if (EngineLoop.Busy && clock.Elapsed.TotalSeconds < 20) i--;
 				EngineLoop.Step();
 				string now = Screen();
 				still = now == last && !EngineLoop.Busy ? still + 1 : 0;
