@@ -9,6 +9,16 @@ namespace Host
 	{
 		static void AddDeckCraftShop(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
+			scenes["CRAFT"] = BuildCraft;
+		}
+
+		/// <summary>The craft scene: the unit with its five panels and tabs, its back button; the main menu's member menu starts closed.</summary>
+		static void BuildCraft()
+		{
+			GameObject root = Root();
+			root.GetComponentInChildren<AttachSceneController>().mainMenu.transform.Find("memberMenuFrame").gameObject.SetActive(false);
+			Craft.CraftUnit unit = Unit<Craft.CraftUnit>(root, "CraftUnit");
+			OnClick(unit.transform.Find("BackButton"), unit.OnBackButton);
 		}
 	}
 }

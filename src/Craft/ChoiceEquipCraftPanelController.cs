@@ -19,7 +19,8 @@ namespace Craft
             public long card_collect_id;
             public long craft_collect_id;
             /// <summary>
-            /// The craft the new one replaces, 0 for an empty slot.
+            /// The craft the new one replaces, 0 for an empty slot. Both crafts are equipment, so
+            /// their ids are those of Equip.
             /// </summary>
             public long before_craft_collect_id;
         }
@@ -115,8 +116,8 @@ namespace Craft
             EquipRequestData requestData = new EquipRequestData
             {
                 card_collect_id = shareData.cardData.Collect.collect_id,
-                craft_collect_id = choiceCraftData.Collect.collect_id,
-                before_craft_collect_id = (shareData.craftData != null) ? shareData.craftData.Collect.collect_id : 0,
+                craft_collect_id = choiceCraftData.Equip.collect_id,
+                before_craft_collect_id = (shareData.craftData != null) ? shareData.craftData.Equip.collect_id : 0,
             };
 
             DoRequest(EQUIP_API, requestData, (ApiRequest.Response response) =>

@@ -34,11 +34,19 @@ namespace Craft
                 }
                 if (compareResult == 0)
                 {
-                    compareResult = a.Collect.sort_number - b.Collect.sort_number;
+                    compareResult = GetSortNumber(a) - GetSortNumber(b);
                 }
                 int result = Math.Sign(compareResult);
                 return (sortOrder == SortOrderType.DESCENDANT) ? -result : result;
             });
+        }
+
+        /// <summary>
+        /// The get order: a material craft has it in Collect, an equipment craft in Equip.
+        /// </summary>
+        private static long GetSortNumber(CraftEntity craft)
+        {
+            return (craft.Equip != null) ? craft.Equip.sort_number : craft.Collect.sort_number;
         }
 
         private static long GetSortCompareValue(CraftEntity craft, SortConditionType sortType)
@@ -46,7 +54,7 @@ namespace Craft
             switch (sortType)
             {
                 case SortConditionType.GET_TIME:
-                    return craft.Collect.sort_number;
+                    return GetSortNumber(craft);
                 case SortConditionType.RARE:
                     return craft.Item.rare;
                 default:

@@ -138,9 +138,9 @@ namespace Craft
             this.selectedMark.SetActive(false);
             this.equipCraftMark.SetActive(false);
 
-            // An equipped item starts with the temporary flag false. It is shown as unselectable
-            // whatever initialSelectable says.
-            if (craftEntity.Equip != null)
+            // An item set on a card starts with the temporary flag false. It is shown as
+            // unselectable whatever initialSelectable says.
+            if (craftEntity.Equip != null && craftEntity.Equip.card_collect_id != 0)
             {
                 this.equipCraftMark.SetActive(true);
                 this.isTemporarySelectable = false;
