@@ -57,10 +57,13 @@ namespace UnityEngine
 			else obj.destroyed = true;
 		}
 
+		/// <summary>As in Unity, only a root object is kept; for a child it warns and does nothing.</summary>
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target is Component c ? c.gameObject : target as GameObject;
-			if (go != null) go.transform.root.gameObject.dontDestroy = true;
+			if (go == null) return;
+			if (go.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+			else go.dontDestroy = true;
 		}
 
 		public static Object Instantiate(Object original) { return Clone.Copy(original); }

@@ -32,7 +32,7 @@ namespace Game.Tests.DeckCraftShop
 			return Names<CraftSelectorItemController>(list, c => c.craftData.Item.name);
 		}
 
-		static string[] Recipes()
+		static string[] RecipeNames()
 		{
 			return Names<RecipeFlameController>("choiceRecipePanelController/grid", r => Text(r, "recipeName"));
 		}
@@ -60,12 +60,12 @@ namespace Game.Tests.DeckCraftShop
 
 			Assert.Equal("7", Field(Sent(TOP)[0], "scene_type"));
 			Assert.Equal("Recipes", Text(Unit, "craftTabController/tabLabel"));
-			Assert.Equal(new[] { "Swift shoes", "Guard charm", "Power band" }, Recipes());
+			Assert.Equal(new[] { "Swift shoes", "Guard charm", "Power band" }, RecipeNames());
 
 			Click("listTabButton");
 			Assert.Equal("Crafts", Text(Unit, "craftTabController/tabLabel"));
 			Assert.False(Shown(Unit, "choiceRecipePanelController"));
-			Assert.Equal(new[] { "Silk thread", "Iron ore" }, Crafts("craftListPanelController"));
+			Assert.Equal(new[] { "Gold dust", "Silk thread", "Iron ore" }, Crafts("craftListPanelController"));
 
 			Click("equipTabButton");
 			Assert.Equal(new[] { "Aoi", "Rin", "Mei" }, Cards());
@@ -112,6 +112,131 @@ namespace Game.Tests.DeckCraftShop
 
 			Click("confirmButton");
 			Assert.Equal(new[] { "Power band", "Swift shoes" }, Slots());
+		}
+	
+
+		[Fact]
+		public void TheCraftListSortsAndFiltersThroughItsPopupAndKeepsTheSort()
+		{
+			StartScene(("panel", "list"));
+
+			Click("showSortPopupButton");
+			Click("sortPastGet");
+			Click("fixButton");
+			Assert.Equal(new[] { "Iron ore", "Silk thread", "Gold dust" }, Crafts("craftListPanelController"));
+			Assert.Equal((int)SortCraftType.pastGet, PlayerPrefs.GetInt("SortCraft"));
+
+			Click("showSortPopupButton");
+			Click("sortRareliryHigh");
+			Click("filterHp");
+			Click("fixButton");
+			Assert.Equal(new[] { "Iron ore" }, Crafts("craftListPanelController"));
+
+			Click("showSortPopupButton");
+			Click("filterTec");
+			Click("fixButton");
+			Assert.Empty(Crafts("craftListPanelController"));
+			Assert.Equal("No materials.", Text(Unit, "craftListPanelController/craftListController/nothingMessage"));
+
+			Load("CRAFT", ("panel", "list"));
+			Assert.Equal(new[] { "Silk thread", "Gold dust", "Iron ore" }, Crafts("craftListPanelController"));
+		}
+	
+
+		[Fact]
+		public void RecipesSortOpenTheirPopupAndACraftRebuildsTheListAndShowsTheResult()
+		{
+			StartScene(("panel", "RECIPE"));
+			Click("showSortPopupButton");
+			Click("sortRarelityLow");
+			Click("fixButton");
+			Assert.Equal(new[] { "Guard charm", "Power band", "Swift shoes" }, RecipeNames());
+
+			RecipeFlameController band = Rows<RecipeFlameController>(Unit.transform)[1];
+			Click(band, "detailButton");
+			CraftRecipePopupController popup = Find<CraftRecipePopupController>();
+			Assert.Equal("Power band", Text(popup, "recipeName"));
+			Assert.Equal("Iron ore x2", Text(popup, "explain"));
+			Assert.False(Shown(popup, "craftButton"));
+			Click(popup, "closeButton");
+			Assert.Null(Find<CraftRecipePopupController>());
+
+			Click(band, "craftButton");
+			Assert.True(Shown(popup, "craftButton"));
+			Reply("craft_exec_api", Ok(CraftLists(recipes: Recipes.TrimEnd('}') + "},\"4\":{\"recipe_id\":4,\"craft_id\":24,\"name\":\"Iron helm\",\"rare\":1,\"sort_number\":4}}",
+				more: ",\"crafted_info\":{\"name\":\"Power band\",\"rare\":2,\"description\":\"POW +20\"}")));
+			Click(popup, "craftButton");
+
+			Assert.Equal("1", Field(Assert.Single(Sent("craft_exec_api")), "recipe_id"));
+			Assert.Null(Find<CraftRecipePopupController>());
+			Assert.Equal(new[] { "Guard charm", "Iron helm", "Power band", "Swift shoes" }, RecipeNames());
+			CraftCompletePopupController complete = Find<CraftCompletePopupController>();
+			Assert.Equal("『Power band』", Text(complete, "craftName"));
+			Assert.Equal("POW +20", Text(complete, "craftDescription"));
+		}
+	
+
+		[Fact]
+		public void TheEquipListSortsByRarityOnlyFiltersByStatAndRefusesACraftSetOnACard()
+		{
+			StartScene();
+			TapCard("Rin");
+			Click(Rows<EquipmentFlameController>(Unit.transform)[0], "equipmentButton");
+			Assert.Equal(new[] { "Guard charm", "Iron helm", "Power band", "Swift shoes" }, Crafts("choiceEquipCraftPanelController"));
+
+			TapCraft("Guard charm");
+			Assert.Null(Find<CraftEquipPopupController>());
+
+			Click("showSortPopupButton");
+			Assert.False(Shown(Find<CraftSelectorSortPopupController>(), "sortLatestGet"));
+			Click("sortRareliryHigh");
+			Click("fixButton");
+			Assert.Equal(new[] { "Swift shoes", "Power band", "Iron helm", "Guard charm" }, Crafts("choiceEquipCraftPanelController"));
+			Click("showSortPopupButton");
+			Click("filterHp");
+			Click("fixButton");
+			Assert.Equal(new[] { "Iron helm", "Guard charm" }, Crafts("choiceEquipCraftPanelController"));
+
+			TapCraft("Iron helm");
+			CraftEquipPopupController popup = Find<CraftEquipPopupController>();
+			Assert.Equal("[60ff60]830[-]", Text(popup, "hpParam"));
+			Assert.Equal("Set this craft?", Text(popup, "confirmText"));
+			Assert.Equal("", Text(popup, "overwriteText"));
+			Click(popup, "cancelButton");
+			Assert.Null(Find<CraftEquipPopupController>());
+		}
+
+		[Fact]
+		public void ACraftThatTurnsOffTheOldOneNamesItInTheEquipAndCompletePopups()
+		{
+			string turnOff = CraftLists(CraftList.Replace("\"name\":\"Swift shoes\",", "\"name\":\"Swift shoes\",\"turn_off_flag\":true,"));
+			Reply(TOP, Ok(turnOff));
+			Load("CRAFT");
+			TapCard("Aoi");
+			Click(Rows<EquipmentFlameController>(Unit.transform)[1], "equipmentButton");
+			TapCraft("Swift shoes");
+
+			CraftEquipPopupController popup = Find<CraftEquipPopupController>();
+			Assert.Equal("Guard charm will be removed. Set this craft?", Text(popup, "confirmText"));
+			Assert.Equal("Replaces Guard charm.", Text(popup, "explain"));
+			Assert.Equal("", Text(popup, "overwriteText"));
+
+			Reply("craft_equip_api", Ok(turnOff));
+			Click("equipButton");
+			Assert.Equal("Replaces Guard charm.", Text(Find<CraftEquipCompletePopupController>(), "explain"));
+		}
+
+		[Fact]
+		public void WithoutMaterialsTheListSaysSoAndTheSortCannotOpenAndAnUnknownPanelOpensTheCards()
+		{
+			Reply(TOP, Ok(CraftLists(CraftList.Replace("\"collects\":{", "\"old\":{"))));
+			Load("CRAFT", ("panel", "list"));
+			Assert.Equal("No materials.", Text(Unit, "craftListPanelController/craftListController/nothingMessage"));
+			Assert.False(Unit.transform.Find("craftListPanelController/craftListController/showSortPopupButton").GetComponent<UIButton>().isEnabled);
+
+			Load("CRAFT", ("panel", "shop"));
+			Assert.Equal("Choose a card", Text(Unit, "craftTabController/tabLabel"));
+			Assert.True(Shown(Unit, "choiceEquipCardPanelController"));
 		}
 	}
 }

@@ -25,11 +25,12 @@ namespace Game.Tests.DeckCraftShop
 			"skills":{"1":{"skill_id":1,"name":"Flash","max_level":5}}}
 			""";
 
-		/// <summary>Materials 501 (rare 1, HP) and 502 (rare 2, SPD); equipment 601 and 603 set on card 101, 602 and 604 free.</summary>
+		/// <summary>Materials 501 (rare 1, HP), 502 (rare 2, SPD) and 503 (rare 1, POW); equipment 601 and 603 set on card 101, 602 and 604 free.</summary>
 		protected const string CraftList = """
 			{"collects":{
 			 "501":{"collect_id":501,"craft_id":11,"count":3,"sort_number":1},
-			 "502":{"collect_id":502,"craft_id":12,"count":1,"sort_number":2}},
+			 "502":{"collect_id":502,"craft_id":12,"count":1,"sort_number":2},
+			 "503":{"collect_id":503,"craft_id":13,"count":2,"sort_number":3}},
 			"equips":{
 			 "601":{"collect_id":601,"craft_id":21,"card_collect_id":101,"sort_number":5},
 			 "602":{"collect_id":602,"craft_id":22,"card_collect_id":0,"sort_number":6},
@@ -38,6 +39,7 @@ namespace Game.Tests.DeckCraftShop
 			"items":{
 			 "11":{"craft_id":11,"name":"Iron ore","rare":1,"is_equipment":0,"file_name":"c11","effect":{"description":"Sturdy","target_param":"HP","calc_type":"add","rate":0}},
 			 "12":{"craft_id":12,"name":"Silk thread","rare":2,"is_equipment":0,"file_name":"c12","effect":{"description":"Light","target_param":"SPD","calc_type":"add","rate":0}},
+			 "13":{"craft_id":13,"name":"Gold dust","rare":1,"is_equipment":0,"file_name":"c13","effect":{"description":"Bright","target_param":"POW","calc_type":"add","rate":0}},
 			 "21":{"craft_id":21,"name":"Power band","rare":2,"is_equipment":1,"file_name":"c21","effect":{"description":"POW +20","target_param":"POW","calc_type":"add","rate":20}},
 			 "22":{"craft_id":22,"name":"Swift shoes","rare":3,"is_equipment":1,"file_name":"c22","effect":{"description":"SPD +10%","target_param":"SPD","calc_type":"multi","rate":110}},
 			 "23":{"craft_id":23,"name":"Guard charm","rare":1,"is_equipment":1,"file_name":"c23","effect":{"description":"HP +50","target_param":"HP","calc_type":"add","rate":50}},
