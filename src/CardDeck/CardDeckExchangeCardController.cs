@@ -304,6 +304,12 @@ namespace CardDeck
                     continue;
                 }
 
+                // The outgoing card leaves the deck, so a copy of it may take its place.
+                if (i == beforeCardIndex)
+                {
+                    continue;
+                }
+
                 // 同じデータなら、切り替えるカードが空かそうじゃないかでOKかNGリーダー
                 if (currentDeckCardData.IsSameAs(cardData))
                 {

@@ -40,9 +40,10 @@ namespace CardDeck
             List<CardEntity> beforeCardList = sharedData.cardDataHolder.GetCardListByCollectIdList(deckData.deck_card_list);
 
             // After the exchange the outgoing card is out and the incoming one in. With no card
-            // chosen yet, both sides show the deck as it is.
+            // chosen yet, or a card of the deck chosen (the two swap places), both sides show the
+            // deck's cards as they are.
             List<CardEntity> afterCardList = new List<CardEntity>(beforeCardList);
-            if (afterCard != null)
+            if (afterCard != null && !beforeCardList.Exists(card => afterCard.IsSameAs(card)))
             {
                 if (beforeCard != null)
                 {
