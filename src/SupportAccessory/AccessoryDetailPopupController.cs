@@ -124,6 +124,9 @@ namespace SupportAccessory{
             // 装備キャラ
             if(accessoryData != null && accessoryData.CharaOnly != null && accessoryData.CharaOnly.chara_name != null){
                 condition.text = string.Format("{0}", accessoryData.CharaOnly.chara_name);
+            }else{
+                // 前に開いたアクセサリーの装備キャラを残さない
+                condition.text = string.Empty;
             }
 
             // ロック状態に応じて処理を切り替える
