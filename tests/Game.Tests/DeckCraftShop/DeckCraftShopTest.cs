@@ -73,13 +73,25 @@ namespace Game.Tests.DeckCraftShop
 		/// </summary>
 		protected static void AddScene(string scene, Action<GameObject> build)
 		{
+			AddScene<ViewUnit>(scene, unit => build(unit.gameObject));
+		}
+
+		/// <summary>A scene with the unit of the game's own code under the UI root.</summary>
+		protected static void AddScene<TUnit>(string scene, Action<TUnit> build) where TUnit : AttachUnitBehaviour
+		{
 			EngineLoop.AddScene(scene, () =>
 			{
 				GameObject root = GameObject.Placeholder("UI Root");
 				root.AddComponent<UIRoot>();
 				root.ChildPlaceholder("SceneController").AddComponent<AttachSceneController>();
-				build(root.ChildPlaceholder("Unit").AddComponent<ViewUnit>().gameObject);
+				build(root.ChildPlaceholder(typeof(TUnit).Name).AddComponent<TUnit>());
 			});
+		}
+
+		/// <summary>The user section of the last reply, as a reply sets it.</summary>
+		protected static void SetUser(string json)
+		{
+			SingletonBehaviour<DataHolder.GlobalData>.Instance.apiCommon.InitUserWithJson(json);
 		}
 
 		protected static T View<T>(GameObject unit, string name) where T : Component
