@@ -10,6 +10,18 @@ namespace Host
 		static void AddDeckCraftShop(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
 			scenes["CRAFT"] = BuildCraft;
+			prefabs["ActionPointRecoveryPopup"] = () => RecoveryPopup<ActionPointRecovery.ActionPointRecoveryPopupController>("ActionPointRecoveryPopup");
+			prefabs["BattlePointRecoveryPopup"] = () => RecoveryPopup<BattlePointRecovery.BattlePointRecoveryPopupController>("BattlePointRecoveryPopup");
+		}
+
+		/// <summary>An AP or BP recovery popup: it opens on the item list, its result panels hidden.</summary>
+		static GameObject RecoveryPopup<T>(string name) where T : Component
+		{
+			GameObject prefab = GameObject.Placeholder(name, false);
+			prefab.AddComponent<T>();
+			foreach (string panel in new[] { "panelRecovery", "panelSuccess", "panelError" })
+				prefab.transform.Find(panel).gameObject.SetActive(false);
+			return prefab;
 		}
 
 		/// <summary>The craft scene: the unit with its five panels and tabs, its back button; the main menu's member menu starts closed.</summary>
