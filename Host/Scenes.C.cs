@@ -24,13 +24,16 @@ namespace Host
 			return prefab;
 		}
 
-		/// <summary>The craft scene: the unit with its five panels and tabs, its back button; the main menu's member menu starts closed.</summary>
+		/// <summary>The craft scene: the unit with its five panels and tabs, its back button; the popups and the main menu's member menu start closed.</summary>
 		static void BuildCraft()
 		{
 			GameObject root = Root();
 			root.GetComponentInChildren<AttachSceneController>().mainMenu.transform.Find("memberMenuFrame").gameObject.SetActive(false);
 			Craft.CraftUnit unit = Unit<Craft.CraftUnit>(root, "CraftUnit");
 			OnClick(unit.transform.Find("BackButton"), unit.OnBackButton);
+			foreach (string popup in new[] { "craftListPanelController/craftDetailController", "choiceRecipePanelController/recipePopupController",
+				"choiceRecipePanelController/completePopupController" })
+				unit.transform.Find(popup).gameObject.SetActive(false);
 		}
 	}
 }

@@ -238,5 +238,38 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Equal("Choose a card", Text(Unit, "craftTabController/tabLabel"));
 			Assert.True(Shown(Unit, "choiceEquipCardPanelController"));
 		}
+	
+
+		[Fact]
+		public void TheCardListSortsThroughItsPopupAndKeepsTheSortInSortCard()
+		{
+			StartScene();
+
+			Click("showSortPopupButton");
+			Click("spdHighButton");
+			Click("fixButton");
+			Assert.Equal(new[] { "Mei", "Rin", "Aoi" }, Cards());
+			Assert.Null(Find<CardSelector.CardSelectorSortPopupController>());
+			Assert.Equal((int)SortType.SPD_HIGH, PlayerPrefs.GetInt("SortCard"));
+
+			StartScene();
+			Assert.Equal(new[] { "Mei", "Rin", "Aoi" }, Cards());
+		}
+	
+
+		[Fact]
+		public void AMaterialOfTheCraftListOpensItsDetailWithoutACard()
+		{
+			StartScene(("panel", "list"));
+
+			TapCraft("Silk thread");
+
+			CraftDetailPopupController detail = Find<CraftDetailPopupController>();
+			Assert.Equal("Silk thread", Text(detail, "craftName"));
+			Assert.Equal("Light", Text(detail, "explain"));
+			Assert.False(Shown(detail, "equipmentCard"));
+			Click(detail, "confirmButton");
+			Assert.Null(Find<CraftDetailPopupController>());
+		}
 	}
 }

@@ -53,7 +53,7 @@ namespace Game.Tests.DeckCraftShop
 		[Fact]
 		public void TheBpBarShowsTheFillTheMaximumAndTheCountdownUntilBpIsFull()
 		{
-			SetUser("{\"tutorial\":99,\"battle_stamina\":8,\"battle_stamina_max\":10,\"battle_stamina_recovery_time\":300,\"max_battle_stamina_recovery_time\":500}");
+			SetUser("{\"tutorial\":99,\"battle_stamina\":8,\"battle_stamina_max\":10,\"battle_stamina_recovery_time\":60,\"max_battle_stamina_recovery_time\":100}");
 			AddScene<ShopUnit>("SHOP", unit => View<ShopBpBarController>(unit.gameObject, "BpBar"));
 			Load("SHOP");
 			ShopBpBarController bar = Find<ShopBpBarController>();
@@ -61,13 +61,13 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Equal("8", Text(bar, "barLabel"));
 			Assert.Equal("/10", Text(bar, "barMaxLabel"));
 			Assert.Equal(0.8f, bar.transform.Find("barSprite").GetComponent<UISprite>().fillAmount);
-			Assert.Equal("03:20", Text(bar, "timeLabel"));
+			Assert.Equal("00:40", Text(bar, "timeLabel"));
 
-			EngineLoop.Step(30 * 200);
+			EngineLoop.Step(30 * 40);
 			Assert.Equal("9", Text(bar, "barLabel"));
-			Assert.Equal("05:00", Text(bar, "timeLabel"));
+			Assert.Equal("01:00", Text(bar, "timeLabel"));
 
-			EngineLoop.Step(30 * 300);
+			EngineLoop.Step(30 * 60);
 			Assert.Equal("10", Text(bar, "barLabel"));
 			Assert.Equal(1f, bar.transform.Find("barSprite").GetComponent<UISprite>().fillAmount);
 			Assert.False(Shown(bar, "timeLabel"));
