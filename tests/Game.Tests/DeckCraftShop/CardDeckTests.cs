@@ -221,5 +221,24 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Equal(new long[] { 108, 105, 106, 102, 0 }, AutoSelect(popup, "tecButton"));
 			Assert.Equal(new long[] { 103, 106, 102, 101, 108 }, AutoSelect(popup, "spdButton"));
 		}
+	
+
+		[Fact]
+		public void DuringTheDeckTutorialTheBalloonPointsAtExecuteThenAtClose()
+		{
+			SetUser("{\"tutorial\":51}");
+			CardDeckAutoSelectController popup = OpenDeckScene<CardDeckAutoSelectController>(20);
+			popup.OpenPopup(0, DeckAutoSelectType.TOTAL_STATUS);
+			Host.Program.Settle();
+			Assert.Single(popup.transform.Find("executeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
+
+			SetUser("{\"tutorial\":61}");
+			popup.ShowResultView();
+			Host.Program.Settle();
+			Assert.False(Shown(popup, "topContainer"));
+			Assert.True(Shown(popup, "resultContainer"));
+			Assert.Empty(popup.transform.Find("executeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
+			Assert.Single(popup.transform.Find("closeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
+		}
 	}
 }
