@@ -65,7 +65,7 @@ namespace Game.Tests.DeckCraftShop
 			CardDeckChangeNameController popup = OpenDeckScene<CardDeckChangeNameController>(20);
 			popup.OnFinishChangeName = (deck, name) => finished.Add(deck + ":" + name);
 			popup.OpenPopup(0);
-			Host.Program.Settle();
+			Settle();
 			return popup;
 		}
 
@@ -135,7 +135,7 @@ namespace Game.Tests.DeckCraftShop
 			exchange.OnExecuteExchange += (deck, slot, card) => executed.Add(deck + "/" + slot + "/" + (card == null ? "remove" : card.Item.name));
 
 			exchange.Initialize(0, 1);
-			Host.Program.Settle();
+			Settle();
 
 			Assert.Equal(new[] { "Sora / Cost over", "Aoi (summer) / In deck", "Aoi", "Hikari / Same card", "Hikari", "Mei", "Hikari (winter)" },
 				Rows<CardSelectorCraftController>(list.transform.Find("cardGrid")).Select(Tile));
@@ -166,18 +166,18 @@ namespace Game.Tests.DeckCraftShop
 			System.Func<string[]> tiles = () => Rows<CardSelectorCraftController>(list.transform.Find("cardGrid")).Select(Tile).ToArray();
 
 			exchange.Initialize(0, 1);
-			Host.Program.Settle();
+			Settle();
 			Tap(Rows<CardSelectorCraftController>(list.transform).First(t => t.cardData.Item.name == "Aoi"), "button");
 			Assert.Equal("Cost 12 → 12/15", Text(exchange, "deckParamView/costLabel"));
 			Assert.Equal("2700 → 2700", Text(exchange, "deckParamView/hpLabel"));
 
 			exchange.Initialize(0, 2);
-			Host.Program.Settle();
+			Settle();
 			Assert.Contains("Hikari", tiles());
 			Assert.DoesNotContain("Hikari / Same card", tiles());
 
 			exchange.Initialize(0, 3);
-			Host.Program.Settle();
+			Settle();
 			Assert.Equal(new[] { "Sora / Cost over", "Aoi (summer) / Cost over", "Aoi / No leader slot", "Hikari / Same card", "Hikari", "Rin", "Mei", "Hikari (winter)" }, tiles());
 			Assert.DoesNotContain(list.transform.Find("cardGrid").Cast<Transform>(), t => t.name == "firstCellButtonPrefab" && t.gameObject.activeSelf);
 		}
@@ -201,7 +201,7 @@ namespace Game.Tests.DeckCraftShop
 		{
 			CardDeckAutoSelectController popup = OpenDeckScene<CardDeckAutoSelectController>(20);
 			popup.OpenPopup(0, DeckAutoSelectType.TOTAL_STATUS);
-			Host.Program.Settle();
+			Settle();
 			Assert.Equal("button_select_sliced", popup.transform.Find("totalButton").GetComponent<UIButton>().normalSprite);
 
 			Assert.Equal(new long[] { 105, 104, 107, 102, 0 }, AutoSelect(popup, "hpButton"));
@@ -214,7 +214,7 @@ namespace Game.Tests.DeckCraftShop
 		{
 			CardDeckAutoSelectController popup = OpenDeckScene<CardDeckAutoSelectController>(20);
 			popup.OpenPopup(0, DeckAutoSelectType.TOTAL_STATUS);
-			Host.Program.Settle();
+			Settle();
 
 			Assert.Equal(new long[] { 105, 107, 101, 102, 0 }, AutoSelect(popup, "totalButton"));
 			Assert.Equal(new long[] { 105, 107, 101, 102, 0 }, AutoSelect(popup, "powButton"));
@@ -229,12 +229,12 @@ namespace Game.Tests.DeckCraftShop
 			SetUser("{\"tutorial\":51}");
 			CardDeckAutoSelectController popup = OpenDeckScene<CardDeckAutoSelectController>(20);
 			popup.OpenPopup(0, DeckAutoSelectType.TOTAL_STATUS);
-			Host.Program.Settle();
+			Settle();
 			Assert.Single(popup.transform.Find("executeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
 
 			SetUser("{\"tutorial\":61}");
 			popup.ShowResultView();
-			Host.Program.Settle();
+			Settle();
 			Assert.False(Shown(popup, "topContainer"));
 			Assert.True(Shown(popup, "resultContainer"));
 			Assert.Empty(popup.transform.Find("executeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Xunit;
 
 namespace Game.Tests.DeckCraftShop
 {
@@ -60,11 +61,32 @@ namespace Game.Tests.DeckCraftShop
 				+ ",\"recipe_list\":" + recipes + more + "}";
 		}
 
+		/// <summary>
+		/// Runs frames until the screen stays still with no request on the network, however long
+		/// the server stand-in takes to answer.
+		/// </summary>
+		protected static void Settle()
+		{
+			Host.Program.Settle();
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (EngineLoop.Busy && clock.Elapsed.TotalSeconds < 10)
+			{
+				System.Threading.Thread.Sleep(5);
+				Host.Program.Settle();
+			}
+		}
+
+		protected static new void Click(string path)
+		{
+			Assert.True(Host.Program.Click(path), "nothing to click at " + path);
+			Settle();
+		}
+
 		/// <summary>Loads a scene with its parameters, as a move from another scene hands them.</summary>
 		protected static void Load(string scene, params (string key, object value)[] sceneParams)
 		{
 			Host.Scenes.Load(scene, sceneParams.ToDictionary(p => p.key, p => p.value));
-			Host.Program.Settle();
+			Settle();
 		}
 
 		/// <summary>
@@ -105,7 +127,7 @@ namespace Game.Tests.DeckCraftShop
 			button.gameObject.SendMessage("OnPress", true);
 			button.gameObject.SendMessage("OnPress", false);
 			button.gameObject.SendMessage("OnClick");
-			Host.Program.Settle();
+			Settle();
 		}
 
 		/// <summary>A tap on one of several buttons of the same name (rows of a list).</summary>
@@ -118,7 +140,7 @@ namespace Game.Tests.DeckCraftShop
 		protected static void Click(Component view, string button)
 		{
 			view.transform.Find(button).gameObject.SendMessage("OnClick");
-			Host.Program.Settle();
+			Settle();
 		}
 
 		protected static T Find<T>() where T : Component

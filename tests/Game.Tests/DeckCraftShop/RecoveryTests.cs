@@ -74,7 +74,7 @@ namespace Game.Tests.DeckCraftShop
 				new ActionPointRecovery.RecoveryItemList { m_item_id = 5, item_name = "AP drink", have_count = 2 },
 				new ActionPointRecovery.RecoveryItemList { m_item_id = 6, item_name = "AP drink S", have_count = 0 },
 			}, 26, 77, null);
-			Host.Program.Settle();
+			Settle();
 			return popup;
 		}
 
@@ -135,7 +135,7 @@ namespace Game.Tests.DeckCraftShop
 			{
 				new BattlePointRecovery.RecoveryItemList { m_item_id = 8, item_name = "BP drink", have_count = 1 },
 			}, 27, null);
-			Host.Program.Settle();
+			Settle();
 			return popup;
 		}
 

@@ -126,7 +126,7 @@ namespace Game.Tests.DeckCraftShop
 		{
 			UseExchangeCoinItemPopupController popup = OpenShop<UseExchangeCoinItemPopupController>();
 			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.BP_RECOVERY_ITEM);
-			Host.Program.Settle();
+			Settle();
 			Assert.Equal(new[] { "BP drink", "BP drink x5" }, Offers(popup));
 			Assert.Equal("2", Text(popup, "itemLabel"));
 
@@ -162,7 +162,7 @@ namespace Game.Tests.DeckCraftShop
 			foreach (var (type, title, owned, offer) in lists)
 			{
 				popup.OpenPopup(type);
-				Host.Program.Settle();
+				Settle();
 				Assert.Equal(title, Text(popup, "listTitle"));
 				Assert.Equal(owned, Text(popup, "itemLabel"));
 				Assert.Equal(new[] { offer }, Offers(popup));
@@ -171,7 +171,7 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Equal("1 | 2", Text(popup, "exchangePanelCtrl/changeStatusBeforeLabel") + " | " + Text(popup, "exchangePanelCtrl/changeStatusAfterLabel"));
 
 			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.BATTLE_TICKET);
-			Host.Program.Settle();
+			Settle();
 			Assert.Equal("Battle tickets", Text(popup, "listTitle"));
 			Assert.Equal("0", Text(popup, "itemLabel"));
 			Assert.True(Shown(popup, "listNothingMessage"));
@@ -183,7 +183,7 @@ namespace Game.Tests.DeckCraftShop
 		{
 			UseExchangeCoinItemPopupController popup = OpenShop<UseExchangeCoinItemPopupController>();
 			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.BP_RECOVERY_ITEM);
-			Host.Program.Settle();
+			Settle();
 			Click(Rows<UseExchangeCoinItemController>(popup.transform.Find("grid"))[0], "exchangeButton");
 
 			Reply(EXCHANGE, ExchangeReply(3, 2, 2));
@@ -201,7 +201,7 @@ namespace Game.Tests.DeckCraftShop
 		{
 			UseExchangeCoinItemPopupController popup = OpenShop<UseExchangeCoinItemPopupController>();
 			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.CARD_LIST_EXTEND);
-			Host.Program.Settle();
+			Settle();
 			Assert.False(Shown(popup, "listPanel"));
 			Assert.True(Shown(popup, "exchangePanel"));
 			Assert.Equal("Member slots | 100 | 110", string.Join(" | ", new[] { "changeStatusNameLabel", "changeStatusBeforeLabel", "changeStatusAfterLabel" }
@@ -217,13 +217,13 @@ namespace Game.Tests.DeckCraftShop
 
 			popup = OpenShop<UseExchangeCoinItemPopupController>();
 			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.ACCESSORY_EXTEND);
-			Host.Program.Settle();
+			Settle();
 			Assert.Equal("This would go over the maximum.", PopupText("BodyLabel"));
 			Assert.Null(Find<UseExchangeCoinItemPopupController>());
 
 			popup = OpenShop<UseExchangeCoinItemPopupController>(ShopList.Replace("\"card_list_extend\"", "\"old_extend\""));
 			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.CARD_LIST_EXTEND);
-			Host.Program.Settle();
+			Settle();
 			Assert.Equal("There is nothing to exchange.", PopupText("BodyLabel"));
 			Assert.Null(Find<UseExchangeCoinItemPopupController>());
 		}

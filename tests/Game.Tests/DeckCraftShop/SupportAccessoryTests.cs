@@ -70,7 +70,7 @@ namespace Game.Tests.DeckCraftShop
 			Load("SUPPORT_ACCESSORY");
 			SellAccessoryPanelController sellPanel = Find<SellAccessoryPanelController>();
 			sellPanel.Init();
-			Host.Program.Settle();
+			Settle();
 			return sellPanel;
 		}
 
@@ -99,7 +99,7 @@ namespace Game.Tests.DeckCraftShop
 			System.Threading.Thread.Sleep(550);
 			EngineLoop.Step();
 			button.SendMessage("OnPress", false);
-			Host.Program.Settle();
+			Settle();
 		}
 
 		[Fact]
@@ -219,7 +219,7 @@ namespace Game.Tests.DeckCraftShop
 			System.Func<string, bool> selects = name =>
 			{
 				list.SetAccessoryEntities(shared.accessoryDataHolder.GetAccessoryList());
-				Host.Program.Settle();
+				Settle();
 				string picked = null;
 				System.Action<AccessoryEntity> pick = a => picked = a.Item.name;
 				list.OnSelectSingleAccessory += pick;
