@@ -125,7 +125,7 @@ namespace SupportAccessory{
             if(accessoryData != null && accessoryData.CharaOnly != null && accessoryData.CharaOnly.chara_name != null){
                 condition.text = string.Format("{0}", accessoryData.CharaOnly.chara_name);
             }else{
-                // 前に開いたアクセサリーの装備キャラを残さない
+                // No character condition is left from an accessory opened before.
                 condition.text = string.Empty;
             }
 
