@@ -124,6 +124,9 @@ namespace SupportAccessory{
             // 装備キャラ
             if(accessoryData != null && accessoryData.CharaOnly != null && accessoryData.CharaOnly.chara_name != null){
                 condition.text = string.Format("{0}", accessoryData.CharaOnly.chara_name);
+            }else{
+                // No character condition is left from an accessory opened before.
+                condition.text = string.Empty;
             }
 
             // ロック状態に応じて処理を切り替える
