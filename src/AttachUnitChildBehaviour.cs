@@ -3,7 +3,7 @@ using LitJson;
 using UnityEngine;
 
 /// <summary>
-/// A view inside a unit's object tree. Its calls go through the unit above it.
+/// A view inside a unit's object tree. Its calls go through the unit above it, or the scene's unit.
 /// </summary>
 public class AttachUnitChildBehaviour : MonoBehaviour
 {
@@ -16,6 +16,11 @@ public class AttachUnitChildBehaviour : MonoBehaviour
 			if (parentUnit == null)
 			{
 				parentUnit = GetComponentInParent<AttachUnitBehaviour>();
+			}
+			// A popup made under the UI root has no unit above it: the scene's unit serves it.
+			if (parentUnit == null)
+			{
+				parentUnit = FindObjectOfType<AttachUnitBehaviour>();
 			}
 			return parentUnit;
 		}
