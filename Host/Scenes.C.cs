@@ -9,6 +9,31 @@ namespace Host
 	{
 		static void AddDeckCraftShop(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
+			scenes["CRAFT"] = BuildCraft;
+			prefabs["ActionPointRecoveryPopup"] = () => RecoveryPopup<ActionPointRecovery.ActionPointRecoveryPopupController>("ActionPointRecoveryPopup");
+			prefabs["BattlePointRecoveryPopup"] = () => RecoveryPopup<BattlePointRecovery.BattlePointRecoveryPopupController>("BattlePointRecoveryPopup");
+		}
+
+		/// <summary>An AP or BP recovery popup: it opens on the item list, its result panels hidden.</summary>
+		static GameObject RecoveryPopup<T>(string name) where T : Component
+		{
+			GameObject prefab = GameObject.Placeholder(name, false);
+			prefab.AddComponent<T>();
+			foreach (string panel in new[] { "panelRecovery", "panelSuccess", "panelError" })
+				prefab.transform.Find(panel).gameObject.SetActive(false);
+			return prefab;
+		}
+
+		/// <summary>The craft scene: the unit with its five panels and tabs, its back button; the popups and the main menu's member menu start closed.</summary>
+		static void BuildCraft()
+		{
+			GameObject root = Root();
+			root.GetComponentInChildren<AttachSceneController>().mainMenu.transform.Find("memberMenuFrame").gameObject.SetActive(false);
+			Craft.CraftUnit unit = Unit<Craft.CraftUnit>(root, "CraftUnit");
+			OnClick(unit.transform.Find("BackButton"), unit.OnBackButton);
+			foreach (string popup in new[] { "craftListPanelController/craftDetailController", "choiceRecipePanelController/recipePopupController",
+				"choiceRecipePanelController/completePopupController" })
+				unit.transform.Find(popup).gameObject.SetActive(false);
 		}
 	}
 }

@@ -57,10 +57,13 @@ namespace UnityEngine
 			else obj.destroyed = true;
 		}
 
+		/// <summary>As in Unity, only a root object is kept; for a child it warns and does nothing.</summary>
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target is Component c ? c.gameObject : target as GameObject;
-			if (go != null) go.transform.root.gameObject.dontDestroy = true;
+			if (go == null) return;
+			if (go.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+			else go.dontDestroy = true;
 		}
 
 		public static Object Instantiate(Object original) { return Clone.Copy(original); }
@@ -275,6 +278,7 @@ namespace UnityEngine
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
+			if (value is EventDelegate d) return d.Remapped(x => map.TryGetValue(x, out Object copied) ? copied : x);
 			if (value is Array arr)
 			{
 				Array copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
