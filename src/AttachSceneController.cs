@@ -99,7 +99,11 @@ public class AttachSceneController : SceneController
 				yield return null;
 			}
 		}
-		sceneTransition.FadeIn(SceneTransition.FadeAnimationType.FADE_BLACK);
+		// A first reply that already left the scene keeps its fade out.
+		if (!isLeaving)
+		{
+			sceneTransition.FadeIn(SceneTransition.FadeAnimationType.FADE_BLACK);
+		}
 	}
 
 	/// <summary>

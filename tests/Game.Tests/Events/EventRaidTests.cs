@@ -64,7 +64,7 @@ namespace Game.Tests.Events
 			Assert.True(home.ContainsKey("loaded"));
 		}
 
-		[Fact(Skip = "Needs AttachSceneController.WaitAndAppear to skip its FadeIn while the scene is leaving: the fade-in replaces the fade-out that would load the story (area F report)")]
+		[Fact]
 		public void AnAutomaticStoryPlaysBeforeTheTopAndComesBackToIt()
 		{
 			var story = Capture("STORY_ENGINE");
