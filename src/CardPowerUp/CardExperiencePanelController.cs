@@ -496,6 +496,8 @@ namespace CardPowerUp
             // The level is worked out from the exp gained, which is totalExp minus the exp the
             // card already had.
             int resultLevel = card.GetLevelWithAddExp(totalExp - card.Collect.exp);
+            // As in the manual preview, the level shown never passes total_current_level.
+            resultLevel = Mathf.Min(resultLevel, card.Collect.total_current_level);
             DebugMenu.Log("所持経験値：" + CardPowerUpShareData.Instance.cardData.Collect.exp.ToString() + ", 合計取得経験値：" + (totalExp - card.Collect.exp).ToString());
 
             this.experienceConfirmPopupController.gameObject.SetActive(true);

@@ -374,6 +374,7 @@ namespace CardPowerUp
           nextPanelType = CardPowerUpPanelType.cardLimitOver;
           break;
         default:
+          modeName = MODE_NAME_EXPERIENCE;
           titleExperience.gameObject.SetActive(true);
           nextPanelType = CardPowerUpPanelType.cardExperience;
           break;

@@ -57,10 +57,12 @@ namespace UnityEngine
 			else obj.destroyed = true;
 		}
 
+		/// <summary>As in Unity, only a root object is kept across loads; for any other the call is ignored.</summary>
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target is Component c ? c.gameObject : target as GameObject;
-			if (go != null) go.transform.root.gameObject.dontDestroy = true;
+			if (go != null && go.transform.parent == null) go.dontDestroy = true;
+			else if (go != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
 		}
 
 		public static Object Instantiate(Object original) { return Clone.Copy(original); }
