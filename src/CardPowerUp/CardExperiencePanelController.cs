@@ -400,6 +400,8 @@ namespace CardPowerUp
 
             this.adjustNeedPowerUpPoint = 0;
             this.sumAcquireExp = 0;
+            // The list is all selectable again, so the cap lock starts over as well.
+            this.isSelectedFlag = false;
 
             // レベル
             nextLevel = CardPowerUpShareData.Instance.cardData.Collect.level;

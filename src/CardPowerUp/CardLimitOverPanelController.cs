@@ -247,6 +247,8 @@ namespace CardPowerUp
             adjustNeedPowerUpPoint = 0;
             totalCurrentLevel = CardPowerUpShareData.Instance.cardData.Collect.total_current_level;
             addLimitCount = 0;
+            // Nothing is added yet, so the label takes the normal colour, not the one of an earlier selection.
+            limitOverColorCode = "[39c300]";
             levelUpStatusLabel.text = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("cardpowerup_limit_over_label_max_level"), totalCurrentLevel.ToString(), limitOverColorCode, addLimitCount);
             isSelectedFlag = false;
             // The table is keyed by the card's level as a string.

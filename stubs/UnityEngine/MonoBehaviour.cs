@@ -23,22 +23,22 @@ namespace UnityEngine
 
 		public void StopCoroutine(Coroutine routine)
 		{
-			if (routine != null) routine.finished = true;
+			if (routine != null) routine.finished = routine.stopped = true;
 		}
 
 		public void StopCoroutine(IEnumerator routine)
 		{
-			foreach (Coroutine co in EngineLoop.coroutines.Where(c => c.owner == this && c.Runs(routine))) co.finished = true;
+			foreach (Coroutine co in EngineLoop.coroutines.Where(c => c.owner == this && c.Runs(routine))) co.finished = co.stopped = true;
 		}
 
 		public void StopCoroutine(string method)
 		{
-			foreach (Coroutine co in EngineLoop.coroutines.Where(c => c.owner == this && c.method == method)) co.finished = true;
+			foreach (Coroutine co in EngineLoop.coroutines.Where(c => c.owner == this && c.method == method)) co.finished = co.stopped = true;
 		}
 
 		public void StopAllCoroutines()
 		{
-			foreach (Coroutine co in EngineLoop.coroutines.Where(c => c.owner == this)) co.finished = true;
+			foreach (Coroutine co in EngineLoop.coroutines.Where(c => c.owner == this)) co.finished = co.stopped = true;
 		}
 
 		public void Invoke(string method, float time)
@@ -78,6 +78,8 @@ namespace UnityEngine
 		object waitingFor;
 		float waitUntil;
 		internal bool finished;
+		/// <summary>Stopped by StopCoroutine: as in Unity, a coroutine waiting on it is never resumed.</summary>
+		internal bool stopped;
 		internal int lastFrame = -1;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -95,7 +97,7 @@ namespace UnityEngine
 			{
 				case null: return false;
 				case WaitForSeconds _: return Time.time < waitUntil;
-				case Coroutine co: return !co.finished;
+				case Coroutine co: return !co.finished || co.stopped;
 				case AsyncOperation op: return !op.isDone;
 				default: return false;
 			}

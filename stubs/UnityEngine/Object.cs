@@ -62,7 +62,6 @@ namespace UnityEngine
 		{
 			GameObject go = target is Component c ? c.gameObject : target as GameObject;
 			if (go != null && go.transform.parent == null) go.dontDestroy = true;
-			else if (go != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
 		}
 
 		public static Object Instantiate(Object original) { return Clone.Copy(original); }

@@ -67,6 +67,16 @@ namespace Game.Tests.PowerUp
 			Assert.Equal((int)SortType.LATEST_GET, PlayerPrefs.GetInt("SortCard"));
 		}
 
+		[Fact]
+		public void SortingTheEvolutionListKeepsOnlyCardsThatCanEvolve()
+		{
+			Start("Evolution", Top(Sortable.Append(Card(107, 1001, 12, 1300, 40, 0))));
+
+			Sort(BASE_LIST, "levelHighButton");
+
+			Assert.Equal("107,101", string.Join(",", Ids(List)));
+		}
+
 		/// <summary>Materials for base 101 (Aoi, type 1): 106 exp doll, 107 an Aoi at Lv.5, 108 a limit doll (never a
 		/// training material), 109 Rin at Lv.3, 110 Aoi+ (rare 4), 111 an evolution doll.</summary>
 		[Theory]

@@ -63,6 +63,28 @@ namespace Game.Tests.PowerUp
 		}
 
 		[Fact]
+		public void SkippingTheEffectShowsTheResultAtOnce()
+		{
+			Choose("Experience", 101);
+			TapCard(Materials, 104);
+			Tap(Button("buttonConfirm").gameObject);
+			ReplyAfterTraining();
+			Tap(Panel.experienceConfirmPopupController.transform.Find("confirmButton").gameObject);
+			Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Effect_Root/_tapScreen_Skip") != null, 300));
+			float start = Time.time;
+
+			for (int i = 0; i < 3 && GameObject.Find("Effect_Root/_tapScreen_Skip") != null; i++)
+			{
+				Tap(GameObject.Find("Effect_Root/_tapScreen_Skip"));
+				EngineLoop.Step(40);
+			}
+
+			GameObject effect = EffectShown();
+			Assert.True(Time.time - start < 8f, "the skipped effect took " + (Time.time - start) + " s");
+			Assert.Equal("19", Text(effect.transform, "_label_Lv_after"));
+		}
+
+		[Fact]
 		public void AfterTheEffectTheCardsReloadAndTheSameCardStaysChosen()
 		{
 			Choose("Experience", 101);
@@ -118,6 +140,12 @@ namespace Game.Tests.PowerUp
 			TapCard(Materials, 106);
 			Assert.Equal("Lv.39", Text(Panel, "level"));
 			Assert.DoesNotContain(Tiles(Materials), Greyed);
+
+			TapCard(Materials, 104);
+			Tap(Panel.transform.Find("buttonUnSelectAll").gameObject);
+			Assert.DoesNotContain(Tiles(Materials), Greyed);
+			TapCard(Materials, 104);
+			Assert.Equal(new long[] { 102, 103 }, Tiles(Materials).Where(Greyed).Select(t => t.cardData.Collect.collect_id).OrderBy(id => id));
 		}
 
 		[Fact]

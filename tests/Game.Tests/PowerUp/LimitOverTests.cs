@@ -81,6 +81,11 @@ namespace Game.Tests.PowerUp
 			Assert.Equal("Max Lv.45 [39c300](+5)[-]", Status);
 			Assert.DoesNotContain(Tiles(Materials), Greyed);
 			Assert.Empty(Sent(API));
+
+			TapCard(Materials, 106);
+			Click("rechoiceButton");
+			TapCard(Page.baseCardListPanelController, 101);
+			Assert.Equal("Max Lv.40 [39c300](+0)[-]", Status);
 		}
 
 		[Fact]
