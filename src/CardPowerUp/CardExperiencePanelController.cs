@@ -400,6 +400,8 @@ namespace CardPowerUp
 
             this.adjustNeedPowerUpPoint = 0;
             this.sumAcquireExp = 0;
+            // The list is all selectable again, so the cap lock starts over as well.
+            this.isSelectedFlag = false;
 
             // レベル
             nextLevel = CardPowerUpShareData.Instance.cardData.Collect.level;
@@ -496,6 +498,8 @@ namespace CardPowerUp
             // The level is worked out from the exp gained, which is totalExp minus the exp the
             // card already had.
             int resultLevel = card.GetLevelWithAddExp(totalExp - card.Collect.exp);
+            // As in the manual preview, the level shown never passes total_current_level.
+            resultLevel = Mathf.Min(resultLevel, card.Collect.total_current_level);
             DebugMenu.Log("所持経験値：" + CardPowerUpShareData.Instance.cardData.Collect.exp.ToString() + ", 合計取得経験値：" + (totalExp - card.Collect.exp).ToString());
 
             this.experienceConfirmPopupController.gameObject.SetActive(true);
