@@ -74,14 +74,19 @@ namespace Host
 					EngineLoop.Step(n);
 					return "> ran " + n + " frames";
 				default:
-					return "> commands: click <object>, type <input> <text>, key escape, frames <n>, quit";
+					return "> commands: click <object>[#n], type <input> <text>, key escape, frames <n>, quit";
 			}
 		}
 
 		/// <summary>A tap: the object is pressed, released and clicked, and a popup prefab button runs its popup's handler.</summary>
 		public static bool Click(string path)
 		{
-			GameObject target = GameObject.Find(path);
+			// "name#n" is the n-th active object of that name, for rows that share one name.
+			int nth = 1;
+			int hash = path.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
+			GameObject target = nth == 1 ? GameObject.Find(path)
+				: GameObject.all.Where(g => g && g.activeInHierarchy && g.name == path).ElementAtOrDefault(nth - 1);
 			if (target == null) return false;
 			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
