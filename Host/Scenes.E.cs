@@ -9,6 +9,39 @@ namespace Host
 	{
 		static void AddBattle(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
+			scenes["BATTLE"] = BuildBattle;
+			prefabs["PhasePrefabs/GirlsBattleTopUnit"] = () =>
+			{
+				// The training lobby is built under the top screen's TR_Panel.
+				GameObject top = Phase<GirlsBattle.GirlsBattleTopUnit>("GirlsBattleTopUnit");
+				top.ChildPlaceholder("TR_Panel");
+				return top;
+			};
+			prefabs["PhasePrefabs/TrainingTopUnit"] = () => Phase<TrainingTop.TrainingTopUnit>("TrainingTopUnit");
+			prefabs["PhasePrefabs/StoryBossTopUnit"] = () => Phase<StoryBoss.BattleStoryBossUnit>("StoryBossTopUnit");
+			prefabs["PhasePrefabs/GirlsBattleSelectUnit"] = () => Phase<GirlsBattle.GirlsBattleSelectUnit>("GirlsBattleSelectUnit");
+			prefabs["PhasePrefabs/BattleGameUnit"] = () => Phase<BattlePlay.BattleGameUnit>("BattleGameUnit");
+			prefabs["PhasePrefabs/BattleResultUnit"] = () => Phase<BattleResult.BattleResultUnit>("BattleResultUnit");
+			prefabs["PhasePrefabs/GirlsBattleResultUnit"] = () => Phase<GirlsBattleResultUnit>("GirlsBattleResultUnit");
+			prefabs["PhasePrefabs/BattleHistoryUnit"] = () => Phase<BattleHistoryUnit>("BattleHistoryUnit");
+		}
+
+		/// <summary>A phase screen prefab: the screen's unit on a placeholder.</summary>
+		static GameObject Phase<T>(string name) where T : Component
+		{
+			GameObject prefab = GameObject.Placeholder(name, false);
+			prefab.AddComponent<T>();
+			return prefab;
+		}
+
+		/// <summary>The battle scene: the manager with its shared parts, and the sound manager when none is left from an earlier scene.</summary>
+		static void BuildBattle()
+		{
+			GameObject root = Root();
+			Battle.BattleManagerUnit manager = Unit<Battle.BattleManagerUnit>(root, "BattleManager");
+			manager.gameObject.AddComponent<BattleCommon.BattleCommonUnit>();
+			manager.gameObject.ChildPlaceholder("Training").AddComponent<TrainingManager>();
+			if (UnityEngine.Object.FindObjectOfType<Sound.SceneSoundManager>() == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
 		}
 	}
 }

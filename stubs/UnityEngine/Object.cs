@@ -60,7 +60,9 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target is Component c ? c.gameObject : target as GameObject;
-			if (go != null) go.transform.root.gameObject.dontDestroy = true;
+			// As in Unity, only a root object is kept; for a child it is a warning and nothing more.
+			if (go != null && go.transform.parent == null) go.dontDestroy = true;
+			else if (go != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
 		}
 
 		public static Object Instantiate(Object original) { return Clone.Copy(original); }
