@@ -278,7 +278,9 @@ namespace BattlePlay
 			resultObject.SetActive(true);
 			if (resultList.result == 1)
 			{
-				spriteResult.spriteName = battleType == BattleAnimationConst.settingType.typeBoss ? ImageConst.RESULTIMAGE_CLEAR : ImageConst.RESULTIMAGE_WIN;
+				// As on the result screen: a story or guerrilla boss is cleared, any other battle won.
+				NowBattleType nowBattleType = Battle.BattleManagerUnit.battleManager.nowBattleType;
+				spriteResult.spriteName = nowBattleType == NowBattleType.BOSS || nowBattleType == NowBattleType.GUERRILLBOSS ? ImageConst.RESULTIMAGE_CLEAR : ImageConst.RESULTIMAGE_WIN;
 			}
 			else
 			{

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -8,7 +9,7 @@ namespace Game.Tests.Battle
 	/// <summary>
 	/// The battle scene with its list and play replies; JSON is written with ' for ".
 	/// </summary>
-	public abstract class BattleTest : GameTest
+	public abstract class BattleTest : GameTest, IDisposable
 	{
 		protected const string Top = "UI Root/BattleManager/parentObject/GirlsBattleTopUnit";
 		protected const string Training = Top + "/TR_Panel/TrainingTopUnit";
@@ -21,6 +22,17 @@ namespace Game.Tests.Battle
 		protected const string History = "UI Root/BattleManager/parentObject/BattleHistoryUnit";
 
 		protected const string User = "{'tutorial':99,'battle_stamina':10,'battle_stamina_max':10,'level':12}";
+
+		/// <summary>
+		/// Unloads the scene as leaving it would (OnDisable, OnDestroy) before the engine is reset,
+		/// so no handler of this test's objects stays on the game's static events.
+		/// </summary>
+		public new void Dispose()
+		{
+			foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToArray())
+				UnityEngine.Object.DestroyImmediate(root.gameObject);
+			base.Dispose();
+		}
 
 		protected static string J(string json) { return json.Replace('\'', '"'); }
 
@@ -123,7 +135,7 @@ namespace Game.Tests.Battle
 		/// </summary>
 		protected static Dictionary<string, object> NextSceneParams()
 		{
-			AttachSceneController controller = Object.FindObjectOfType<AttachSceneController>();
+			AttachSceneController controller = UnityEngine.Object.FindObjectOfType<AttachSceneController>();
 			if (controller != null) return controller.SceneParamSet;
 			return (Dictionary<string, object>)typeof(AttachSceneController)
 				.GetField("nextSceneParamSet", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
