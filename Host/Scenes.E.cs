@@ -19,7 +19,7 @@ namespace Host
 			};
 			prefabs["PhasePrefabs/TrainingTopUnit"] = () => Phase<TrainingTop.TrainingTopUnit>("TrainingTopUnit");
 			prefabs["PhasePrefabs/StoryBossTopUnit"] = () => Phase<StoryBoss.BattleStoryBossUnit>("StoryBossTopUnit");
-			prefabs["PhasePrefabs/GirlsBattleSelectUnit"] = () => Phase<GirlsBattle.GirlsBattleSelectUnit>("GirlsBattleSelectUnit");
+			prefabs["PhasePrefabs/GirlsBattleSelectUnit"] = GirlsBattleSelect;
 			prefabs["PhasePrefabs/BattleGameUnit"] = () => Phase<BattlePlay.BattleGameUnit>("BattleGameUnit");
 			prefabs["PhasePrefabs/BattleResultUnit"] = () => Phase<BattleResult.BattleResultUnit>("BattleResultUnit");
 			prefabs["PhasePrefabs/GirlsBattleResultUnit"] = () => Phase<GirlsBattleResultUnit>("GirlsBattleResultUnit");
@@ -34,13 +34,32 @@ namespace Host
 			return prefab;
 		}
 
-		/// <summary>The battle scene: the manager with its shared parts, and the sound manager when none is left from an earlier scene.</summary>
+		/// <summary>The girls battle lobby: an opponent row is its own select button.</summary>
+		static GameObject GirlsBattleSelect()
+		{
+			GameObject prefab = Phase<GirlsBattle.GirlsBattleSelectUnit>("GirlsBattleSelectUnit");
+			GirlsBattleEnemySelectController list = prefab.GetComponentInChildren<GirlsBattleEnemySelectController>();
+			GameObject row = list.gameObject.ChildPlaceholder("EnemyInfo");
+			row.SetActive(false);
+			SetField(row.AddComponent<GirlsBattleEnemyInfoController>(), "buttonSelect", row.GetComponent<UIButton>());
+			SetField(list, "objectEnemyInfo", row);
+			return prefab;
+		}
+
+		/// <summary>Fills a serialized field, as the scene file does.</summary>
+		static void SetField(Component target, string field, object value)
+		{
+			target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		/// <summary>The battle scene: the manager with its shared parts, the card detail, and the sound manager when none is left from an earlier scene.</summary>
 		static void BuildBattle()
 		{
 			GameObject root = Root();
 			Battle.BattleManagerUnit manager = Unit<Battle.BattleManagerUnit>(root, "BattleManager");
 			manager.gameObject.AddComponent<BattleCommon.BattleCommonUnit>();
 			manager.gameObject.ChildPlaceholder("Training").AddComponent<TrainingManager>();
+			Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
 			if (UnityEngine.Object.FindObjectOfType<Sound.SceneSoundManager>() == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
 		}
 	}

@@ -1,0 +1,98 @@
+using BattlePointRecovery;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Battle
+{
+	public class GirlsBattleSelectTests : BattleTest
+	{
+		const string API = "battle_girls_play_api";
+		const string Rows = Select + "/enemySelectController/gridEnemy";
+		const string Chosen = Select + "/enemyDeckInfoController";
+		const string Popup = Select + "/deckChangePopupController";
+
+		void Open(int cost = 2)
+		{
+			ReplyOk("battle_girls_list_api", GirlsList(cost));
+			ReplyOk(API, Play());
+			LoadBattle();
+			Click(Top + "/girlsBattleButton");
+		}
+
+		[Fact]
+		public void TheRowsShowTheOpponentsAndATapChoosesOneForTheStart()
+		{
+			Open();
+			Assert.Equal("Kana", Text(Rows + "/0/labelUserName"));
+			Assert.Equal("Kana Team", Text(Rows + "/0/labelTeamName"));
+			Assert.Equal("1000", Text(Rows + "/0/labelHp"));
+			Assert.Equal("Weak", Text(Rows + "/0/labelEnemyGenre"));
+			Assert.Equal("Rewards x1.5", Text(Rows + "/0/labelEnemyRewardEffect"));
+			Assert.Equal("Blaze", Text(Rows + "/0/labelSkillName"));
+			Assert.False(Shown(Rows + "/0/panelLock"));
+			Assert.True(Shown(Rows + "/1/panelLock"));
+			Assert.Equal("Reach class B", Text(Rows + "/1/labelLockDetail"));
+			Assert.Equal("Second Team", Text(Select + "/labelSelfDeckName"));
+
+			Tap(Rows + "/0");
+			Assert.False(Shown(Rows + "/0"));
+			Assert.Equal("Kana Team", Text(Chosen + "/labelTeamName"));
+			Assert.Equal("Total HP 1000", Text(Chosen + "/labelHp"));
+			Click(Select + "/startButton");
+
+			GameServer.ReceivedRequest sent = Assert.Single(Sent(API));
+			Assert.Equal("12", Field(sent, "self_deck_id"));
+			Assert.Equal("701", Field(sent, "enemy_user_id"));
+		}
+
+		[Fact]
+		public void StartNeedsAnUnlockedOpponentAndEnoughBp()
+		{
+			Open(cost: 11);
+
+			Tap(Rows + "/1");
+			Click(Select + "/startButton");
+			Assert.Null(Object.FindObjectOfType<BattlePointRecoveryPopupController>());
+
+			Tap(Rows + "/0");
+			Click(Select + "/startButton");
+			Assert.Empty(Sent(API));
+			Assert.NotNull(Object.FindObjectOfType<BattlePointRecoveryPopupController>());
+		}
+
+		[Fact]
+		public void ALongTapOnAnOpponentShowsItsLeaderInTheCardDetail()
+		{
+			Open();
+			ReplyOk("battle_card_detail_api", "{'collect':{'0':{'collect_id':0,'card_id':801,'level':10,'total_current_level':40,'hp':300}},'items':{'801':{'card_id':801,'name':'Kana in red'}}}");
+
+			GameObject row = GameObject.Find(Rows + "/0");
+			row.SendMessage("OnPress", true);
+			System.Threading.Thread.Sleep(600);
+			Host.Program.Settle();
+
+			GameServer.ReceivedRequest sent = Assert.Single(Sent("battle_card_detail_api"));
+			Assert.Equal("1", Field(sent, "user_type"));
+			Assert.Equal("801", Field(sent, "card_id"));
+			Assert.Equal("701", Field(sent, "user_id"));
+			Assert.Equal("Kana in red", Text("UI Root/CardDetailUnit/nameLabel"));
+		}
+
+		[Fact]
+		public void TheDeckChangePopupHandsBackTheDeckChosenInIt()
+		{
+			Open();
+
+			Click(Select + "/deckChangeButton");
+			Assert.Equal("Second Team", Text(Popup + "/selfDeckController/labelName"));
+			Click(Popup + "/selfDeckController/arrowLeft");
+			Click(Popup + "/okButton");
+
+			Assert.False(Shown(Popup));
+			Assert.Equal("First Team", Text(Select + "/labelSelfDeckName"));
+			Tap(Rows + "/0");
+			Click(Select + "/startButton");
+			Assert.Equal("11", Field(Assert.Single(Sent(API)), "self_deck_id"));
+		}
+	}
+}
