@@ -23,7 +23,7 @@ namespace Host
 			prefabs["PhasePrefabs/BattleGameUnit"] = () => Phase<BattlePlay.BattleGameUnit>("BattleGameUnit");
 			prefabs["PhasePrefabs/BattleResultUnit"] = () => Phase<BattleResult.BattleResultUnit>("BattleResultUnit");
 			prefabs["PhasePrefabs/GirlsBattleResultUnit"] = () => Phase<GirlsBattleResultUnit>("GirlsBattleResultUnit");
-			prefabs["PhasePrefabs/BattleHistoryUnit"] = () => Phase<BattleHistoryUnit>("BattleHistoryUnit");
+			prefabs["PhasePrefabs/BattleHistoryUnit"] = BattleHistory;
 		}
 
 		/// <summary>A phase screen prefab: the screen's unit on a placeholder.</summary>
@@ -46,6 +46,42 @@ namespace Host
 			return prefab;
 		}
 
+		/// <summary>The history: each panel is its controller's object, the list row and the buttons call their screens.</summary>
+		static GameObject BattleHistory()
+		{
+			GameObject prefab = Phase<BattleHistoryUnit>("BattleHistoryUnit");
+			BattleHistoryUnit unit = prefab.GetComponent<BattleHistoryUnit>();
+			BattleHistoryTableController table = Panel<BattleHistoryTableController>(unit, "History_Table_Panel");
+			BattleHistoryResultController result = Panel<BattleHistoryResultController>(unit, "Result_List_Panel");
+			BattleHistorySkillListController skills = Panel<BattleHistorySkillListController>(unit, "Skill_List_Panel");
+			SetField(unit, "historyTableController", table);
+			SetField(unit, "historyResultController", result);
+			SetField(table, "historyResultController", result);
+			SetField(result, "battleHistorySkillListController", skills);
+			((GameObject)GetField(unit, "labelNoData")).SetActive(false);
+			((GameObject)GetField(unit, "subTitleObject")).SetActive(false);
+			GameObject row = table.gameObject.ChildPlaceholder("HistoryList");
+			row.SetActive(false);
+			ButtonMessage.Add(row, row.AddComponent<BattleHistoryListObjectController>(), "OnTapResultButton");
+			SetField(table, "historyListTemplateObject", row);
+			ButtonMessage.Add(((UIButton)GetField(unit, "Back_Button")).gameObject, unit, "OnTapBackButton");
+			ButtonMessage.Add(((UIButton)GetField(result, "Skill_Button")).gameObject, result, "OnTapSkillButton");
+			return prefab;
+		}
+
+		/// <summary>A panel of the unit, hidden, carrying the controller that shows it.</summary>
+		static T Panel<T>(Component unit, string field) where T : Component
+		{
+			GameObject panel = (GameObject)GetField(unit, field);
+			panel.SetActive(false);
+			return panel.GetComponent<T>();
+		}
+
+		static object GetField(Component target, string field)
+		{
+			return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+		}
+
 		/// <summary>Fills a serialized field, as the scene file does.</summary>
 		static void SetField(Component target, string field, object value)
 		{
@@ -61,6 +97,28 @@ namespace Host
 			manager.gameObject.ChildPlaceholder("Training").AddComponent<TrainingManager>();
 			Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
 			if (UnityEngine.Object.FindObjectOfType<Sound.SceneSoundManager>() == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
+		}
+	}
+
+	/// <summary>
+	/// NGUI's button message as a prefab holds it: a click calls the method on the target object,
+	/// and a copy of the prefab calls its own copy of the target.
+	/// </summary>
+	public class ButtonMessage : MonoBehaviour
+	{
+		public GameObject target;
+		public string functionName;
+
+		public static void Add(GameObject button, Component target, string functionName)
+		{
+			ButtonMessage message = button.AddComponent<ButtonMessage>();
+			message.target = target.gameObject;
+			message.functionName = functionName;
+		}
+
+		void OnClick()
+		{
+			target.SendMessage(functionName, null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -153,7 +153,7 @@ public class BattleHistoryResultController : MonoBehaviour {
 			if (!data.help_info.is_friend_flag) {
 				Friend_Button.SetActive (true);
 				UIButton button = Friend_Button.GetComponent<UIButton>();
-				EventDelegate.Add (button.onClick, new EventDelegate.Callback (OnTapFriendButton));
+				EventDelegate.Set (button.onClick, new EventDelegate.Callback (OnTapFriendButton));
 			} else if (Friend_Button.activeSelf) {
 				Friend_Button.SetActive (false);
 			}
@@ -176,7 +176,7 @@ public class BattleHistoryResultController : MonoBehaviour {
 		// Stored for the replay request, since the replay handler takes no arguments.
 		battle_training_detail_id = data.battle_detail.battle_training_detail_id;
 
-		EventDelegate.Add (Replay_Button.onClick, new EventDelegate.Callback (OnTapReplayButton));
+		EventDelegate.Set (Replay_Button.onClick, new EventDelegate.Callback (OnTapReplayButton));
 	}
 
 	/// <summary>
