@@ -15,10 +15,13 @@ namespace Host
 				// The training lobby is built under the top screen's TR_Panel.
 				GameObject top = Phase<GirlsBattle.GirlsBattleTopUnit>("GirlsBattleTopUnit");
 				top.ChildPlaceholder("TR_Panel");
+				top.GetComponent<GirlsBattle.GirlsBattleTopUnit>().battleBannerController.gameObject.AddComponent<BattleCommon.BattleBannerFlickController>();
 				return top;
 			};
-			prefabs["PhasePrefabs/TrainingTopUnit"] = () => Phase<TrainingTop.TrainingTopUnit>("TrainingTopUnit");
-			prefabs["PhasePrefabs/StoryBossTopUnit"] = () => Phase<StoryBoss.BattleStoryBossUnit>("StoryBossTopUnit");
+			prefabs["PhasePrefabs/TrainingTopUnit"] = () => Flicked<TrainingTop.TrainingTopUnit>("TrainingTopUnit", "selfDeckController");
+			prefabs["PhasePrefabs/StoryBossTopUnit"] = () => Flicked<StoryBoss.BattleStoryBossUnit>("StoryBossTopUnit", "Self_Deck");
+			prefabs["PartsPrefabs/Status_Board"] = () => Phase<BattleCommon.BattleStatusBoardController>("Status_Board");
+			prefabs["PartsPrefabs/FeverPopup"] = () => Phase<BattleCommon.FeverPopupController>("FeverPopup");
 			prefabs["PhasePrefabs/GirlsBattleSelectUnit"] = GirlsBattleSelect;
 			prefabs["PhasePrefabs/BattleGameUnit"] = () => Phase<BattlePlay.BattleGameUnit>("BattleGameUnit");
 			prefabs["PhasePrefabs/BattleResultUnit"] = () => Phase<BattleResult.BattleResultUnit>("BattleResultUnit");
@@ -32,6 +35,15 @@ namespace Host
 			GameObject prefab = GameObject.Placeholder(name, false);
 			prefab.AddComponent<T>();
 			return prefab;
+		}
+
+		/// <summary>A flick on the lobby's own-deck carousel turns it.</summary>
+		static GameObject Flicked<T>(string name, string deckField) where T : Component
+		{
+			GameObject lobby = Phase<T>(name);
+			Component deck = (Component)GetField(lobby.GetComponent<T>(), deckField);
+			((Component)GetField(deck, "mainScroll")).gameObject.AddComponent<BattleCommon.FlickController>();
+			return lobby;
 		}
 
 		/// <summary>The girls battle lobby: an opponent row is its own select button.</summary>

@@ -41,6 +41,12 @@ namespace Game.Tests.Battle
 			Reply(api, Ok(J(data), J(user)));
 		}
 
+		/// <summary>A successful reply with a menu section as well.</summary>
+		protected void ReplyOk(string api, string data, string user, string menu)
+		{
+			Reply(api, J("{'result':true,'data':" + data + ",'user':" + user + ",'system':{'pending_flag':false},'popup':null,'menu':" + menu + "}"));
+		}
+
 		protected static string Deck(int id, string name, int hp, int leader, string skill = "")
 		{
 			return "{'deck_name':'" + name + "','deck_id':" + id + ",'total_hp':" + hp + ",'leader_data':{'card_id':" + leader + ",'skill_name':'" + skill
@@ -61,9 +67,9 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>The list of the top, training and girls battle screens: decks 11 and 12 (last used 12), two helpers, two enemies.</summary>
-		protected static string GirlsList(int cost = 2, string extra = "")
+		protected static string GirlsList(int cost = 2, string extra = "", string self = "'player_battle_class':'C'")
 		{
-			return "{'battle_self_data':{'last_choose_deck_no':12,'recovery_count':[],'recovery_crystal_category_id':0},'battle_girls_list':{'battle_girls_cost':" + cost + "},"
+			return "{'battle_self_data':{'last_choose_deck_no':12,'recovery_count':[],'recovery_crystal_category_id':0," + self + "},'battle_girls_list':{'battle_girls_cost':" + cost + "},"
 				+ "'user_card_deck_list':[" + Deck(11, "First Team", 1200, 101, "Bright Start") + "," + Deck(12, "Second Team", 1500, 103) + "],"
 				+ "'help_user_list':[" + Helper(501, 61, "Aoi", true) + "," + Helper(502, 62, "Rin", false) + "],"
 				+ "'enemy_list':[" + Enemy(701, "Kana") + "," + Enemy(702, "Yuna", 3, false) + "]" + extra + "}";
