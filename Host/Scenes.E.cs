@@ -24,8 +24,8 @@ namespace Host
 			prefabs["PartsPrefabs/FeverPopup"] = () => Phase<BattleCommon.FeverPopupController>("FeverPopup");
 			prefabs["PhasePrefabs/GirlsBattleSelectUnit"] = GirlsBattleSelect;
 			prefabs["PhasePrefabs/BattleGameUnit"] = () => Phase<BattlePlay.BattleGameUnit>("BattleGameUnit");
-			prefabs["PhasePrefabs/BattleResultUnit"] = () => Phase<BattleResult.BattleResultUnit>("BattleResultUnit");
-			prefabs["PhasePrefabs/GirlsBattleResultUnit"] = () => Phase<GirlsBattleResultUnit>("GirlsBattleResultUnit");
+			prefabs["PhasePrefabs/BattleResultUnit"] = BattleResult;
+			prefabs["PhasePrefabs/GirlsBattleResultUnit"] = GirlsBattleResult;
 			prefabs["PhasePrefabs/BattleHistoryUnit"] = BattleHistory;
 		}
 
@@ -81,6 +81,71 @@ namespace Host
 			return prefab;
 		}
 
+		/// <summary>The standard result: the sign on its panel, the popups hidden with their labels, a drop icon hidden until revealed.</summary>
+		static GameObject BattleResult()
+		{
+			GameObject prefab = Phase<BattleResult.BattleResultUnit>("BattleResultUnit");
+			Component unit = prefab.GetComponent<BattleResult.BattleResultUnit>();
+			ResultParts(unit);
+			Nest(unit, "Panel_Result", "Sprite_Result");
+			Nest(unit, "LevelUpPopup", "Label_Level", "Label_Level_Rise", "Label_DeckCost", "Label_DeckCost_Rise", "Label_DeckNumber", "Label_DeckNumber_Rise",
+				"Label_CardCost", "Label_CardCost_Rise", "Label_Friend", "Label_Friend_Rise", "Label_Info");
+			Nest(unit, "ClassUpPopup", "Label_Class");
+			Nest(unit, "parent_result", "label_appli_point", "label_offer_point", "label_mission_point", "parent_exp");
+			Nest(unit, "parent_exp", "label_exp", "bar_exp");
+			Hide(unit, "parent_result", "parent_exp", "Panel_Levelup", "LevelUpPopup", "ClassUpPopup", "Particle");
+			GameObject reward = (GameObject)GetField(unit, "Reward_item_prefab");
+			reward.GetComponent<UISprite>().width = 100;
+			GameObject icon = reward.ChildPlaceholder("Item_Img_under");
+			icon.ChildPlaceholder("New_Icon");
+			icon.SetActive(false);
+			return prefab;
+		}
+
+		/// <summary>The girls battle result: its panels as the standard one's, the drop icon hidden until revealed.</summary>
+		static GameObject GirlsBattleResult()
+		{
+			GameObject prefab = Phase<GirlsBattleResultUnit>("GirlsBattleResultUnit");
+			Component unit = prefab.GetComponent<GirlsBattleResultUnit>();
+			ResultParts(unit);
+			Component other = (Component)GetField(unit, "Controller_ResultOther");
+			Nest(unit, "Panel_Result_Other", other);
+			Nest(unit, "Panel_Result_Class", (Component)GetField(unit, "Controller_ResultClass"));
+			Nest(unit, "Panel_Result_StoryPt", (Component)GetField(unit, "Controller_ResultStoryPt"));
+			Nest(other, "levelUpPopup", "labelLevel", "labelLevelRise", "buttonLevelUpClose");
+			((GameObject)GetField(other, "rewardItemPrefab")).ChildPlaceholder("Item_Img_under").ChildPlaceholder("New_Icon");
+			return prefab;
+		}
+
+		/// <summary>What both results share: the touch screen, skip and member growth buttons on their panels, the growth rows' level-up marks hidden.</summary>
+		static void ResultParts(Component unit)
+		{
+			Nest(unit, "Panel_TouchScreen", "TouchScreen");
+			Nest(unit, "Panel_Skip", "Skip");
+			Nest(unit, "memberPowerupPopup", "skipMember", "memberPowerupPopupController");
+			Hide(unit, "memberPowerupPopup");
+			Component row = ((GameObject)GetField((Component)GetField(unit, "memberPowerupPopupController"), "prefab")).GetComponent<BattleMemberPowerupInfoController>();
+			Hide(row, "Levelup", "backgroundLevelup");
+		}
+
+		/// <summary>Puts the objects of the named fields (or the given components) under the object of the parent field.</summary>
+		static void Nest(Component owner, string parentField, params object[] children)
+		{
+			Transform parent = ObjectOf(GetField(owner, parentField)).transform;
+			foreach (object child in children)
+				ObjectOf(child is string ? GetField(owner, (string)child) : child).transform.SetParent(parent, false);
+		}
+
+		static void Hide(Component owner, params string[] fields)
+		{
+			foreach (string field in fields) ObjectOf(GetField(owner, field)).SetActive(false);
+		}
+
+		static GameObject ObjectOf(object value)
+		{
+			return value is Component ? ((Component)value).gameObject : (GameObject)value;
+		}
+
 		/// <summary>A panel of the unit, hidden, carrying the controller that shows it.</summary>
 		static T Panel<T>(Component unit, string field) where T : Component
 		{
@@ -100,7 +165,7 @@ namespace Host
 			target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 		}
 
-		/// <summary>The battle scene: the manager with its shared parts, the card detail, and the sound manager when none is left from an earlier scene.</summary>
+		/// <summary>The battle scene: the manager with its shared parts, the card detail, the friend popup, and the sound manager when none is left from an earlier scene.</summary>
 		static void BuildBattle()
 		{
 			GameObject root = Root();
@@ -108,6 +173,7 @@ namespace Host
 			manager.gameObject.AddComponent<BattleCommon.BattleCommonUnit>();
 			manager.gameObject.ChildPlaceholder("Training").AddComponent<TrainingManager>();
 			Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
+			Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit");
 			if (UnityEngine.Object.FindObjectOfType<Sound.SceneSoundManager>() == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
 		}
 	}

@@ -134,7 +134,9 @@ namespace BattleCommon
 			battleSelfData = BattleManagerUnit.battleManager.battleTopResponseData.battle_self_data;
 			GetBattlePointData ();
 			user_level = BattleManagerUnit.battleManager.menuEntity.player_info.player_rank;
-			story_point_now = BattleManagerUnit.battleManager.battleTopResponseData.story_mission_info.story_point_now;
+			// The story mission is optional in the reply, as on the top screen.
+			StoryMissionInfo storyMission = BattleManagerUnit.battleManager.battleTopResponseData.story_mission_info;
+			story_point_now = storyMission != null ? storyMission.story_point_now : 0;
 			currentExp = StatusBarUnit.statusBarUnit.GetCurrentExp ();
 			nextRankExp = StatusBarUnit.statusBarUnit.GetNextRankExp (); 
 		}

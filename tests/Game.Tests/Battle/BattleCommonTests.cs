@@ -8,9 +8,9 @@ namespace Game.Tests.Battle
 		const string Board = Top + "/statusBoardParent/Status_Board(Clone)";
 		const string Banner = Top + "/battleBannerController";
 
-		void Open(string user, string menu, string extra = "")
+		void Open(string user, string menu, string extra = ",'story_mission_info':{'story_point_now':3}")
 		{
-			ReplyOk("battle_girls_list_api", GirlsList(extra: ",'story_mission_info':{'story_point_now':3}" + extra), user, menu);
+			ReplyOk("battle_girls_list_api", GirlsList(extra: extra), user, menu);
 			LoadBattle();
 		}
 
@@ -43,9 +43,10 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void AtFullBpTheCountdownHidesAndACappedLevelShowsMax()
 		{
-			Open(User, "{'player_info':{'player_rank':99,'now_experience':5000,'next_rank_experience':0}}");
+			Open(User, "{'player_info':{'player_rank':99,'now_experience':5000,'next_rank_experience':0}}", extra: "");
 
 			Assert.False(Shown(Board + "/timeLabel"));
+			Assert.Equal("99", Text(Board + "/levelLabel"));
 			Assert.Equal("MAX", Text(Board + "/battleExpBarController/barLabel"));
 			Assert.Equal(1f, Fill(Board + "/battleExpBarController/barSprite"));
 		}

@@ -19,11 +19,6 @@ namespace Game.Tests.Battle
 			Click(Training + "/startButton");
 		}
 
-		static void Until(Func<bool> done, string what)
-		{
-			Assert.True(EngineLoop.RunUntil(done, 600), "never: " + what);
-		}
-
 		static string Hp(string team)
 		{
 			return Text(team + "/_HpContloller/_HP_Count");

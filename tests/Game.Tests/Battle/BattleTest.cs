@@ -105,6 +105,35 @@ namespace Game.Tests.Battle
 				+ "'get_mission_point':5,'get_experience':120,'get_reward_list':[]}" + extra + "}";
 		}
 
+		/// <summary>Experience after the battle: 40 held, 60 still needed.</summary>
+		protected const string Menu = "{'player_info':{'player_rank':12,'now_experience':40,'next_rank_experience':60}}";
+
+		/// <summary>Plays a training battle with the given reply and skips to its result.</summary>
+		protected void TrainingResult(string play, string menu = Menu)
+		{
+			ReplyOk("battle_girls_list_api", GirlsList(), User, menu);
+			ReplyOk("battle_training_play_api", play, User, menu);
+			LoadBattle();
+			Click(Training + "/enemyListController/Grid_Enemy/0");
+			Click(Training + "/startButton");
+			Click(Game + "/BGFrontRoot/Skip");
+		}
+
+		/// <summary>Plays a story or guerrilla boss with the given reply and skips to its result.</summary>
+		protected void BossResult(string type, string api, string play, string menu = Menu)
+		{
+			ReplyOk(type == "StoryBoss" ? "battle_boss_list_api" : "battle_guerrilla_list_api", BossList(), User, menu);
+			ReplyOk(api, play, User, menu);
+			LoadBattle("type=" + type);
+			Click(Boss + "/Start_Button");
+			Click(Game + "/BGFrontRoot/Skip");
+		}
+
+		protected static void Until(Func<bool> done, string what, int frames = 600)
+		{
+			Assert.True(EngineLoop.RunUntil(done, frames), "never: " + what);
+		}
+
 		protected static void LoadBattle(params string[] pairs)
 		{
 			Dictionary<string, object> sceneParams = pairs.Length == 0 ? null : pairs.Select(p => p.Split('=')).ToDictionary(p => p[0], p => (object)p[1]);
