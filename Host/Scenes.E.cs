@@ -112,6 +112,8 @@ namespace Host
 			Nest(unit, "Panel_Result_Other", other);
 			Nest(unit, "Panel_Result_Class", (Component)GetField(unit, "Controller_ResultClass"));
 			Nest(unit, "Panel_Result_StoryPt", (Component)GetField(unit, "Controller_ResultStoryPt"));
+			Nest((Component)GetField(unit, "Controller_ResultClass"), "classUpPopup", "labelClassUp");
+			Nest(unit, "Object_Balloon", "Label_Balloon");
 			Nest(other, "levelUpPopup", "labelLevel", "labelLevelRise", "buttonLevelUpClose");
 			((GameObject)GetField(other, "rewardItemPrefab")).ChildPlaceholder("Item_Img_under").ChildPlaceholder("New_Icon");
 			return prefab;
