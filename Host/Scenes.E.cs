@@ -125,7 +125,7 @@ namespace Host
 			Nest(unit, "Panel_TouchScreen", "TouchScreen");
 			Nest(unit, "Panel_Skip", "Skip");
 			Nest(unit, "memberPowerupPopup", "skipMember", "memberPowerupPopupController");
-			Hide(unit, "memberPowerupPopup");
+			Hide(unit, "memberPowerupPopup", "Panel_TouchScreen", "Panel_Skip");
 			Component row = ((GameObject)GetField((Component)GetField(unit, "memberPowerupPopupController"), "prefab")).GetComponent<BattleMemberPowerupInfoController>();
 			Hide(row, "Levelup", "backgroundLevelup");
 		}

@@ -57,7 +57,7 @@ namespace Game.Tests.Battle
 		{
 			TrainingResult(Points("|,'perform_effects_flag_data':{'up_level_flag':true,'up_class_flag':true},'battle_class_up_info':{'before_class':'C','after_class':'B','reward_list':[]}"));
 
-			Click(Skip);
+			ClickShown(Skip);
 			Assert.Equal("+120 EXP", Text(Result + "/parent_result/parent_exp/label_exp"));
 			Assert.Equal(0.4f, ExpBar(), 3);
 
@@ -100,7 +100,7 @@ namespace Game.Tests.Battle
 			TrainingResult(Points(",'get_reward_list':[" + items + "{'item_type':'card','card_id':210,'collect_id':55,'chara_comment':'Hello!'}]|"
 				+ ",'card_detail_list':{'collect':{'55':{'collect_id':55,'card_id':210,'level':1,'total_current_level':40}},'items':{'210':{'card_id':210,'name':'Mio in blue','rare':4}},"
 				+ "'battle_options':{'55':{'is_new_mark':true}}}"));
-			Click(Skip);
+			ClickShown(Skip);
 
 			Until(() => Shown(Effect), "the new card");
 			Transform panel = GameObject.Find(Result + "/panel_reward").transform;

@@ -129,6 +129,13 @@ namespace Game.Tests.Battle
 			Click(Game + "/BGFrontRoot/Skip");
 		}
 
+		/// <summary>Clicks the object once it shows.</summary>
+		protected static void ClickShown(string path)
+		{
+			Until(() => Shown(path), path);
+			Click(path);
+		}
+
 		protected static void Until(Func<bool> done, string what, int frames = 600)
 		{
 			Assert.True(EngineLoop.RunUntil(done, frames), "never: " + what);
