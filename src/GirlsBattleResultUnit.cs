@@ -1077,6 +1077,7 @@ public class GirlsBattleResultUnit : AttachUnitChildBehaviour
 		// An unknown item type is dropped without a popup so the loop still advances.
 		default:
 		{
+			Destroy(GetItemEffect.gameObject);
 			//スキップ処理
 			if(first_cleared_reword_info.Count > 0){
 				first_cleared_reword_info.RemoveAt(0);
@@ -1162,6 +1163,7 @@ public class GirlsBattleResultUnit : AttachUnitChildBehaviour
 		}
 		default:
 		{
+			Destroy(GetItemEffect.gameObject);
 			//スキップ処理
 			if(event_reword_info.Count > 0){
 				event_reword_info.RemoveAt(0);

@@ -666,6 +666,7 @@ namespace BattleResult
                 // An unknown item type gets no popup. The entry is still removed so the loop keeps
                 // moving.
                 default:
+                    Destroy(getItemEffect.gameObject);
                     if (this.first_cleared_reword_info.Count > 0)
                     {
                         this.first_cleared_reword_info.RemoveAt(0);
@@ -760,6 +761,7 @@ namespace BattleResult
                 // An unknown item type gets no popup. The entry is still removed so the loop keeps
                 // moving.
                 default:
+                    Destroy(getItemEffect.gameObject);
                     if (this.event_reword_info.Count > 0)
                     {
                         this.event_reword_info.RemoveAt(0);

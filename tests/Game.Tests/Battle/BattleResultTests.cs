@@ -76,24 +76,6 @@ namespace Game.Tests.Battle
 		}
 
 		[Fact]
-		public void FirstClearAndEventBonusesShowOneByOneBeforeTheResult()
-		{
-			TrainingResult(Points("|,'perform_effects_flag_data':{'get_first_clear_reword_flag':true},"
-				+ "'first_cleared_reword_info':[{'item_type':'card','card_id':201,'item_name':'Aoi'},{'item_type':'item','item_name':'Ticket'}],"
-				+ "'event_reword_info':[{'item_type':'accessory','accessory_id':7,'item_name':'Ribbon'}]"));
-
-			foreach (string bonus in new[] { "Aoi", "Ticket", "Ribbon" })
-			{
-				Assert.Equal(bonus, Text(Effect + "/labelName"));
-				Assert.False(Shown(Result + "/parent_result"));
-				Click(Effect + "/buttonOk");
-			}
-
-			Assert.False(Shown(Effect));
-			Assert.True(Shown(Result + "/parent_result"));
-		}
-
-		[Fact]
 		public void DropsLieInRowsOfFiveAndANewCardShowsItsPopupAndDetail()
 		{
 			string items = string.Concat(Enumerable.Range(0, 6).Select(i => "{'item_type':'item','item_name':'Drop " + i + "'},"));

@@ -97,5 +97,14 @@ namespace Game.Tests.Battle
 			Assert.Equal("object_char_result_lose", GameObject.Find(GirlsResult + "/Sprite_Result").GetComponent<UISprite>().spriteName);
 			Assert.False(Shown(GirlsResult + "/Object_Balloon"));
 		}
+
+		[Fact]
+		public void ABonusOfAnUnknownKindLeavesNoPopupBehind()
+		{
+			GirlsBattleResult(Girls(",'perform_effects_flag_data':{'get_first_clear_reword_flag':true},'first_cleared_reword_info':[{'item_type':'title','item_name':'Unknown'}]"));
+
+			Until(() => Shown(Touch), "the class panel");
+			Assert.False(Shown("UI Root/GetItemEffect"));
+		}
 	}
 }
