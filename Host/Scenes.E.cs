@@ -174,7 +174,8 @@ namespace Host
 			Battle.BattleManagerUnit manager = Unit<Battle.BattleManagerUnit>(root, "BattleManager");
 			manager.gameObject.AddComponent<BattleCommon.BattleCommonUnit>();
 			manager.gameObject.ChildPlaceholder("Training").AddComponent<TrainingManager>();
-			Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
+			Nest(Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit"), "detailRoot", "cardTexture", "nameLabel", "rarityLabel", "levelLabel", "costLabel", "hpLabel", "powLabel",
+				"tecLabel", "spdLabel", "skillLabel", "skillDescriptionLabel", "leaderSkillLabel", "leaderSkillDescriptionLabel", "descriptionLabel", "lockButton", "lockedMark", "closeButton");
 			Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit");
 			if (UnityEngine.Object.FindObjectOfType<Sound.SceneSoundManager>() == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
 		}

@@ -96,8 +96,8 @@ namespace Game.Tests.Battle
 
 			Click(Effect + "/buttonOk");
 			Assert.True(Shown("UI Root/CardDetailUnit/detailRoot"));
-			Assert.Equal("Mio in blue", Text("UI Root/CardDetailUnit/nameLabel"));
-			Click("UI Root/CardDetailUnit/closeButton");
+			Assert.Equal("Mio in blue", Text("UI Root/CardDetailUnit/detailRoot/nameLabel"));
+			Click("UI Root/CardDetailUnit/detailRoot/closeButton");
 			Until(() => Shown(Touch), "the end of the drops");
 		}
 	}

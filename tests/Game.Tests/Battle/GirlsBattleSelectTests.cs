@@ -75,7 +75,7 @@ namespace Game.Tests.Battle
 			Assert.Equal("1", Field(sent, "user_type"));
 			Assert.Equal("801", Field(sent, "card_id"));
 			Assert.Equal("701", Field(sent, "user_id"));
-			Assert.Equal("Kana in red", Text("UI Root/CardDetailUnit/nameLabel"));
+			Assert.Equal("Kana in red", Text("UI Root/CardDetailUnit/detailRoot/nameLabel"));
 		}
 
 		[Fact]
