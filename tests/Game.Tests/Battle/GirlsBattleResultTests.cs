@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -105,6 +106,23 @@ namespace Game.Tests.Battle
 
 			Until(() => Shown(Touch), "the class panel");
 			Assert.False(Shown("UI Root/GetItemEffect"));
+		}
+	
+		[Fact]
+		public void DropsAreRevealedOneByOneInRowsOfFive()
+		{
+			string drops = string.Join(",", System.Linq.Enumerable.Range(0, 6).Select(i => "{'item_type':'item','item_name':'Drop " + i + "'}"));
+			GirlsBattleResult(Girls().Replace("'get_reward_list':[]", "'get_reward_list':[" + drops + "]"));
+			Until(() => Shown(Other + "/gridReward"), "the drops panel", 900);
+			Transform grid = GameObject.Find(Other + "/gridReward").transform;
+			Until(() => grid.childCount == 6 && grid.GetChild(0).Find("Item_Img_under").gameObject.activeSelf, "the first drop", 900);
+			Assert.False(grid.GetChild(1).Find("Item_Img_under").gameObject.activeSelf);
+			Assert.Equal(grid.GetChild(0).localPosition.x, grid.GetChild(5).localPosition.x);
+			Assert.True(grid.GetChild(5).localPosition.y < grid.GetChild(4).localPosition.y);
+			Assert.Equal(grid.GetChild(0).localPosition.y, grid.GetChild(4).localPosition.y);
+
+			Until(() => grid.GetChild(5).Find("Item_Img_under").gameObject.activeSelf, "the last drop");
+			Until(() => Shown(Touch), "the tap screen");
 		}
 	}
 }
