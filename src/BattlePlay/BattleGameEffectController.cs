@@ -266,6 +266,15 @@ namespace BattlePlay
 
 		#region Result
 		/// <summary>
+		/// The result sign is drawn from the battle atlas, which entering the play dropped from the
+		/// cache; the result screens wait until it has loaded again.
+		/// </summary>
+		public void LoadBattleAtlas()
+		{
+			SingletonBehaviour<InstatiateController>.Instance.Refresh(spriteResult.gameObject, "battle_atlas");
+		}
+
+		/// <summary>
 		/// Shows the result sign with both gauges at their final HP. With a callback, it is called
 		/// once the sign has been shown for 2 seconds; with none, the end state is set at once.
 		/// </summary>

@@ -59,9 +59,10 @@ namespace BattlePlay
 			battleGame = this;
 			isSceneChanged = false;
 			SetSkipButtons(false);
-			// The play screen's sprites come from the battle atlas, which entering the play dropped
-			// from the cache; the result screens wait until it has loaded again.
-			SingletonBehaviour<InstatiateController>.Instance.Refresh(gameObject, "battle_atlas");
+			if (effectController != null)
+			{
+				effectController.LoadBattleAtlas();
+			}
 		}
 
 		/// <summary>
