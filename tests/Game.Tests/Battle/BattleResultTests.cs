@@ -8,7 +8,7 @@ namespace Game.Tests.Battle
 	{
 		const string Touch = Result + "/Panel_TouchScreen/TouchScreen";
 		const string Skip = Result + "/Panel_Skip/Skip";
-		const string Effect = "UI Root/GetItemEffect";
+		const string Got = "UI Root/GetItemEffect";
 
 		/// <summary>Points 30, 10, 0 and 120 EXP; 20 of a 100 rank before the battle.</summary>
 		static string Points(string extra = "", int result = 1)
@@ -65,9 +65,9 @@ namespace Game.Tests.Battle
 			Assert.Equal("12", Text(Result + "/LevelUpPopup/Label_Level"));
 			Assert.Equal("-> 13", Text(Result + "/LevelUpPopup/Label_Level_Rise"));
 			Click(Touch);
-			Assert.Equal("Special bonus!", Text(Effect + "/labelTitle"));
-			Assert.Equal("Gem", Text(Effect + "/labelName"));
-			Click(Effect + "/buttonOk");
+			Assert.Equal("Special bonus!", Text(Got + "/labelTitle"));
+			Assert.Equal("Gem", Text(Got + "/labelName"));
+			Click(Got + "/buttonOk");
 
 			Until(() => Shown(Result + "/ClassUpPopup"), "the class-up popup");
 			Assert.Equal("Class up! C -> B", Text(Result + "/ClassUpPopup/Label_Class"));
@@ -84,17 +84,17 @@ namespace Game.Tests.Battle
 				+ "'battle_options':{'55':{'is_new_mark':true}}}"));
 			ClickShown(Skip);
 
-			Until(() => Shown(Effect), "the new card");
+			Until(() => Shown(Got), "the new card");
 			Transform panel = GameObject.Find(Result + "/panel_reward").transform;
 			Assert.Equal(new[] { -202f, -82f, 38f, 158f, 278f, -202f, -82f }, panel.Cast<Transform>().Select(t => Mathf.Round(t.localPosition.x)));
 			Assert.Equal(new[] { 47f, 47f, 47f, 47f, 47f, -63f, -63f }, panel.Cast<Transform>().Select(t => t.localPosition.y));
 			Assert.True(panel.Cast<Transform>().All(t => t.Find("Item_Img_under").gameObject.activeSelf));
 			Assert.Equal(new[] { false, false, false, false, false, false, true }, panel.Cast<Transform>().Select(t => t.Find("Item_Img_under/New_Icon").gameObject.activeSelf));
-			Assert.Equal("You got a card!", Text(Effect + "/labelTitle"));
-			Assert.Equal("Mio in blue", Text(Effect + "/labelName"));
-			Assert.Equal("Hello!", Text(Effect + "/labelComment"));
+			Assert.Equal("You got a card!", Text(Got + "/labelTitle"));
+			Assert.Equal("Mio in blue", Text(Got + "/labelName"));
+			Assert.Equal("Hello!", Text(Got + "/labelComment"));
 
-			Click(Effect + "/buttonOk");
+			Click(Got + "/buttonOk");
 			Assert.True(Shown("UI Root/CardDetailUnit/detailRoot"));
 			Assert.Equal("Mio in blue", Text("UI Root/CardDetailUnit/detailRoot/nameLabel"));
 			Click("UI Root/CardDetailUnit/detailRoot/closeButton");
