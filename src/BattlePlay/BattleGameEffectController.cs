@@ -266,6 +266,15 @@ namespace BattlePlay
 
 		#region Result
 		/// <summary>
+		/// The result sign is drawn from the battle atlas, which entering the play dropped from the
+		/// cache; the result screens wait until it has loaded again.
+		/// </summary>
+		public void LoadBattleAtlas()
+		{
+			SingletonBehaviour<InstatiateController>.Instance.Refresh(spriteResult.gameObject, "battle_atlas");
+		}
+
+		/// <summary>
 		/// Shows the result sign with both gauges at their final HP. With a callback, it is called
 		/// once the sign has been shown for 2 seconds; with none, the end state is set at once.
 		/// </summary>
@@ -278,7 +287,9 @@ namespace BattlePlay
 			resultObject.SetActive(true);
 			if (resultList.result == 1)
 			{
-				spriteResult.spriteName = battleType == BattleAnimationConst.settingType.typeBoss ? ImageConst.RESULTIMAGE_CLEAR : ImageConst.RESULTIMAGE_WIN;
+				// As on the result screen: a story or guerrilla boss is cleared, any other battle won.
+				NowBattleType nowBattleType = Battle.BattleManagerUnit.battleManager.nowBattleType;
+				spriteResult.spriteName = nowBattleType == NowBattleType.BOSS || nowBattleType == NowBattleType.GUERRILLBOSS ? ImageConst.RESULTIMAGE_CLEAR : ImageConst.RESULTIMAGE_WIN;
 			}
 			else
 			{

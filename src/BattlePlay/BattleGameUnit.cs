@@ -59,6 +59,10 @@ namespace BattlePlay
 			battleGame = this;
 			isSceneChanged = false;
 			SetSkipButtons(false);
+			if (effectController != null)
+			{
+				effectController.LoadBattleAtlas();
+			}
 		}
 
 		/// <summary>
