@@ -177,6 +177,9 @@ namespace Host
 			Nest(Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit"), "detailRoot", "cardTexture", "nameLabel", "rarityLabel", "levelLabel", "costLabel", "hpLabel", "powLabel",
 				"tecLabel", "spdLabel", "skillLabel", "skillDescriptionLabel", "leaderSkillLabel", "leaderSkillDescriptionLabel", "descriptionLabel", "lockButton", "lockedMark", "closeButton");
 			Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit");
+			// The scene's battle sprites bring the battle atlas that a result opened at once waits for.
+			GameObject sprites = root.ChildPlaceholder("BattleSprites");
+			InstatiateController.Instance.Refresh(sprites.AddComponent<UISprite>().gameObject, "battle_atlas");
 			if (UnityEngine.Object.FindObjectOfType<Sound.SceneSoundManager>() == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
 		}
 	}

@@ -47,9 +47,11 @@ namespace UnityEngine
 			return done();
 		}
 
-		/// <summary>Drops every object, coroutine, scene and in-memory setting.</summary>
+		/// <summary>Drops every object (each gets OnDisable and OnDestroy, as on an unload), coroutine, scene and in-memory setting.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in GameObject.all.ToArray())
+				if (go && go.transform.parent == null) go.DestroyNow();
 			foreach (GameObject go in GameObject.all.ToArray()) go.destroyed = true;
 			GameObject.all.Clear();
 			coroutines.Clear();

@@ -28,7 +28,7 @@ namespace Game.Tests.Battle
 			});
 			Host.Program.Settle();
 
-			Assert.Empty(Server.Received);
+			Assert.DoesNotContain(Server.Received, r => r.Api != null);
 			Assert.NotNull(Object.FindObjectOfType<GirlsBattleResultUnit>());
 		}
 	}

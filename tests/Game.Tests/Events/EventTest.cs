@@ -101,7 +101,7 @@ namespace Game.Tests.Events
 				GameObject root = GameObject.Placeholder("UI Root");
 				root.AddComponent<UIRoot>();
 				root.ChildPlaceholder("SceneController").AddComponent<AttachSceneController>();
-				root.ChildPlaceholder("BattleManagerUnit").AddComponent<Battle.BattleManagerUnit>();
+				root.ChildPlaceholder("BattleManagerUnit").AddComponent<global::Battle.BattleManagerUnit>();
 				root.ChildPlaceholder("CardDetailUnit").AddComponent<CardDetail.CardDetailUnit>();
 				// The scene's battle sprites bring the battle atlas that the result phases wait for.
 				GameObject sprites = root.ChildPlaceholder("BattleSprites");
