@@ -60,7 +60,6 @@ public partial class UIInput : MonoBehaviour
 
 	public UILabel label;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	[SerializeField] string mValue = "";
 
 	public string value
@@ -76,14 +75,6 @@ public partial class UIInput : MonoBehaviour
 			EventDelegate.Execute(onChange);
 			current = before;
 		}
-	}
-
-	public void Submit()
-	{
-		UIInput before = current;
-		current = this;
-		EventDelegate.Execute(onSubmit);
-		current = before;
 	}
 }
 

@@ -21,8 +21,6 @@ public abstract partial class UITweener : MonoBehaviour
 	float amountPerDelta = 1f;
 	float startTime = -1f;
 
-	public float tweenFactor { get { return factor; } set { factor = Mathf.Clamp01(value); Sample(factor, false); } }
-
 	float Now { get { return ignoreTimeScale ? Time.unscaledTime : Time.time; } }
 
 	protected virtual void Start() { Update(); }
@@ -65,7 +63,6 @@ public abstract partial class UITweener : MonoBehaviour
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
 	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
 
 	public void Play(bool forward)
 	{
@@ -82,7 +79,6 @@ public abstract partial class UITweener : MonoBehaviour
 	}
 
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{

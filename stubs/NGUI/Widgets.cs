@@ -31,20 +31,15 @@ public partial class UIRect : MonoBehaviour
 		leftAnchor.target = rightAnchor.target = bottomAnchor.target = topAnchor.target = t;
 	}
 
-	public void UpdateAnchors() { }
-
 	public void ResetAndUpdateAnchors() { }
 }
 
 public partial class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
-
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
 	[SerializeField] protected int mDepth;
-	public Pivot pivot = Pivot.Center;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
 	public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
@@ -91,7 +86,6 @@ public partial class UILabel : UIWidget
 	public int spacingX;
 	public int spacingY;
 	public NGUIText.Alignment alignment = NGUIText.Alignment.Automatic;
-	public UIFont bitmapFont;
 }
 
 public partial class UISprite : UIWidget

@@ -255,10 +255,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return all.FirstOrDefault(g => g && g.activeInHierarchy && g.tag == tag); }
-
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return all.Where(g => g && g.activeInHierarchy && g.tag == tag).ToArray(); }
-
 		internal void MarkDestroying()
 		{
 			foreach (Transform child in t.children) child.gameObject.MarkDestroying();

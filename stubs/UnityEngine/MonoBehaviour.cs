@@ -46,27 +46,8 @@ namespace UnityEngine
 			EngineLoop.delayed.Add(new EngineLoop.Delayed { time = Time.time + time, owner = this, method = method, action = () => Lifecycle.Call(this, method) });
 		}
 
-		public void InvokeRepeating(string method, float time, float repeatRate)
-		{
-			EngineLoop.Delayed d = null;
-			d = new EngineLoop.Delayed
-			{
-				time = Time.time + time, owner = this, method = method,
-				action = () =>
-				{
-					Lifecycle.Call(this, method);
-					d.time = Time.time + repeatRate;
-					EngineLoop.delayed.Add(d);
-				}
-			};
-			EngineLoop.delayed.Add(d);
-		}
-
 		public void CancelInvoke() { EngineLoop.delayed.RemoveAll(d => d.owner == this); }
 		public void CancelInvoke(string method) { EngineLoop.delayed.RemoveAll(d => d.owner == this && d.method == method); }
-		public bool IsInvoking(string method) { return EngineLoop.delayed.Any(d => d.owner == this && d.method == method); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	/// <summary>A running coroutine: a stack of enumerators stepped once a frame by the engine loop.</summary>

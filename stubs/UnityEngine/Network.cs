@@ -28,7 +28,6 @@ namespace UnityEngine
 
 		public byte[] bytes { get { return fetch.Result == null ? new byte[0] : fetch.Result.Body; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public Dictionary<string, string> responseHeaders { get { return fetch.Result == null ? new Dictionary<string, string>() : fetch.Result.Headers; } }
 
 		public string error
 		{
@@ -57,7 +56,6 @@ namespace UnityEngine
 			return new AudioClip();
 		}
 
-		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 
 		public void Dispose() { fetch.Abort(); }

@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
-		public int GetInstanceID() { return instanceId; }
-
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		static bool IsDead(Object o) { return (object)o == null || o.destroyed || o is Component c && (object)c.owner != null && c.owner.destroyed; }

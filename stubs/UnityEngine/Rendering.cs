@@ -10,7 +10,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { values[name] = value; }
 		public float GetFloat(string name) { return values.TryGetValue(name, out object v) ? (float)v : 0f; }
 		public void SetColor(string name, Color value) { values[name] = value; }
-		public Color GetColor(string name) { return values.TryGetValue(name, out object v) ? (Color)v : Color.white; }
 	}
 
 	public partial class Renderer : Component

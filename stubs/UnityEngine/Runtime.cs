@@ -72,17 +72,15 @@ namespace UnityEngine
 	public static partial class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 
 		/// <summary>Holds the key down for the next frame (the host's part).</summary>
-		internal static void Press(KeyCode key) { held.Add(key); pressed.Add(key); }
+		internal static void Press(KeyCode key) { held.Add(key); }
 
 		public static Vector3 mousePosition { get; internal set; }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
 
-		internal static void EndFrame() { held.Clear(); pressed.Clear(); }
+		internal static void EndFrame() { held.Clear(); }
 		internal static void Reset() { EndFrame(); }
 	}
 

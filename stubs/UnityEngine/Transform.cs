@@ -69,28 +69,6 @@ namespace UnityEngine
 		}
 
 		public Transform GetChild(int index) { return children[index]; }
-		public int GetSiblingIndex() { return parent == null ? 0 : parent.children.IndexOf(this); }
-
-		public void SetSiblingIndex(int index)
-		{
-			if (parent == null) return;
-			parent.children.Remove(this);
-			parent.children.Insert(System.Math.Min(index, parent.children.Count), this);
-		}
-
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToArray()) child.SetParent(null);
-		}
-
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform p = this; p != null; p = p.parent) if (p == other) return true;
-			return false;
-		}
 
 		/// <summary>Finds a child by name or by a path such as "ButtonArea/OKButton"; a placeholder creates the missing steps.</summary>
 		public Transform Find(string path)
@@ -111,11 +89,6 @@ namespace UnityEngine
 
 		public Transform FindChild(string path) { return Find(path); }
 
-		public void Translate(Vector3 delta) { localPosition += delta; }
-		public void Rotate(Vector3 euler) { localEulerAngles += euler; }
-		public void LookAt(Transform target) { }
-
-		public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return Vector3.Scale(p - position, Vector3.Inverse(lossyScale)); }
 
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
