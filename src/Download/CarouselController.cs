@@ -15,8 +15,6 @@ namespace Download
 		private List<string> pages = new List<string>();
 		private int pageIndex = 0;
 
-		public int PageIndex { get { return pageIndex; } }
-
 		public void SetPages(List<string> imagePaths)
 		{
 			pages = new List<string>(imagePaths);
