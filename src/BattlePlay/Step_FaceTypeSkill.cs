@@ -13,9 +13,17 @@ namespace BattlePlay
 		private SkillList skillList;
 		private SkillAttackList attackList;
 		private float effectWaitTime;
+		private bool bustUp;
 
 		public Step_FaceTypeSkill(SkillList k_skillList, SkillAttackList k_attackList, float k_effectWaitTime)
+			: this(k_skillList, k_attackList, k_effectWaitTime, false)
 		{
+		}
+
+		/// <summary>bustUp shows the skill with the bust-up cut-in instead of the face.</summary>
+		protected Step_FaceTypeSkill(SkillList k_skillList, SkillAttackList k_attackList, float k_effectWaitTime, bool bustUp)
+		{
+			this.bustUp = bustUp;
 			this.skillList = k_skillList;
 			this.attackList = k_attackList;
 			this.effectWaitTime = k_effectWaitTime;
@@ -31,7 +39,7 @@ namespace BattlePlay
 
 		private IEnumerator effect_0()
 		{
-			BattleGameEffectController.effectController.PlaySkill(this.skillList, this.attackList, false);
+			BattleGameEffectController.effectController.PlaySkill(this.skillList, this.attackList, this.bustUp);
 			yield return new WaitForSeconds(this.effectWaitTime);
 			BattleGameEffectController.effectController.SkillEnd();
 		}

@@ -1,44 +1,13 @@
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace BattlePlay
 {
 	/// <summary>
-	/// The helper's support attack, shown with the bust-up cut-in. The cut-in plays for effectWaitTime, then its
-	/// marks and its hit are applied.
+	/// The helper's support attack, shown with the bust-up cut-in; it plays as a face-type skill does.
 	/// </summary>
-	public class Step_FriendAttack : Step
+	public class Step_FriendAttack : Step_FaceTypeSkill
 	{
-		private SkillList skillList;
-		private SkillAttackList attackList;
-		private float effectWaitTime;
-
 		public Step_FriendAttack(SkillList k_skillList, SkillAttackList k_attackList, float k_effectWaitTime)
+			: base(k_skillList, k_attackList, k_effectWaitTime, true)
 		{
-			this.skillList = k_skillList;
-			this.attackList = k_attackList;
-			this.effectWaitTime = k_effectWaitTime;
-			base.UnitQue = new Queue<Unit>();
-			this.UnitQue.Enqueue(new Unit(delegate
-			{
-				this.action_0();
-			}, delegate
-			{
-				return this.effect_0();
-			}));
-		}
-
-		private IEnumerator effect_0()
-		{
-			BattleGameEffectController.effectController.PlaySkill(this.skillList, this.attackList, true);
-			yield return new WaitForSeconds(this.effectWaitTime);
-			BattleGameEffectController.effectController.SkillEnd();
-		}
-
-		private void action_0()
-		{
-			BattleGameEffectController.effectController.SkillSkip(this.skillList, this.attackList);
 		}
 	}
 }
