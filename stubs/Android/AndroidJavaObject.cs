@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public partial class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject : IDisposable
 	{
 		readonly JavaStandIn target;
 

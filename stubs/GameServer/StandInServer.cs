@@ -9,16 +9,19 @@ using System.Threading;
 
 namespace GameServer
 {
-	public sealed partial class ReceivedRequest
+	public sealed class ReceivedRequest
 	{
 		public string Api;
 		public string Path;
 		public string Query;
 		public string Body;
 		public Dictionary<string, List<string>> Form;
+
+		public Dictionary<string, string> Headers = new Dictionary<string, string>();
+	
 	}
 
-	public sealed partial class StandInServer : IDisposable
+	public sealed class StandInServer : IDisposable
 	{
 		static readonly byte[] BlankPng = Convert.FromBase64String(
 			"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR42mNgAAIAAAUAAen63NgAAAAASUVORK5CYII=");

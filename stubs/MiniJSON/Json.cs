@@ -3,7 +3,7 @@ using LitJson;
 
 namespace MiniJSON
 {
-	public static partial class Json
+	public static class Json
 	{
 		public static string Serialize(object obj) { return JsonMapper.ToJson(obj); }
 	}

@@ -1,11 +1,13 @@
 // Stand-in for NGUI's input side: buttons, text inputs, event delegates and NGUITools.
+using System.Reflection;
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>A callback NGUI runs on a click or a change: a delegate, or a method named on a target behaviour.</summary>
 [Serializable]
-public partial class EventDelegate
+public class EventDelegate
 {
 	public delegate void Callback();
 
@@ -32,9 +34,59 @@ public partial class EventDelegate
 	public static void Set(List<EventDelegate> list, Callback callback) { list.Clear(); list.Add(new EventDelegate(callback)); }
 	public static void Add(List<EventDelegate> list, Callback callback) { list.Add(new EventDelegate(callback)); }
 	public static void Add(List<EventDelegate> list, EventDelegate d) { list.Add(d); }
+
+	/// <summary>
+	/// The delegate a copy gets: one on the copied target when the target (or the behaviour the callback is a
+	/// method of) is part of what was copied, else this one.
+	/// </summary>
+	internal EventDelegate Remapped(Func<UnityEngine.Object, UnityEngine.Object> copyOf)
+	{
+		MonoBehaviour owner = target != null ? target : callback != null ? callback.Target as MonoBehaviour : null;
+		MonoBehaviour copied = owner != null ? copyOf(owner) as MonoBehaviour : null;
+		if (copied == null || copied == owner) return this;
+		return new EventDelegate(copied, methodName ?? callback.Method.Name);
+	}
+
+	/// <summary>One argument of the named method; the value set here is passed on Execute.</summary>
+	public class Parameter
+	{
+		object mValue;
+
+		public System.Type expectedType;
+
+		public object value
+		{
+			get { return mValue; }
+			set { mValue = value; }
+		}
+	}
+
+	Parameter[] mParameters;
+
+	/// <summary>
+	/// Built on first use from the target's method. Once built, Execute calls that method with the
+	/// parameters' current values.
+	/// </summary>
+	public Parameter[] parameters
+	{
+		get
+		{
+			if (mParameters == null)
+			{
+				MethodInfo method = target == null ? null : target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				ParameterInfo[] infos = method == null ? new ParameterInfo[0] : method.GetParameters();
+				mParameters = infos.Select(p => new Parameter { expectedType = p.ParameterType }).ToArray();
+				if (method != null)
+				{
+					callback = () => method.Invoke(target, mParameters.Select(p => p.value).ToArray());
+				}
+			}
+			return mParameters;
+		}
+	}
 }
 
-public partial class UIButton : UIWidget
+public class UIButton : UIWidget
 {
 	public static UIButton current;
 
@@ -52,9 +104,22 @@ public partial class UIButton : UIWidget
 		EventDelegate.Execute(onClick);
 		current = before;
 	}
+
+	string mNormalSprite;
+
+	public string normalSprite
+	{
+		get { return mNormalSprite; }
+		set
+		{
+			mNormalSprite = value;
+			UISprite sprite = GetComponent<UISprite>();
+			if (sprite != null) sprite.spriteName = value;
+		}
+	}
 }
 
-public partial class UIInput : MonoBehaviour
+public class UIInput : MonoBehaviour
 {
 	public static UIInput current;
 
@@ -78,7 +143,7 @@ public partial class UIInput : MonoBehaviour
 	}
 }
 
-public static partial class NGUITools
+public static class NGUITools
 {
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
@@ -109,7 +174,7 @@ public static partial class NGUITools
 }
 
 /// <summary>The NGUI camera that sends taps to widgets; here the host sends them.</summary>
-public partial class UICamera : MonoBehaviour
+public class UICamera : MonoBehaviour
 {
 	public LayerMask eventReceiverMask = -1;
 }

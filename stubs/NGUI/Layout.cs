@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public partial class UIGrid : MonoBehaviour
+public class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
 
@@ -37,5 +37,20 @@ public partial class UIGrid : MonoBehaviour
 				? new Vector3(pos * cellWidth, -line * cellHeight)
 				: new Vector3(line * cellWidth, -pos * cellHeight);
 		}
+	}
+
+	public void AddChild(Transform trans)
+	{
+		if (trans == null) return;
+		trans.parent = transform;
+		Reposition();
+	}
+
+	public bool RemoveChild(Transform trans)
+	{
+		if (trans == null || trans.parent != transform) return false;
+		trans.parent = null;
+		Reposition();
+		return true;
 	}
 }

@@ -2,22 +2,67 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public partial class UIScrollView : MonoBehaviour
+public class UIScrollView : MonoBehaviour
+{
+
+	/// <summary>The view's start is its origin here: the scroll offset goes back to zero.</summary>
+	public void ResetPosition()
+	{
+		transform.localPosition = Vector3.zero;
+	}
+}
+
+public class UICenterOnChild : MonoBehaviour
+{
+
+	public delegate void OnFinished();
+
+	public OnFinished onFinished;
+
+	GameObject mCenteredObject;
+	bool finishPending;
+
+	public GameObject centeredObject { get { return mCenteredObject; } }
+
+	public void CenterOn(Transform target)
+	{
+		mCenteredObject = target != null ? target.gameObject : null;
+		finishPending = true;
+	}
+
+	void Update()
+	{
+		if (!finishPending) return;
+		finishPending = false;
+		if (onFinished != null) onFinished();
+	}
+}
+
+public class UIScrollBar : UISlider
 {
 }
 
-public partial class UICenterOnChild : MonoBehaviour
+public class UIAtlas : MonoBehaviour
 {
+
+	public Texture texture { get; set; }
+
+	public List<UISpriteData> spriteList = new List<UISpriteData>();
+
+	public UISpriteData GetSprite(string name)
+	{
+		return spriteList.Find(s => s.name == name);
+	}
 }
 
-public partial class UIScrollBar : UISlider
+public class UIEventTrigger : MonoBehaviour
 {
-}
 
-public partial class UIAtlas : MonoBehaviour
-{
-}
+	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-public partial class UIEventTrigger : MonoBehaviour
-{
+	void OnClick()
+	{
+		if (!enabled) return;
+		EventDelegate.Execute(onClick);
+	}
 }

@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public abstract partial class UITweener : MonoBehaviour
+public abstract class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
 	public enum Style { Once, Loop, PingPong }
@@ -94,7 +94,7 @@ public abstract partial class UITweener : MonoBehaviour
 	}
 }
 
-public partial class TweenScale : UITweener
+public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
@@ -112,7 +112,7 @@ public partial class TweenScale : UITweener
 	}
 }
 
-public partial class TweenPosition : UITweener
+public class TweenPosition : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
@@ -130,7 +130,7 @@ public partial class TweenPosition : UITweener
 	}
 }
 
-public partial class TweenTransform : UITweener
+public class TweenTransform : UITweener
 {
 	public Transform from;
 	public Transform to;
@@ -153,7 +153,7 @@ public partial class TweenTransform : UITweener
 	}
 }
 
-public partial class TweenRotation : UITweener
+public class TweenRotation : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
@@ -169,7 +169,7 @@ public partial class TweenRotation : UITweener
 	}
 }
 
-public partial class TweenAlpha : UITweener
+public class TweenAlpha : UITweener
 {
 	public float from = 1f;
 	public float to = 1f;

@@ -2,9 +2,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public partial class UIRect : MonoBehaviour
+public class UIRect : MonoBehaviour
 {
-	public partial class AnchorPoint
+	public class AnchorPoint
 	{
 		public Transform target;
 		public float relative;
@@ -32,9 +32,20 @@ public partial class UIRect : MonoBehaviour
 	}
 
 	public void ResetAndUpdateAnchors() { }
+
+	public void SetRect(float x, float y, float width, float height)
+	{
+		UIWidget widget = this as UIWidget;
+		if (widget != null)
+		{
+			widget.SetRect(x, y, width, height);
+			return;
+		}
+		transform.localPosition = new Vector3(x + width * 0.5f, y + height * 0.5f);
+	}
 }
 
-public partial class UIWidget : UIRect
+public class UIWidget : UIRect
 {
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected int mWidth = 100;
@@ -63,18 +74,24 @@ public partial class UIWidget : UIRect
 		float w = mWidth * 0.5f, h = mHeight * 0.5f;
 		return new[] { new Vector3(c.x - w, c.y), new Vector3(c.x, c.y + h), new Vector3(c.x + w, c.y), new Vector3(c.x, c.y - h) };
 	}
+
+	public void SetDirty()
+	{
+	}
+
+	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 }
 
-public partial class UIFont : MonoBehaviour
+public class UIFont : MonoBehaviour
 {
 }
 
-public static partial class NGUIText
+public static class NGUIText
 {
 	public enum Alignment { Automatic, Left, Center, Right, Justified }
 }
 
-public partial class UILabel : UIWidget
+public class UILabel : UIWidget
 {
 	public enum Effect { None, Shadow, Outline, Outline8 }
 
@@ -86,35 +103,74 @@ public partial class UILabel : UIWidget
 	public int spacingX;
 	public int spacingY;
 	public NGUIText.Alignment alignment = NGUIText.Alignment.Automatic;
+
+	public Font trueTypeFont { get; set; }
+
+	public Vector2 effectDistance = Vector2.one;
+	public Color effectColor = Color.black;
 }
 
-public partial class UISprite : UIWidget
+public class UISprite : UIWidget
 {
 	public string spriteName;
+
+	[SerializeField] Object mAtlas;
+
+	public UIAtlas atlas { get { return mAtlas as UIAtlas; } set { mAtlas = value; } }
+
+	float mFillAmount = 1f;
+
+	public float fillAmount
+	{
+		get { return mFillAmount; }
+		set { mFillAmount = Mathf.Clamp01(value); }
+	}
+
+	/// <summary>The atlas entry of spriteName; null without an atlas or when the atlas lacks it.</summary>
+	public UISpriteData GetAtlasSprite()
+	{
+		return atlas != null ? atlas.GetSprite(spriteName) : null;
+	}
 }
 
-public partial class UITexture : UIWidget
+public class UITexture : UIWidget
 {
 	public Texture mainTexture;
 
 	/// <summary>The draw call of the texture's material; a plain holder of material values here.</summary>
 	public UIDrawCall drawCall = new UIDrawCall();
+
+	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
+
+	public Rect uvRect { get { return mRect; } set { mRect = value; } }
+
+	public Shader shader;
 }
 
-public partial class UIDrawCall
+public class UIDrawCall
 {
 	public Material dynamicMaterial = new Material();
 }
 
-public partial class UIPanel : UIRect
+public class UIPanel : UIRect
 {
 	public static readonly List<UIPanel> list = new List<UIPanel>();
 
 	public int depth;
 	public int sortingOrder;
+
+	/// <summary>The clipped view's size; the host or a test may set it.</summary>
+	internal Vector2 viewSize = new Vector2(640f, 960f);
+
+	public Vector2 GetViewSize()
+	{
+		return viewSize;
+	}
+
+	public Vector2 clipOffset { get; set; }
 }
 
-public partial class UIRoot : MonoBehaviour
+public class UIRoot : MonoBehaviour
 {
 	public int manualHeight = 1136;
 	public int manualWidth = 640;
@@ -122,13 +178,13 @@ public partial class UIRoot : MonoBehaviour
 	public bool fitHeight = true;
 }
 
-public partial class UIProgressBar : UIWidget
+public class UIProgressBar : UIWidget
 {
 	[SerializeField] float mValue;
 
 	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
 }
 
-public partial class UISlider : UIProgressBar
+public class UISlider : UIProgressBar
 {
 }

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public partial class AnimationClip : Object
+	public class AnimationClip : Object
 	{
 		public float length { get; set; }
 	}
 
 	/// <summary>The legacy animation component: remembers the clip it plays.</summary>
-	public partial class Animation : Behaviour
+	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
 		public bool isPlaying { get; private set; }
@@ -21,11 +21,11 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class RuntimeAnimatorController : Object
+	public class RuntimeAnimatorController : Object
 	{
 	}
 
-	public partial class AnimatorOverrideController : RuntimeAnimatorController
+	public class AnimatorOverrideController : RuntimeAnimatorController
 	{
 		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 
@@ -36,14 +36,14 @@ namespace UnityEngine
 		}
 	}
 
-	public partial struct AnimatorStateInfo
+	public struct AnimatorStateInfo
 	{
 		internal string state;
 		public float normalizedTime { get; internal set; }
 		public bool IsName(string name) { return state == name; }
 	}
 
-	public partial class Animator : Behaviour
+	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		string state = "";
@@ -65,5 +65,11 @@ namespace UnityEngine
 		{
 			return new AnimatorStateInfo { state = state, normalizedTime = Time.time - stateStart };
 		}
+
+		public void Stop()
+		{
+			state = "";
+		}
+	
 	}
 }

@@ -6,7 +6,7 @@ using LitJson;
 
 namespace UnityEngine
 {
-	public partial class TextAsset : Object
+	public class TextAsset : Object
 	{
 		public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { this.bytes = bytes; text = System.Text.Encoding.UTF8.GetString(bytes); }
@@ -14,7 +14,7 @@ namespace UnityEngine
 		public byte[] bytes { get; }
 	}
 
-	public partial class Texture : Object
+	public class Texture : Object
 	{
 		public int width { get; protected set; }
 		public int height { get; protected set; }
@@ -25,7 +25,7 @@ namespace UnityEngine
 	public enum TextureWrapMode { Repeat, Clamp }
 
 	/// <summary>Keeps the size and the encoded bytes it is given; pixels are not decoded beyond the PNG header.</summary>
-	public partial class Texture2D : Texture
+	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
@@ -51,7 +51,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>An asset bundle file: prefabs inside it are blank placeholders named as asked.</summary>
-	public partial class AssetBundle : Object
+	public class AssetBundle : Object
 	{
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
@@ -67,26 +67,34 @@ namespace UnityEngine
 		}
 
 		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
+
+		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
+		{
+			var request = new AssetBundleCreateRequest { isDone = true };
+			if (binary != null && binary.Length > 0) request.assetBundle = new AssetBundle { name = "memory" };
+			return request;
+		}
+	
 	}
 
-	public partial class AssetBundleCreateRequest : AsyncOperation
+	public class AssetBundleCreateRequest : AsyncOperation
 	{
 		public AssetBundle assetBundle { get; internal set; }
 	}
 
-	public partial class Collider : Component
+	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 	}
 
-	public partial class BoxCollider : Collider
+	public class BoxCollider : Collider
 	{
 		public Vector3 size { get; set; }
 		public Vector3 center { get; set; }
 	}
 
 	/// <summary>Resources.Load: a text asset from Resources/ beside the build output; anything else is a blank placeholder.</summary>
-	public static partial class Resources
+	public static class Resources
 	{
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -116,7 +124,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>PlayerPrefs kept in memory and written as JSON under persistentDataPath on Save.</summary>
-	public static partial class PlayerPrefs
+	public static class PlayerPrefs
 	{
 		static Dictionary<string, object> values;
 
@@ -170,7 +178,7 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single, Additive }
 
-	public static partial class SceneManager
+	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) { EngineLoop.pendingScene = sceneName; }
 

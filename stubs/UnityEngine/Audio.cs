@@ -3,15 +3,15 @@ namespace UnityEngine
 {
 	public enum AudioType { MPEG, OGGVORBIS, WAV }
 
-	public partial class AudioClip : Object
+	public class AudioClip : Object
 	{
 	}
 
-	public partial class AudioListener : Behaviour
+	public class AudioListener : Behaviour
 	{
 	}
 
-	public partial class AudioSource : Behaviour
+	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public bool loop;

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public static partial class EngineLoop
+	public static class EngineLoop
 	{
 		internal sealed class Delayed
 		{

@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public sealed partial class GameObject : Object
+	public sealed class GameObject : Object
 	{
 		internal static readonly List<GameObject> all = new List<GameObject>();
 

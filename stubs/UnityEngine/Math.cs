@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public partial struct Vector2
+	public struct Vector2
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
@@ -17,7 +17,7 @@ namespace UnityEngine
 		public override string ToString() { return "(" + x + ", " + y + ")"; }
 	}
 
-	public partial struct Vector3
+	public struct Vector3
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z = 0f) { this.x = x; this.y = y; this.z = z; }
@@ -40,10 +40,16 @@ namespace UnityEngine
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		internal static Vector3 Inverse(Vector3 a) { return new Vector3(a.x == 0 ? 0 : 1 / a.x, a.y == 0 ? 0 : 1 / a.y, a.z == 0 ? 0 : 1 / a.z); }
 		public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
+
+		public static float Distance(Vector3 a, Vector3 b)
+		{
+			return (a - b).magnitude;
+		}
+	
 	}
 
 	/// <summary>Keeps the Euler angles it was made from; nothing is rotated here.</summary>
-	public partial struct Quaternion
+	public struct Quaternion
 	{
 		Vector3 euler;
 		public static Quaternion identity { get { return new Quaternion(); } }
@@ -53,7 +59,7 @@ namespace UnityEngine
 		public static Quaternion AngleAxis(float angle, Vector3 axis) { return Euler(axis * angle); }
 	}
 
-	public partial struct Color
+	public struct Color
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
@@ -62,9 +68,16 @@ namespace UnityEngine
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
 		public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
+
+		public static Color Lerp(Color a, Color b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+	
 	}
 
-	public static partial class Mathf
+	public static class Mathf
 	{
 		public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
@@ -81,12 +94,32 @@ namespace UnityEngine
 		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
 		public static int RoundToInt(float v) { return (int)Math.Round(v, MidpointRounding.ToEven); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+		/// <summary>t wrapped into [0, length): Repeat(2.5, 1) is 0.5, Repeat(-0.25, 1) is 0.75.</summary>
+		public static float Repeat(float t, float length)
+		{
+			return Clamp(t - Floor(t / length) * length, 0f, length);
+		}
+	
+
+		/// <summary>Rounds to the nearest integer, halves to the even one (2.5 gives 2), as Unity does.</summary>
+		public static float Round(float v) { return (float)Math.Round(v, MidpointRounding.ToEven); }
+	
+
+		public const float PI = (float)Math.PI;
+
+		/// <summary>The angle in radians of the direction (x, y): Atan2(1, 0) is PI / 2.</summary>
+		public static float Atan2(float y, float x)
+		{
+			return (float)Math.Atan2(y, x);
+		}
+	
 	}
 }
 
 namespace UnityEngine
 {
-	public partial struct LayerMask
+	public struct LayerMask
 	{
 		public int value;
 		public static implicit operator int(LayerMask mask) { return mask.value; }

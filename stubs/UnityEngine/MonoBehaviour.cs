@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public partial class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -51,7 +51,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>A running coroutine: a stack of enumerators stepped once a frame by the engine loop.</summary>
-	public sealed partial class Coroutine : YieldInstruction
+	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly string method;

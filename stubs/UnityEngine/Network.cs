@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public partial class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		const string FormType = "application/x-www-form-urlencoded";
 		readonly HttpFetch fetch;
@@ -59,9 +59,25 @@ namespace UnityEngine
 		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 
 		public void Dispose() { fetch.Abort(); }
+
+		public static WWW LoadFromCacheOrDownload(string url, int version)
+		{
+			return new WWW(url);
+		}
+
+		/// <summary>The bundle of a finished download with a body; null while running, after an error or for an empty body.</summary>
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (!isDone || error != null || bytes.Length == 0) return null;
+				return new AssetBundle { name = System.IO.Path.GetFileNameWithoutExtension(new System.Uri(url).AbsolutePath) };
+			}
+		}
+	
 	}
 
-	public sealed partial class WWWForm
+	public sealed class WWWForm
 	{
 		readonly StringBuilder body = new StringBuilder();
 

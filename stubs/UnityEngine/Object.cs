@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public partial class Object
+	public class Object
 	{
 		static int nextId = 1;
 		readonly int instanceId = nextId++;
@@ -100,7 +100,7 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class Component : Object
+	public class Component : Object
 	{
 		internal GameObject owner;
 
@@ -121,7 +121,7 @@ namespace UnityEngine
 		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.BroadcastMessage(method, value, options); }
 	}
 
-	public partial class Behaviour : Component
+	public class Behaviour : Component
 	{
 		[SerializeField] bool m_Enabled = true;
 

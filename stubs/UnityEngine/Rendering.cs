@@ -1,7 +1,7 @@
 // Stand-in for Unity's renderers and particles: nothing is drawn; each keeps the values it is given.
 namespace UnityEngine
 {
-	public partial class Material : Object
+	public class Material : Object
 	{
 		readonly System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
 
@@ -10,9 +10,13 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { values[name] = value; }
 		public float GetFloat(string name) { return values.TryGetValue(name, out object v) ? (float)v : 0f; }
 		public void SetColor(string name, Color value) { values[name] = value; }
+
+		public Shader shader { get; set; }
+		public int renderQueue { get; set; } = -1;
+	
 	}
 
-	public partial class Renderer : Component
+	public class Renderer : Component
 	{
 		Material m;
 
@@ -21,21 +25,24 @@ namespace UnityEngine
 		public int sortingOrder { get; set; }
 	}
 
-	public partial class MeshRenderer : Renderer
+	public class MeshRenderer : Renderer
 	{
 	}
 
-	public partial class ParticleSystemRenderer : Renderer
+	public class ParticleSystemRenderer : Renderer
 	{
 		public float lengthScale { get; set; }
 	}
 
-	public partial class ParticleSystem : Component
+	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
 		public float emissionRate { get; set; }
 
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
+
+		public Color startColor { get; set; } = Color.white;
+	
 	}
 }

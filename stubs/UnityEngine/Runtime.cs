@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public static partial class Time
+	public static class Time
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get { return 1f / 30f * timeScale; } }
@@ -34,7 +34,7 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, WindowsPlayer, OSXEditor }
 
-	public static partial class Application
+	public static class Application
 	{
 		internal static bool quitRequested;
 		internal static readonly List<string> openedUrls = new List<string>();
@@ -61,7 +61,7 @@ namespace UnityEngine
 
 	}
 
-	public static partial class Screen
+	public static class Screen
 	{
 		public static int width { get { return 640; } }
 		public static int height { get { return 1136; } }
@@ -69,7 +69,7 @@ namespace UnityEngine
 
 	public enum KeyCode { None, Escape, Return, Space }
 
-	public static partial class Input
+	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 
@@ -94,5 +94,5 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed partial class RequireComponent : Attribute { internal readonly Type type; public RequireComponent(Type type) { this.type = type; } }
+	public sealed class RequireComponent : Attribute { internal readonly Type type; public RequireComponent(Type type) { this.type = type; } }
 }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public partial class Transform : Component, IEnumerable
+	public class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform parentTransform;

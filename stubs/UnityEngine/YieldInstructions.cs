@@ -3,11 +3,11 @@ using System.Collections;
 
 namespace UnityEngine
 {
-	public partial class YieldInstruction
+	public class YieldInstruction
 	{
 	}
 
-	public abstract partial class CustomYieldInstruction : IEnumerator
+	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
 		public object Current { get { return null; } }
@@ -15,21 +15,21 @@ namespace UnityEngine
 		public void Reset() { }
 	}
 
-	public sealed partial class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed partial class WaitForEndOfFrame : YieldInstruction
+	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
 	}
 
-	public sealed partial class WaitForFixedUpdate : YieldInstruction
+	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 
-	public partial class AsyncOperation : YieldInstruction
+	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }

@@ -2,7 +2,7 @@
 using System;
 using UnityEngine;
 
-public partial class WebViewObject : MonoBehaviour
+public class WebViewObject : MonoBehaviour
 {
 	Action<string> callback;
 

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public partial class iTween : MonoBehaviour
+public class iTween : MonoBehaviour
 {
 	/// <summary>
 	/// The curves the game names, numbered as in iTween. easeInQuad is what an unset field holds;
@@ -326,7 +326,7 @@ public partial class iTween : MonoBehaviour
 }
 
 /// <summary>A named path of nodes placed in a scene, read by iTweenPath.GetPath.</summary>
-public partial class iTweenPath : MonoBehaviour
+public class iTweenPath : MonoBehaviour
 {
 	public string pathName = "";
 	public List<Vector3> nodes = new List<Vector3>();

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Random: pseudo-random numbers in a range.
 namespace UnityEngine
 {
-	public static partial class Random
+	public static class Random
 	{
 		static readonly System.Random random = new System.Random();
 

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-	public partial struct Rect
+	public struct Rect
 	{
 		public float x, y, width, height;
 
@@ -20,7 +20,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>A shader found by name; any name is found, as the renderer is not rebuilt.</summary>
-	public partial class Shader : Object
+	public class Shader : Object
 	{
 		public static Shader Find(string name)
 		{
@@ -28,22 +28,22 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class Font : Object
+	public class Font : Object
 	{
 	}
 
-	public partial class SpriteRenderer : Renderer
+	public class SpriteRenderer : Renderer
 	{
 	}
 
-	public partial class UnityException : Exception
+	public class UnityException : Exception
 	{
 		public UnityException() { }
 		public UnityException(string message) : base(message) { }
 	}
 
 	/// <summary>The disk cache of WWW.LoadFromCacheOrDownload: nothing is kept between runs here, so cleaning always succeeds.</summary>
-	public static partial class Caching
+	public static class Caching
 	{
 		public static bool CleanCache()
 		{

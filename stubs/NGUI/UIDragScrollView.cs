@@ -2,7 +2,7 @@
 using UnityEngine;
 
 /// <summary>Hands drags on its widget to the scroll view it names.</summary>
-public partial class UIDragScrollView : MonoBehaviour
+public class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
 }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UISpriteData: the name and size of one sprite of an atlas.
-public partial class UISpriteData
+public class UISpriteData
 {
 	public string name;
 	public int width;
