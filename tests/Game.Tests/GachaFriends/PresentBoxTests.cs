@@ -1,6 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
 using EvrelioPresentBox;
-using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -8,22 +8,32 @@ namespace Game.Tests.GachaFriends
 {
 	public class PresentBoxTests : GachaFriendsTest
 	{
-		static PresentBoxListController Row(string json)
+		const string API = "present_box_api";
+		const string HISTORY = "present_box_history_api";
+
+		static string List(string items, string status = "null")
 		{
-			PresentBoxListController row = Make<PresentBoxListController>("PresentRow");
-			row.SetListData(JsonMapper.ToObject<PresentBoxItemListData>(json));
-			Settle();
-			return row;
+			return Ok("{\"item_list\":[" + items + "],\"receive_status\":" + status + ",\"last_date\":\"2027-01-04 12:00:00\",\"page\":1}");
 		}
 
-		static string Label(Component owner, string field)
+		const string CARD = "{\"present_id\":101,\"category_type\":6,\"name\":\"Airi\",\"detail\":\"Event reward\",\"card_id\":1001,"
+			+ "\"limit_date\":\"2027-01-31 23:59:00\",\"send_date\":\"01/02\",\"limited_effect_rate\":250,\"limited_effect_flag\":true}";
+		const string CRAFT = "{\"present_id\":104,\"category_type\":8,\"img_url\":\"/craft_77.png\",\"name\":\"Hammer\"}";
+
+		void StartScene(string items)
 		{
-			return Get<UILabel>(owner, field).text;
+			Reply(API, List(items));
+			Load("PRESENT_BOX");
 		}
 
-		static GameObject Badge(PresentBoxListController row)
+		static List<PresentBoxListController> Rows()
 		{
-			return Get<UISprite>(row, "eventMultiplyContainer").gameObject;
+			return All<PresentBoxListController>();
+		}
+
+		static string[] Names()
+		{
+			return Rows().Select(row => ChildText(row, "nameLabel")).ToArray();
 		}
 
 		string[] Images()
@@ -32,82 +42,90 @@ namespace Game.Tests.GachaFriends
 		}
 
 		[Fact]
-		public void PresentRowsShowTheirImageMultiplierAndLimitDate()
+		public void TheListShowsARowPerPresentWithItsImageDatesAndMultiplier()
 		{
-			PresentBoxListController card = Row("{\"present_id\":1,\"category_type\":6,\"name\":\"Airi\",\"detail\":\"Event reward\",\"card_id\":1001,"
-				+ "\"limit_date\":\"2027-01-31 23:59:00\",\"send_date\":\"01/02\",\"limited_effect_rate\":250,\"limited_effect_flag\":true}");
+			StartScene(CARD + ",{\"present_id\":102,\"category_type\":7,\"accessory_id\":31,\"name\":\"Ribbon\"}," + CRAFT
+				+ ",{\"present_id\":103,\"category_type\":1,\"img_url\":\"/crystal.png\",\"name\":\"Crystals\",\"limited_effect_flag\":true,\"limited_effect_string\":\"Power x3\"}");
 
-			Assert.Equal("Airi", Label(card, "nameLabel"));
-			Assert.Equal("Event reward", Label(card, "explainLabel"));
-			Assert.Equal("01/02", Label(card, "dayLabel"));
-			Assert.Equal("Until 2027/01/31 23:59", Label(card, "limitLabel"));
-			Assert.True(Badge(card).activeSelf);
-			Assert.Equal("x2.5", Get<UILabel>(card, "eventMultiplyLabel").text);
+			Assert.Null(Sent(API)[0].Form.GetValueOrDefault("present_id[]"));
+			Assert.Equal(new[] { "Airi", "Ribbon", "Hammer", "Crystals" }, Names());
+			PresentBoxListController card = Rows()[0];
+			Assert.Equal("Event reward", ChildText(card, "explainLabel"));
+			Assert.Equal("01/02", ChildText(card, "dayLabel"));
+			Assert.Equal("Until 2027/01/31 23:59", ChildText(card, "limitLabel"));
+			Assert.Equal("x2.5", ChildText(card, "eventMultiplyLabel"));
+			Assert.Equal("Until ", ChildText(Rows()[1], "limitLabel"));
+			Assert.Null(Child(Rows()[1], "eventMultiplyContainer"));
+			Assert.NotNull(Child(Rows()[3], "eventMultiplyContainer"));
 			Assert.Contains("/public_api/card_item_image/1001_thumb_square.png", Images());
-
-			PresentBoxListController named = Row("{\"category_type\":6,\"card_id\":1002,\"limited_effect_flag\":true,\"limited_effect_string\":\"Power x3\"}");
-			Assert.Equal("Power x3", Get<UILabel>(named, "eventMultiplyLabel").text);
-			Assert.Equal("Until ", Label(named, "limitLabel"));
-
-			PresentBoxListController accessory = Row("{\"category_type\":7,\"accessory_id\":31,\"limited_effect_flag\":false}");
-			Assert.False(Badge(accessory).activeSelf);
-			Row("{\"category_type\":8,\"img_url\":\"/craft_77.png\"}");
-			Row("{\"category_type\":1,\"img_url\":\"/crystal.png\"}");
 			Assert.Contains("/public_api/accessory_item_image/31_accessory.png", Images());
 			Assert.Contains("/src/download/android/craft_item_image/craft_77.png", Images());
 			Assert.Contains("/src/download/android/crystal.png", Images());
 		}
 
 		[Fact]
-		public void HistoryRowsShowTheReceiveDateInPlaceOfTheSendDate()
+		public void ReceivingSendsTheRowsIdShowsTheResultAndRebuildsTheRows()
 		{
-			PresentBoxListController row = Make<PresentBoxListController>("HistoryRow");
+			StartScene(CARD + "," + CRAFT);
 
-			row.SetListData(JsonMapper.ToObject<PresentBoxHistoryListData>("{\"category_type\":8,\"img_url\":\"/craft_77.png\",\"name\":\"Hammer\",\"receive_date\":\"2027-01-05 10:30:00\"}"));
-			Settle();
+			Reply(API, List(CARD, "{\"result\":false,\"count\":0}"));
+			Tap(Rows()[1].reciptButton);
+			Assert.Equal("104", Field(Sent(API)[1], "present_id[]"));
+			Assert.Equal("The present could not be received.", PopupText("BodyLabel"));
+			Assert.Equal(new[] { "Airi" }, Names());
+			Click("Button_1");
 
-			Assert.Equal("Hammer", Label(row, "nameLabel"));
-			Assert.Equal("Received 2027/01/05 10:30", Label(row, "limitLabel"));
-			Assert.False(Get<UILabel>(row, "dayLabel").enabled);
-			Assert.Contains("/src/download/android/craft_77.png", Images());
-		}
-
-		static PresentBoxFilterController Filter()
-		{
-			PresentBoxFilterController filter = Make<PresentBoxFilterController>("Filter");
-			foreach (UIButton button in new[] { filter.filterAll, filter.filterCrystal, filter.filterPass, filter.filterEventItem, filter.filterTicket,
-				filter.filterPoint, filter.filterMember, filter.filterAccessories, filter.filterCraft, filter.filterOther })
-				button.onClick.Add(new EventDelegate(filter, "OnFilterButton"));
-			return filter;
-		}
-
-		static string Selected(PresentBoxFilterController filter)
-		{
-			return string.Join(",", filter.GetComponentsInChildren<UIButton>(true).Where(b => b.normalSprite == "button_select_sliced").Select(b => b.name));
+			Reply(API, List("", "{\"result\":true,\"count\":1}"));
+			Tap(Rows()[0].reciptButton);
+			Assert.Equal("101", Field(Sent(API)[2], "present_id[]"));
+			Assert.Equal("Received 1 present(s).", PopupText("BodyLabel"));
+			Assert.Empty(Rows());
 		}
 
 		[Fact]
-		public void TheFilterPopupHighlightsTheChosenFilterAndReportsIt()
+		public void TheHistoryTabShowsTheReceivedRecordsWithTheirDates()
 		{
-			PresentBoxFilterController filter = Filter();
-			PresentFilterType reported = PresentFilterType.All;
-			int reports = 0;
-			filter.OnFilterPresent = type => { reported = type; reports++; };
+			StartScene(CARD);
+			Reply(HISTORY, Ok("{\"item_list\":[{\"category_type\":8,\"img_url\":\"/craft_77.png\",\"name\":\"Hammer\",\"receive_date\":\"2027-01-05 10:30:00\"}]}"));
 
-			filter.SetAcitvePopup(true);
-			EngineLoop.Step(2);
-			Assert.Equal("filterAll", Selected(filter));
+			Click("HistoryTabButton");
 
-			Tap(filter.filterCraft);
-			Assert.Equal((PresentFilterType.Craft, 1), (reported, reports));
-			Assert.Equal("filterCraft", Selected(filter));
-			Assert.Equal("Craft", PresentFilterType.Craft.GetFilterName());
+			Assert.Single(Sent(HISTORY));
+			PresentBoxListController row = Assert.Single(Rows());
+			Assert.Equal("Hammer", ChildText(row, "nameLabel"));
+			Assert.Equal("Received 2027/01/05 10:30", ChildText(row, "limitLabel"));
+			Assert.False(Get<UILabel>(row, "dayLabel").enabled);
+			Assert.Null(Child(row, "reciptButton"));
+			Assert.Contains("/src/download/android/craft_77.png", Images());
 
-			filter.OnClosePopup();
-			Assert.False(filter.FilterPresent.activeSelf);
-			filter.SetAcitvePopup(true);
-			EngineLoop.Step(2);
-			Assert.Equal("filterCraft", Selected(filter));
+			Click("ListTabButton");
+			Assert.Equal(new[] { "Airi" }, Names());
+		}
+
+		static string Selected()
+		{
+			return string.Join(",", All<UIButton>().Where(b => b.normalSprite == "button_select_sliced").Select(b => b.name));
+		}
+
+		[Fact]
+		public void TheFilterPopupHighlightsTheChosenFilterAndTheRowsFollowIt()
+		{
+			StartScene(CARD + "," + CRAFT + ",{\"category_type\":12,\"name\":\"Stamp\"}");
+			Assert.False(Shown("FilterPresent"));
+
+			Click("FilterButton");
+			Assert.Equal("filterAll", Selected());
+			Click("filterCraft");
+			Assert.Equal("filterCraft", Selected());
+			Assert.Equal(new[] { "Hammer" }, Names());
+			Assert.Equal("Craft", Text("filterLabel"));
+			Click("filterOther");
+			Assert.Equal(new[] { "Stamp" }, Names());
+
+			Click("UI Root/PresentBoxUnit/filterController/FilterPresent/CloseButton");
+			Assert.False(Shown("FilterPresent"));
+			Click("FilterButton");
+			Assert.Equal("filterOther", Selected());
 		}
 
 		[Fact]
