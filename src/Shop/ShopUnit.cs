@@ -5,8 +5,8 @@ using DataHolder;
 
 namespace Shop {
 /// <summary>
-/// The shop scene's unit. It keeps the shop list the popups read, sends their exchange requests
-/// and shows the player's crystals.
+/// The shop scene's unit. It fetches the shop list the popups read, opens the popup that the
+/// scene's mode asks for, sends their exchange requests and shows the player's crystals.
 /// </summary>
 public class ShopUnit : AttachUnitBehaviour {
 
@@ -14,6 +14,8 @@ public class ShopUnit : AttachUnitBehaviour {
     {
         public int exchange_id;
     }
+
+    private const string SHOP_LIST_API = "shop_list_api";
 
     public static ShopUnit shopUnit;
 
@@ -25,6 +27,10 @@ public class ShopUnit : AttachUnitBehaviour {
 
     [Header("Label")]
     [SerializeField] private UILabel exchangeCoinLabel = null;
+
+    [Header("Prefab")]
+    [SerializeField] private GameObject purchasePopupPrefab = null;
+    [SerializeField] private GameObject useExchangeCoinItemPopupPrefab = null;
 
     protected override void Awake()
     {
@@ -40,12 +46,60 @@ public class ShopUnit : AttachUnitBehaviour {
     }
 
     /// <summary>
-    /// The unit sends nothing when the scene starts, so it releases the scene's lock at once.
+    /// Fetches the shop list; the scene's lock is released once it is kept and the mode's popup
+    /// is open.
     /// </summary>
-    public override void OnExclusion()
+    public override void PreRequest(ApiRequest request)
     {
-        base.OnExclusion();
-        OffExclusion();
+        AddPreRequest(request, SHOP_LIST_API, null, (response) => {
+            resShopListData = TryGetJsonToObject<ShopListResponseData>(response.data);
+            GetUserStatus();
+            OpenMode();
+            OffExclusion();
+        });
+    }
+
+    /// <summary>
+    /// The "mode" scene parameter opens a popup over the shop top; without it the top is left as
+    /// it is.
+    /// </summary>
+    private void OpenMode()
+    {
+        Dictionary<string, object> g = Controller.SceneParamSet;
+        if (g == null || !g.ContainsKey("mode")) {
+            return;
+        }
+        switch (Convert.ToString(g["mode"])) {
+            case "PurchasePopup":
+                OpenPurchasePopup();
+                break;
+            case "ApRecoveryDrinkPopup":
+                OpenUseExchangeCoinItemPopup((int)UseExchangeCoinItemPopupController.UseExchangeType.AP_RECOVERY_ITEM);
+                break;
+            case "BpRecoveryDrinkPopup":
+                OpenUseExchangeCoinItemPopup((int)UseExchangeCoinItemPopupController.UseExchangeType.BP_RECOVERY_ITEM);
+                break;
+        }
+    }
+
+    /// <summary>The purchase popup; it picks its own tab from the "tab" scene parameter.</summary>
+    public void OpenPurchasePopup()
+    {
+        AddPopup(purchasePopupPrefab);
+    }
+
+    /// <summary>The crystal exchange popup of one UseExchangeType, given as its number.</summary>
+    public void OpenUseExchangeCoinItemPopup(int type)
+    {
+        AddPopup(useExchangeCoinItemPopupPrefab).GetComponent<UseExchangeCoinItemPopupController>().OpenPopup((UseExchangeCoinItemPopupController.UseExchangeType)type);
+    }
+
+    private GameObject AddPopup(GameObject prefab)
+    {
+        GameObject popup = InstatiateController.Instance.Instantiate(prefab);
+        popup.transform.parent = transform;
+        popup.transform.localScale = Vector3.one;
+        return popup;
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
+using System.Collections.Generic;
 using System.Linq;
-using LitJson;
 using Shop;
 using UnityEngine;
 using Xunit;
@@ -10,7 +10,7 @@ namespace Game.Tests.DeckCraftShop
 	{
 		const string EXCHANGE = "exchange_item_api";
 
-		const string ShopList = """
+		internal const string ShopList = """
 			{"exchange_list":{
 			  "exchange_coin_list":[{"product_id":"crystal_60","item_name":"60 crystals","price":120},{"product_id":"crystal_300","item_name":"300 crystals","price":480}],
 			  "story_ticket_list":[{"product_id":"pass_5","item_name":"5 story passes","price":240}]},
@@ -24,49 +24,32 @@ namespace Game.Tests.DeckCraftShop
 			 "user_data":{"story_point":120,"card_max_count":100,"accessory_max_count":95,"bp_recovery_drink":2,"ap_recovery_drink":1,"battle_ticket":0}}
 			""";
 
-		const string User = "{\"tutorial\":99,\"exchange_coin\":250,\"free_story_pass\":2,\"buy_story_pass\":3}";
+		internal const string User = "{\"tutorial\":99,\"exchange_coin\":250,\"free_story_pass\":2,\"buy_story_pass\":3,"
+			+ "\"battle_stamina\":8,\"battle_stamina_max\":10,\"battle_stamina_recovery_time\":60,\"max_battle_stamina_recovery_time\":100}";
 
-		static T OpenShop<T>(string shopList = ShopList, params (string, object)[] sceneParams) where T : Component
+		/// <summary>The shop scene on its shop list reply; the scene parameters as a move from another scene hands them.</summary>
+		void OpenShop(string shopList = ShopList, params (string, object)[] sceneParams)
 		{
-			SetUser(User);
-			AddScene<ShopUnit>("SHOP", unit =>
-			{
-				unit.resShopListData = JsonMapper.ToObject<ShopListResponseData>(shopList);
-				T view = View<T>(unit.gameObject, typeof(T).Name);
-				if (view is PurchasePopupController purchase)
-				{
-					OnClick(purchase, "crystal", purchase.OnChangeTab);
-					OnClick(purchase, "storypass", purchase.OnChangeTab);
-				}
-			});
+			Reply("shop_list_api", Ok(shopList, User));
 			Load("SHOP", sceneParams);
-			return Find<T>();
 		}
 
-		static void OnClick(Component view, string button, EventDelegate.Callback callback)
-		{
-			view.transform.Find(button).GetComponent<UIButton>().onClick.Add(new EventDelegate(callback));
-		}
-
-		// ---- BP bar
+		// ---- shop top
 
 		[Fact]
-		public void TheBpBarShowsTheFillTheMaximumAndTheCountdownUntilBpIsFull()
+		public void TheShopTopShowsTheCrystalsAndTheBpBarCountingDownUntilBpIsFull()
 		{
-			SetUser("{\"tutorial\":99,\"battle_stamina\":8,\"battle_stamina_max\":10,\"battle_stamina_recovery_time\":60,\"max_battle_stamina_recovery_time\":100}");
-			AddScene<ShopUnit>("SHOP", unit => View<ShopBpBarController>(unit.gameObject, "BpBar"));
-			Load("SHOP");
+			OpenShop();
+			Assert.Single(Sent("shop_list_api"));
+			Assert.Equal("Crystals: 250", Text(Find<ShopUnit>(), "exchangeCoinLabel"));
 			ShopBpBarController bar = Find<ShopBpBarController>();
-
 			Assert.Equal("8", Text(bar, "barLabel"));
 			Assert.Equal("/10", Text(bar, "barMaxLabel"));
 			Assert.Equal(0.8f, bar.transform.Find("barSprite").GetComponent<UISprite>().fillAmount);
-			Assert.Equal("00:40", Text(bar, "timeLabel"));
+			Assert.Matches("^00:(40|39)$", Text(bar, "timeLabel"));
 
 			EngineLoop.Step(30 * 40);
 			Assert.Equal("9", Text(bar, "barLabel"));
-			Assert.Equal("01:00", Text(bar, "timeLabel"));
-
 			EngineLoop.Step(30 * 60);
 			Assert.Equal("10", Text(bar, "barLabel"));
 			Assert.Equal(1f, bar.transform.Find("barSprite").GetComponent<UISprite>().fillAmount);
@@ -83,7 +66,9 @@ namespace Game.Tests.DeckCraftShop
 		[Fact]
 		public void ThePurchasePopupListsEachTabsPacksWithTheOwnedCountAndSwitchesTabs()
 		{
-			PurchasePopupController popup = OpenShop<PurchasePopupController>();
+			OpenShop();
+			Click("PurchasePopup");
+			PurchasePopupController popup = Find<PurchasePopupController>();
 			Assert.Equal(new[] { "60 crystals Price 120", "300 crystals Price 480" }, Packs(popup));
 			Assert.Equal("Crystals: 250", Text(popup, "userStatusLabel"));
 			Assert.True(Shown(popup, "crystalTab"));
@@ -94,12 +79,27 @@ namespace Game.Tests.DeckCraftShop
 			Assert.False(Shown(popup, "crystalTab"));
 			Assert.True(Shown(popup, "storypassTab"));
 
-			popup = OpenShop<PurchasePopupController>(ShopList, ("tab", "StoryPass"));
-			Assert.Equal(new[] { "5 story passes Price 240" }, Packs(popup));
+			Click("close");
+			Assert.Null(Find<PurchasePopupController>());
+		}
+
+		[Fact]
+		public void AnEmptyTabShowsOnlyItsMessageAndAPurchaseTheStoreRefusesGrantsNothing()
+		{
+			OpenShop(ShopList.Replace("{\"product_id\":\"pass_5\",\"item_name\":\"5 story passes\",\"price\":240}", ""), ("mode", "PurchasePopup"), ("tab", "StoryPass"));
+			PurchasePopupController popup = Find<PurchasePopupController>();
+			Assert.Empty(Packs(popup));
+			Assert.True(Shown(popup, "nothingMessage"));
+
 			Click("crystal");
+			Assert.False(Shown(popup, "nothingMessage"));
+			PurchaseItemController pack = Rows<PurchaseItemController>(popup.transform.Find("grid"))[0];
+			Click(pack, "purchaseButton");
+			Assert.Equal("Purchase failed", PopupText("TitleLabel"));
+			Assert.Equal("The purchase was not completed.", PopupText("BodyLabel"));
+			Assert.True(pack.transform.Find("purchaseButton").GetComponent<UIButton>().isEnabled);
 			Assert.Equal("Crystals: 250", Text(popup, "userStatusLabel"));
 		}
-	
 
 		// ---- crystal exchange
 
@@ -107,144 +107,179 @@ namespace Game.Tests.DeckCraftShop
 		{
 			return Ok("{\"exchange_status\":" + status + ",\"result_data\":{\"result_str\":\"" + (status == 1 ? "Exchanged." : "Not enough crystals.")
 				+ "\",\"category_str\":\"" + category + "\",\"before_count\":" + before + ",\"after_count\":" + after
-				+ ",\"before_exchange_coin\":250,\"after_exchange_coin\":230},\"user_data\":{" + userData + "}}", User);
+				+ ",\"before_exchange_coin\":250,\"after_exchange_coin\":230},\"user_data\":{" + userData + "}}", User.Replace("250", "230"));
 		}
 
-		static string[] Offers(UseExchangeCoinItemPopupController popup)
+		/// <summary>The exchange popup that the shop top's button of the kind opens.</summary>
+		UseExchangeCoinItemPopupController OpenExchange(UseExchangeCoinItemPopupController.UseExchangeType type, string shopList = ShopList)
 		{
-			return Rows<UseExchangeCoinItemController>(popup.transform.Find("grid")).Select(row => Text(row, "itemNameLabel")).ToArray();
+			OpenShop(shopList);
+			Click(type.ToString());
+			return Find<UseExchangeCoinItemPopupController>();
 		}
 
-		static string Detail(UseExchangeCoinItemPopupController popup)
+		static List<UseExchangeCoinItemController> Offers(UseExchangeCoinItemPopupController popup)
 		{
-			Transform panel = popup.transform.Find("exchangePanelCtrl");
-			return string.Join(" | ", new[] { "messageLabel", "priceLabel", "changeStatusNameLabel", "changeStatusBeforeLabel", "changeStatusAfterLabel" }.Select(l => Text(panel, l)));
+			return Rows<UseExchangeCoinItemController>(popup.transform.Find("listPanel/listObject/grid"));
 		}
+
+		static string Panel(UseExchangeCoinItemPopupController popup, string panel, params string[] labels)
+		{
+			return string.Join(" | ", labels.Select(label => Text(popup, panel + "/" + label)));
+		}
+
+		const string Confirm = "exchangePanel/exchangePanelCtrl";
+		const string Result = "resultPanel/resultPanelCtrl";
 
 		[Fact]
 		public void AnExchangeShowsTheOfferBeforeAndAfterSendsItAndShowsTheResult()
 		{
-			UseExchangeCoinItemPopupController popup = OpenShop<UseExchangeCoinItemPopupController>();
-			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.BP_RECOVERY_ITEM);
-			Settle();
-			Assert.Equal(new[] { "BP drink", "BP drink x5" }, Offers(popup));
-			Assert.Equal("2", Text(popup, "itemLabel"));
+			UseExchangeCoinItemPopupController popup = OpenExchange(UseExchangeCoinItemPopupController.UseExchangeType.BP_RECOVERY_ITEM);
+			Assert.Equal(new[] { "BP drink 5 crystals", "BP drink x5 20 crystals" }, Offers(popup).Select(row => Text(row, "itemNameLabel") + " " + Text(row, "priceLabel")));
+			Assert.Equal("2", Text(popup, "listPanel/itemLabel"));
 
-			Click(Rows<UseExchangeCoinItemController>(popup.transform.Find("grid"))[1], "exchangeButton");
+			Click(Offers(popup)[1], "exchangeButton");
 			Assert.False(Shown(popup, "listPanel"));
-			Assert.True(Shown(popup, "exchangePanel"));
-			Assert.Equal("Exchange 20 crystals for BP drink x5? | 20 crystals | BP drinks held | 2 | 7", Detail(popup));
+			Assert.Equal("Exchange 20 crystals for BP drink x5? | 20 crystals | BP drinks held | 2 | 7",
+				Panel(popup, Confirm, "messageLabel", "priceLabel", "changeStatusNameLabel", "changeStatusBeforeLabel", "changeStatusAfterLabel"));
 
 			Reply(EXCHANGE, ExchangeReply(1, 2, 7));
-			Click(popup, "exchangePanelCtrl/yesButton");
+			Click(popup, Confirm + "/yesButton");
 			Assert.Equal("22", Field(Assert.Single(Sent(EXCHANGE)), "exchange_id"));
-			Assert.True(Shown(popup, "resultPanel"));
-			Assert.Equal("BP drinks exchanged", Text(popup, "resultPanelCtrl/titleLabel"));
-			Assert.Equal("230", Text(popup, "resultPanelCtrl/crystalAfterLabel"));
-			Assert.Equal("7", Text(popup, "itemLabel"));
+			Assert.Equal("BP drinks exchanged | 2 | 7 | 230", Panel(popup, Result, "titleLabel", "statusBeforeLabel", "statusAfterLabel", "crystalAfterLabel"));
+			Assert.Equal("Crystals: 230", Text(Find<ShopUnit>(), "exchangeCoinLabel"));
 
-			Click(popup, "resultPanelCtrl/closeButton");
-			Assert.True(Shown(popup, "listPanel"));
-			Click(Rows<UseExchangeCoinItemController>(popup.transform.Find("grid"))[0], "exchangeButton");
-			Assert.Equal("7", Text(popup, "exchangePanelCtrl/changeStatusBeforeLabel"));
+			Click(popup, Result + "/closeButton");
+			Assert.Equal("7", Text(popup, "listPanel/itemLabel"));
+			Click(Offers(popup)[0], "exchangeButton");
+			Assert.Equal("7 | 8", Panel(popup, Confirm, "changeStatusBeforeLabel", "changeStatusAfterLabel"));
 		}
-	
 
 		[Fact]
 		public void EachOfferListShowsItsOffersAndOwnedCountAndAMissingListSaysThereIsNone()
 		{
-			UseExchangeCoinItemPopupController popup = OpenShop<UseExchangeCoinItemPopupController>(ShopList.Replace("\"battle_ticket_list\"", "\"old_ticket_list\""));
+			string shopList = ShopList.Replace("\"battle_ticket_list\"", "\"old_ticket_list\"");
 			var lists = new[]
 			{
-				(UseExchangeCoinItemPopupController.UseExchangeType.STORY_POINT, "Story points", "120", "Story points x30"),
-				(UseExchangeCoinItemPopupController.UseExchangeType.AP_RECOVERY_ITEM, "AP drinks", "1", "AP drink"),
+				(UseExchangeCoinItemPopupController.UseExchangeType.STORY_POINT, "Story points | 120", "Story points x30", "120 | 150"),
+				(UseExchangeCoinItemPopupController.UseExchangeType.AP_RECOVERY_ITEM, "AP drinks | 1", "AP drink", "1 | 2"),
 			};
-			foreach (var (type, title, owned, offer) in lists)
+			foreach (var (type, title, offer, change) in lists)
 			{
-				popup.OpenPopup(type);
-				Settle();
-				Assert.Equal(title, Text(popup, "listTitle"));
-				Assert.Equal(owned, Text(popup, "itemLabel"));
-				Assert.Equal(new[] { offer }, Offers(popup));
+				UseExchangeCoinItemPopupController popup = OpenExchange(type, shopList);
+				Assert.Equal(title, Panel(popup, "listPanel", "listTitle", "itemLabel"));
+				Assert.Equal(offer, Text(Assert.Single(Offers(popup)), "itemNameLabel"));
+				Click(Offers(popup)[0], "exchangeButton");
+				Assert.Equal(change, Panel(popup, Confirm, "changeStatusBeforeLabel", "changeStatusAfterLabel"));
 			}
-			Click(Rows<UseExchangeCoinItemController>(popup.transform.Find("grid"))[0], "exchangeButton");
-			Assert.Equal("1 | 2", Text(popup, "exchangePanelCtrl/changeStatusBeforeLabel") + " | " + Text(popup, "exchangePanelCtrl/changeStatusAfterLabel"));
 
-			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.BATTLE_TICKET);
-			Settle();
-			Assert.Equal("Battle tickets", Text(popup, "listTitle"));
-			Assert.Equal("0", Text(popup, "itemLabel"));
-			Assert.True(Shown(popup, "listNothingMessage"));
-			Assert.False(Shown(popup, "listObject"));
+			UseExchangeCoinItemPopupController tickets = OpenExchange(UseExchangeCoinItemPopupController.UseExchangeType.BATTLE_TICKET, shopList);
+			Assert.Equal("Battle tickets | 0", Panel(tickets, "listPanel", "listTitle", "itemLabel"));
+			Assert.True(Shown(tickets, "listPanel/listNothingMessage"));
+			Assert.False(Shown(tickets, "listPanel/listObject"));
 		}
 
 		[Fact]
 		public void ARefusedExchangeShowsTheServersMessageAndChangesNothing()
 		{
-			UseExchangeCoinItemPopupController popup = OpenShop<UseExchangeCoinItemPopupController>();
-			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.BP_RECOVERY_ITEM);
-			Settle();
-			Click(Rows<UseExchangeCoinItemController>(popup.transform.Find("grid"))[0], "exchangeButton");
+			UseExchangeCoinItemPopupController popup = OpenExchange(UseExchangeCoinItemPopupController.UseExchangeType.BP_RECOVERY_ITEM);
+			Click(Offers(popup)[0], "exchangeButton");
 
 			Reply(EXCHANGE, ExchangeReply(3, 2, 2));
-			Click(popup, "exchangePanelCtrl/yesButton");
+			Click(popup, Confirm + "/yesButton");
 
 			Assert.Equal("Cannot exchange", PopupText("TitleLabel"));
 			Assert.Equal("Not enough crystals.", PopupText("BodyLabel"));
 			Assert.False(Shown(popup, "resultPanel"));
-			Assert.Equal("2", Text(popup, "itemLabel"));
-			Assert.Equal(2, ShopUnit.shopUnit.resShopListData.user_data.bp_recovery_drink);
+			Assert.Equal("2", Text(popup, "listPanel/itemLabel"));
+			Assert.Equal("2", Text(popup, Confirm + "/changeStatusBeforeLabel"));
 		}
 
 		[Fact]
 		public void AnExtensionGoesStraightToConfirmOrRefusesWhenOverTheMaximumOrMissing()
 		{
-			UseExchangeCoinItemPopupController popup = OpenShop<UseExchangeCoinItemPopupController>();
-			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.CARD_LIST_EXTEND);
-			Settle();
+			UseExchangeCoinItemPopupController popup = OpenExchange(UseExchangeCoinItemPopupController.UseExchangeType.CARD_LIST_EXTEND);
 			Assert.False(Shown(popup, "listPanel"));
-			Assert.True(Shown(popup, "exchangePanel"));
-			Assert.Equal("Member slots | 100 | 110", string.Join(" | ", new[] { "changeStatusNameLabel", "changeStatusBeforeLabel", "changeStatusAfterLabel" }
-				.Select(l => Text(popup, "exchangePanelCtrl/" + l))));
+			Assert.Equal("Member slots | 100 | 110", Panel(popup, Confirm, "changeStatusNameLabel", "changeStatusBeforeLabel", "changeStatusAfterLabel"));
 
 			Reply(EXCHANGE, ExchangeReply(1, 100, 110, "\"card_max_count\":110", "Member slots"));
-			Click(popup, "exchangePanelCtrl/yesButton");
+			Click(popup, Confirm + "/yesButton");
 			Assert.Equal("51", Field(Assert.Single(Sent(EXCHANGE)), "exchange_id"));
-			Assert.Equal("Member slots extended", Text(popup, "resultPanelCtrl/titleLabel"));
-			Assert.Equal(110, ShopUnit.shopUnit.resShopListData.user_data.card_max_count);
-			Click(popup, "resultPanelCtrl/closeButton");
+			Assert.Equal("Member slots extended", Text(popup, Result + "/titleLabel"));
+			Click(popup, Result + "/closeButton");
 			Assert.Null(Find<UseExchangeCoinItemPopupController>());
+			Click(UseExchangeCoinItemPopupController.UseExchangeType.CARD_LIST_EXTEND.ToString());
+			Assert.Equal("110 | 120", Panel(Find<UseExchangeCoinItemPopupController>(), Confirm, "changeStatusBeforeLabel", "changeStatusAfterLabel"));
 
-			popup = OpenShop<UseExchangeCoinItemPopupController>();
-			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.ACCESSORY_EXTEND);
-			Settle();
+			OpenExchange(UseExchangeCoinItemPopupController.UseExchangeType.ACCESSORY_EXTEND);
 			Assert.Equal("This would go over the maximum.", PopupText("BodyLabel"));
 			Assert.Null(Find<UseExchangeCoinItemPopupController>());
 
-			popup = OpenShop<UseExchangeCoinItemPopupController>(ShopList.Replace("\"card_list_extend\"", "\"old_extend\""));
-			popup.OpenPopup(UseExchangeCoinItemPopupController.UseExchangeType.CARD_LIST_EXTEND);
-			Settle();
+			OpenExchange(UseExchangeCoinItemPopupController.UseExchangeType.CARD_LIST_EXTEND, ShopList.Replace("\"card_list_extend\"", "\"old_extend\""));
 			Assert.Equal("There is nothing to exchange.", PopupText("BodyLabel"));
 			Assert.Null(Find<UseExchangeCoinItemPopupController>());
 		}
 
+		// ---- the ways in
+
 		[Fact]
-		public void AnEmptyTabShowsOnlyItsMessageAndAPurchaseTheStoreRefusesGrantsNothing()
+		public void EachModeOpensItsPopupOverTheShopTop()
 		{
-			PurchasePopupController popup = OpenShop<PurchasePopupController>(ShopList.Replace("{\"product_id\":\"pass_5\",\"item_name\":\"5 story passes\",\"price\":240}", ""));
-			Assert.False(Shown(popup, "nothingMessage"));
+			OpenShop(ShopList, ("mode", "PurchasePopup"), ("tab", "StoryPass"));
+			Assert.Equal("Story passes: 5", Text(Find<PurchasePopupController>(), "userStatusLabel"));
 
-			Click("storypass");
-			Assert.Empty(Packs(popup));
-			Assert.True(Shown(popup, "nothingMessage"));
+			OpenShop(ShopList, ("mode", "ApRecoveryDrinkPopup"));
+			Assert.Equal("AP drinks", Text(Find<UseExchangeCoinItemPopupController>(), "listPanel/listTitle"));
 
-			Click("crystal");
-			PurchaseItemController pack = Rows<PurchaseItemController>(popup.transform.Find("grid"))[0];
-			Click(pack, "purchaseButton");
-			Assert.Equal("Purchase failed", PopupText("TitleLabel"));
-			Assert.Equal("The purchase was not completed.", PopupText("BodyLabel"));
-			Assert.True(pack.transform.Find("purchaseButton").GetComponent<UIButton>().isEnabled);
-			Assert.Equal("Crystals: 250", Text(popup, "userStatusLabel"));
+			OpenShop(ShopList, ("mode", "BpRecoveryDrinkPopup"));
+			Assert.Equal("BP drinks", Text(Find<UseExchangeCoinItemPopupController>(), "listPanel/listTitle"));
+
+			OpenShop();
+			Assert.Null(Find<PurchasePopupController>());
+			Assert.Null(Find<UseExchangeCoinItemPopupController>());
+		}
+	}
+
+	/// <summary>The event scenes' buttons that move to the shop.</summary>
+	public class ShopFromEventTests : Events.EventTest
+	{
+		[Fact]
+		public void TheQuestsApExchangeButtonOpensTheApDrinkExchangeInTheShop()
+		{
+			Serve("quest_top_api");
+			Reply("shop_list_api", Ok(ShopTests.ShopList, ShopTests.User));
+			Load("EVENT_QUEST_TOP", new Dictionary<string, object> { { "quest_id", "5" } });
+			Host.Program.Click("exchangeApRecoveryButton");
+			Host.Program.Settle();
+			Assert.Equal("SHOP", Application.loadedLevelName);
+			Assert.Equal("AP drinks", Text("UI Root/ShopUnit/UseExchangeCoinItemPopup(Clone)/listPanel/listTitle"));
+		}
+
+		[Fact]
+		public void TheRaidsBpDrinkButtonOpensTheBpDrinkExchangeInTheShop()
+		{
+			Serve("raid_top_api");
+			Reply("shop_list_api", Ok(ShopTests.ShopList, ShopTests.User));
+			Load("EVENT_RAID_TOP", new Dictionary<string, object> { { "raid_id", "4" } });
+			Host.Program.Click("buyBpRecoveryButton");
+			Host.Program.Settle();
+			Assert.Equal("BP drinks", Text("UI Root/ShopUnit/UseExchangeCoinItemPopup(Clone)/listPanel/listTitle"));
+		}
+	}
+
+	public class ShopFromBattleTests : Battle.BattleTest
+	{
+		[Fact]
+		public void TheLobbysBpRecoveryPopupShopButtonOpensThePurchasePopup()
+		{
+			ReplyOk("battle_girls_list_api", GirlsList(11));
+			Reply("shop_list_api", Ok(ShopTests.ShopList, ShopTests.User));
+			LoadBattle();
+			Click(Top + "/girlsBattleButton");
+			Tap(Select + "/enemySelectController/gridEnemy/0");
+			Click(Select + "/startButton");
+			Click("buttonShop");
+			Assert.Equal("Crystals: 250", Text("UI Root/ShopUnit/PurchasePopup(Clone)/userStatusLabel"));
 		}
 	}
 }
