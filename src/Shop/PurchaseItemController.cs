@@ -55,7 +55,7 @@ public class PurchaseItemController : MonoBehaviour {
 
     /// <summary>
     /// Hands the product to the store plug-in. A purchase that does not go through shows the error
-    /// popup; one that does only refreshes the shown counts, as the server grants the items.
+    /// popup; one that does fetches the shop list again, as the server grants the items.
     /// </summary>
     private void OnTapPurchase(){
         if (itemData == null) {
@@ -73,7 +73,7 @@ public class PurchaseItemController : MonoBehaviour {
                                                     ExternalTextController.Instance.GetText("shop_label_purchase_failed_message"));
                 return;
             }
-            ShopUnit.shopUnit.GetUserStatus();
+            ShopUnit.shopUnit.ReloadShopList();
         });
     }
 }

@@ -82,6 +82,18 @@ public class ShopUnit : AttachUnitBehaviour {
         }
     }
 
+    /// <summary>
+    /// After a purchase the server has granted the items: fetches the shop list again and hands its
+    /// packs to the purchase popup, which rebuilds its rows and counts.
+    /// </summary>
+    public void ReloadShopList()
+    {
+        DoRequest(SHOP_LIST_API, null, (response) => {
+            SetPurchaseList(TryGetJsonToObject<ShopListResponseData>(response.data).exchange_list);
+            GetUserStatus();
+        });
+    }
+
     /// <summary>The purchase popup; it picks its own tab from the "tab" scene parameter.</summary>
     public void OpenPurchasePopup()
     {

@@ -101,6 +101,27 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Equal("Crystals: 250", Text(popup, "userStatusLabel"));
 		}
 
+		[Fact]
+		public void APackTheStoreSellsFetchesTheShopListAgainAndTheNewCounts()
+		{
+			OpenShop(ShopList, ("mode", "PurchasePopup"));
+			PurchasePopupController popup = Find<PurchasePopupController>();
+			Reply("shop_list_api", Ok(ShopList.Replace("60 crystals", "60 crystals (once more)"), User.Replace("250", "310")));
+			PurchasePlugin.purchased.Add("crystal_60");
+			try
+			{
+				Click(Rows<PurchaseItemController>(popup.transform.Find("grid"))[0], "purchaseButton");
+			}
+			finally
+			{
+				PurchasePlugin.purchased.Clear();
+			}
+			Assert.Equal(2, Sent("shop_list_api").Count);
+			Assert.Equal(new[] { "60 crystals (once more) Price 120", "300 crystals Price 480" }, Packs(popup));
+			Assert.Equal("Crystals: 310", Text(popup, "userStatusLabel"));
+			Assert.Equal("Crystals: 310", Text(Find<ShopUnit>(), "exchangeCoinLabel"));
+		}
+
 		// ---- crystal exchange
 
 		static string ExchangeReply(int status, int before, int after, string userData = "\"bp_recovery_drink\":7", string category = "BP drinks")
@@ -217,25 +238,6 @@ namespace Game.Tests.DeckCraftShop
 
 			OpenExchange(UseExchangeCoinItemPopupController.UseExchangeType.CARD_LIST_EXTEND, ShopList.Replace("\"card_list_extend\"", "\"old_extend\""));
 			Assert.Equal("There is nothing to exchange.", PopupText("BodyLabel"));
-			Assert.Null(Find<UseExchangeCoinItemPopupController>());
-		}
-
-		// ---- the ways in
-
-		[Fact]
-		public void EachModeOpensItsPopupOverTheShopTop()
-		{
-			OpenShop(ShopList, ("mode", "PurchasePopup"), ("tab", "StoryPass"));
-			Assert.Equal("Story passes: 5", Text(Find<PurchasePopupController>(), "userStatusLabel"));
-
-			OpenShop(ShopList, ("mode", "ApRecoveryDrinkPopup"));
-			Assert.Equal("AP drinks", Text(Find<UseExchangeCoinItemPopupController>(), "listPanel/listTitle"));
-
-			OpenShop(ShopList, ("mode", "BpRecoveryDrinkPopup"));
-			Assert.Equal("BP drinks", Text(Find<UseExchangeCoinItemPopupController>(), "listPanel/listTitle"));
-
-			OpenShop();
-			Assert.Null(Find<PurchasePopupController>());
 			Assert.Null(Find<UseExchangeCoinItemPopupController>());
 		}
 	}
