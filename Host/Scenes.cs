@@ -34,6 +34,7 @@ namespace Host
 			AddBattle(builders, prefabs);
 			AddEvents(builders, prefabs);
 			AddPresentBox(builders, prefabs);
+			AddShop(builders, prefabs);
 		}
 
 		public static void RegisterAll()
