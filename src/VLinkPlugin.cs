@@ -1,3 +1,4 @@
+// Plain stand-in for the device-id plug-in: the id is a GUID made once and kept in PlayerPrefs.
 using System;
 using UnityEngine;
 

@@ -157,7 +157,6 @@ public class UIPanel : UIRect
 	public static readonly List<UIPanel> list = new List<UIPanel>();
 
 	public int depth;
-	public int sortingOrder;
 
 	/// <summary>The clipped view's size; the host or a test may set it.</summary>
 	internal Vector2 viewSize = new Vector2(640f, 960f);

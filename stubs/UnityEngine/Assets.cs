@@ -90,7 +90,6 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size { get; set; }
-		public Vector3 center { get; set; }
 	}
 
 	/// <summary>Resources.Load: a text asset from Resources/ beside the build output; anything else is a blank placeholder.</summary>

@@ -17,7 +17,6 @@ namespace UnityEngine
 		internal bool dontDestroy;
 		readonly Transform t;
 
-		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 
 		public GameObject() : this("New Game Object") { }
@@ -203,8 +202,6 @@ namespace UnityEngine
 			for (Transform p = t; p != null; p = p.parent) list.AddRange(p.gameObject.GetComponents<T>());
 			return list.ToArray();
 		}
-
-		public bool CompareTag(string value) { return tag == value; }
 
 		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{

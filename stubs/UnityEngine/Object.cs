@@ -107,7 +107,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
@@ -116,7 +115,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public bool CompareTag(string t) { return owner.tag == t; }
 		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessage(method, value, options); }
 		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.BroadcastMessage(method, value, options); }
 	}
@@ -233,7 +231,7 @@ namespace UnityEngine
 
 		static GameObject Build(GameObject original, Transform parent, Dictionary<Object, Object> map)
 		{
-			var copy = new GameObject(original.name, false) { placeholder = original.placeholder, tag = original.tag };
+			var copy = new GameObject(original.name, false) { placeholder = original.placeholder };
 			copy.activeSelfField = original.activeSelf;
 			map[original] = copy;
 			map[original.transform] = copy.transform;

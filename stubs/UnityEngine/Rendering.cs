@@ -22,7 +22,6 @@ namespace UnityEngine
 
 		public Material material { get { return m ?? (m = new Material()); } set { m = value; } }
 		public bool enabled { get; set; } = true;
-		public int sortingOrder { get; set; }
 	}
 
 	public class MeshRenderer : Renderer

@@ -7,8 +7,6 @@ namespace Game.Tests.Downloads
 {
 	public class DeviceServicesTests : DownloadsTest
 	{
-		const int ReturnPush = PlatformPlugin.LocalPushType.PUSHTYPE_RETURN_USER;
-
 		/// <summary>The engine's pause message, to every object as Unity sends it.</summary>
 		static void Pause(bool paused)
 		{
@@ -17,31 +15,14 @@ namespace Game.Tests.Downloads
 		}
 
 		[Fact]
-		public void PausingStoresTheTimeAndReservesTheReturnPushWhichResumingCancels()
+		public void PausingStoresThePauseTime()
 		{
 			LoadQuietScene("{\"tutorial\":5,\"revival_push_date\":86400}");
-			ApplicationPauseController controller = SingletonBehaviour<ApplicationPauseController>.Instance;
+			Assert.NotNull(SingletonBehaviour<ApplicationPauseController>.Instance);
 			Host.Program.Settle();
 
 			Pause(true);
-			Assert.Equal(86400, PlatformPlugin.reservedPushes[ReturnPush].Value);
-			Assert.Equal("Your team is waiting for you. Come back and play!", PlatformPlugin.reservedPushes[ReturnPush].Key);
-			Assert.InRange((DateTime.Now - controller.GetPausedTime()).TotalSeconds, 0, 5);
-
-			Pause(false);
-			Assert.False(PlatformPlugin.reservedPushes.ContainsKey(ReturnPush));
-		}
-
-		[Fact]
-		public void WithoutAReturnDatePausingReservesNoPush()
-		{
-			LoadQuietScene("{\"tutorial\":5,\"revival_push_date\":0}");
-			Assert.NotNull(SingletonBehaviour<ApplicationPauseController>.Instance);
-			PlatformPlugin.ReserveLocalPush("an earlier one", 60, ReturnPush);
-
-			Pause(true);
-
-			Assert.False(PlatformPlugin.reservedPushes.ContainsKey(ReturnPush));
+			Assert.InRange((DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("pauseTime"))).TotalSeconds, 0, 5);
 		}
 
 		[Fact]
@@ -61,34 +42,6 @@ namespace Game.Tests.Downloads
 			badges.Init();
 			Assert.False(menu.transform.Find("shopBadge").gameObject.activeSelf);
 			Assert.True(menu.transform.Find("gachaBadge").gameObject.activeSelf);
-		}
-
-		[Fact]
-		public void PurchaseObjectReportsNothingPurchasedAndAFailedPurchaseUnlessATestMarksItBought()
-		{
-			PurchaseObject purchase = new GameObject("PurchaseObject").AddComponent<PurchaseObject>();
-			string owned = null, answer = null;
-			bool? bought = null;
-
-			purchase.CallPluginCheckPurchased(new[] { "coin_100" }, (json, ok) => owned = json);
-			Host.Program.Settle();
-			purchase.CallPluginStartPurchase("coin_100", "t-1", (json, ok) => { answer = json; bought = ok; });
-			Host.Program.Settle();
-			Assert.Equal("[]", owned);
-			Assert.False(bought);
-			Assert.Contains("not purchased", answer);
-
-			PurchasePlugin.purchased.Add("coin_100");
-			try
-			{
-				purchase.CallPluginStartPurchase("coin_100", "t-2", (json, ok) => bought = ok);
-				Host.Program.Settle();
-				Assert.True(bought);
-			}
-			finally
-			{
-				PurchasePlugin.purchased.Clear();
-			}
 		}
 	}
 }

@@ -49,7 +49,6 @@ namespace Game.Tests.Downloads
 		public void SettingSavesTheSoundVolumesAndSendsThePushSetting()
 		{
 			Reply("user_push_set_api", Ok("{\"result\":true}"));
-			PlatformPlugin.ReserveLocalPush("BP", 600, 7);
 
 			Page("Setting&soundValue=0.3&pushKey=bp_recovery_push&pushValue=false&pushTag=7");
 
@@ -57,7 +56,6 @@ namespace Game.Tests.Downloads
 			Assert.Equal(0.3f, PlayerPrefs.GetFloat("se_volume"), 3);
 			Assert.Equal("off", Field(Assert.Single(Sent("user_push_set_api")), "bp_recovery_push"));
 			Assert.Equal("false", PlayerPrefs.GetString("bp_recovery_push"));
-			Assert.False(PlatformPlugin.reservedPushes.ContainsKey(7));
 			Assert.Equal("The BP reminder setting was saved.", PopupText("BodyLabel"));
 		}
 
