@@ -134,9 +134,7 @@ namespace BattleCommon
 			battleSelfData = BattleManagerUnit.battleManager.battleTopResponseData.battle_self_data;
 			GetBattlePointData ();
 			user_level = BattleManagerUnit.battleManager.menuEntity.player_info.player_rank;
-			// The story mission is optional in the reply, as on the top screen.
-			StoryMissionInfo storyMission = BattleManagerUnit.battleManager.battleTopResponseData.story_mission_info;
-			story_point_now = storyMission != null ? storyMission.story_point_now : 0;
+			story_point_now = BattleManagerUnit.battleManager.battleTopResponseData.story_mission_info.story_point_now;
 			currentExp = StatusBarUnit.statusBarUnit.GetCurrentExp ();
 			nextRankExp = StatusBarUnit.statusBarUnit.GetNextRankExp (); 
 		}

@@ -618,8 +618,8 @@ namespace EventArena
                 this.arenaResultReleaseFullBattlePopup.OpenPopup(this.commonData, () => {
                     arenaResultReleaseFullBattlePopup.gameObject.SetActive(false);
                     isPopup = false;
-                    // The release popup belongs to no list, so the chain goes on without
-                    // NextPopupCheck, which would drop the first battle reward unseen.
+                    // The chain goes on with NextPopup, which shows the battle rewards next,
+                    // starting with the first.
                     this.StartCoroutine(this.NextPopup());
                 });
             }

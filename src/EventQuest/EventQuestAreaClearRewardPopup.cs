@@ -430,7 +430,7 @@ namespace EventQuest
 				{
 					if (rewardData[i].retry_success)
 					{
-						string spriteName = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("eventraid_result_image_name_treasure_box"), rewardData[i].after_rare);
+						string spriteName = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("arena_result_treasure_box_image"), rewardData[i].after_rare);
 						string spriteNameBg = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("eventraid_result_image_name_shine"), rewardData[i].after_rare);
 						tresureImageList[i].spriteName = spriteName;
 						bgImageList[i].spriteName = spriteNameBg;

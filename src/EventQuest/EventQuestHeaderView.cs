@@ -68,7 +68,7 @@ namespace EventQuest
         public void SetVisible(bool visible)
         {
             // 手前側の画面によって隠してあったものを、一応表示させる。（復帰時用）
-            this.gameObject.SetActive(visible);
+            this.gameObject.SetActive(true);
         }
     }
 }

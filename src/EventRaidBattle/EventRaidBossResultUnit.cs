@@ -985,7 +985,7 @@ namespace EventRaidBattle
 
 			// 総合獲得ポイント
 			objectTotalPoint.SetActive( true );
-			labelTotalPoint.text = string.Format( SingletonBehaviour<ExternalTextController>.Instance.GetText( "eventraid_label_total_point" ), result_display_info.total_get_raid_point );
+			labelTotalPoint.text = string.Format( SingletonBehaviour<ExternalTextController>.Instance.GetText( "eventraid_label_discover_bonus" ), result_display_info.total_get_raid_point );
 			checkPlaySe("SE_battle_reward", isRewardPlaySe );
 			yield return new WaitForSeconds( 0.3f );
 
@@ -1108,7 +1108,7 @@ namespace EventRaidBattle
 			}
 			// 総合獲得ポイント
 			objectTotalPoint.SetActive( true );
-			labelTotalPoint.text = string.Format( SingletonBehaviour<ExternalTextController>.Instance.GetText( "eventraid_label_total_point" ), result_display_info.total_get_raid_point );
+			labelTotalPoint.text = string.Format( SingletonBehaviour<ExternalTextController>.Instance.GetText( "eventraid_label_discover_bonus" ), result_display_info.total_get_raid_point );
 
 			// プレイヤー経験値
 			string expPointLabel = null;

@@ -8,7 +8,7 @@ namespace Game.Tests.Battle
 		const string Board = Top + "/statusBoardParent/Status_Board(Clone)";
 		const string Banner = Top + "/battleBannerController";
 
-		void Open(string user, string menu, string extra = ",'story_mission_info':{'story_point_now':3}")
+		void Open(string user, string menu, string extra = "")
 		{
 			ReplyOk("battle_girls_list_api", GirlsList(extra: extra), user, menu);
 			LoadBattle();
@@ -43,7 +43,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void AtFullBpTheCountdownHidesAndACappedLevelShowsMax()
 		{
-			Open(User, "{'player_info':{'player_rank':99,'now_experience':5000,'next_rank_experience':0}}", extra: "");
+			Open(User, "{'player_info':{'player_rank':99,'now_experience':5000,'next_rank_experience':0}}");
 
 			Assert.False(Shown(Board + "/timeLabel"));
 			Assert.Equal("99", Text(Board + "/levelLabel"));

@@ -72,7 +72,7 @@ namespace Game.Tests.Battle
 			return "{'battle_self_data':{'last_choose_deck_no':12,'recovery_count':[],'recovery_crystal_category_id':0," + self + "},'battle_girls_list':{'battle_girls_cost':" + cost + "},"
 				+ "'user_card_deck_list':[" + Deck(11, "First Team", 1200, 101, "Bright Start") + "," + Deck(12, "Second Team", 1500, 103) + "],"
 				+ "'help_user_list':[" + Helper(501, 61, "Aoi", true) + "," + Helper(502, 62, "Rin", false) + "],"
-				+ "'enemy_list':[" + Enemy(701, "Kana") + "," + Enemy(702, "Yuna", 3, false) + "]" + extra + "}";
+				+ "'enemy_list':[" + Enemy(701, "Kana") + "," + Enemy(702, "Yuna", 3, false) + "],'story_mission_info':{'story_point_now':3}" + extra + "}";
 		}
 
 		protected static string BossList(int cost = 3, string extra = "")

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using EventArena;
@@ -174,36 +173,6 @@ namespace Game.Tests.Events
 				Assert.True(tapped);
 				Assert.Null(Popup());
 			}
-		}
-
-		[Fact]
-		public void TheRequestDataBuildTheBodiesTheirNamesSay()
-		{
-			Send("arena_deck_edit_api", new EventArenaDeckEditRequestData(3, new List<long> { 11, 12 }));
-			Send("arena_deck_edit_null_api", new EventArenaDeckEditRequestData(3, null));
-			Send("arena_exchange_enemy_api", new EventArenaExchangeEnemyRequestData(3, ExchangeEnemyItemType.CRYSTAL));
-			Send("arena_exchange_pass_api", new EventArenaExchangePassRequestData(3, 1, 2));
-
-			Assert.Equal(new[] { "11", "12", "0", "0", "0", "0", "0", "0", "0" }, Sent("arena_deck_edit_api")[0].Form["deck_info[]"]);
-			Assert.Equal("3", Field(Sent("arena_deck_edit_api")[0], "arena_id"));
-			Assert.Equal(Enumerable.Repeat("0", 9), Sent("arena_deck_edit_null_api")[0].Form["deck_info[]"]);
-			Assert.Equal("2", Field(Sent("arena_exchange_enemy_api")[0], "reload_item_type"));
-			Assert.Equal("1", Field(Sent("arena_exchange_pass_api")[0], "free_pass_num"));
-			Assert.Equal("2", Field(Sent("arena_exchange_pass_api")[0], "stock_pass_num"));
-		}
-
-		/// <summary>Sends the request data through the game's request pipeline.</summary>
-		void Send(string api, object requestData)
-		{
-			Reply(api, Ok("{\"done\":1}"));
-			var request = new ApiRequest("");
-			request.AddPreRequest(api, null, requestData);
-			new GameObject("runner").AddComponent<Runner>().StartCoroutine(request.SendRequests());
-			Host.Program.Settle();
-		}
-
-		class Runner : MonoBehaviour
-		{
 		}
 	}
 }

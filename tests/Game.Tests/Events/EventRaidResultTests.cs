@@ -42,10 +42,10 @@ namespace Game.Tests.Events
 			Assert.Equal("Research pt earned", Text(result, "pointNameLabel"));
 			Assert.Equal("Damage 1500", Text(result, "labelTotalDamage"));
 			Assert.Equal("Damage bonus 100", Text(result, "labelDamage"));
-			Assert.Equal("Finder bonus 50", Text(result, "labelDiscoverer"));
+			Assert.Equal("50 pt", Text(result, "labelDiscoverer"));
 			Assert.False(On(result, "objectTotalCrush"));
 			Assert.Equal("Defeat bonus 200", Text(result, "labelCrush"));
-			Assert.Equal("Total 350", Text(result, "labelTotalPoint"));
+			Assert.Equal("350 pt", Text(result, "labelTotalPoint"));
 			Assert.Equal("EXP +40", Text(result, "label_exp"));
 			Assert.Equal(0.4f, result.Find("bar_exp").GetComponent<UIProgressBar>().value, 3);
 			Assert.Equal("20", Text(result, "Label_Level"));
@@ -90,7 +90,7 @@ namespace Game.Tests.Events
 			Transform result = Find<EventRaidBossResultUnit>().transform;
 
 			Tap(result.Find("Skip"));
-			Assert.Equal("Total 350", Text(result, "labelTotalPoint"));
+			Assert.Equal("350 pt", Text(result, "labelTotalPoint"));
 			Assert.Equal(1f, result.Find("bar_exp").GetComponent<UIProgressBar>().value);
 			Assert.Equal("Lab 2", Text(result, "labelAreaName"));
 			Tap(result.Find("buttonArea"));

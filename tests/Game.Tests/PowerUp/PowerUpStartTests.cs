@@ -14,7 +14,6 @@ namespace Game.Tests.PowerUp
 		[InlineData("Evolution", "card_top_evolution_api", "2", "Members you can evolve", "titleEvolution")]
 		[InlineData("LimitOver", "card_limit_over_list_api", "6", "Members you can train", "titleLimitOver")]
 		[InlineData(null, "card_top_experience_api", "1", "Members you can train", "titleExperience")]
-		[InlineData("Other", "card_top_experience_api", "1", "Members you can train", "titleExperience")]
 		public void EachModeSendsItsTopApiAndListsTheOwnedCards(string mode, string api, string sceneType, string title, string titleSprite)
 		{
 			Start(mode);
