@@ -1,3 +1,4 @@
+using System.Linq;
 using BattlePointRecovery;
 using UnityEngine;
 using Xunit;
@@ -10,6 +11,8 @@ namespace Game.Tests.Battle
 		const string Rows = Select + "/enemySelectController/gridEnemy";
 		const string Chosen = Select + "/enemyDeckInfoController";
 		const string Popup = Select + "/deckChangePopupController";
+		const string BP = "battle_strength_recovery_api";
+		const string BpPopup = "UI Root/BattlePointRecoveryPopup";
 
 		void Open(int cost = 2)
 		{
@@ -58,6 +61,54 @@ namespace Game.Tests.Battle
 			Click(Select + "/startButton");
 			Assert.Empty(Sent(API));
 			Assert.NotNull(Object.FindObjectOfType<BattlePointRecoveryPopupController>());
+		}
+
+		/// <summary>With too little BP, the start opens the BP recovery popup, where the item is used.</summary>
+		void UseBpItem(string item, string reply, string user)
+		{
+			ReplyOk("battle_girls_list_api", GirlsList(11).Replace("'recovery_count':[],'recovery_crystal_category_id':0", "'recovery_count':[{'m_item_id':8,'item_name':'BP drink','have_count':1}],'recovery_crystal_category_id':27"),
+				"{'tutorial':99,'exchange_coin':250,'battle_stamina':3,'battle_stamina_max':10}");
+			LoadBattle();
+			Click(Top + "/girlsBattleButton");
+			Tap(Rows + "/0");
+			Click(Select + "/startButton");
+			Transform[] items = GameObject.Find(BpPopup + "/Grid").transform.Cast<Transform>().ToArray();
+			Assert.Equal(new[] { "Crystals Held: 250", "BP drink Held: 1" }, items.Select(r => Label(r, "Label_ItemName") + " " + Label(r, "Label_Count")));
+
+			ReplyOk(BP, reply, user);
+			items.First(r => Label(r, "Label_ItemName") == item).Find("Button_Use").SendMessage("OnClick");
+			Host.Program.Settle();
+		}
+
+		static string Label(Transform parent, string child)
+		{
+			return parent.Find(child).GetComponent<UILabel>().text;
+		}
+
+		[Fact]
+		public void AnItemUsedInTheBpPopupRecoversBpAndShowsBeforeAfterAndTheBar()
+		{
+			UseBpItem("BP drink", "{'result':true,'name':'BP drink','before_item_number':1,'after_item_number':0}",
+				"{'tutorial':99,'exchange_coin':250,'battle_stamina':8,'battle_stamina_max':10}");
+
+			Assert.Equal("8", Field(Assert.Single(Sent(BP)), "use_item_type_id"));
+			Assert.Equal("BP recovered.", Text(BpPopup + "/labelInfoRecovery"));
+			Assert.Equal("BP before: 3", Text(BpPopup + "/labelBpBefore"));
+			Assert.Equal("BP after: 8", Text(BpPopup + "/labelBpAfter"));
+			Assert.Equal(0.8f, GameObject.Find(BpPopup + "/barSprite").GetComponent<UISprite>().fillAmount);
+			Assert.Equal("BP drink held 1 0", Text(BpPopup + "/labelHaveItemName") + " " + Text(BpPopup + "/labelHaveCountBefore") + " " + Text(BpPopup + "/labelHaveCountAfter"));
+		}
+
+		[Fact]
+		public void AFailedBpRecoveryShowsTheErrorAndItsCloseButtonClosesThePopup()
+		{
+			UseBpItem("Crystals", "{'result':false,'err_str':'Not enough crystals.'}", User);
+
+			Assert.Equal("27", Field(Assert.Single(Sent(BP)), "use_item_type_id"));
+			Assert.True(Shown(BpPopup + "/panelError"));
+			Assert.Equal("Not enough crystals.", Text(BpPopup + "/labelErrorMessage"));
+			Click(BpPopup + "/buttonErrorClose");
+			Assert.Null(Object.FindObjectOfType<BattlePointRecoveryPopupController>());
 		}
 
 		[Fact]

@@ -10,6 +10,8 @@ namespace Game.Tests.Events
 	{
 		const string TOP = "quest_top_api";
 		const string PROGRESS = "quest_area_progress_api";
+		const string AP = "quest_action_strength_recovery_api";
+		const string AP_POPUP = "UI Root/ActionPointRecoveryPopup/";
 		const string UNIT = "UI Root/EventQuestTopUnit/";
 		const string VIEW = UNIT + "topView/";
 		const string MAP = VIEW + "mapManager/";
@@ -111,6 +113,53 @@ namespace Game.Tests.Events
 			Assert.False(Active(VIEW + "proceedAreaButton"));
 			Assert.True(Active(VIEW + "apRecoveryButton"));
 			Assert.NotNull(Find<ActionPointRecovery.ActionPointRecoveryPopupController>());
+		}
+
+		/// <summary>Proceeds to a stop short of the goal, where the AP recovery popup opens, and uses the item.</summary>
+		void UseApItem(string item, string reply)
+		{
+			StartQuest();
+			Proceed(2);
+			Frames(90);
+			Reply(AP, reply);
+			Transform row = GameObject.Find(AP_POPUP + "Grid").transform.Cast<Transform>().First(r => r.Find("Label_ItemName").GetComponent<UILabel>().text == item);
+			Tap(row.Find("Button_Use"));
+		}
+
+		[Fact]
+		public void AnItemUsedInTheApPopupRecoversApAndPutsProceedBack()
+		{
+			LitJson.JsonData common = Example(PROGRESS)["data"]["quest_common"];
+			common["user_data"]["quest_stamina"] = 13;
+			common["current_area_info"]["consume_stamina"] = 4;
+			UseApItem("AP drink", Ok("{\"result\":true,\"name\":\"AP drink\",\"before_item_number\":2,\"after_item_number\":1,\"before_quest_stamina\":3,\"quest_common\":" + common.ToJson() + "}"));
+
+			GameServer.ReceivedRequest sent = Assert.Single(Sent(AP));
+			Assert.Equal("1", Field(sent, "use_item_type_id"));
+			Assert.Equal("5", Field(sent, "use_quest_id"));
+			Assert.Equal("AP before: 3", Text(AP_POPUP + "labelBpBefore"));
+			Assert.Equal("AP after: 13", Text(AP_POPUP + "labelBpAfter"));
+			Assert.Equal("AP drink held 2 1", Text(AP_POPUP + "labelHaveItemName") + " " + Text(AP_POPUP + "labelHaveCountBefore") + " " + Text(AP_POPUP + "labelHaveCountAfter"));
+			Assert.Equal("AP 13/50", Text(UNIT + "questStaminaLabel"));
+			Assert.Equal("Proceed (AP 4)", Text(VIEW + "consumeStaminaLabel"));
+			Assert.True(Active(VIEW + "proceedAreaButton"));
+
+			Click(AP_POPUP + "buttonSuccessClose");
+			Assert.Null(Find<ActionPointRecovery.ActionPointRecoveryPopupController>());
+		}
+
+		[Fact]
+		public void AFailedApRecoveryShowsTheErrorAndItsShopButtonLeadsToTheShop()
+		{
+			UseApItem("Crystals", Ok("{\"result\":false,\"err_str\":\"Not enough crystals.\"}"));
+
+			Assert.Equal("26", Field(Assert.Single(Sent(AP)), "use_item_type_id"));
+			Assert.True(Active(AP_POPUP + "panelError"));
+			Assert.False(Active(AP_POPUP + "panelSuccess"));
+			Assert.Equal("Not enough crystals.", Text(AP_POPUP + "labelErrorMessage"));
+
+			Click(AP_POPUP + "buttonShopRecovery");
+			Assert.Equal("SHOP", Application.loadedLevelName);
 		}
 
 		[Fact]

@@ -13,7 +13,6 @@ namespace Game.Tests.Events
 		/// <summary>From the raid top, a defeated boss's result battle is played.</summary>
 		void PlayResult(System.Action<JsonData> change = null)
 		{
-			UseBattleScene();
 			Serve("raid_top_api", data => data["enemy_info"]["hp"] = 0);
 			Load("EVENT_RAID_TOP", new Dictionary<string, object> { { "raid_id", "4" } });
 			Serve(PLAY_API, change);

@@ -90,27 +90,6 @@ namespace Game.Tests.Events
 		}
 
 		/// <summary>
-		/// The battle scene that a raid play moves to, when the host has none: the scene's battle
-		/// unit and card detail on the UI root. It adds the raid result phase that the reply asks for.
-		/// </summary>
-		protected static void UseBattleScene()
-		{
-			if (EngineLoop.scenes.ContainsKey("BATTLE")) return;
-			EngineLoop.AddScene("BATTLE", () =>
-			{
-				GameObject root = GameObject.Placeholder("UI Root");
-				root.AddComponent<UIRoot>();
-				root.ChildPlaceholder("SceneController").AddComponent<AttachSceneController>();
-				root.ChildPlaceholder("BattleManagerUnit").AddComponent<global::Battle.BattleManagerUnit>();
-				root.ChildPlaceholder("CardDetailUnit").AddComponent<CardDetail.CardDetailUnit>();
-				// The scene's battle sprites bring the battle atlas that the result phases wait for.
-				GameObject sprites = root.ChildPlaceholder("BattleSprites");
-				sprites.AddComponent<UISprite>();
-				InstatiateController.Instance.Refresh(sprites, "battle_atlas");
-			});
-		}
-
-		/// <summary>
 		/// Stands in for the scene, and keeps the parameters that it is loaded with.
 		/// </summary>
 		protected static Dictionary<string, object> Capture(string scene)
