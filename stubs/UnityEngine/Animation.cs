@@ -1,4 +1,5 @@
-// Stand-in for Unity's animation: nothing moves; an Animator remembers its state and parameters.
+// Stand-in for Unity's animation: nothing moves; an Animator remembers its state and parameters, and raises
+// the events of the clip it plays once the clip has played up to them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,6 +7,15 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length { get; set; }
+
+		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+	}
+
+	/// <summary>A clip's event: the method called on the animated object at a time of the clip.</summary>
+	public class AnimationEvent
+	{
+		public string functionName;
+		public float time;
 	}
 
 	/// <summary>The legacy animation component: remembers the clip it plays.</summary>
@@ -23,6 +33,8 @@ namespace UnityEngine
 
 	public class RuntimeAnimatorController : Object
 	{
+		/// <summary>The clips of the controller's states; a state plays the clip of its name.</summary>
+		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
 	}
 
 	public class AnimatorOverrideController : RuntimeAnimatorController
@@ -48,6 +60,8 @@ namespace UnityEngine
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		string state = "";
 		float stateStart;
+		AnimationClip clip;
+		int eventsRaised;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -57,6 +71,15 @@ namespace UnityEngine
 		{
 			state = stateName;
 			stateStart = Time.time;
+			clip = runtimeAnimatorController == null ? null : System.Array.Find(runtimeAnimatorController.animationClips, c => c.name == stateName);
+			eventsRaised = 0;
+		}
+
+		/// <summary>Each event of the playing clip is sent to the object once the clip has played up to its time.</summary>
+		void Update()
+		{
+			while (clip != null && eventsRaised < clip.events.Length && Time.time - stateStart >= clip.events[eventsRaised].time)
+				gameObject.SendMessage(clip.events[eventsRaised++].functionName, null, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public void Rebind() { state = ""; bools.Clear(); }
@@ -69,6 +92,7 @@ namespace UnityEngine
 		public void Stop()
 		{
 			state = "";
+			clip = null;
 		}
 	
 	}

@@ -1,200 +1,198 @@
-using System.Collections.Generic;
 using System.Linq;
-using Home;
-using LitJson;
-using MainMenu;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.GachaFriends
 {
+	/// <summary>The home scene: the home reply, its balloons and animation, the menu's banners and badges, the announcements.</summary>
 	public class HomeMenuTests : GachaFriendsTest
 	{
-		static HomeTutorialController Guide(int balloonType)
-		{
-			HomeUnit unit = Make<HomeUnit>("HomeUnit");
-			unit.homeApiResponse = JsonMapper.ToObject<HomeApiResponse>("{\"menu_ballon_type\":" + balloonType + "}");
-			HomeTutorialController guide = Make<HomeTutorialController>("HomeTutorial");
-			Set(guide, "balloonPrefab", Prefab("HomeBalloon"));
-			return guide;
-		}
+		const string Talk = "UI Root/HomeUnit/charaTalkController/talkBalloon/talkMessage";
+		const string Banners = "UI Root/SceneController/mainMenu/bannerController";
+		const string Card = "'display_card_info':{'card_id':1001,'comment_info':[{'comment':'Good morning!','ballon_type':1}]}";
+		const string ThreeBanners = "'crousel_banner_info':[{'image_path':'a.png','transit_url':'https://game.example/a'},"
+			+ "{'image_path':'b.png','transit_url':'https://game.example/b'},{'image_path':'c.png','transit_url':'https://game.example/c'}]";
 
-		static string[] Variants(HomeTutorialController guide)
-		{
-			Transform balloon = guide.transform.Find("HomeBalloon(Clone)");
-			return new[] { "startStory", "playTraining", "playBossBattle" }.Where(v => balloon.Find(v).gameObject.activeSelf).ToArray();
-		}
-
-		[Fact]
-		public void TheGuideBalloonShowsTheStepTheHomeReplyNames()
-		{
-			HomeTutorialController guide = Guide(2);
-
-			guide.CheckHomeGuidePattern();
-
-			Assert.Equal(new[] { "playTraining" }, Variants(guide));
-			Assert.Equal(new Vector3(-55, -400, 0), guide.transform.Find("HomeBalloon(Clone)").localPosition);
-			guide.InactiveBalloon();
-			Assert.False(Shown("HomeBalloon(Clone)"));
-			guide.ActiveBalloon();
-			Assert.True(Shown("HomeBalloon(Clone)"));
-		}
-
-		[Fact]
-		public void GuideTypesOneAndThreePointAtTheStoryAndTheBossAndZeroAddsNone()
-		{
-			HomeTutorialController guide = Guide(3);
-			guide.CheckHomeGuidePattern();
-			Assert.Equal(new[] { "playBossBattle" }, Variants(guide));
-
-			EngineLoop.Reset();
-			guide = Guide(1);
-			Tutorial.TutorialBalloon menuBalloon = Tutorial.TutorialBalloon.Attach(Placeholder("gachaButton"), Vector3.zero, 0f, Tutorial.TutorialBalloon.BallonType.TAP_DOWN);
-			guide.CheckHomeGuidePattern();
-			Assert.Equal(new[] { "startStory" }, Variants(guide));
-			EngineLoop.Step();
-			Assert.True(menuBalloon == null);
-
-			EngineLoop.Reset();
-			guide = Guide(0);
-			guide.CheckHomeGuidePattern();
-			guide.ActiveBalloon();
-			Assert.False(Shown("HomeBalloon(Clone)"));
-		}
-
-		[Fact]
-		public void TheCharacterSaysACommentFromTheReplyThenTheBalloonHides()
-		{
-			CharaTalkController talk = Make<CharaTalkController>("CharaTalk");
-			talk.GetDisplayCardData(JsonMapper.ToObject<DisplayCardInfoData>("{\"card_id\":1001,\"comment_info\":[{\"comment\":\"Good morning!\",\"ballon_type\":1}]}"));
-			GameObject balloon = Get<GameObject>(talk, "talkBalloon");
-			balloon.SetActive(false);
-
-			talk.PlayActivateTalkBalloon();
-			EngineLoop.Step(2);
-
-			Assert.True(balloon.activeSelf);
-			Assert.Equal("Good morning!", Get<UILabel>(talk, "talkMessage").text);
-			EngineLoop.Step(30);
-			Assert.Equal(1f, Get<UISprite>(talk, "talkBalloonSprite").color.a, 2);
-
-			talk.PlayActivateTalkBalloon();
-			EngineLoop.Step(30 * 4);
-			Assert.False(balloon.activeSelf);
-		}
-
-		[Fact]
-		public void TheMissionClearAnimationPlaysThenCallsBackOnceAtItsEnd()
+		public HomeMenuTests()
 		{
 			SoundManager();
-			HomeMissionClearAnimation clear = Make<HomeMissionClearAnimation>("MissionClear");
-			int calls = 0;
-			int earlier = 0;
-
-			clear.StartAnimation(() => earlier++);
-			clear.StartAnimation(() => calls++);
-			EngineLoop.Step(12);
-
-			Assert.True(clear._Animator.GetCurrentAnimatorStateInfo(0).IsName("MissionClear"));
-			Assert.Equal("object_storymap_char_mission_clear", clear._TextSprite.spriteName);
-			clear.SendMessage("OnAnimationEnd");
-			clear.SendMessage("OnAnimationEnd");
-			Assert.Equal(1, calls);
-			Assert.Equal(0, earlier);
-			Assert.False(clear._Animator.GetCurrentAnimatorStateInfo(0).IsName("MissionClear"));
+			PlayerPrefs.SetString("dlap_uid", "4711");
+			// Nothing of the home's group 1 to download.
+			Reply("dlc_list_api", Ok("{'dlc_data':{'dlc_list':[{'save_key_name':'/Data/raid.txt','dlc_download_path':'dlc/raid.txt','md5':'','download_group':2}]}}".Replace('\'', '"')));
 		}
 
-		static BannerController Carousel(int count, string singleUrl = "https://game.example/single")
+		/// <summary>The home reply with the given data fields, announcements and menu.</summary>
+		void ReplyHome(string data, string popup = "null", string menu = "{}")
 		{
-			Make<UIRoot>("UI Root");
-			MainMenuUnit menu = Make<MainMenuUnit>("MainMenu");
-			BannerController banners = menu.bannerController;
-			Set(banners, "carouselPrefab", Prefab("Dot"));
-			var list = Enumerable.Range(0, count).Select(i => new DataHolder.MenuBannerEntity { image_path = "b" + i + ".png", transit_url = "https://game.example/news/" + i }).ToList();
-			banners.SetInitData(list, new DataHolder.MenuBannerEntity { image_path = "single.png", transit_url = singleUrl });
-			banners.Init();
-			return banners;
+			Reply("home_api", ("{'result':true,'data':{" + data + "},'user':{'tutorial':99},'system':{'pending_flag':false},'popup':" + popup
+				+ ",'menu':" + menu + "}").Replace('\'', '"'));
 		}
 
-		static string Dots(BannerController banners)
+		void LoadHome(string data, string popup = "null", string menu = "{}")
 		{
-			return string.Concat(Get<List<UISprite>>(banners, "carouselList").Select(dot => dot.spriteName == "object_carousel_on" ? "o" : "."));
+			ReplyHome(data, popup, menu);
+			Load("HOME");
 		}
 
-		static void Press(BannerFlickController flick, float fromX, float toX, float toY = 0)
+		/// <summary>The guide balloon's shown texts.</summary>
+		static string[] Guide()
 		{
+			return Host.Program.Screen().Split('\n').Where(line => line.Contains("/HomeBalloon(Clone)/")).Select(line => line.Substring(line.IndexOf(": ") + 2).Trim()).ToArray();
+		}
+
+		static Animator MissionClear { get { return Object.FindObjectOfType<Home.HomeMissionClearAnimation>()._Animator; } }
+
+		static string Dots()
+		{
+			Transform grid = GameObject.Find(Banners + "/carouselGrid").transform;
+			return string.Concat(Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).GetComponent<UISprite>().spriteName == "object_carousel_on" ? "o" : "."));
+		}
+
+		static void Flick(float fromX, float toX, float toY = 0)
+		{
+			GameObject banner = GameObject.Find(Banners);
 			Input.mousePosition = new Vector3(fromX, 0, 0);
-			flick.OnPress(true);
+			banner.SendMessage("OnPress", true);
 			Input.mousePosition = new Vector3(toX, toY, 0);
-			flick.OnPress(false);
-			EngineLoop.Step(20);
+			banner.SendMessage("OnPress", false);
+			Settle();
+		}
+
+		[Fact]
+		public void HomeSendsTheReplyOnceShowsTheTalkAndGuideBalloonsAndPlaysTheMissionClearBeforeTheAnnouncements()
+		{
+			LoadHome(Card + ",'menu_ballon_type':2,'is_story_point_mission_clear':true",
+				"[{'category_type':1,'popup_size':'middle','detail':'After the clear.','close_button_flag':true}]");
+
+			Assert.Single(Sent("home_api"));
+			Assert.Equal("Good morning!", Text(Talk));
+			Assert.Equal(new[] { "Try a training battle!" }, Guide());
+			Assert.True(MissionClear.GetCurrentAnimatorStateInfo(0).IsName("MissionClear"));
+			Assert.Null(Popup());
+
+			EngineLoop.Step(60);
+			Settle();
+			Assert.False(MissionClear.GetCurrentAnimatorStateInfo(0).IsName("MissionClear"));
+			Assert.Equal("After the clear.", PopupText("BodyLabel"));
+			EngineLoop.Step(30 * 2);
+			Assert.False(Shown(Talk));
+		}
+
+		[Fact]
+		public void RegisteringANameOpensTheHomeWithItsReply()
+		{
+			Reply("user_name_regist_api", Ok("{\"regist_status\":1,\"last_name\":\"Kato\",\"first_name\":\"Mio\"}"));
+			ReplyHome(Card + ",'menu_ballon_type':1");
+			Load("NAME");
+			Host.Program.Command(new[] { "type", "LastNameInput", "Kato" });
+			Host.Program.Command(new[] { "type", "FirstNameInput", "Mio" });
+			Click("ButtonConfirm");
+			Click("ButtonOk");
+
+			Assert.Equal("HOME", Application.loadedLevelName);
+			Assert.Single(Sent("home_api"));
+			Assert.Equal("Good morning!", Text(Talk));
+			Assert.Equal(new[] { "Start the story!" }, Guide());
+		}
+
+		[Fact]
+		public void TheGuideBalloonPointsAtTheStoryOrTheBossAndTypeZeroShowsNone()
+		{
+			LoadHome("'menu_ballon_type':1");
+			Assert.Equal(new[] { "Start the story!" }, Guide());
+			LoadHome("'menu_ballon_type':3");
+			Assert.Equal(new[] { "Challenge the boss!" }, Guide());
+			LoadHome("'menu_ballon_type':0");
+			Assert.Empty(Guide());
 		}
 
 		[Fact]
 		public void TheBannerCarouselSlidesByArrowFlickAndTimeAndATapOpensTheShownBanner()
 		{
-			BannerController banners = Carousel(3);
-			BannerFlickController flick = Make<BannerFlickController>("Flick");
+			LoadHome(ThreeBanners);
+			Assert.Equal("o..", Dots());
 
-			Assert.Equal("o..", Dots(banners));
-			Assert.Equal(20f, Get<UIGrid>(banners, "carouselGrid").cellWidth);
-			Assert.True(Get<GameObject>(banners, "arrowObject").activeSelf);
+			Click("ArrowRight");
+			Assert.Equal(".o.", Dots());
+			Click("ArrowLeft");
+			Click("ArrowLeft");
+			Assert.Equal("..o", Dots());
+			Flick(100, 40);
+			Assert.Equal("o..", Dots());
+			Flick(100, 160);
+			Assert.Equal("..o", Dots());
 
-			banners.OnArrowRight();
-			EngineLoop.Step(20);
-			Assert.Equal(".o.", Dots(banners));
-			banners.OnArrowLeft();
-			EngineLoop.Step(20);
-			banners.OnArrowLeft();
-			EngineLoop.Step(20);
-			Assert.Equal("..o", Dots(banners));
-
-			Press(flick, 100, 40);
-			Assert.Equal("o..", Dots(banners));
-			Press(flick, 100, 160);
-			Assert.Equal("..o", Dots(banners));
-
-			banners.isStartFlag = true;
 			EngineLoop.Step(30 * 3 + 20);
-			Assert.Equal("o..", Dots(banners));
-
-			Press(flick, 100, 110, 10);
-			Assert.Equal("https://game.example/news/0", WebViewUrl());
-			Assert.False(banners.isScrollFlag);
+			Assert.Equal("o..", Dots());
+			Click("bannerController");
+			Assert.Equal("https://game.example/a", WebViewUrl());
 		}
 
 		[Fact]
 		public void AHeldTouchStopsTheAutoSlideAndALongVerticalMoveIsNoTap()
 		{
-			BannerController banners = Carousel(3);
-			BannerFlickController flick = Make<BannerFlickController>("Flick");
-			banners.isStartFlag = true;
+			LoadHome(ThreeBanners);
+			GameObject banner = GameObject.Find(Banners);
 
-			Input.mousePosition = Vector3.zero;
-			flick.OnPress(true);
+			banner.SendMessage("OnPress", true);
 			EngineLoop.Step(30 * 4);
-			Assert.Equal("o..", Dots(banners));
+			Assert.Equal("o..", Dots());
 
 			Input.mousePosition = new Vector3(5, 80, 0);
-			flick.OnPress(false);
-			EngineLoop.Step(5);
+			banner.SendMessage("OnPress", false);
+			Settle();
 			Assert.Null(WebViewUrl());
-			Assert.False(banners.isScrollFlag);
+			EngineLoop.Step(30 * 3 + 20);
+			Assert.NotEqual("o..", Dots());
 		}
 
 		[Fact]
-		public void ASingleBannerHidesTheArrowsStaysStillAndItsOwnButtonOpensTheSingleLink()
+		public void ASingleCarouselBannerStaysStillWithoutArrowsAndTheSingleBannerOpensItsOwnLink()
 		{
-			BannerController banners = Carousel(1);
-			banners.isStartFlag = true;
+			LoadHome("'crousel_banner_info':[{'image_path':'a.png','transit_url':'https://game.example/a'}],"
+				+ "'banner_info':{'image_path':'s.png','transit_url':'https://game.example/single'}");
 
-			Assert.False(Get<GameObject>(banners, "arrowObject").activeSelf);
-			banners.OnArrowRight();
+			Assert.False(Shown(Banners + "/arrowObject"));
 			EngineLoop.Step(30 * 4);
-			Assert.Equal("o", Dots(banners));
-
-			Tap(Get<UIButton>(banners, "singleBannerButton"));
+			Assert.Equal("o", Dots());
+			Click("singleBannerButton");
 			Assert.Equal("https://game.example/single", WebViewUrl());
+		}
+
+		[Fact]
+		public void TheAnnouncementsShowOneAfterAnotherAndExpiredOrEmptyOnesAreSkipped()
+		{
+			LoadHome("'menu_ballon_type':0", "[{'category_type':1,'popup_size':'middle','title':'News','detail':'A new event starts.','close_button_flag':true},"
+				+ "{'category_type':1,'popup_size':'middle','detail':'Over.','end_date':'2000-01-01 00:00:00'},"
+				+ "{'category_type':2,'popup_size':'big','webview_url':'https://portal.example/news?id=3','close_button_flag':true},"
+				+ "{'category_type':2,'popup_size':'big'},"
+				+ "{'category_type':3,'popup_size':'small','image_url':'https://img.game.example/news/spring.png','next_url':'https://portal.example/spring','close_button_flag':true}]");
+
+			Assert.Equal("News", PopupText("TitleLabel"));
+			Assert.Equal("A new event starts.", PopupText("BodyLabel"));
+			Click("CloseButton");
+			Assert.Equal("https://portal.example/news?id=3&ns=4711&pfid=2", WebViewUrl());
+			Click("WebViewCloseButton");
+			Assert.Null(Popup());
+			Assert.Equal(1, GameObject.Find("AnywherePopup").transform.Find("texture").GetComponent<UITexture>().mainTexture.width);
+			Click("okButton");
+			Assert.Equal("https://portal.example/spring", WebViewUrl());
+		}
+
+		[Fact]
+		public void TheMenuBadgesFollowTheReplyAndThePageUpdatesTheInfoIconBadges()
+		{
+			LoadHome(ThreeBanners, menu: "{'new_badge_info':{'shop':true,'gacha':false,'battle':true,'member':false}}");
+			Transform badges = GameObject.Find("UI Root/HomeUnit/newBadgeController").transform;
+			Assert.Equal(new[] { true, false, true, false }, new[] { "shopBadge", "gachaBadge", "battleBadge", "memberBadge" }.Select(b => badges.Find(b).gameObject.activeSelf));
+
+			Click("bannerController");
+			Object.FindObjectOfType<WebViewObject>().ReceiveMessage("UnitHomeBadgeUpdate&p_count=3&w_count=0&w_sign=1&n_count=0");
+			Settle();
+
+			Assert.Equal("3", Text("UI Root/HomeUnit/infoIconController/presentBadge"));
+			Assert.True(Shown("UI Root/HomeUnit/infoIconController/achievementBadge"));
+			Assert.False(Shown("UI Root/HomeUnit/infoIconController/infoBadge"));
 		}
 	}
 }
