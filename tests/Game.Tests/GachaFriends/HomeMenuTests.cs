@@ -48,12 +48,12 @@ namespace Game.Tests.GachaFriends
 			return string.Concat(Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).GetComponent<UISprite>().spriteName == "object_carousel_on" ? "o" : "."));
 		}
 
-		static void Flick(float fromX, float toX, float toY = 0)
+		static void Flick(float fromX, float toX)
 		{
 			GameObject banner = GameObject.Find(Banners);
 			Input.mousePosition = new Vector3(fromX, 0, 0);
 			banner.SendMessage("OnPress", true);
-			Input.mousePosition = new Vector3(toX, toY, 0);
+			Input.mousePosition = new Vector3(toX, 0, 0);
 			banner.SendMessage("OnPress", false);
 			Settle();
 		}
