@@ -35,6 +35,7 @@ namespace Host
 			AddEvents(builders, prefabs);
 			AddPresentBox(builders, prefabs);
 			AddShop(builders, prefabs);
+			AddHome(builders, prefabs);
 		}
 
 		public static void RegisterAll()
