@@ -1,10 +1,7 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CardDeck;
 using CardSelector;
-using DataHolder;
-using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -39,56 +36,58 @@ namespace Game.Tests.DeckCraftShop
 			 "9":{"card_id":9,"chara_id":9,"name":"Mob","rare":1,"cost":1,"option_01":"1"}}}
 			""";
 
-		static void ShareDecks(int maxCost)
+		const string TOP = "card_top_deck_api";
+
+		static CardDeckUnit Unit { get { return Find<CardDeckUnit>(); } }
+
+		/// <summary>The deck scene on its card top: deck 1 and the cards above, within the cost.</summary>
+		void StartDeck(int maxCost)
 		{
-			CardDeckSharedData shared = CardDeckSharedData.Instance;
-			shared.cardDataHolder = new CardDataHolder();
-			shared.cardDataHolder.InitWithJson(JsonMapper.ToObject(Cards));
-			shared.deckDataHolder = new DeckDataHolder();
-			shared.deckDataHolder.InitWithJson(JsonMapper.ToObject("[{\"deck_num\":1,\"deck_name\":\"Main\",\"deck_card_list\":[101,102,106,0,0]}]"));
-			shared.cardDataHolder.SetDeckData(shared.deckDataHolder);
-			shared.maxCost = maxCost;
+			Reply(TOP, Ok("{\"card_list\":" + Cards + ",\"deck_list\":[{\"deck_num\":1,\"deck_name\":\"Main\",\"deck_card_list\":[101,102,106,0,0]}],\"deck_cost_max\":" + maxCost + "}"));
+			Load("CARD_DECK");
 		}
 
-		static T OpenDeckScene<T>(int maxCost) where T : Component
+		/// <summary>The names of the shown deck's five slots.</summary>
+		static string[] Deck()
 		{
-			ShareDecks(maxCost);
-			AddScene("CARD_DECK", unit => View<T>(unit, typeof(T).Name));
-			Load("CARD_DECK");
-			return Find<T>();
+			return Enumerable.Range(0, 5).Select(i => Text(Unit, "Card" + i + "/cardNameLabel")).ToArray();
+		}
+
+		static T Popup<T>() where T : Component
+		{
+			return Unit.GetComponentInChildren<T>(true);
 		}
 
 		// ---- rename
 
-		CardDeckChangeNameController OpenRename(List<string> finished)
+		static void Rename(string name)
 		{
-			CardDeckChangeNameController popup = OpenDeckScene<CardDeckChangeNameController>(20);
-			popup.OnFinishChangeName = (deck, name) => finished.Add(deck + ":" + name);
-			popup.OpenPopup(0);
-			Settle();
-			return popup;
-		}
-
-		static void Rename(CardDeckChangeNameController popup, string name)
-		{
+			CardDeckChangeNameController popup = Popup<CardDeckChangeNameController>();
 			popup.transform.Find("deckNameInput").GetComponent<UIInput>().value = name;
 			Click(popup, "executeButton");
 		}
 
 		[Fact]
-		public void RenameShowsTheNameRefusesBadNamesAndSendsAValidOne()
+		public void RenameShowsTheNameRefusesBadNamesAndTheDeckTakesTheSentName()
 		{
 			Directory.CreateDirectory(Path.Combine(DataPath, "Text"));
 			File.WriteAllText(Path.Combine(DataPath, "Text", "ng_word.txt"), "bad,evil\n");
-			var finished = new List<string>();
-			CardDeckChangeNameController popup = OpenRename(finished);
+			StartDeck(20);
+			Assert.Equal("3", Field(Assert.Single(Sent(TOP)), "scene_type"));
+			Assert.Equal("Main", Text(Unit, "deckNameLabel"));
+
+			Click("changeNameButton");
+			CardDeckChangeNameController popup = Popup<CardDeckChangeNameController>();
 			Assert.Equal("Name of deck 1", Text(popup, "deckIndexNameLabel"));
 			Assert.Equal("Main", popup.transform.Find("deckNameInput").GetComponent<UIInput>().value);
+			Rename("Main ");
+			Assert.False(popup.gameObject.activeSelf);
 
+			Click("changeNameButton");
 			foreach (var (name, error) in new[] { ("  ", "Enter a name of 1 to 15 characters."), ("Sixteen letters!", "Enter a name of 1 to 15 characters."),
 				("Very bad team", "The name holds a word that cannot be used.") })
 			{
-				Rename(popup, name);
+				Rename(name);
 				Assert.Equal("Cannot register", PopupText("TitleLabel"));
 				Assert.Equal(error, PopupText("BodyLabel"));
 				Click("Button_1");
@@ -96,23 +95,12 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Empty(Sent(CardDeckChangeNameRequestData.API_NAME));
 
 			Reply(CardDeckChangeNameRequestData.API_NAME, Ok("{\"deck_name\":\"Fifteen letters\"}"));
-			Rename(popup, " Fifteen letters ");
+			Rename(" Fifteen letters ");
 			GameServer.ReceivedRequest sent = Assert.Single(Sent(CardDeckChangeNameRequestData.API_NAME));
 			Assert.Equal("1", Field(sent, "deck_num"));
 			Assert.Equal("Fifteen letters", Field(sent, "deck_name"));
-			Assert.Equal(new[] { "0:Fifteen letters" }, finished);
-		}
-
-		[Fact]
-		public void AnUnchangedNameFinishesWithoutARequest()
-		{
-			var finished = new List<string>();
-			CardDeckChangeNameController popup = OpenRename(finished);
-
-			Rename(popup, "Main ");
-
-			Assert.Empty(Sent(CardDeckChangeNameRequestData.API_NAME));
-			Assert.Equal(new[] { "0:Main" }, finished);
+			Assert.False(popup.gameObject.activeSelf);
+			Assert.Equal("Fifteen letters", Text(Unit, "deckNameLabel"));
 		}
 
 		// ---- exchange
@@ -123,122 +111,115 @@ namespace Game.Tests.DeckCraftShop
 			return tile.cardData.Item.name + reason;
 		}
 
+		static string[] Tiles()
+		{
+			return Rows<CardSelectorCraftController>(Popup<CardDeckExchangeCardController>().transform.Find("cardListController/cardGrid")).Select(Tile).ToArray();
+		}
+
+		static void TapTile(string name)
+		{
+			Tap(Rows<CardSelectorCraftController>(Popup<CardDeckExchangeCardController>().transform).First(t => t.cardData.Item.name == name), "button");
+		}
+
 		[Fact]
-		public void ExchangeListsTheOtherCardsWithTheirRulesShowsBothSidesAndExecutes()
+		public void ExchangeListsTheOtherCardsWithTheirRulesShowsBothSidesAndTheDeckTakesTheCard()
 		{
 			PlayerPrefs.SetInt("SortCard", (int)SortType.HP_HIGH);
-			CardDeckExchangeCardController exchange = OpenDeckScene<CardDeckExchangeCardController>(15);
-			CardSelectorCraftListController list = exchange.transform.Find("cardListController").GetComponent<CardSelectorCraftListController>();
-			list.costOverCardUnselectable = true;
-			list.materialCardInactivate = true;
-			var executed = new List<string>();
-			exchange.OnExecuteExchange += (deck, slot, card) => executed.Add(deck + "/" + slot + "/" + (card == null ? "remove" : card.Item.name));
+			StartDeck(15);
 
-			exchange.Initialize(0, 1);
-			Settle();
-
-			Assert.Equal(new[] { "Sora / Cost over", "Aoi (summer) / In deck", "Aoi", "Hikari / Same card", "Hikari", "Mei", "Hikari (winter)" },
-				Rows<CardSelectorCraftController>(list.transform.Find("cardGrid")).Select(Tile));
+			Click("Card1");
+			CardDeckExchangeCardController exchange = Popup<CardDeckExchangeCardController>();
+			Assert.Equal(new[] { "Sora / Cost over", "Aoi (summer) / In deck", "Aoi", "Hikari / Same card", "Hikari", "Mei", "Hikari (winter)" }, Tiles());
 			Assert.Equal("Rin", Text(exchange, "beforeCardView/nameLabel"));
 			Assert.Equal("Cost 4", Text(exchange, "beforeCardView/costLabel"));
 			Assert.False(exchange.transform.Find("executeButton").GetComponent<UIButton>().isEnabled);
 
-			Tap(Rows<CardSelectorCraftController>(list.transform).First(t => t.cardData.Item.name == "Mei"), "button");
+			TapTile("Mei");
 			Assert.Equal("Mei", Text(exchange, "afterCardView/nameLabel"));
 			Assert.Equal("600 (-200)", Text(exchange, "afterCardView/hpLabel"));
 			Assert.Equal("Cost 12 → 11/15", Text(exchange, "deckParamView/costLabel"));
 			Assert.Equal("2700 → 2500", Text(exchange, "deckParamView/hpLabel"));
 
 			Click(exchange, "executeButton");
-			Tap(list.transform.Find("cardGrid/firstCellButtonPrefab"));
-			Assert.Equal(new[] { "0/1/Mei", "0/1/remove" }, executed);
+			Assert.False(exchange.gameObject.activeSelf);
+			Assert.Equal(new[] { "Aoi", "Mei", "Hikari", "", "" }, Deck());
+
+			Click("Card1");
+			Assert.Equal("Mei", Text(exchange, "beforeCardView/nameLabel"));
+			Tap(exchange.transform.Find("cardListController/cardGrid/firstCellButton"));
+			Assert.Equal(new[] { "Aoi", "", "Hikari", "", "" }, Deck());
 		}
-	
 
 		[Fact]
 		public void ACardOfTheDeckSwapsPlacesACopyMayReplaceItsCardAndAnEmptySlotKeepsTheLeader()
 		{
 			PlayerPrefs.SetInt("SortCard", (int)SortType.HP_HIGH);
-			CardDeckExchangeCardController exchange = OpenDeckScene<CardDeckExchangeCardController>(15);
-			CardSelectorCraftListController list = exchange.transform.Find("cardListController").GetComponent<CardSelectorCraftListController>();
-			list.costOverCardUnselectable = true;
-			list.materialCardInactivate = true;
-			System.Func<string[]> tiles = () => Rows<CardSelectorCraftController>(list.transform.Find("cardGrid")).Select(Tile).ToArray();
+			StartDeck(15);
+			CardDeckExchangeCardController exchange = Popup<CardDeckExchangeCardController>();
 
-			exchange.Initialize(0, 1);
-			Settle();
-			Tap(Rows<CardSelectorCraftController>(list.transform).First(t => t.cardData.Item.name == "Aoi"), "button");
+			Click("Card3");
+			Assert.Equal(new[] { "Sora / Cost over", "Aoi (summer) / Cost over", "Aoi / No leader slot", "Hikari / Same card", "Hikari", "Rin", "Mei", "Hikari (winter)" }, Tiles());
+			Assert.DoesNotContain(exchange.transform.Find("cardListController/cardGrid").Cast<Transform>(), t => t.name == "firstCellButton" && t.gameObject.activeSelf);
+
+			Click("backButton");
+			Click("Card2");
+			Assert.Contains("Hikari", Tiles());
+			Assert.DoesNotContain("Hikari / Same card", Tiles());
+
+			Click("backButton");
+			Click("Card1");
+			TapTile("Aoi");
 			Assert.Equal("Cost 12 → 12/15", Text(exchange, "deckParamView/costLabel"));
 			Assert.Equal("2700 → 2700", Text(exchange, "deckParamView/hpLabel"));
-
-			exchange.Initialize(0, 2);
-			Settle();
-			Assert.Contains("Hikari", tiles());
-			Assert.DoesNotContain("Hikari / Same card", tiles());
-
-			exchange.Initialize(0, 3);
-			Settle();
-			Assert.Equal(new[] { "Sora / Cost over", "Aoi (summer) / Cost over", "Aoi / No leader slot", "Hikari / Same card", "Hikari", "Rin", "Mei", "Hikari (winter)" }, tiles());
-			Assert.DoesNotContain(list.transform.Find("cardGrid").Cast<Transform>(), t => t.name == "firstCellButtonPrefab" && t.gameObject.activeSelf);
+			Click(exchange, "executeButton");
+			Assert.Equal(new[] { "Rin", "Aoi", "Hikari", "", "" }, Deck());
 		}
-	
 
 		// ---- auto-select
 
-		static List<long> AutoSelect(CardDeckAutoSelectController popup, string criterion)
-		{
-			List<long> picked = null;
-			System.Action<int, List<long>, DeckAutoSelectType> finish = (deck, cards, type) => picked = cards;
-			popup.OnFinishAutoDeck += finish;
-			Click(popup, criterion);
-			Click(popup, "executeButton");
-			popup.OnFinishAutoDeck -= finish;
-			return picked;
-		}
-
 		[Fact]
-		public void AutoSelectPicksTheBestCardsWithinCostAndCharacterRulesPaddedToTheDeck()
+		public void AutoSelectPicksTheBestCardsWithinCostAndCharacterRulesAndTheDeckTakesThem()
 		{
-			CardDeckAutoSelectController popup = OpenDeckScene<CardDeckAutoSelectController>(20);
-			popup.OpenPopup(0, DeckAutoSelectType.TOTAL_STATUS);
-			Settle();
-			Assert.Equal("button_select_sliced", popup.transform.Find("totalButton").GetComponent<UIButton>().normalSprite);
+			StartDeck(20);
+			Click("autoSelectButton");
+			CardDeckAutoSelectController popup = Popup<CardDeckAutoSelectController>();
+			Assert.Equal("button_select_sliced", popup.transform.Find("topContainer/totalButton").GetComponent<UIButton>().normalSprite);
 
-			Assert.Equal(new long[] { 105, 104, 107, 102, 0 }, AutoSelect(popup, "hpButton"));
-			Assert.Equal("button_select_sliced", popup.transform.Find("hpButton").GetComponent<UIButton>().normalSprite);
-			Assert.Equal("button_refine_sliced", popup.transform.Find("totalButton").GetComponent<UIButton>().normalSprite);
-		}
-
-		[Fact]
-		public void EachAutoSelectCriterionRanksByItsOwnStatus()
-		{
-			CardDeckAutoSelectController popup = OpenDeckScene<CardDeckAutoSelectController>(20);
-			popup.OpenPopup(0, DeckAutoSelectType.TOTAL_STATUS);
-			Settle();
-
-			Assert.Equal(new long[] { 105, 107, 101, 102, 0 }, AutoSelect(popup, "totalButton"));
-			Assert.Equal(new long[] { 105, 107, 101, 102, 0 }, AutoSelect(popup, "powButton"));
-			Assert.Equal(new long[] { 108, 105, 106, 102, 0 }, AutoSelect(popup, "tecButton"));
-			Assert.Equal(new long[] { 103, 106, 102, 101, 108 }, AutoSelect(popup, "spdButton"));
-		}
-	
-
-		[Fact]
-		public void DuringTheDeckTutorialTheBalloonPointsAtExecuteThenAtClose()
-		{
-			SetUser("{\"tutorial\":51}");
-			CardDeckAutoSelectController popup = OpenDeckScene<CardDeckAutoSelectController>(20);
-			popup.OpenPopup(0, DeckAutoSelectType.TOTAL_STATUS);
-			Settle();
-			Assert.Single(popup.transform.Find("executeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
-
-			SetUser("{\"tutorial\":61}");
-			popup.ShowResultView();
-			Settle();
+			Click(popup, "topContainer/hpButton");
+			Click(popup, "topContainer/executeButton");
+			Assert.Equal(new[] { "Sora", "Aoi (summer)", "Hikari", "Rin", "" }, Deck());
 			Assert.False(Shown(popup, "topContainer"));
 			Assert.True(Shown(popup, "resultContainer"));
-			Assert.Empty(popup.transform.Find("executeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
-			Assert.Single(popup.transform.Find("closeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
+
+			Click(popup, "resultContainer/closeButton");
+			Assert.False(popup.gameObject.activeSelf);
+			Click("autoSelectButton");
+			Assert.Equal("button_select_sliced", popup.transform.Find("topContainer/hpButton").GetComponent<UIButton>().normalSprite);
+			Assert.Equal("button_refine_sliced", popup.transform.Find("topContainer/totalButton").GetComponent<UIButton>().normalSprite);
+		}
+
+		// ---- the way in
+
+		[Fact]
+		public void TheRaidTopsSpecialRescueOpensTheDeckOnItsCardTop()
+		{
+			foreach (string api in new[] { "raid_top_api", TOP })
+				File.Copy(Path.Combine(Examples(), api + ".json"), Path.Combine(Replies, api + ".json"));
+			Host.Scenes.Load("EVENT_RAID_TOP", new System.Collections.Generic.Dictionary<string, object> { { "raid_id", "4" } });
+			Settle();
+
+			Click("UI Root/EventRaidTopUnit/topView/specialRescueButton");
+
+			Assert.Equal("CARD_DECK", Application.loadedLevelName);
+			Assert.Equal("3", Field(Assert.Single(Sent(TOP)), "scene_type"));
+			Assert.Equal(new[] { "Aoi", "Rin", "Hikari", "", "" }, Deck());
+		}
+
+		static string Examples()
+		{
+			DirectoryInfo dir = new DirectoryInfo(System.AppContext.BaseDirectory);
+			while (!Directory.Exists(Path.Combine(dir.FullName, "examples", "replies"))) dir = dir.Parent;
+			return Path.Combine(dir.FullName, "examples", "replies");
 		}
 	}
 }

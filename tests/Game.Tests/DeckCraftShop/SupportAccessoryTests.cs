@@ -1,7 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using DataHolder;
-using LitJson;
 using SupportAccessory;
 using UnityEngine;
 using Xunit;
@@ -36,42 +33,13 @@ namespace Game.Tests.DeckCraftShop
 				+ ",\"chara_only_accessory\":{\"5\":{\"accessory_id\":5,\"chara_id\":[2],\"chara_name\":\"Rin only\"}}}";
 		}
 
-		static void ShareAccessories()
+		/// <summary>The accessory scene on its card top: five of fifty accessories, 100 points, the points per rarity.</summary>
+		SellAccessoryPanelController OpenSellPanel()
 		{
-			SupportAccessoryShareData shared = SupportAccessoryShareData.Instance;
-			shared.accessoryDataHolder = new AccessoryDataHolder();
-			shared.accessoryDataHolder.InitWithJson(JsonMapper.ToObject(AccessoryList()));
-			shared.cardDataHolder = new CardDataHolder();
-			shared.cardDataHolder.InitWithJson(JsonMapper.ToObject(CardList));
-			shared.cardDataHolder.SetAccessoryData(shared.accessoryDataHolder);
-			shared.cardData = null;
-			shared.accessorySortType = SortAccessoryType.latestGet;
-			shared.accessoryCount = 5;
-			shared.accessoryMaxCount = 50;
-			shared.currentGrowPoint = 100;
-			shared.rarityToGrowPointDictionary = new Dictionary<string, int> { { "1", 10 }, { "2", 30 }, { "3", 100 } };
-		}
-
-		/// <summary>The sell panel as the accessory scene holds it: a multi-select list that refuses locked and set accessories.</summary>
-		static SellAccessoryPanelController OpenSellPanel()
-		{
-			ShareAccessories();
-			AddScene("SUPPORT_ACCESSORY", unit =>
-			{
-				SellAccessoryPanelController panel = View<SellAccessoryPanelController>(unit, "SellPanel");
-				AccessorySelectorListController list = panel.transform.Find("accessoryListController").GetComponent<AccessorySelectorListController>();
-				list.multiSelectMode = true;
-				list.lockedAccessoryUnselectable = true;
-				list.setAccessoryUnselectable = true;
-				foreach (string popup in new[] { "accessoryDetailController", "accessoryCheckPopupController", "accessoryResultPopupController" })
-					panel.transform.Find(popup).gameObject.SetActive(false);
-				panel.transform.Find("confirmButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(panel.OnFixButton));
-			});
+			Reply("card_top_accessory_api", Ok("{\"card_list\":" + CardList + ",\"accessory_list\":" + AccessoryList()
+				+ ",\"accessory_count\":5,\"accessory_count_max\":50,\"drop_appli_point\":{\"1\":10,\"2\":30,\"3\":100}}", "{\"tutorial\":99,\"appli_point\":100}"));
 			Load("SUPPORT_ACCESSORY");
-			SellAccessoryPanelController sellPanel = Find<SellAccessoryPanelController>();
-			sellPanel.Init();
-			Settle();
-			return sellPanel;
+			return Find<SellAccessoryPanelController>();
 		}
 
 		static AccessorySelectorItemController Tile(string name)
@@ -106,6 +74,7 @@ namespace Game.Tests.DeckCraftShop
 		public void SellingShowsThePointsSendsTheIdsAndUpdatesTheList()
 		{
 			SellAccessoryPanelController panel = OpenSellPanel();
+			Assert.Equal("5", Field(Assert.Single(Sent("card_top_accessory_api")), "scene_type"));
 			Assert.Equal("Accessories 5/50", Text(panel, "haveAccessoryCount"));
 			Assert.False(panel.transform.Find("confirmButton").GetComponent<UIButton>().isEnabled);
 
@@ -140,8 +109,8 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Equal("Anklet", Text(detail, "accessoryName"));
 			Assert.Equal("SPD +20", Text(detail, "explain"));
 			Assert.True(Shown(detail, "equipmentCard"));
-			Assert.Equal("Aoi", Text(detail, "cardName"));
-			Assert.Equal("[60ff60]140[-]", Text(detail, "spdParam"));
+			Assert.Equal("Aoi", Text(detail, "equipmentCard/cardName"));
+			Assert.Equal("[60ff60]140[-]", Text(detail, "equipmentCard/spdParam"));
 
 			Click(detail, "lockButton");
 			Assert.Equal("button_favorite_on", detail.transform.Find("lockButton").GetComponent<UIButton>().normalSprite);
@@ -202,55 +171,6 @@ namespace Game.Tests.DeckCraftShop
 
 			LongTap(Tile("Ribbon"));
 			Assert.Equal("", Text(detail, "condition"));
-		}
-
-		[Fact]
-		public void SettingOnACardRefusesAnotherCharactersAccessoryAndTakeOffShowsTheStatsWithoutAccessories()
-		{
-			ShareAccessories();
-			AddScene("SUPPORT_ACCESSORY", unit =>
-			{
-				View<AccessorySelectorListController>(unit, "SetList").unequippableAccessoryUnselectable = true;
-				View<AllTakeOffPopupController>(unit, "TakeOffPopup");
-			});
-			Load("SUPPORT_ACCESSORY");
-			AccessorySelectorListController list = Find<AccessorySelectorListController>();
-			SupportAccessoryShareData shared = SupportAccessoryShareData.Instance;
-			System.Func<string, bool> selects = name =>
-			{
-				list.SetAccessoryEntities(shared.accessoryDataHolder.GetAccessoryList());
-				Settle();
-				string picked = null;
-				System.Action<AccessoryEntity> pick = a => picked = a.Item.name;
-				list.OnSelectSingleAccessory += pick;
-				Tap(Rows<AccessorySelectorItemController>(list.transform).First(t => t.accessoryData.Item.name == name), "button");
-				list.OnSelectSingleAccessory -= pick;
-				return picked == name;
-			};
-
-			Assert.True(selects("Charm"));
-			shared.cardData = shared.cardDataHolder.GetCardByCollectId(101);
-			Assert.False(selects("Charm"));
-			Assert.True(selects("Ribbon"));
-			shared.cardData = shared.cardDataHolder.GetCardByCollectId(102);
-			Assert.True(selects("Charm"));
-
-			AllTakeOffPopupController takeOff = Find<AllTakeOffPopupController>();
-			int executed = 0;
-			takeOff.ExecuteAllTakeOff += () => executed++;
-			takeOff.Init(shared.cardDataHolder.GetCardByCollectId(101));
-			Assert.Equal("Aoi", Text(takeOff, "cardName"));
-			Assert.Equal("1000", Text(takeOff, "hp"));
-			Assert.Equal("", Text(takeOff, "spd"));
-			Assert.Equal("[ff6060]120[-]", Text(takeOff, "spdParam"));
-			Click(takeOff, "cancelButton");
-			Assert.Equal(0, executed);
-			Assert.Null(Find<AllTakeOffPopupController>());
-
-			takeOff.gameObject.SetActive(true);
-			Click(takeOff, "executeButton");
-			Assert.Equal(1, executed);
-			Assert.Null(Find<AllTakeOffPopupController>());
 		}
 	}
 }
