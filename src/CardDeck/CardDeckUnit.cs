@@ -193,7 +193,6 @@ namespace CardDeck
             CardDeckSharedData sharedData = CardDeckSharedData.Instance;
             sharedData.deckDataHolder.GetDeckList()[deckIndex].deck_card_list = cardList;
             sharedData.cardDataHolder.SetDeckData(sharedData.deckDataHolder);
-            currentDeckIndex = deckIndex;
             ShowDeck();
         }
 

@@ -41,9 +41,10 @@ namespace Game.Tests.DeckCraftShop
 		static CardDeckUnit Unit { get { return Find<CardDeckUnit>(); } }
 
 		/// <summary>The deck scene on its card top: deck 1 and the cards above, within the cost.</summary>
-		void StartDeck(int maxCost)
+		void StartDeck(int maxCost, int tutorial = 99)
 		{
-			Reply(TOP, Ok("{\"card_list\":" + Cards + ",\"deck_list\":[{\"deck_num\":1,\"deck_name\":\"Main\",\"deck_card_list\":[101,102,106,0,0]}],\"deck_cost_max\":" + maxCost + "}"));
+			Reply(TOP, Ok("{\"card_list\":" + Cards + ",\"deck_list\":[{\"deck_num\":1,\"deck_name\":\"Main\",\"deck_card_list\":[101,102,106,0,0]}],\"deck_cost_max\":" + maxCost + "}",
+				"{\"tutorial\":" + tutorial + "}"));
 			Load("CARD_DECK");
 		}
 
@@ -196,6 +197,22 @@ namespace Game.Tests.DeckCraftShop
 			Click("autoSelectButton");
 			Assert.Equal("button_select_sliced", popup.transform.Find("topContainer/hpButton").GetComponent<UIButton>().normalSprite);
 			Assert.Equal("button_refine_sliced", popup.transform.Find("topContainer/totalButton").GetComponent<UIButton>().normalSprite);
+		}
+
+		[Fact]
+		public void DuringTheDeckTutorialTheBalloonPointsAtExecuteThenAtClose()
+		{
+			StartDeck(20, 51);
+			Click("autoSelectButton");
+			CardDeckAutoSelectController popup = Popup<CardDeckAutoSelectController>();
+			Assert.Single(popup.transform.Find("topContainer/executeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
+
+			StartDeck(20, 61);
+			Click("autoSelectButton");
+			popup = Popup<CardDeckAutoSelectController>();
+			Assert.Empty(popup.transform.Find("topContainer/executeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
+			Click(popup, "topContainer/executeButton");
+			Assert.Single(popup.transform.Find("resultContainer/closeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
 		}
 
 		// ---- the way in
