@@ -36,6 +36,7 @@ namespace Host
 			AddPresentBox(builders, prefabs);
 			AddShop(builders, prefabs);
 			AddHome(builders, prefabs);
+			AddDeck(builders, prefabs);
 		}
 
 		public static void RegisterAll()
