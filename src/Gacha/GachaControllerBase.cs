@@ -21,6 +21,12 @@ namespace Gacha
 		
 		protected GameObject commonPopupInstance;
 
+		/// <summary>
+		/// The series title and the play pattern of the last draw asked for; draw-again keeps the title.
+		/// </summary>
+		protected string playTitle;
+		protected PlayPattern playPatternData;
+
 		protected enum UseItemType
 		{
 			Coin = 1,
@@ -138,6 +144,32 @@ namespace Gacha
             int calclationCard = currentCard + playCount;
             if (calclationCard > maxCard) return false;
             return true;
+        }
+
+        /// <summary>
+        /// The draw of a play pattern: too little cost or a full card list shows its notice and
+        /// draws nothing; otherwise the kind's confirm popup opens, and its OK runs
+        /// OnConfirmPositive.
+        /// </summary>
+        protected void PlayWithJudgement(string title, PlayPattern playPattern, int userCost)
+        {
+            playTitle = title;
+            playPatternData = playPattern;
+            GachaUnit unit = GachaUnit.gachaUnit;
+            ExternalTextController text = SingletonBehaviour<ExternalTextController>.Instance;
+            if (!IsJudgementNeedCost(playPattern.use_item_count, userCost))
+            {
+                commonPopupInstance = PopupUtility.ShowOKOnlyMessagePopup(text.GetText("gacha_label_shortage_title"), text.GetText("gacha_label_shortage_message"));
+                return;
+            }
+            if (!IsJudgementCardCount(unit.cardCount, unit.cardCountMax, playPattern.play_count))
+            {
+                commonPopupInstance = PopupUtility.ShowOKOnlyMessagePopup(text.GetText("gacha_label_card_over_title"),
+                    string.Format(text.GetText("gacha_template_card_over_message"), unit.cardCount, unit.cardCountMax));
+                return;
+            }
+            unit.popupController.OnPositive += OnConfirmPositive;
+            ShowConfirmPopup(title, playPattern.play_count, playPattern.use_item_count, playPattern.extra_item_flag);
         }
 
         #endregion judgment

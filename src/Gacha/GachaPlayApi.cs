@@ -22,6 +22,11 @@ namespace Gacha
         public int card_count_max;
         public string extra_item_info;
         public string direction_name;
+        /// <summary>
+        /// The drawn cards, and the marks of each at the same position.
+        /// </summary>
+        public List<GetCardListData> get_card_list;
+        public List<GachaOptions> gacha_options;
   
     }
 
@@ -37,6 +42,8 @@ namespace Gacha
 		public string extra_item_info;
 		public string direction_name;
 		public TicketInfoData ticket_info;
+		public List<GetCardListData> get_card_list;
+		public List<GachaOptions> gacha_options;
 	}
 
 	public class GetCardListData

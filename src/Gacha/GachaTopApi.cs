@@ -6,6 +6,7 @@ namespace Gacha
     public class StatusData
     {
         public int level;
+        public int hp;
         public int pow;
         public int tec;
         public int spd;
@@ -65,6 +66,7 @@ namespace Gacha
 	
 	public class PlayPattern {
 		public int play_pattern_id;
+		public int play_count;
 		/// <summary>
 		/// Nullable, so an absent position stays distinct from position 0.
 		/// </summary>

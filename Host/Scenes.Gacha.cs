@@ -1,0 +1,64 @@
+// Scene content of the gacha (issue 19).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Gacha;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static void AddGacha(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
+		{
+			scenes["GACHA"] = BuildGacha;
+		}
+
+		/// <summary>
+		/// The gacha: the unit with a view and a button per tab on its top panel, the confirm popup (hidden), the result
+		/// view on its result panel, the card detail and the effect manager.
+		/// </summary>
+		static void BuildGacha()
+		{
+			GameObject root = Root();
+			Unit<Gacha.Effect.GachaEffectManager>(root, "GachaEffectManager");
+			Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
+			GachaUnit unit = Unit<GachaUnit>(root, "GachaUnit");
+			// In GachaCategory order: Normal, Ticket, Premium.
+			unit.gachaControllers = new GachaControllerBase[]
+			{
+				GachaTab<NormalGachaController>(unit, "normalGacha", 2), GachaTab<TicketGachaController>(unit, "ticketGacha", 1), GachaTab<PremiumGachaController>(unit, "premiumGacha", 2),
+			};
+			foreach (GachaCategory tab in Enum.GetValues(typeof(GachaCategory)))
+				OnClick(unit.topPanel.ChildPlaceholder(tab + "TabButton").transform, () => unit.ShowTab(tab));
+
+			OnPanel(unit.popupController, "popup");
+			Get<GameObject>(unit.popupController, "popup").SetActive(false);
+
+			GachaResultViewController result = unit.gachaResultViewController;
+			result.transform.SetParent(unit.resultPanel.transform, false);
+			Prefab(result, "resultRowPrefab", "GachaResultRow");
+			GachaResultController row = Get<GameObject>(result, "resultRowPrefab").AddComponent<GachaResultController>();
+			OnClick(row, row.OnGachaCardDetail);
+			OnClick(Get<UIButton>(result, "playAgainButton"), result.OnGachaPlayAgain);
+		}
+
+		/// <summary>
+		/// A tab's view: the carousel with its dot template (kept hidden), the panel with a draw button per play pattern of
+		/// the first series, and the nothing message with its label.
+		/// </summary>
+		static T GachaTab<T>(GachaUnit unit, string name, int patterns) where T : GachaControllerBase
+		{
+			T tab = unit.topPanel.ChildPlaceholder(name).AddComponent<T>();
+			tab.transform.Find("carouselPrefab").gameObject.SetActive(false);
+			Transform panel = tab.transform.Find("gachaTypePanel");
+			tab.transform.Find("carouselGrid").SetParent(panel, false);
+			for (int i = 0; i < patterns; i++)
+			{
+				int pattern = i;
+				OnClick(panel.gameObject.ChildPlaceholder("PlayButton" + (i + 1)).transform, () => tab.OnGachaPlay(0, pattern));
+			}
+			tab.transform.Find("gachaTypeNothingMessage").gameObject.ChildPlaceholder("nothingLabel").AddComponent<UILabel>().text = "No offers right now.";
+			return tab;
+		}
+	}
+}
