@@ -1,230 +1,185 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Gacha;
-using Gacha.Effect;
 using LitJson;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.GachaFriends
 {
-	public class GachaTests : GachaFriendsTest
+	/// <summary>The gacha scene from its start, on the example replies.</summary>
+	public class GachaTests : Events.EventTest
 	{
-		static List<DataHolder.CardEntity> Cards()
+		const string UNIT = "UI Root/GachaUnit/";
+		const string TOP = UNIT + "topPanel/";
+		const string NORMAL = TOP + "normalGacha/gachaTypePanel/";
+		const string POPUP = UNIT + "popupController/popup/";
+		const string RESULT = UNIT + "resultPanel/gachaResultViewController/";
+		const string EFFECT = "GachaRoot/EffectController/";
+
+		/// <summary>Starts the scene with the example effect bundle and replies: the top with the points and cards held.</summary>
+		void StartScene(int gachaPoint = 450, int cardCount = 41, System.Action<JsonData> changeList = null)
 		{
-			var holder = new DataHolder.CardDataHolder();
-			holder.InitWithJson(JsonMapper.ToObject("{\"collect\":{"
-				+ "\"5001\":{\"collect_id\":5001,\"card_id\":1001,\"level\":1,\"total_current_level\":40,\"hp\":120,\"pow\":30,\"tec\":25,\"spd\":18},"
-				+ "\"5002\":{\"collect_id\":5002,\"card_id\":1005,\"level\":3,\"total_current_level\":60,\"hp\":200,\"pow\":50,\"tec\":41,\"spd\":33}},"
-				+ "\"items\":{\"1001\":{\"card_id\":1001,\"name\":\"Airi, first day\",\"rare\":3},\"1005\":{\"card_id\":1005,\"name\":\"Rena, on duty\",\"rare\":5}}}"));
-			return holder.GetCardList().OrderBy(c => c.Collect.collect_id).ToList();
+			Directory.CreateDirectory(Path.Combine(DataPath, "Asset"));
+			File.Copy(Path.Combine(Examples, "..", "data", "Asset", "gacha_effect.ggl"), Path.Combine(DataPath, "Asset", "gacha_effect.ggl"));
+			Serve("gacha_play_api");
+			JsonData top = Example("gacha_top_api");
+			top["user"]["gacha_point"] = gachaPoint;
+			top["data"]["card_count"] = cardCount;
+			if (changeList != null) changeList(top["data"]["gacha_list"]);
+			Reply("gacha_top_api", top.ToJson());
+			Load("GACHA");
 		}
 
-		static GachaControllerBase Carousel(GachaUnit unit)
+		static int[] Dots()
 		{
-			GachaControllerBase carousel = Make<GachaControllerBase>("Carousel");
-			Set(carousel, "carouselPrefab", Prefab("Dot"));
-			return carousel;
-		}
-
-		static void Entries(GachaControllerBase carousel, int normal, int tickets)
-		{
-			carousel.gachaTypeObjectList = Enumerable.Range(0, normal).Select(i => new GachaListTypeData { title = "Series " + i }).ToList();
-			carousel.gachaTypeObjectTicketList = Enumerable.Range(0, tickets).Select(i => new GachaListTypeTicketData { title = "Ticket " + i }).ToList();
-		}
-
-		static int ShownDots(GachaUnit unit)
-		{
-			return unit.carouselList.Count(dot => dot.gameObject.activeSelf);
-		}
-
-		[Fact]
-		public void TheCarouselGrowsToTheEntriesAndShowsAsManyAsThere()
-		{
-			GachaUnit unit = Make<GachaUnit>("GachaUnit");
-			GachaControllerBase carousel = Carousel(unit);
-			Entries(carousel, 3, 0);
-
-			carousel.Init();
-
-			Assert.True(Get<GameObject>(carousel, "gachaTypePanel").activeSelf);
-			Assert.False(Get<GameObject>(carousel, "gachaTypeNothingMessage").activeSelf);
-			Assert.Equal(3, unit.carouselList.Count);
-			Assert.Equal(3, ShownDots(unit));
-			Assert.All(unit.carouselList, dot => Assert.Equal("carouselGrid", dot.transform.parent.name));
-
-			Entries(carousel, 1, 0);
-			carousel.Init();
-			Assert.Equal(3, unit.carouselList.Count);
-			Assert.Equal(1, ShownDots(unit));
-
-			Entries(carousel, 5, 0);
-			carousel.Init();
-			Assert.Equal(5, unit.carouselList.Count);
-			Assert.Equal(5, ShownDots(unit));
+			List<UISprite> dots = GachaUnit.gachaUnit.carouselList;
+			return new[] { dots.Count, dots.Count(dot => dot.gameObject.activeSelf) };
 		}
 
 		[Fact]
-		public void TheTicketTabCountsTicketsAndNoEntriesShowTheNothingMessage()
+		public void EachTabsCarouselShowsItsSeriesAndATabWithNoneTheNothingMessage()
 		{
-			GachaUnit unit = Make<GachaUnit>("GachaUnit");
-			GachaControllerBase carousel = Carousel(unit);
-			Entries(carousel, 4, 2);
-			unit.currentTab = GachaCategory.Ticket;
+			StartScene(changeList: list =>
+			{
+				// A kind with no series is left out of the reply.
+				((System.Collections.IDictionary)list).Remove("premium_gacha");
+				JsonData tickets = list["ticket_gacha"];
+				tickets.Add(tickets[0]);
+				tickets.Add(tickets[0]);
+			});
 
-			carousel.Init();
-			Assert.Equal(2, ShownDots(unit));
+			Assert.Equal(new[] { 2, 2 }, Dots());
+			Assert.Null(Shown(TOP + "ticketGacha"));
+			Click(TOP + "TicketTabButton");
+			Assert.Equal(new[] { 3, 3 }, Dots());
+			Click(TOP + "NormalTabButton");
+			Assert.Equal(new[] { 3, 2 }, Dots());
 
-			Entries(carousel, 4, 0);
-			carousel.Init();
-			Assert.False(Get<GameObject>(carousel, "gachaTypePanel").activeSelf);
-			Assert.True(Get<GameObject>(carousel, "gachaTypeNothingMessage").activeSelf);
-
-			unit.currentTab = GachaCategory.Premium;
-			carousel.Init();
-			Assert.True(Get<GameObject>(carousel, "gachaTypePanel").activeSelf);
-			Assert.Equal(4, ShownDots(unit));
-		}
-
-		static string Label(Component owner, string field)
-		{
-			return Get<UILabel>(owner, field).text;
+			Click(TOP + "PremiumTabButton");
+			Assert.Null(Shown(TOP + "premiumGacha/gachaTypePanel"));
+			Assert.Equal("No offers right now.", Text(TOP + "premiumGacha/gachaTypeNothingMessage/nothingLabel"));
 		}
 
 		[Fact]
-		public void TheConfirmPopupShowsItsArgumentsAndEachButtonAnswersOnceThenCloses()
+		public void TooLittleCostOrAFullCardListShowsItsNoticeAndSendsNothing()
 		{
-			GachaPopupController popup = Make<GachaPopupController>("GachaPopup");
-			GameObject panel = Get<GameObject>(popup, "popup");
-			int positive = 0, negative = 0;
-			popup.OnPositive += () => positive++;
-			popup.OnNegative += () => negative++;
+			StartScene(999, 200);
 
-			popup.SetNormalPopupLabel("Spring", 10, 300, 500, true);
-			Assert.Equal("Point Offer", Label(popup, "titleLabel"));
-			Assert.Equal("Draw Spring 10 time(s)?", Label(popup, "messageLabel"));
-			Assert.Equal("300 Pt", Label(popup, "needCountLabel"));
-			Assert.Equal("500 Pt", Label(popup, "haveCountLabel"));
-			Assert.True(Get<UILabel>(popup, "extraItemLabel").gameObject.activeSelf);
-			Assert.True(panel.activeSelf);
-
-			Tap(Get<UIButton>(popup, "positiveButton"));
-			Assert.Equal((1, 0), (positive, negative));
-			Assert.False(panel.activeSelf);
-			Assert.Empty(Label(popup, "messageLabel"));
-
-			popup.OnNegative += () => negative++;
-			popup.SetPremiumPopupLabel("Summer", 1, 0, 20, false, true);
-			Assert.Equal("Premium Offer", Label(popup, "titleLabel"));
-			Assert.Equal("Draw Summer 1 time(s)? This first draw is free.", Label(popup, "messageLabel"));
-			Assert.Equal("Crystals needed:", Label(popup, "needTitleLabel"));
-			Assert.False(Get<UILabel>(popup, "extraItemLabel").gameObject.activeSelf);
-			Tap(Get<UIButton>(popup, "negativeButton"));
-			Assert.Equal((1, 1), (positive, negative));
-			Assert.False(panel.activeSelf);
-
-			popup.SetTicketPopupLabel("Autumn", 1, 3, false);
-			Assert.Equal("Use a ticket on Autumn?", Label(popup, "messageLabel"));
-			Assert.Equal("Tickets held:", Label(popup, "haveTitleLabel"));
-			Assert.Equal("3", Label(popup, "haveCountLabel"));
-			Tap(Get<UIButton>(popup, "positiveButton"));
-			Assert.Equal((1, 1), (positive, negative));
+			Click(NORMAL + "PlayButton2");
+			Assert.Equal("Not enough to draw", PopupText("TitleLabel"));
+			Click("Button_1");
+			Click(NORMAL + "PlayButton1");
+			Assert.Equal("Your members are full (200/200). Make room before drawing.", PopupText("BodyLabel"));
+			Assert.Null(Shown(POPUP + "titleLabel"));
+			Assert.Empty(Sent("gacha_play_api"));
 		}
 
 		[Fact]
-		public void TheCostAndCardCountChecksAllowTheExactLimit()
+		public void TheExactCostAndCardRoomAskToConfirmBackClosesAndOkDrawsOnce()
 		{
-			GachaControllerBase gacha = Make<GachaControllerBase>("Gacha");
+			StartScene(100, 199);
 
-			Assert.True(gacha.IsJudgementNeedCost(100, 100));
-			Assert.False(gacha.IsJudgementNeedCost(101, 100));
-			Assert.True(gacha.IsJudgementCardCount(90, 100, 10));
-			Assert.False(gacha.IsJudgementCardCount(91, 100, 10));
+			Click(NORMAL + "PlayButton1");
+			Assert.Equal("Point Offer", Text(POPUP + "titleLabel"));
+			Assert.Equal("Draw Point offer 1 time(s)?", Text(POPUP + "messageLabel"));
+			Assert.Equal(new[] { "100 Pt", "100 Pt" }, new[] { Text(POPUP + "needCountLabel"), Text(POPUP + "haveCountLabel") });
+			Click(POPUP + "negativeButton");
+			Assert.Null(Shown(POPUP + "titleLabel"));
+			Assert.Empty(Sent("gacha_play_api"));
+
+			Click(NORMAL + "PlayButton1");
+			Click(POPUP + "positiveButton");
+			Assert.Equal(new[] { "11" }, Sent("gacha_play_api").Select(r => Field(r, "play_pattern_id")));
 		}
 
 		[Fact]
-		public void AResultRowShowsTheCardAndATapOpensItsDetail()
+		public void ThePremiumAndTicketDrawsAskWithTheirOwnLabels()
 		{
-			GachaUnit unit = Make<GachaUnit>("GachaUnit");
-			unit.gachaResultViewController.resultCardList = Cards();
-			CardDetail.CardDetailUnit detail = Make<CardDetail.CardDetailUnit>("CardDetailUnit");
-			GachaResultController row = Make<GachaResultController>("ResultRow");
-			row.transform.Find("DetailButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnGachaCardDetail"));
-			row.Init();
+			StartScene();
 
-			row.SetListData(1, unit.gachaResultViewController.resultCardList[1], new GachaOptions { is_new_mark = true });
-			Settle();
+			Click(TOP + "PremiumTabButton");
+			Click(TOP + "premiumGacha/gachaTypePanel/PlayButton1");
+			Assert.Equal("Premium Offer", Text(POPUP + "titleLabel"));
+			Assert.Equal("Crystals held:", Text(POPUP + "haveTitleLabel"));
+			Assert.Equal(new[] { "50", "120" }, new[] { Text(POPUP + "needCountLabel"), Text(POPUP + "haveCountLabel") });
+			Click(POPUP + "negativeButton");
 
-			Assert.Equal("Rena, on duty", Label(row, "nameLabel"));
-			Assert.Equal("3", Label(row, "levelLabel"));
-			Assert.Equal("Max Lv.60", Label(row, "maxLevelLabel"));
-			Assert.Equal(new[] { "200", "50", "41", "33" }, new[] { "hpLabel", "powLabel", "tecLabel", "spdLabel" }.Select(f => Label(row, f)));
-			Assert.Equal("bg_gacha_result_rare5", Get<UISprite>(row, "backSprite").spriteName);
-			Assert.True(Get<GameObject>(row, "newIcon").activeSelf);
-			Assert.Contains(Server.Received, r => r.Path == "/public_api/card_item_image/1005_thumb_square.png");
-
-			Tap(row.transform.Find("DetailButton"));
-			Assert.Equal("Rena, on duty", Label(detail, "nameLabel"));
-
-			row.SetListData(0, unit.gachaResultViewController.resultCardList[0], new GachaOptions { is_new_mark = false });
-			Assert.False(Get<GameObject>(row, "newIcon").activeSelf);
-			Tap(row.transform.Find("DetailButton"));
-			Assert.Equal("Airi, first day", Label(detail, "nameLabel"));
-		}
-
-		GachaEffectManager Effect()
-		{
-			EffectBundle();
-			return Make<GachaEffectManager>("GachaEffectManager");
-		}
-
-		static List<GachaOptions> Options(params bool[] newMarks)
-		{
-			return newMarks.Select(mark => new GachaOptions { is_new_mark = mark }).ToList();
-		}
-
-		static string EffectText(string field)
-		{
-			return Get<UILabel>(EffectController.Singleton(), field).text;
+			Click(TOP + "TicketTabButton");
+			Click(TOP + "ticketGacha/gachaTypePanel/PlayButton1");
+			Assert.Equal("Use a ticket on Ticket offer?", Text(POPUP + "messageLabel"));
+			Assert.Equal("2", Text(POPUP + "haveCountLabel"));
+			Click(POPUP + "positiveButton");
+			Assert.Equal("41", Field(Sent("gacha_play_api")[0], "play_pattern_id"));
 		}
 
 		[Fact]
-		public void TheEffectLoadsItsSceneShowsEachDrawnCardAndRemovesItsRootAtTheEnd()
+		public void TheEffectShowsTheDrawnCardsThenARowEachOpensItsDetailAndDrawAgainAsksAgain()
 		{
-			GachaEffectManager manager = Effect();
+			StartScene();
+			Click(NORMAL + "PlayButton1");
+			Click(POPUP + "positiveButton");
 
-			manager.LoadEffect(Cards(), Options(false, true), "GachaEffect", false);
-			EngineLoop.Step(3);
+			Assert.Equal("Airi, first day", Text(EFFECT + "nameLabel"));
+			Assert.Null(Shown(EFFECT + "newIcon"));
+			EngineLoop.Step(45);
+			Assert.Equal("Rena, on duty", Text(EFFECT + "nameLabel"));
+			Assert.NotNull(Shown(EFFECT + "newIcon"));
+			Assert.Null(Shown(RESULT));
+			Frames(60);
 
-			Assert.NotNull(GachaRootController.Singleton());
-			Assert.Equal("Airi, first day", EffectText("nameLabel"));
-			Assert.Equal("object_char_rare3", Get<UISprite>(EffectController.Singleton(), "raritySprite").spriteName);
-			Assert.False(Get<GameObject>(EffectController.Singleton(), "newIcon").activeSelf);
-			Assert.True(Get<UIButton>(EffectController.Singleton(), "skipButton").gameObject.activeSelf);
+			Assert.Null(Shown("GachaRoot"));
+			GachaResultController[] rows = Object.FindObjectsOfType<GachaResultController>();
+			Assert.Equal(new[] { "Airi, first day", "Rena, on duty" }, rows.Select(row => row.transform.Find("nameLabel").GetComponent<UILabel>().text));
+			Transform rena = rows[1].transform;
+			Assert.Equal(new[] { "1", "Max Lv.60", "200", "50", "41", "33" },
+				new[] { "levelLabel", "maxLevelLabel", "hpLabel", "powLabel", "tecLabel", "spdLabel" }.Select(label => rena.Find(label).GetComponent<UILabel>().text));
+			Assert.Equal("bg_gacha_result_rare5", rena.Find("backSprite").GetComponent<UISprite>().spriteName);
+			Assert.Equal(new[] { false, true }, rows.Select(row => row.transform.Find("newIcon").gameObject.activeSelf));
+			Assert.True(Fetched("1005_thumb_square.png"));
 
-			EngineLoop.Step(50);
-			Assert.Equal("Rena, on duty", EffectText("nameLabel"));
-			Assert.True(Get<GameObject>(EffectController.Singleton(), "newIcon").activeSelf);
+			Tap(rows[1]);
+			Assert.Equal("Rena, on duty", Text("UI Root/CardDetailUnit/nameLabel"));
 
-			EngineLoop.Step(50);
-			Assert.True(GachaRootController.Singleton() == null);
-			Assert.False(Shown("GachaRoot"));
+			Click(RESULT + "playAgainButton");
+			Assert.Equal("Draw Point offer 1 time(s)?", Text(POPUP + "messageLabel"));
+			Assert.Equal("350 Pt", Text(POPUP + "haveCountLabel"));
 		}
 
 		[Fact]
-		public void TheSkipButtonEndsTheEffectAtOnceAndATutorialDrawHasNone()
+		public void TheSkipButtonEndsTheEffectAtOnce()
 		{
-			GachaEffectManager manager = Effect();
-			manager.LoadEffect(Cards(), Options(false, false), "GachaEffect", false);
-			EngineLoop.Step(3);
+			StartScene();
+			Click(NORMAL + "PlayButton1");
+			Click(POPUP + "positiveButton");
 
-			Tap(Get<UIButton>(EffectController.Singleton(), "skipButton"));
-			EngineLoop.Step(2);
-			Assert.False(Shown("GachaRoot"));
+			Click(EFFECT + "skipButton");
 
-			manager.LoadEffect(Cards(), Options(false, false), "GachaEffect", true);
-			EngineLoop.Step(3);
-			Assert.False(Get<UIButton>(EffectController.Singleton(), "skipButton").gameObject.activeSelf);
+			Assert.Null(Shown("GachaRoot"));
+			Assert.Equal(2, Object.FindObjectsOfType<GachaResultController>().Length);
+		}
+
+		[Fact]
+		public void TheRaidGachaDrawFromTheExampleStartPlaysTheEffectAndListsTheCards()
+		{
+			foreach (string file in Directory.GetFiles(Path.Combine(Examples, "..", "data"), "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(DataPath, Path.GetRelativePath(Path.Combine(Examples, "..", "data"), file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy, true);
+			}
+			Serve("raid_gacha_top_api");
+			Serve("raid_gacha_play_api");
+			Load("EVENT_RAID_GACHA", new Dictionary<string, object> { { "raid_id", "4" } });
+
+			Click("leftButton");
+			Click("UI Root/EventRaidGachaUnit/popupController/popup/positiveButton");
+			Assert.Equal("Airi, first day", Text(EFFECT + "nameLabel"));
+			Frames(120);
+
+			Assert.Null(Shown("GachaRoot"));
+			Assert.Equal("Airi, first day", Text("UI Root/EventRaidGachaUnit/resultPanel/resultController/grid/ResultListObject(Clone)/nameLabel"));
 		}
 	}
 }
