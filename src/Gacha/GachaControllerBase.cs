@@ -25,7 +25,7 @@ namespace Gacha
 		/// The series title and the play pattern of the last draw asked for; draw-again keeps the title.
 		/// </summary>
 		protected string playTitle;
-		protected PlayPattern playPatternData;
+		protected PlayPattern playingPattern;
 
 		protected enum UseItemType
 		{
@@ -154,7 +154,7 @@ namespace Gacha
         protected void PlayWithJudgement(string title, PlayPattern playPattern, int userCost)
         {
             playTitle = title;
-            playPatternData = playPattern;
+            playingPattern = playPattern;
             GachaUnit unit = GachaUnit.gachaUnit;
             ExternalTextController text = SingletonBehaviour<ExternalTextController>.Instance;
             if (!IsJudgementNeedCost(playPattern.use_item_count, userCost))

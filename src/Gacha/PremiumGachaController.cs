@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Gacha
 {
     /// <summary>
@@ -7,7 +9,8 @@ namespace Gacha
     {
         public override void SetResponseData(GachaTopApiResponse resData)
         {
-            gachaTypeObjectList = resData.gacha_list.premium_gacha;
+            // An empty list comes as null (ApiRequest turns [] into null).
+            gachaTypeObjectList = resData.gacha_list.premium_gacha ?? new List<GachaListTypeData>();
         }
 
         public override void OnGachaPlay(int index, int playPattern)
@@ -27,7 +30,7 @@ namespace Gacha
 
         public override void OnConfirmPositive()
         {
-            GachaUnit.gachaUnit.PlayGacha(playPatternData, GachaCategory.Premium);
+            GachaUnit.gachaUnit.PlayGacha(playingPattern, GachaCategory.Premium);
         }
 
         int UserCrystal

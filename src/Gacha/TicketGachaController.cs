@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Gacha
 {
     /// <summary>
@@ -13,7 +15,8 @@ namespace Gacha
 
         public override void SetResponseData(GachaTopApiResponse resData)
         {
-            gachaTypeObjectTicketList = resData.gacha_list.ticket_gacha;
+            // An empty list comes as null (ApiRequest turns [] into null).
+            gachaTypeObjectTicketList = resData.gacha_list.ticket_gacha ?? new List<GachaListTypeTicketData>();
         }
 
         public override void OnGachaPlay(int index, int playPattern)
@@ -34,7 +37,7 @@ namespace Gacha
 
         public override void OnConfirmPositive()
         {
-            GachaUnit.gachaUnit.PlayGacha(playPatternData, GachaCategory.Ticket);
+            GachaUnit.gachaUnit.PlayGacha(playingPattern, GachaCategory.Ticket);
         }
     }
 }

@@ -43,8 +43,7 @@ namespace Game.Tests.GachaFriends
 		{
 			StartScene(changeList: list =>
 			{
-				// A kind with no series is left out of the reply.
-				((System.Collections.IDictionary)list).Remove("premium_gacha");
+				list["premium_gacha"].Clear();
 				JsonData tickets = list["ticket_gacha"];
 				tickets.Add(tickets[0]);
 				tickets.Add(tickets[0]);
