@@ -37,6 +37,7 @@ namespace Host
 			AddShop(builders, prefabs);
 			AddHome(builders, prefabs);
 			AddDeck(builders, prefabs);
+			AddGacha(builders, prefabs);
 		}
 
 		public static void RegisterAll()
