@@ -68,25 +68,36 @@ namespace Host
 					if (words.Length < 2 || words[1] != "escape") return "> key escape";
 					Input.Press(KeyCode.Escape);
 					return "> escape";
+				case "hold":
+					return words.Length > 1 && Hold(string.Join(" ", words.Skip(1))) ? "> held" : "> nothing to hold there";
+				case "flick":
+					if (words.Length < 3 || (words[2] != "left" && words[2] != "right")) return "> flick <object> left|right";
+					return Flick(words[1], words[2] == "left" ? -100 : 100) ? "> flicked" : "> nothing to flick there";
+				case "page":
+					WebViewObject page = UnityEngine.Object.FindObjectsOfType<WebViewObject>().LastOrDefault();
+					if (page == null || words.Length < 2) return "> page <message> (with a web view open)";
+					page.ReceiveMessage(string.Join(" ", words.Skip(1)));
+					return "> page sent";
+				case "pause":
+				case "resume":
+					// The device tells every active object that the app goes to the background or comes back.
+					foreach (GameObject go in GameObject.all.Where(g => g && g.activeInHierarchy).ToArray())
+						go.SendMessage("OnApplicationPause", words[0] == "pause", SendMessageOptions.DontRequireReceiver);
+					return "> " + words[0] + "d";
 				case "frames":
 					int n;
 					if (words.Length < 2 || !int.TryParse(words[1], out n)) return "> frames <n>";
 					EngineLoop.Step(n);
 					return "> ran " + n + " frames";
 				default:
-					return "> commands: click <object>[#n], type <input> <text>, key escape, frames <n>, quit";
+					return "> commands: click <object>[#n], hold <object>[#n], flick <object> left|right, type <input> <text>, key escape, page <message>, pause, resume, frames <n>, quit";
 			}
 		}
 
 		/// <summary>A tap: the object is pressed, released and clicked, and a popup prefab button runs its popup's handler.</summary>
 		public static bool Click(string path)
 		{
-			// "name#n" is the n-th active object of that name, for rows that share one name.
-			int nth = 1;
-			int hash = path.LastIndexOf('#');
-			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
-			GameObject target = nth == 1 ? GameObject.Find(path)
-				: GameObject.all.Where(g => g && g.activeInHierarchy && g.name == path).ElementAtOrDefault(nth - 1);
+			GameObject target = Find(path);
 			if (target == null) return false;
 			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -99,9 +110,45 @@ namespace Host
 			return true;
 		}
 
+		/// <summary>"name#n" is the n-th active object of that name, for rows that share one name.</summary>
+		static GameObject Find(string path)
+		{
+			int nth = 1;
+			int hash = path.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
+			return nth == 1 ? GameObject.Find(path)
+				: GameObject.all.Where(g => g && g.activeInHierarchy && g.name == path).ElementAtOrDefault(nth - 1);
+		}
+
+		/// <summary>A long tap: the press is held past the long-tap time (which counts real seconds), then released.</summary>
+		public static bool Hold(string path)
+		{
+			GameObject target = Find(path);
+			if (target == null) return false;
+			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			System.Threading.Thread.Sleep(600);
+			EngineLoop.Step();
+			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			return true;
+		}
+
+		/// <summary>A quick swipe across the object, dx pixels sideways.</summary>
+		public static bool Flick(string path, float dx)
+		{
+			GameObject target = Find(path);
+			if (target == null) return false;
+			Input.mousePosition = new Vector3(300, 300, 0);
+			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			EngineLoop.Step();
+			Input.mousePosition = new Vector3(300 + dx, 300, 0);
+			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			return true;
+		}
+
 		/// <summary>
-		/// Runs frames until the screen has stayed the same for half a second of game time. Frames
-		/// while a request is out don't count toward the limit, up to 20 real seconds.
+		/// Runs frames until the screen has stayed the same for half a second of game time, with no
+		/// invoke pending and no file of the HTTP plug-in being saved. Frames while a request that the
+		/// game waits for is out don't count toward the limit, up to 20 real seconds.
 		/// </summary>
 		public static void Settle(int maxFrames = 900)
 		{
@@ -113,12 +160,14 @@ namespace Host
 				if (EngineLoop.Busy && clock.Elapsed.TotalSeconds < 20) i--;
 				EngineLoop.Step();
 				string now = Screen();
-				still = now == last && !EngineLoop.Busy ? still + 1 : 0;
+				bool waiting = EngineLoop.delayed.Any(d => (object)d.owner == null || d.owner)
+					|| EngineLoop.coroutines.Any(co => !co.finished && co.Runs(typeof(VHttp)));
+				still = now == last && !EngineLoop.Busy && !waiting ? still + 1 : 0;
 				last = now;
 			}
 		}
 
-		/// <summary>Every active label's text and every open popup, with their object paths.</summary>
+		/// <summary>Every active label's text and every open popup, with their object paths; the open web view's page, the BGM and the volumes.</summary>
 		public static string Screen()
 		{
 			var text = new StringBuilder();
@@ -128,6 +177,14 @@ namespace Host
 				text.AppendLine("[popup] " + PathOf(popup.transform));
 			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
 				if (!string.IsNullOrEmpty(label.text)) text.AppendLine(PathOf(label.transform) + ": " + label.text);
+			foreach (WebViewObject page in UnityEngine.Object.FindObjectsOfType<WebViewObject>())
+				if (page.visible) text.AppendLine("[web view] " + page.url);
+			Sound.SceneSoundManager sound = Sound.SceneSoundManager.instance;
+			if (sound)
+			{
+				AudioSource bgm = sound.GetComponentsInChildren<AudioSource>().FirstOrDefault(a => a.name == Sound.SoundPlayer.GAMEOBJECT_BGM);
+				text.AppendLine("[bgm] " + (bgm != null && bgm.isPlaying ? bgm.clip.name : "none") + ", volume bgm " + sound.bgmMasterVolume + " se " + sound.seMasterVolume);
+			}
 			return text.ToString();
 		}
 

@@ -27,7 +27,7 @@ namespace Host
 
 		/// <summary>
 		/// The download scene: the UI camera, the unit with its bar, tips (their button with a tap sound) and carousel,
-		/// the retry dialog with its message and tap-sound buttons, and the sound manager that the boot scene leaves behind.
+		/// the retry dialog with its message and tap-sound buttons.
 		/// </summary>
 		static void BuildDownload()
 		{
@@ -40,8 +40,6 @@ namespace Host
 			retry.ChildPlaceholder("ButtonYes").AddComponent<ButtonActionManager>();
 			retry.ChildPlaceholder("ButtonSupport").AddComponent<ButtonActionManager>();
 			retry.AddComponent<DownloadRetryController>();
-			if (!Sound.SceneSoundManager.instance)
-				new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
 		}
 	}
 }

@@ -1,8 +1,6 @@
 // Scene and prefab content of the card data and the power-up scene (issue 5).
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using CardPowerUp;
 using CardPowerUp.Effect;
 using UnityEngine;
@@ -25,10 +23,7 @@ namespace Host
 			GameObject root = Root();
 			root.ChildPlaceholder("Camera(UI)").AddComponent<UICamera>();
 			CardPowerUpPageUnit page = Unit<CardPowerUpPageUnit>(root, "CardPowerUpPageUnit");
-			// The detail's labels and buttons sit under its root, which it hides until it shows a card.
-			CardDetail.CardDetailUnit detail = Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
-			Transform detailRoot = detail.transform.Find("detailRoot");
-			foreach (Transform part in detail.transform.Cast<Transform>().Where(part => part != detailRoot).ToArray()) part.SetParent(detailRoot, false);
+			DetailUnit(root);
 			// The material lists pick several cards, up to ten.
 			foreach (CardSelectorListController list in new[] { page.cardExperiencePanelController.materialCardListController, page.cardLimitOverPanelController.materialCardListController })
 			{
@@ -40,22 +35,14 @@ namespace Host
 			// The lists' tile and sort-popup prefabs; no list here has a first-cell button.
 			foreach (CardSelectorListController list in page.GetComponentsInChildren<CardSelectorListController>(true))
 			{
-				AssetPrefab(list, "itemPrefab", true);
-				AssetPrefab(list, "sortPopupPrefab", true);
-				AssetPrefab(list, "firstCellButtonPrefab", false);
+				Prefab(list, "itemPrefab", "itemPrefab");
+				Prefab(list, "sortPopupPrefab", "sortPopupPrefab");
+				Prefab(list, "firstCellButtonPrefab", null);
 			}
 			// Only the base-card list shows at first.
 			foreach (Component hidden in new Component[] { page.cardPowerUpPanelController, page.cardExperiencePanelController, page.cardEvolutionPanelController,
 				page.cardLimitOverPanelController, page.cardExperiencePanelController.experienceConfirmPopupController, page.cardLimitOverPanelController.limitOverConfirmPopupController })
 				hidden.gameObject.SetActive(false);
-		}
-
-		/// <summary>Prefabs are assets, not scene objects: the field's placeholder leaves the scene for one outside it, or none.</summary>
-		static void AssetPrefab(Component owner, string field, bool present)
-		{
-			FieldInfo prefab = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-			UnityEngine.Object.DestroyImmediate((GameObject)prefab.GetValue(owner));
-			prefab.SetValue(owner, present ? GameObject.Placeholder(field, false) : null);
 		}
 
 		/// <summary>The training effect: material slots, and the skip and next taps over the screen.</summary>

@@ -14,13 +14,18 @@ namespace Host
 			prefabs["BattlePointRecoveryPopup"] = () => RecoveryPopup<BattlePointRecovery.BattlePointRecoveryPopupController>("BattlePointRecoveryPopup");
 		}
 
-		/// <summary>An AP or BP recovery popup: it opens on the item list, its result panels hidden.</summary>
+		/// <summary>An AP or BP recovery popup: it opens on the item list, its result panels hidden, each panel's views on it.</summary>
 		static GameObject RecoveryPopup<T>(string name) where T : Component
 		{
 			GameObject prefab = GameObject.Placeholder(name, false);
-			prefab.AddComponent<T>();
-			foreach (string panel in new[] { "panelRecovery", "panelSuccess", "panelError" })
-				prefab.transform.Find(panel).gameObject.SetActive(false);
+			T popup = prefab.AddComponent<T>();
+			Nest(popup, "mainScroll", "Grid");
+			Nest(popup, "panelUseItem", "mainScroll", "buttonNegative", "buttonShop", "labelTitleItem", "labelInfoItem");
+			Nest(popup, "panelItmePanel", "labelHaveItemName", "labelHaveCountBefore", "labelHaveCountAfter");
+			Nest(popup, "panelSuccess", "panelItmePanel", "buttonSuccessClose", "labelInfoRecovery", "labelBpBefore", "labelBpAfter", "barSprite");
+			Nest(popup, "panelError", "buttonErrorClose", "buttonShopRecovery", "labelErrorMessage", "labelErrorTitle");
+			Nest(popup, "panelRecovery", "panelSuccess", "panelError", "labelTitleRecovery");
+			Hide(popup, "panelRecovery", "panelSuccess", "panelError");
 			return prefab;
 		}
 

@@ -1,7 +1,6 @@
 // Scene and prefab content of the gacha, present box, friends, collection and home (issues 8 and 9).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -14,36 +13,6 @@ namespace Host
 			scenes["CARD_COLLECTION"] = BuildCardCollection;
 			scenes["EVENT_RAID_GACHA"] = BuildRaidGacha;
 			scenes["GachaEffect"] = BuildGachaEffect;
-		}
-
-		/// <summary>A serialized field that the scene file fills (an array, a prefab, a link).</summary>
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
-		static T Get<T>(object target, string field)
-		{
-			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		/// <summary>A prefab field: a prefab asset, not an object of the scene.</summary>
-		static void Prefab(Component owner, string field, string name)
-		{
-			UnityEngine.Object.DestroyImmediate(Get<GameObject>(owner, field));
-			Set(owner, field, GameObject.Placeholder(name, false));
-		}
-
-		static UIButton[] Buttons(Component parent, string name)
-		{
-			return new[] { parent.transform.Find(name).GetComponent<UIButton>() };
-		}
-
-		/// <summary>The popup's views lie on its panel.</summary>
-		static void OnPanel(Component popup, string panel)
-		{
-			Transform on = popup.transform.Find(panel);
-			foreach (Transform child in popup.transform) if (child != on) child.SetParent(on, false);
 		}
 
 		static void BuildFriend()
@@ -78,15 +47,8 @@ namespace Host
 			filter.gameObject.SetActive(false);
 		}
 
-		/// <summary>The sound manager that the boot scene leaves behind, when no earlier scene made it.</summary>
-		static void SoundManager()
-		{
-			if (Sound.SceneSoundManager.instance == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
-		}
-
 		static void BuildRaidGacha()
 		{
-			SoundManager();
 			GameObject root = Root();
 			Unit<Gacha.Effect.GachaEffectManager>(root, "GachaEffectManager");
 			EventRaidGacha.EventRaidGachaUnit unit = Unit<EventRaidGacha.EventRaidGachaUnit>(root, "EventRaidGachaUnit");

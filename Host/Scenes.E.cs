@@ -41,8 +41,8 @@ namespace Host
 		static GameObject Flicked<T>(string name, string deckField) where T : Component
 		{
 			GameObject lobby = Phase<T>(name);
-			Component deck = (Component)GetField(lobby.GetComponent<T>(), deckField);
-			((Component)GetField(deck, "mainScroll")).gameObject.AddComponent<BattleCommon.FlickController>();
+			Component deck = Get<Component>(lobby.GetComponent<T>(), deckField);
+			Get<Component>(deck, "mainScroll").gameObject.AddComponent<BattleCommon.FlickController>();
 			return lobby;
 		}
 
@@ -53,8 +53,8 @@ namespace Host
 			GirlsBattleEnemySelectController list = prefab.GetComponentInChildren<GirlsBattleEnemySelectController>();
 			GameObject row = list.gameObject.ChildPlaceholder("EnemyInfo");
 			row.SetActive(false);
-			SetField(row.AddComponent<GirlsBattleEnemyInfoController>(), "buttonSelect", row.GetComponent<UIButton>());
-			SetField(list, "objectEnemyInfo", row);
+			Set(row.AddComponent<GirlsBattleEnemyInfoController>(), "buttonSelect", row.GetComponent<UIButton>());
+			Set(list, "objectEnemyInfo", row);
 			return prefab;
 		}
 
@@ -66,18 +66,18 @@ namespace Host
 			BattleHistoryTableController table = Panel<BattleHistoryTableController>(unit, "History_Table_Panel");
 			BattleHistoryResultController result = Panel<BattleHistoryResultController>(unit, "Result_List_Panel");
 			BattleHistorySkillListController skills = Panel<BattleHistorySkillListController>(unit, "Skill_List_Panel");
-			SetField(unit, "historyTableController", table);
-			SetField(unit, "historyResultController", result);
-			SetField(table, "historyResultController", result);
-			SetField(result, "battleHistorySkillListController", skills);
-			((GameObject)GetField(unit, "labelNoData")).SetActive(false);
-			((GameObject)GetField(unit, "subTitleObject")).SetActive(false);
+			Set(unit, "historyTableController", table);
+			Set(unit, "historyResultController", result);
+			Set(table, "historyResultController", result);
+			Set(result, "battleHistorySkillListController", skills);
+			Get<GameObject>(unit, "labelNoData").SetActive(false);
+			Get<GameObject>(unit, "subTitleObject").SetActive(false);
 			GameObject row = table.gameObject.ChildPlaceholder("HistoryList");
 			row.SetActive(false);
 			ButtonMessage.Add(row, row.AddComponent<BattleHistoryListObjectController>(), "OnTapResultButton");
-			SetField(table, "historyListTemplateObject", row);
-			ButtonMessage.Add(((UIButton)GetField(unit, "Back_Button")).gameObject, unit, "OnTapBackButton");
-			ButtonMessage.Add(((UIButton)GetField(result, "Skill_Button")).gameObject, result, "OnTapSkillButton");
+			Set(table, "historyListTemplateObject", row);
+			ButtonMessage.Add(Get<UIButton>(unit, "Back_Button").gameObject, unit, "OnTapBackButton");
+			ButtonMessage.Add(Get<UIButton>(result, "Skill_Button").gameObject, result, "OnTapSkillButton");
 			return prefab;
 		}
 
@@ -94,7 +94,7 @@ namespace Host
 			Nest(unit, "parent_result", "label_appli_point", "label_offer_point", "label_mission_point", "parent_exp");
 			Nest(unit, "parent_exp", "label_exp", "bar_exp");
 			Hide(unit, "parent_result", "parent_exp", "Panel_Levelup", "LevelUpPopup", "ClassUpPopup", "Particle");
-			GameObject reward = (GameObject)GetField(unit, "Reward_item_prefab");
+			GameObject reward = Get<GameObject>(unit, "Reward_item_prefab");
 			reward.GetComponent<UISprite>().width = 100;
 			GameObject icon = reward.ChildPlaceholder("Item_Img_under");
 			icon.ChildPlaceholder("New_Icon");
@@ -108,14 +108,14 @@ namespace Host
 			GameObject prefab = Phase<GirlsBattleResultUnit>("GirlsBattleResultUnit");
 			Component unit = prefab.GetComponent<GirlsBattleResultUnit>();
 			ResultParts(unit);
-			Component other = (Component)GetField(unit, "Controller_ResultOther");
+			Component other = Get<Component>(unit, "Controller_ResultOther");
 			Nest(unit, "Panel_Result_Other", other);
-			Nest(unit, "Panel_Result_Class", (Component)GetField(unit, "Controller_ResultClass"));
-			Nest(unit, "Panel_Result_StoryPt", (Component)GetField(unit, "Controller_ResultStoryPt"));
-			Nest((Component)GetField(unit, "Controller_ResultClass"), "classUpPopup", "labelClassUp");
+			Nest(unit, "Panel_Result_Class", Get<Component>(unit, "Controller_ResultClass"));
+			Nest(unit, "Panel_Result_StoryPt", Get<Component>(unit, "Controller_ResultStoryPt"));
+			Nest(Get<Component>(unit, "Controller_ResultClass"), "classUpPopup", "labelClassUp");
 			Nest(unit, "Object_Balloon", "Label_Balloon");
 			Nest(other, "levelUpPopup", "labelLevel", "labelLevelRise", "buttonLevelUpClose");
-			((GameObject)GetField(other, "rewardItemPrefab")).ChildPlaceholder("Item_Img_under").ChildPlaceholder("New_Icon");
+			Get<GameObject>(other, "rewardItemPrefab").ChildPlaceholder("Item_Img_under").ChildPlaceholder("New_Icon");
 			return prefab;
 		}
 
@@ -126,61 +126,30 @@ namespace Host
 			Nest(unit, "Panel_Skip", "Skip");
 			Nest(unit, "memberPowerupPopup", "skipMember", "memberPowerupPopupController");
 			Hide(unit, "memberPowerupPopup", "Panel_TouchScreen", "Panel_Skip");
-			Component row = ((GameObject)GetField((Component)GetField(unit, "memberPowerupPopupController"), "prefab")).GetComponent<BattleMemberPowerupInfoController>();
+			Component row = Get<GameObject>(Get<Component>(unit, "memberPowerupPopupController"), "prefab").GetComponent<BattleMemberPowerupInfoController>();
 			Hide(row, "Levelup", "backgroundLevelup");
-		}
-
-		/// <summary>Puts the objects of the named fields (or the given components) under the object of the parent field.</summary>
-		static void Nest(Component owner, string parentField, params object[] children)
-		{
-			Transform parent = ObjectOf(GetField(owner, parentField)).transform;
-			foreach (object child in children)
-				ObjectOf(child is string ? GetField(owner, (string)child) : child).transform.SetParent(parent, false);
-		}
-
-		static void Hide(Component owner, params string[] fields)
-		{
-			foreach (string field in fields) ObjectOf(GetField(owner, field)).SetActive(false);
-		}
-
-		static GameObject ObjectOf(object value)
-		{
-			return value is Component ? ((Component)value).gameObject : (GameObject)value;
 		}
 
 		/// <summary>A panel of the unit, hidden, carrying the controller that shows it.</summary>
 		static T Panel<T>(Component unit, string field) where T : Component
 		{
-			GameObject panel = (GameObject)GetField(unit, field);
+			GameObject panel = Get<GameObject>(unit, field);
 			panel.SetActive(false);
 			return panel.GetComponent<T>();
 		}
 
-		static object GetField(Component target, string field)
-		{
-			return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-		}
-
-		/// <summary>Fills a serialized field, as the scene file does.</summary>
-		static void SetField(Component target, string field, object value)
-		{
-			target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-		}
-
-		/// <summary>The battle scene: the manager with its shared parts, the card detail, the friend popup, and the sound manager when none is left from an earlier scene.</summary>
+		/// <summary>The battle scene: the manager with its shared parts, the card detail, the friend popup.</summary>
 		static void BuildBattle()
 		{
 			GameObject root = Root();
 			Battle.BattleManagerUnit manager = Unit<Battle.BattleManagerUnit>(root, "BattleManager");
 			manager.gameObject.AddComponent<BattleCommon.BattleCommonUnit>();
 			manager.gameObject.ChildPlaceholder("Training").AddComponent<TrainingManager>();
-			Nest(Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit"), "detailRoot", "cardTexture", "nameLabel", "rarityLabel", "levelLabel", "costLabel", "hpLabel", "powLabel",
-				"tecLabel", "spdLabel", "skillLabel", "skillDescriptionLabel", "leaderSkillLabel", "leaderSkillDescriptionLabel", "descriptionLabel", "lockButton", "lockedMark", "closeButton");
+			DetailUnit(root);
 			Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit");
 			// The scene's battle sprites bring the battle atlas that a result opened at once waits for.
 			GameObject sprites = root.ChildPlaceholder("BattleSprites");
 			InstatiateController.Instance.Refresh(sprites.AddComponent<UISprite>().gameObject, "battle_atlas");
-			if (UnityEngine.Object.FindObjectOfType<Sound.SceneSoundManager>() == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
 		}
 	}
 

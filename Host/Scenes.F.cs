@@ -15,41 +15,44 @@ namespace Host
 			prefabs["PhasePrefabs/EventRaidBossResultUnit"] = EventRaidBossResult;
 		}
 
-		/// <summary>The quest top: its unit holds the header, status, top, area list and area-clear views.</summary>
+		/// <summary>
+		/// The quest top: its unit holds the header, status, top, area list and area-clear views. The stamina sits on
+		/// the proceed button, a spot's item images and count in its item container.
+		/// </summary>
 		static void BuildEventQuestTop()
 		{
-			GameObject root = EventRoot();
-			Unit<EventQuest.EventQuestTopUnit>(root, "EventQuestTopUnit");
+			GameObject root = Root();
+			Component view = Get<Component>(Unit<EventQuest.EventQuestTopUnit>(root, "EventQuestTopUnit"), "topView");
+			Nest(view, "proceedAreaButton", "consumeStaminaLabel");
+			Component map = Get<Component>(view, "mapManager");
+			Prefab(map, "spotIconPrefab", "QuestMapIcon");
+			Nest(Get<GameObject>(map, "spotIconPrefab").AddComponent<EventQuest.QuestMapIcon>(), "itemContainer", "itemTexture", "treasureBoxTexture", "ornamentTexture", "itenNumLabel");
 		}
 
-		/// <summary>The arena result: its unit holds the top view and the popups; a new card opens the card detail.</summary>
+		/// <summary>The arena result: its unit holds the top view and the popups, which wait hidden; a new card opens the card detail.</summary>
 		static void BuildEventArenaResult()
 		{
-			GameObject root = EventRoot();
-			Unit<EventArena.EventArenaResultUnit>(root, "EventArenaResultUnit");
-			Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
+			GameObject root = Root();
+			Hide(Unit<EventArena.EventArenaResultUnit>(root, "EventArenaResultUnit"), "arenaResultRewardPopup", "arenaResultFloorChangePopup", "arenaResultDetailPopup",
+				"arenaResultTresurePopup", "arenaResultStartFeverPopup", "arenaResultReleaseFullBattlePopup");
+			DetailUnit(root);
 		}
 
 		/// <summary>The raid top: its unit holds the five views and the battle confirm popup; header and status come from prefabs.</summary>
 		static void BuildEventRaidTop()
 		{
-			GameObject root = EventRoot();
+			GameObject root = Root();
 			Unit<EventRaidTop.EventRaidTopUnit>(root, "EventRaidTopUnit");
 		}
 
-		/// <summary>The raid battle result phase that the battle scene adds: the prefab carries its component.</summary>
+		/// <summary>The raid battle result phase that the battle scene adds: the prefab carries its component; the member growth and drops lie on their popups.</summary>
 		static GameObject EventRaidBossResult()
 		{
 			GameObject prefab = GameObject.Placeholder("EventRaidBossResultUnit", false);
-			prefab.AddComponent<EventRaidBattle.EventRaidBossResultUnit>();
+			Component unit = prefab.AddComponent<EventRaidBattle.EventRaidBossResultUnit>();
+			Nest(unit, "memberPowerupPopup", "skipMember", "memberPowerupPopupController");
+			Nest(unit, "dropRewardPopup", "rewardPopupController");
 			return prefab;
-		}
-
-		/// <summary>The UI root, and the sound manager that the boot scene would have left alive.</summary>
-		static GameObject EventRoot()
-		{
-			if (Sound.SceneSoundManager.instance == null) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
-			return Root();
 		}
 	}
 }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -37,7 +38,7 @@ namespace Host
 
 		public static void RegisterAll()
 		{
-			foreach (var pair in builders) EngineLoop.AddScene(pair.Key, pair.Value);
+			foreach (var pair in builders) EngineLoop.AddScene(pair.Key, () => { Boot(); pair.Value(); });
 			foreach (var pair in prefabs) EngineLoop.AddPrefab(pair.Key, pair.Value);
 		}
 
@@ -58,6 +59,18 @@ namespace Host
 			controller.GotoScene(SceneNameUtility.GetSceneTypeByName(scene), sceneParams, true, SceneTransition.FadeAnimationType.NONE);
 		}
 
+		/// <summary>What the boot scene leaves alive for every scene: the sound manager and the pause controller, made once.</summary>
+		static void Boot()
+		{
+			if (!Sound.SceneSoundManager.instance) new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
+			if (!UnityEngine.Object.FindObjectOfType<ApplicationPauseController>())
+			{
+				GameObject pause = new GameObject("ApplicationPauseController");
+				UnityEngine.Object.DontDestroyOnLoad(pause);
+				pause.AddComponent<ApplicationPauseController>();
+			}
+		}
+
 		/// <summary>The UI root with the scene's controller; units go under the root.</summary>
 		static GameObject Root()
 		{
@@ -75,6 +88,63 @@ namespace Host
 		static void OnClick(Component button, EventDelegate.Callback callback)
 		{
 			button.gameObject.GetComponent<UIButton>().onClick.Add(new EventDelegate(callback));
+		}
+
+		/// <summary>A serialized field that the scene file fills (an array, a prefab, a link).</summary>
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		static T Get<T>(object target, string field)
+		{
+			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		/// <summary>A prefab field: a prefab asset, not an object of the scene (none without a name).</summary>
+		static void Prefab(Component owner, string field, string name)
+		{
+			UnityEngine.Object.DestroyImmediate(Get<GameObject>(owner, field));
+			Set(owner, field, name == null ? null : GameObject.Placeholder(name, false));
+		}
+
+		static UIButton[] Buttons(Component parent, string name)
+		{
+			return new[] { parent.transform.Find(name).GetComponent<UIButton>() };
+		}
+
+		/// <summary>The popup's views lie on its panel.</summary>
+		static void OnPanel(Component popup, string panel)
+		{
+			Transform on = popup.transform.Find(panel);
+			foreach (Transform child in popup.transform) if (child != on) child.SetParent(on, false);
+		}
+
+		/// <summary>Puts the objects of the named fields (or the given components) under the object of the parent field.</summary>
+		static void Nest(Component owner, string parentField, params object[] children)
+		{
+			Transform parent = ObjectOf(Get<object>(owner, parentField)).transform;
+			foreach (object child in children)
+				ObjectOf(child is string ? Get<object>(owner, (string)child) : child).transform.SetParent(parent, false);
+		}
+
+		static void Hide(Component owner, params string[] fields)
+		{
+			foreach (string field in fields) ObjectOf(Get<object>(owner, field)).SetActive(false);
+		}
+
+		static GameObject ObjectOf(object value)
+		{
+			return value is Component ? ((Component)value).gameObject : (GameObject)value;
+		}
+
+		/// <summary>The card detail: its labels and buttons sit under its root, which it hides until it shows a card.</summary>
+		static CardDetail.CardDetailUnit DetailUnit(GameObject root)
+		{
+			CardDetail.CardDetailUnit detail = Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
+			Transform detailRoot = detail.transform.Find("detailRoot");
+			foreach (Transform part in detail.transform.Cast<Transform>().Where(part => part != detailRoot).ToArray()) part.SetParent(detailRoot, false);
+			return detail;
 		}
 
 		static void BuildName()

@@ -23,8 +23,8 @@ namespace UnityEngine
 		internal static string pendingScene;
 		internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
 
-		/// <summary>True while a request is on the network or a scene load is pending.</summary>
-		internal static bool Busy { get { return System.Threading.Volatile.Read(ref HttpFetch.running) > 0 || pendingScene != null; } }
+		/// <summary>True while a request that the game waits for is on the network or a scene load is pending.</summary>
+		internal static bool Busy { get { return HttpFetch.Waited || pendingScene != null; } }
 
 		/// <summary>Registers what loading a scene builds (the host's part: scene content is not written).</summary>
 		internal static void AddScene(string name, Action build) { scenes[name] = build; }

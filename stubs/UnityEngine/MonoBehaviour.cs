@@ -72,6 +72,9 @@ namespace UnityEngine
 
 		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 
+		/// <summary>Whether a routine that the given class declares is on the stack.</summary>
+		internal bool Runs(System.Type declaringType) { return stack.Any(routine => routine.GetType().DeclaringType == declaringType); }
+
 		bool Waiting()
 		{
 			switch (waitingFor)

@@ -140,8 +140,16 @@ namespace UnityEngine
 			internal Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		}
 
-		/// <summary>Requests not yet finished: while any runs, the game is waiting on the network.</summary>
-		internal static int running;
+		/// <summary>Requests not yet finished.</summary>
+		static readonly System.Collections.Concurrent.ConcurrentDictionary<HttpFetch, bool> running = new System.Collections.Concurrent.ConcurrentDictionary<HttpFetch, bool>();
+
+		/// <summary>
+		/// Whether the game waits on the network: a request still runs and the game has looked at it in the last
+		/// second of game time. One that it stopped looking at (it gave up on a timeout) no longer counts.
+		/// </summary>
+		internal static bool Waited { get { return running.Keys.Any(f => Time.frameCount - Volatile.Read(ref f.polled) is >= 0 and <= 30); } }
+
+		int polled = Time.frameCount;	// the frame the game last read the outcome
 
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool aborted;
@@ -153,11 +161,11 @@ namespace UnityEngine
 		{
 			if (timeoutSeconds > 0)
 				cancel.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
-			Interlocked.Increment(ref running);
+			running[this] = true;
 			Task.Run(() => Run(url, body, contentType, headers));
 		}
 
-		internal Outcome Result { get { return Volatile.Read(ref outcome); } }
+		internal Outcome Result { get { Volatile.Write(ref polled, Time.frameCount); return Volatile.Read(ref outcome); } }
 
 		internal float Progress
 		{
@@ -205,7 +213,7 @@ namespace UnityEngine
 				result.Error = cancelled ? (aborted ? "aborted" : "timed out") : e.Message;
 			}
 			Volatile.Write(ref outcome, result);
-			Interlocked.Decrement(ref running);
+			running.TryRemove(this, out _);
 		}
 
 		async Task Send(Uri uri, byte[] body, string contentType, IDictionary<string, string> headers, Outcome result)

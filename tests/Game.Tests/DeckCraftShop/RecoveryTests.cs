@@ -32,13 +32,13 @@ namespace Game.Tests.DeckCraftShop
 
 		static string[] RowTexts(Component popup)
 		{
-			return Rows<Transform>(popup.transform.Find("Grid")).Where(row => row.parent.name == "Grid")
+			return Rows<Transform>(popup.transform.Find("panelUseItem/mainScroll/Grid")).Where(row => row.parent.name == "Grid")
 				.Select(row => Text(row, "Label_ItemName") + " " + Text(row, "Label_Count")).ToArray();
 		}
 
 		static void Use(Component popup, string item)
 		{
-			Transform row = Rows<Transform>(popup.transform.Find("Grid")).First(r => r.parent.name == "Grid" && Text(r, "Label_ItemName") == item);
+			Transform row = Rows<Transform>(popup.transform.Find("panelUseItem/mainScroll/Grid")).First(r => r.parent.name == "Grid" && Text(r, "Label_ItemName") == item);
 			Click(row, "Button_Use");
 		}
 
@@ -92,16 +92,16 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Equal("5", Field(sent, "use_item_type_id"));
 			Assert.Equal("77", Field(sent, "use_quest_id"));
 			Assert.False(Shown(popup, "panelUseItem"));
-			Assert.True(Shown(popup, "panelSuccess"));
-			Assert.Equal("AP before: 3", Text(popup, "labelBpBefore"));
-			Assert.Equal("AP after: 13", Text(popup, "labelBpAfter"));
-			Assert.Equal(0.65f, popup.transform.Find("barSprite").GetComponent<UISprite>().fillAmount);
-			Assert.Equal("AP drink held 2 1", Text(popup, "labelHaveItemName") + " " + Text(popup, "labelHaveCountBefore") + " " + Text(popup, "labelHaveCountAfter"));
+			Assert.True(Shown(popup, "panelRecovery/panelSuccess"));
+			Assert.Equal("AP before: 3", Text(popup, "panelRecovery/panelSuccess/labelBpBefore"));
+			Assert.Equal("AP after: 13", Text(popup, "panelRecovery/panelSuccess/labelBpAfter"));
+			Assert.Equal(0.65f, popup.transform.Find("panelRecovery/panelSuccess/barSprite").GetComponent<UISprite>().fillAmount);
+			Assert.Equal("AP drink held 2 1", Text(popup, "panelRecovery/panelSuccess/panelItmePanel/labelHaveItemName") + " " + Text(popup, "panelRecovery/panelSuccess/panelItmePanel/labelHaveCountBefore") + " " + Text(popup, "panelRecovery/panelSuccess/panelItmePanel/labelHaveCountAfter"));
 			Assert.Equal("AP 13/20", Text(view.questUnit, "questStaminaLabel"));
 			Assert.Equal("Proceed (AP 4)", Text(view, "consumeStaminaLabel"));
 			Assert.True(view.transform.Find("proceedAreaButton").gameObject.activeSelf);
 
-			Click(popup, "buttonSuccessClose");
+			Click(popup, "panelRecovery/panelSuccess/buttonSuccessClose");
 			Assert.Null(Find<ActionPointRecoveryPopupController>());
 		}
 
@@ -115,12 +115,12 @@ namespace Game.Tests.DeckCraftShop
 			Use(popup, "Crystals");
 
 			Assert.Equal("26", Field(Assert.Single(Sent(AP_API)), "use_item_type_id"));
-			Assert.True(Shown(popup, "panelError"));
-			Assert.False(Shown(popup, "panelSuccess"));
-			Assert.Equal("Not enough crystals.", Text(popup, "labelErrorMessage"));
+			Assert.True(Shown(popup, "panelRecovery/panelError"));
+			Assert.False(Shown(popup, "panelRecovery/panelSuccess"));
+			Assert.Equal("Not enough crystals.", Text(popup, "panelRecovery/panelError/labelErrorMessage"));
 			Assert.Equal("", Text(view.questUnit, "questStaminaLabel"));
 
-			Click(popup, "buttonShopRecovery");
+			Click(popup, "panelRecovery/panelError/buttonShopRecovery");
 			Assert.Equal("SHOP", Application.loadedLevelName);
 		}
 
@@ -150,12 +150,12 @@ namespace Game.Tests.DeckCraftShop
 			Use(popup, "BP drink");
 
 			Assert.Equal("8", Field(Assert.Single(Sent(BP_API)), "use_item_type_id"));
-			Assert.True(Shown(popup, "panelSuccess"));
-			Assert.Equal("BP recovered.", Text(popup, "labelInfoRecovery"));
-			Assert.Equal("BP before: 3", Text(popup, "labelBpBefore"));
-			Assert.Equal("BP after: 8", Text(popup, "labelBpAfter"));
-			Assert.Equal(0.8f, popup.transform.Find("barSprite").GetComponent<UISprite>().fillAmount);
-			Assert.Equal("BP drink held 1 0", Text(popup, "labelHaveItemName") + " " + Text(popup, "labelHaveCountBefore") + " " + Text(popup, "labelHaveCountAfter"));
+			Assert.True(Shown(popup, "panelRecovery/panelSuccess"));
+			Assert.Equal("BP recovered.", Text(popup, "panelRecovery/panelSuccess/labelInfoRecovery"));
+			Assert.Equal("BP before: 3", Text(popup, "panelRecovery/panelSuccess/labelBpBefore"));
+			Assert.Equal("BP after: 8", Text(popup, "panelRecovery/panelSuccess/labelBpAfter"));
+			Assert.Equal(0.8f, popup.transform.Find("panelRecovery/panelSuccess/barSprite").GetComponent<UISprite>().fillAmount);
+			Assert.Equal("BP drink held 1 0", Text(popup, "panelRecovery/panelSuccess/panelItmePanel/labelHaveItemName") + " " + Text(popup, "panelRecovery/panelSuccess/panelItmePanel/labelHaveCountBefore") + " " + Text(popup, "panelRecovery/panelSuccess/panelItmePanel/labelHaveCountAfter"));
 		}
 
 		[Fact]
@@ -167,9 +167,9 @@ namespace Game.Tests.DeckCraftShop
 			Use(popup, "Crystals");
 
 			Assert.Equal("27", Field(Assert.Single(Sent(BP_API)), "use_item_type_id"));
-			Assert.True(Shown(popup, "panelError"));
-			Assert.Equal("Not enough crystals.", Text(popup, "labelErrorMessage"));
-			Click(popup, "buttonErrorClose");
+			Assert.True(Shown(popup, "panelRecovery/panelError"));
+			Assert.Equal("Not enough crystals.", Text(popup, "panelRecovery/panelError/labelErrorMessage"));
+			Click(popup, "panelRecovery/panelError/buttonErrorClose");
 			Assert.Null(Find<BattlePointRecoveryPopupController>());
 		}
 	}

@@ -85,8 +85,8 @@ namespace Game.Tests.Events
 			Assert.Equal("Aya", Text("UI Root/GetItemEffect/labelName"));
 			Click("UI Root/GetItemEffect/buttonOk");
 			Frames(30);
-			Assert.Equal("Aya", Text("UI Root/CardDetailUnit/nameLabel"));
-			Click("UI Root/CardDetailUnit/closeButton");
+			Assert.Equal("Aya", Text("UI Root/CardDetailUnit/detailRoot/nameLabel"));
+			Click("UI Root/CardDetailUnit/detailRoot/closeButton");
 			Frames(30);
 			Assert.Equal("Trophy reward: 1", Text(UNIT + "arenaResultRewardPopup/titleLabel"));
 			Assert.Equal("Ring", Text(UNIT + "arenaResultRewardPopup/itemNameLabel"));

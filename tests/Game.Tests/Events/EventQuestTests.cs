@@ -44,11 +44,11 @@ namespace Game.Tests.Events
 			Assert.True(Fetched("limited.png"));
 			Assert.Equal(new[] { "Spot_0", "Spot_1", "Spot_2", "Spot_3" }, Children(MAP + "spotRoot"));
 			Assert.Equal(new[] { "Line_1", "Line_2", "Line_3" }, Children(MAP + "lineRoot"));
-			Assert.Equal("x2", Text(MAP + "spotRoot/Spot_1/itenNumLabel"));
+			Assert.Equal("x2", Text(MAP + "spotRoot/Spot_1/itemContainer/itenNumLabel"));
 			Assert.False(Active(VIEW + "bonusAreaLockSprite"));
 			Assert.Matches("^(2:00:00|1:59:[45]\\d)$", Text(VIEW + "restTimer/timeLabel"));
 			Assert.True(Active(VIEW + "bannerController"));
-			Assert.Equal("Proceed (AP 10)", Text(VIEW + "consumeStaminaLabel"));
+			Assert.Equal("Proceed (AP 10)", Text(VIEW + "proceedAreaButton/consumeStaminaLabel"));
 			Assert.False(Active(VIEW + "selectAreaButton"));
 			Assert.False(Active(VIEW + "apRecoveryButton"));
 			Assert.False(Active(VIEW + "endEventContainer"));
@@ -315,10 +315,10 @@ namespace Game.Tests.Events
 			Assert.True(Active(MAP + "spotRoot/Spot_1/spotNormalBase"));
 			Assert.True(Active(MAP + "spotRoot/Spot_2/spotBossBase"));
 			Assert.True(Active(MAP + "spotRoot/Spot_3/spotGoalBase"));
-			Assert.True(Active(MAP + "spotRoot/Spot_1/itemTexture"));
-			Assert.False(Active(MAP + "spotRoot/Spot_1/treasureBoxTexture"));
-			Assert.True(Active(MAP + "spotRoot/Spot_2/treasureBoxTexture"));
-			Assert.False(Active(MAP + "spotRoot/Spot_2/itenNumLabel"));
+			Assert.True(Active(MAP + "spotRoot/Spot_1/itemContainer/itemTexture"));
+			Assert.False(Active(MAP + "spotRoot/Spot_1/itemContainer/treasureBoxTexture"));
+			Assert.True(Active(MAP + "spotRoot/Spot_2/itemContainer/treasureBoxTexture"));
+			Assert.False(Active(MAP + "spotRoot/Spot_2/itemContainer/itenNumLabel"));
 			Assert.True(Fetched("box.png"));
 			Assert.Equal(new Vector3(360, 120, 0), Shown(MAP + "spotRoot/Spot_3").transform.localPosition);
 			Assert.Equal(120, Shown(MAP + "lineRoot/Line_1/line").GetComponent<UISprite>().height);

@@ -64,7 +64,7 @@ namespace Game.Tests.Events
 			Assert.True(On(result, "memberPowerupPopup"));
 			Tap(result.Find("TouchScreen"));
 			Frames(120);
-			Assert.Equal("BP drink", Text(result, "rewardPopupController/rewardGrid/DropReward_0/Label_ItemName"));
+			Assert.Equal("BP drink", Text(result, "dropRewardPopup/rewardPopupController/rewardGrid/DropReward_0/Label_ItemName"));
 			Tap(result.Find("TouchScreen"));
 
 			Assert.True(On(result, "panelWin"));

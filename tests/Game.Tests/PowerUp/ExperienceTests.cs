@@ -73,11 +73,9 @@ namespace Game.Tests.PowerUp
 			Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Effect_Root/_tapScreen_Skip") != null, 300));
 			float start = Time.time;
 
+			// Each tap settles past the second that a skip locks the input for.
 			for (int i = 0; i < 3 && GameObject.Find("Effect_Root/_tapScreen_Skip") != null; i++)
-			{
 				Tap(GameObject.Find("Effect_Root/_tapScreen_Skip"));
-				EngineLoop.Step(40);
-			}
 
 			GameObject effect = EffectShown();
 			Assert.True(Time.time - start < 8f, "the skipped effect took " + (Time.time - start) + " s");
