@@ -71,8 +71,11 @@ namespace Host
 				case "hold":
 					return words.Length > 1 && Hold(string.Join(" ", words.Skip(1))) ? "> held" : "> nothing to hold there";
 				case "flick":
-					if (words.Length < 3 || (words[2] != "left" && words[2] != "right")) return "> flick <object> left|right";
-					return Flick(words[1], words[2] == "left" ? -100 : 100) ? "> flicked" : "> nothing to flick there";
+					string swipe = string.Join(" ", words.Skip(1));
+					int space = swipe.LastIndexOf(' ');
+					string way = space > 0 ? swipe.Substring(space + 1) : "";
+					if (way != "left" && way != "right") return "> flick <object> left|right";
+					return Flick(swipe.Substring(0, space), way == "left" ? -100 : 100) ? "> flicked" : "> nothing to flick there";
 				case "page":
 					WebViewObject page = UnityEngine.Object.FindObjectsOfType<WebViewObject>().LastOrDefault();
 					if (page == null || words.Length < 2) return "> page <message> (with a web view open)";

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Events
+{
+	/// <summary>The host's commands and screen: what the device and the web page do, as a player types them.</summary>
+	public class HostCommandTests : EventTest
+	{
+		const string VIEW = "UI Root/EventQuestTopUnit/topView/";
+		const string TICKETS = "UI Root/EventQuestTopUnit/commonStatusView/currentVoteTicketLabel";
+
+		void StartQuest(int revivalPushDate = 0)
+		{
+			PlayerPrefs.SetString("dlap_uid", "4711");
+			LitJson.JsonData reply = Example("quest_top_api");
+			reply["user"]["revival_push_date"] = revivalPushDate;
+			Reply("quest_top_api", reply.ToJson());
+			Load("EVENT_QUEST_TOP", new Dictionary<string, object> { { "quest_id", "5" } });
+		}
+
+		static void Command(string line)
+		{
+			Host.Program.Command(line.Split(new[] { ' ' }, 3));
+			Host.Program.Settle();
+		}
+
+		[Fact]
+		public void TheOpenWebViewShowsItsPageAndTakesThePagesMessages()
+		{
+			StartQuest();
+			Click(VIEW + "howToPlayButton");
+			Assert.Contains("[web view] https://game.example/webview/quest_user_setting_help.php?ns=4711&pfid=2", Host.Program.Screen());
+
+			Command("page EventQuest&ticket_count=17");
+			Assert.Equal("Tickets: 17", Text(TICKETS));
+			Command("page Close");
+			Assert.Null(Popup());
+			Assert.DoesNotContain("[web view]", Host.Program.Screen());
+		}
+
+		[Fact]
+		public void TheScreenShowsTheBgmOfTheRaidTopsTableAndTheVolumes()
+		{
+			PlayerPrefs.SetString("dlap_uid", "4711");
+			Serve("raid_top_api");
+			Load("EVENT_RAID_TOP", new Dictionary<string, object> { { "raid_id", "4" } });
+
+			Assert.Contains("[bgm] bgm_event_raid.mp3, volume bgm 1 se 1", Host.Program.Screen());
+		}
+
+		[Fact]
+		public void PauseStoresTheTimeAndReservesTheReturnPushWhichResumeCancels()
+		{
+			StartQuest(revivalPushDate: 86400);
+
+			Command("pause");
+			Assert.True(PlayerPrefs.HasKey("pauseTime"));
+			Assert.Equal(86400, PlatformPlugin.reservedPushes[PlatformPlugin.LocalPushType.PUSHTYPE_RETURN_USER].Value);
+
+			Command("resume");
+			Assert.False(PlatformPlugin.reservedPushes.ContainsKey(PlatformPlugin.LocalPushType.PUSHTYPE_RETURN_USER));
+		}
+
+		[Fact]
+		public void ThePopupButtonsOfTheNameEntryPlayTheirSoundWithoutAnError()
+		{
+			Serve("user_name_regist_api");
+			Load("NAME", null);
+			var errors = new StringWriter();
+			TextWriter stderr = System.Console.Error;
+			System.Console.SetError(errors);
+			try
+			{
+				Input.Press(KeyCode.Escape);
+				Host.Program.Settle();
+				Click("Button_1");
+			}
+			finally
+			{
+				System.Console.SetError(stderr);
+			}
+			Assert.Null(Popup());
+			Assert.DoesNotContain("Exception", errors.ToString());
+		}
+	}
+}
