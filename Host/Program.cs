@@ -69,13 +69,13 @@ namespace Host
 					Input.Press(KeyCode.Escape);
 					return "> escape";
 				case "hold":
-					return words.Length > 1 && Hold(string.Join(" ", words.Skip(1))) ? "> held" : "> nothing to hold there";
+					return words.Length > 1 && Press(string.Join(" ", words.Skip(1)), 600, 0) ? "> held" : "> nothing to hold there";
 				case "flick":
 					string swipe = string.Join(" ", words.Skip(1));
 					int space = swipe.LastIndexOf(' ');
 					string way = space > 0 ? swipe.Substring(space + 1) : "";
 					if (way != "left" && way != "right") return "> flick <object> left|right";
-					return Flick(swipe.Substring(0, space), way == "left" ? -100 : 100) ? "> flicked" : "> nothing to flick there";
+					return Press(swipe.Substring(0, space), 0, way == "left" ? -100 : 100) ? "> flicked" : "> nothing to flick there";
 				case "page":
 					WebViewObject page = UnityEngine.Object.FindObjectsOfType<WebViewObject>().LastOrDefault();
 					if (page == null || words.Length < 2) return "> page <message> (with a web view open)";
@@ -123,25 +123,14 @@ namespace Host
 				: GameObject.all.Where(g => g && g.activeInHierarchy && g.name == path).ElementAtOrDefault(nth - 1);
 		}
 
-		/// <summary>A long tap: the press is held past the long-tap time (which counts real seconds), then released.</summary>
-		public static bool Hold(string path)
-		{
-			GameObject target = Find(path);
-			if (target == null) return false;
-			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			System.Threading.Thread.Sleep(600);
-			EngineLoop.Step();
-			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			return true;
-		}
-
-		/// <summary>A quick swipe across the object, dx pixels sideways.</summary>
-		public static bool Flick(string path, float dx)
+		/// <summary>A press released a frame later: held past the long-tap time (which counts real seconds), or swiped dx pixels sideways.</summary>
+		static bool Press(string path, int holdMilliseconds, float dx)
 		{
 			GameObject target = Find(path);
 			if (target == null) return false;
 			Input.mousePosition = new Vector3(300, 300, 0);
 			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			System.Threading.Thread.Sleep(holdMilliseconds);
 			EngineLoop.Step();
 			Input.mousePosition = new Vector3(300 + dx, 300, 0);
 			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);

@@ -66,7 +66,7 @@ namespace Game.Tests.Battle
 			Open();
 			ReplyOk("battle_card_detail_api", "{'collect':{'0':{'collect_id':0,'card_id':801,'level':10,'total_current_level':40,'hp':300}},'items':{'801':{'card_id':801,'name':'Kana in red'}}}");
 
-			Assert.True(Host.Program.Hold(Rows + "/0"));
+			Assert.Equal("> held", Host.Program.Command(new[] { "hold", Rows + "/0" }));
 			Host.Program.Settle();
 
 			GameServer.ReceivedRequest sent = Assert.Single(Sent("battle_card_detail_api"));
