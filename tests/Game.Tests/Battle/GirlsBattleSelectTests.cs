@@ -72,7 +72,7 @@ namespace Game.Tests.Battle
 			Click(Top + "/girlsBattleButton");
 			Tap(Rows + "/0");
 			Click(Select + "/startButton");
-			Transform[] items = GameObject.Find(BpPopup + "/Grid").transform.Cast<Transform>().ToArray();
+			Transform[] items = GameObject.Find(BpPopup + "/panelUseItem/mainScroll/Grid").transform.Cast<Transform>().ToArray();
 			Assert.Equal(new[] { "Crystals Held: 250", "BP drink Held: 1" }, items.Select(r => Label(r, "Label_ItemName") + " " + Label(r, "Label_Count")));
 
 			ReplyOk(BP, reply, user);
@@ -92,11 +92,11 @@ namespace Game.Tests.Battle
 				"{'tutorial':99,'exchange_coin':250,'battle_stamina':8,'battle_stamina_max':10}");
 
 			Assert.Equal("8", Field(Assert.Single(Sent(BP)), "use_item_type_id"));
-			Assert.Equal("BP recovered.", Text(BpPopup + "/labelInfoRecovery"));
-			Assert.Equal("BP before: 3", Text(BpPopup + "/labelBpBefore"));
-			Assert.Equal("BP after: 8", Text(BpPopup + "/labelBpAfter"));
-			Assert.Equal(0.8f, GameObject.Find(BpPopup + "/barSprite").GetComponent<UISprite>().fillAmount);
-			Assert.Equal("BP drink held 1 0", Text(BpPopup + "/labelHaveItemName") + " " + Text(BpPopup + "/labelHaveCountBefore") + " " + Text(BpPopup + "/labelHaveCountAfter"));
+			Assert.Equal("BP recovered.", Text(BpPopup + "/panelRecovery/panelSuccess/labelInfoRecovery"));
+			Assert.Equal("BP before: 3", Text(BpPopup + "/panelRecovery/panelSuccess/labelBpBefore"));
+			Assert.Equal("BP after: 8", Text(BpPopup + "/panelRecovery/panelSuccess/labelBpAfter"));
+			Assert.Equal(0.8f, GameObject.Find(BpPopup + "/panelRecovery/panelSuccess/barSprite").GetComponent<UISprite>().fillAmount);
+			Assert.Equal("BP drink held 1 0", Text(BpPopup + "/panelRecovery/panelSuccess/panelItmePanel/labelHaveItemName") + " " + Text(BpPopup + "/panelRecovery/panelSuccess/panelItmePanel/labelHaveCountBefore") + " " + Text(BpPopup + "/panelRecovery/panelSuccess/panelItmePanel/labelHaveCountAfter"));
 		}
 
 		[Fact]
@@ -105,9 +105,9 @@ namespace Game.Tests.Battle
 			UseBpItem("Crystals", "{'result':false,'err_str':'Not enough crystals.'}", User);
 
 			Assert.Equal("27", Field(Assert.Single(Sent(BP)), "use_item_type_id"));
-			Assert.True(Shown(BpPopup + "/panelError"));
-			Assert.Equal("Not enough crystals.", Text(BpPopup + "/labelErrorMessage"));
-			Click(BpPopup + "/buttonErrorClose");
+			Assert.True(Shown(BpPopup + "/panelRecovery/panelError"));
+			Assert.Equal("Not enough crystals.", Text(BpPopup + "/panelRecovery/panelError/labelErrorMessage"));
+			Click(BpPopup + "/panelRecovery/panelError/buttonErrorClose");
 			Assert.Null(Object.FindObjectOfType<BattlePointRecoveryPopupController>());
 		}
 

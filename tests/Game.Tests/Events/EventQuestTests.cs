@@ -122,7 +122,7 @@ namespace Game.Tests.Events
 			Proceed(2);
 			Frames(90);
 			Reply(AP, reply);
-			Transform row = GameObject.Find(AP_POPUP + "Grid").transform.Cast<Transform>().First(r => r.Find("Label_ItemName").GetComponent<UILabel>().text == item);
+			Transform row = GameObject.Find(AP_POPUP + "panelUseItem/mainScroll/Grid").transform.Cast<Transform>().First(r => r.Find("Label_ItemName").GetComponent<UILabel>().text == item);
 			Tap(row.Find("Button_Use"));
 		}
 
@@ -137,14 +137,14 @@ namespace Game.Tests.Events
 			GameServer.ReceivedRequest sent = Assert.Single(Sent(AP));
 			Assert.Equal("1", Field(sent, "use_item_type_id"));
 			Assert.Equal("5", Field(sent, "use_quest_id"));
-			Assert.Equal("AP before: 3", Text(AP_POPUP + "labelBpBefore"));
-			Assert.Equal("AP after: 13", Text(AP_POPUP + "labelBpAfter"));
-			Assert.Equal("AP drink held 2 1", Text(AP_POPUP + "labelHaveItemName") + " " + Text(AP_POPUP + "labelHaveCountBefore") + " " + Text(AP_POPUP + "labelHaveCountAfter"));
+			Assert.Equal("AP before: 3", Text(AP_POPUP + "panelRecovery/panelSuccess/labelBpBefore"));
+			Assert.Equal("AP after: 13", Text(AP_POPUP + "panelRecovery/panelSuccess/labelBpAfter"));
+			Assert.Equal("AP drink held 2 1", Text(AP_POPUP + "panelRecovery/panelSuccess/panelItmePanel/labelHaveItemName") + " " + Text(AP_POPUP + "panelRecovery/panelSuccess/panelItmePanel/labelHaveCountBefore") + " " + Text(AP_POPUP + "panelRecovery/panelSuccess/panelItmePanel/labelHaveCountAfter"));
 			Assert.Equal("AP 13/50", Text(UNIT + "questStaminaLabel"));
-			Assert.Equal("Proceed (AP 4)", Text(VIEW + "consumeStaminaLabel"));
+			Assert.Equal("Proceed (AP 4)", Text(VIEW + "proceedAreaButton/consumeStaminaLabel"));
 			Assert.True(Active(VIEW + "proceedAreaButton"));
 
-			Click(AP_POPUP + "buttonSuccessClose");
+			Click(AP_POPUP + "panelRecovery/panelSuccess/buttonSuccessClose");
 			Assert.Null(Find<ActionPointRecovery.ActionPointRecoveryPopupController>());
 		}
 
@@ -154,11 +154,11 @@ namespace Game.Tests.Events
 			UseApItem("Crystals", Ok("{\"result\":false,\"err_str\":\"Not enough crystals.\"}"));
 
 			Assert.Equal("26", Field(Assert.Single(Sent(AP)), "use_item_type_id"));
-			Assert.True(Active(AP_POPUP + "panelError"));
-			Assert.False(Active(AP_POPUP + "panelSuccess"));
-			Assert.Equal("Not enough crystals.", Text(AP_POPUP + "labelErrorMessage"));
+			Assert.True(Active(AP_POPUP + "panelRecovery/panelError"));
+			Assert.False(Active(AP_POPUP + "panelRecovery/panelSuccess"));
+			Assert.Equal("Not enough crystals.", Text(AP_POPUP + "panelRecovery/panelError/labelErrorMessage"));
 
-			Click(AP_POPUP + "buttonShopRecovery");
+			Click(AP_POPUP + "panelRecovery/panelError/buttonShopRecovery");
 			Assert.Equal("SHOP", Application.loadedLevelName);
 		}
 

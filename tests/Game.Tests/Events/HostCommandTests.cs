@@ -26,6 +26,23 @@ namespace Game.Tests.Events
 			Host.Program.Settle();
 		}
 
+		/// <summary>What the game writes to its log (standard error) while the action runs.</summary>
+		static string Logged(System.Action action)
+		{
+			var errors = new StringWriter();
+			TextWriter stderr = System.Console.Error;
+			System.Console.SetError(errors);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				System.Console.SetError(stderr);
+			}
+			return errors.ToString();
+		}
+
 		[Fact]
 		public void TheOpenWebViewShowsItsPageAndTakesThePagesMessages()
 		{
@@ -55,12 +72,10 @@ namespace Game.Tests.Events
 		{
 			StartQuest(revivalPushDate: 86400);
 
-			Command("pause");
-			Assert.True(PlayerPrefs.HasKey("pauseTime"));
-			Assert.Equal(86400, PlatformPlugin.reservedPushes[PlatformPlugin.LocalPushType.PUSHTYPE_RETURN_USER].Value);
+			Assert.EndsWith("local push 1 in 86400s: " + ExternalTextController.Instance.GetText("local_push_label_return_user"), Logged(() => Command("pause")).Trim());
+			Assert.InRange((System.DateTime.Now - System.DateTime.Parse(PlayerPrefs.GetString("pauseTime"))).TotalSeconds, 0, 5);
 
-			Command("resume");
-			Assert.False(PlatformPlugin.reservedPushes.ContainsKey(PlatformPlugin.LocalPushType.PUSHTYPE_RETURN_USER));
+			Assert.Contains("local push 1 cancelled", Logged(() => Command("resume")));
 		}
 
 		[Fact]
@@ -68,21 +83,14 @@ namespace Game.Tests.Events
 		{
 			Serve("user_name_regist_api");
 			Load("NAME", null);
-			var errors = new StringWriter();
-			TextWriter stderr = System.Console.Error;
-			System.Console.SetError(errors);
-			try
+			string errors = Logged(() =>
 			{
 				Input.Press(KeyCode.Escape);
 				Host.Program.Settle();
 				Click("Button_1");
-			}
-			finally
-			{
-				System.Console.SetError(stderr);
-			}
+			});
 			Assert.Null(Popup());
-			Assert.DoesNotContain("Exception", errors.ToString());
+			Assert.DoesNotContain("Exception", errors);
 		}
 	}
 }
