@@ -89,15 +89,10 @@ public class AttachSceneController : SceneController
 		{
 			yield return null;
 		}
-		if (RequirePreloadImage)
+		// The unit that asked for the preload runs it; the scene waits until its queue is done.
+		while (RequirePreloadImage && SingletonBehaviour<ImageLoader>.Instance.IsPreDownloadRequired())
 		{
-			RequirePreloadImage = false;
-			bool downloaded = false;
-			StartPreDownloadImage(() => downloaded = true);
-			while (!downloaded)
-			{
-				yield return null;
-			}
+			yield return null;
 		}
 		// A first reply that already left the scene keeps its fade out.
 		if (!isLeaving)

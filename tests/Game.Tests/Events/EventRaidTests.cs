@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -49,6 +50,17 @@ namespace Game.Tests.Events
 			Assert.True(Active(TOP + "howToPlayButton"));
 			Assert.True(Active(TOP + "rescueListButton"));
 			Assert.False(Active(TOP + "eventFriendButton"));
+		}
+
+		[Fact]
+		public void TheTopDownloadsItsImagesOnceAndAMissingImageGivesOnePopup()
+		{
+			StartRaid();
+			Assert.Equal(1, Server.Received.Count(r => r.Path.EndsWith("raid_bg.png")));
+
+			StartRaid(data => data["raid_common"]["bg_image_file_name"] = "/raid_bg_missing.webp");
+			Assert.Single(Object.FindObjectsOfType<ScriptPopupController>());
+			Assert.Equal("Connection error", PopupText("TitleLabel"));
 		}
 
 		[Fact]
