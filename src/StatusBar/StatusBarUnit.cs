@@ -28,14 +28,6 @@ namespace StatusBar
 			statusBarUnit = this;
 		}
 
-		private void OnDestroy()
-		{
-			if (statusBarUnit == this)
-			{
-				statusBarUnit = null;
-			}
-		}
-
 		private void Update()
 		{
 			UpdateBattlePoint();
