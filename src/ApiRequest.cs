@@ -388,8 +388,6 @@ public class ApiRequest
 					receiveText = www.text;
 				}
 
-				receiveText = receiveText.Replace("[]", "null");// デフォルトではDictionaryに対応していないので空の配列(配列は","区切りになるので[と]をつなげて書いた文字列)が来た場合はnullに置き換える.
-
 				bool isValidJson	= false;
 
 				ServerResult serverRes = TryGetServerResult(receiveText);
@@ -501,6 +499,9 @@ public class ApiRequest
 		{
 			// Any parse exception returns null, which callers treat as an invalid reply.
 			ServerResult serverRes = JsonMapper.ToObject<ServerResult>(receiveText);
+			// The typed read leaves an empty object in a JsonData field without a type, which writes
+			// out as nothing; the plain read keeps the data's empty objects and lists as they came.
+			JsonMapper.ToObject(receiveText).TryGetValue("data", out serverRes.data);
 			return serverRes;
 		}
 		catch (Exception)

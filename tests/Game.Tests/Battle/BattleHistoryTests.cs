@@ -105,6 +105,18 @@ namespace Game.Tests.Battle
 		}
 
 		[Fact]
+		public void ABattleWithoutSkillsOpensAnEmptySkillList()
+		{
+			Open(List());
+			Choose(1);
+
+			Click(Detail + "/Skill_Button");
+
+			Assert.True(Shown(History + "/Skill_List_Panel"));
+			Assert.Equal(0, GameObject.Find(History + "/Skill_List_Panel/grid").transform.childCount);
+		}
+
+		[Fact]
 		public void ReplayAfterOpeningASecondBattleSendsOnlyThatOne()
 		{
 			Open(List());

@@ -83,6 +83,18 @@ namespace Game.Tests.DeckCraftShop
 	
 
 		[Fact]
+		public void EmptyCraftListsShowEmptyAndTheCardsStillShow()
+		{
+			Reply(TOP, Ok(CraftLists("{\"collects\":{},\"equips\":{},\"items\":{}}")));
+			Load("CRAFT", ("panel", "list"));
+
+			Assert.Equal("Crafts", Text(Unit, "craftTabController/tabLabel"));
+			Assert.Empty(Crafts("craftListPanelController"));
+			Click("equipTabButton");
+			Assert.Equal(new[] { "Aoi", "Rin", "Mei" }, Cards());
+		}
+
+		[Fact]
 		public void EquippingACraftPreviewsTheStatAndShowsTheSetCraft()
 		{
 			StartScene();
