@@ -83,10 +83,10 @@ namespace Game.Tests
 		public void ANameHoldingAnNGWordShowsTheForbiddenText()
 		{
 			Directory.CreateDirectory(Path.Combine(DataPath, "Text"));
-			File.WriteAllText(Path.Combine(DataPath, "Text", "ng_word.txt"), "bad,evil\n");
+			File.Copy(Path.Combine(Events.EventTest.Examples, "..", "data", "Text", "ng_word.txt"), Path.Combine(DataPath, "Text", "ng_word.txt"));
 			StartScene();
 
-			Enter("Sato", "xevil");
+			Enter("Sato", "xzorb");
 
 			Assert.Equal("The name holds a word that cannot be used.", DialogText("Message"));
 		}

@@ -1,3 +1,4 @@
+using System.Linq;
 using BattlePointRecovery;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,19 @@ namespace Game.Tests.Battle
 
 			Assert.Empty(Sent("battle_boss_play_api"));
 			Assert.NotNull(Object.FindObjectOfType<BattlePointRecoveryPopupController>());
+		}
+
+		[Fact]
+		public void TheExampleLobbysRecoveryPopupListsItsBpDrink()
+		{
+			string example = System.IO.File.ReadAllText(System.IO.Path.Combine(Events.EventTest.Examples, "battle_boss_list_api.json"));
+			Reply("battle_boss_list_api", example.Replace("\"battle_stamina\":10", "\"battle_stamina\":1"));
+			LoadBattle("type=StoryBoss");
+
+			Click(Boss + "/Start_Button");
+
+			BattlePointRecoveryPopupController popup = Object.FindObjectOfType<BattlePointRecoveryPopupController>();
+			Assert.Contains("BP drink", popup.GetComponentsInChildren<UILabel>().Select(label => label.text));
 		}
 
 		[Fact]

@@ -39,6 +39,7 @@ namespace Game.Tests.Events
 			Assert.Equal("35", Text(TOP + "gachaPointLabel"));
 			Assert.True(Fetched("1001_chara_full.png"));
 			Assert.True(Fetched("raid_bg.png"));
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(DataPath, "raid_bg.png")));
 			Assert.True(Active(TOP + "rescueBadge"));
 			Assert.Equal("Dr. Vile", Text(TOP + "myBossView/bossNameLabel"));
 			Assert.Equal("Dr. Grim", Text(TOP + "rescuingCellListView/cellGrid/RescuingBoss_0/bossNameLabel"));

@@ -12,7 +12,7 @@ namespace Game.Tests.Events
 	/// </summary>
 	public abstract class EventTest : GameTest
 	{
-		static readonly string Examples = FindExamples();
+		internal static readonly string Examples = FindExamples();
 
 		static string FindExamples()
 		{
