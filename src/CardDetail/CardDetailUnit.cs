@@ -148,8 +148,8 @@ namespace CardDetail
         }
 
         /// <summary>
-        /// Sends the opposite lock state. The card and the mark change only once the server has
-        /// taken it.
+        /// Sends the opposite lock state. The card and the mark take the state that the server
+        /// replies with.
         /// </summary>
         private void ChangeLock()
         {
@@ -162,7 +162,7 @@ namespace CardDetail
             CardDetailProtectRequestData requestData = new CardDetailProtectRequestData(targetCard.Collect.collect_id, !targetCard.Locked);
             DoRequest(CardDetailProtectRequestData.API_NAME, requestData, (ApiRequest.Response response) =>
             {
-                targetCard.Collect.is_protect = requestData.protect;
+                targetCard.Collect.is_protect = (int)response.data["protect"];
                 if (targetCard == cardData)
                 {
                     lockedMark.SetActive(targetCard.Locked);

@@ -28,7 +28,7 @@ namespace Game.Tests.PowerUp
 			Assert.Equal("Lv.1/20", Shown("levelLabel"));
 			Assert.True(Part("lockButton").activeSelf);
 			Assert.False(Part("lockedMark").activeSelf);
-			Reply(API, Ok("{\"result\":1}"));
+			Reply(API, Ok("{\"protect\":1}"));
 
 			Tap(Part("lockButton"));
 
@@ -38,6 +38,11 @@ namespace Game.Tests.PowerUp
 			Assert.True(Part("lockedMark").activeSelf);
 			Assert.Equal(new long[] { 103, 104 }, Ids(materials).OrderBy(id => id));
 			Assert.Equal(1, Share.cardDataHolder.GetCardByCollectId(102).Collect.is_protect);
+
+			// The server keeps the lock: the reply's value stands, not the one sent.
+			Tap(Part("lockButton"));
+			Assert.Equal("0", Field(Sent(API)[1], "protect"));
+			Assert.True(Part("lockedMark").activeSelf);
 		}
 	
 
