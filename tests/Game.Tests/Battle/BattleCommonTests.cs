@@ -64,6 +64,16 @@ namespace Game.Tests.Battle
 		}
 
 		[Fact]
+		public void TheExampleBannersAreSavedInTheBannerFolder()
+		{
+			Reply("battle_girls_list_api", System.IO.File.ReadAllText(System.IO.Path.Combine(Events.EventTest.Examples, "battle_girls_list_api.json")));
+			LoadBattle();
+
+			Until(() => System.IO.File.Exists(System.IO.Path.Combine(DataPath, "banner", "a.png")), "the banner in banner/");
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(DataPath, "banner", "s.png")));
+		}
+
+		[Fact]
 		public void TheBannersTurnEveryThreeSecondsAndAFlickOrATapActsOnThem()
 		{
 			Open(User, "{'x':0}", ",'carousel_banner_info':[{'transit_url':'https://game.example/a','image_path':'a.png'},"

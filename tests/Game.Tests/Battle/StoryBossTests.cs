@@ -42,7 +42,7 @@ namespace Game.Tests.Battle
 		}
 
 		[Fact]
-		public void TheExampleLobbysRecoveryPopupListsItsBpDrink()
+		public void TheExampleLobbySavesItsBannerAndItsRecoveryPopupListsItsBpDrink()
 		{
 			string example = System.IO.File.ReadAllText(System.IO.Path.Combine(Events.EventTest.Examples, "battle_boss_list_api.json"));
 			Reply("battle_boss_list_api", example.Replace("\"battle_stamina\":10", "\"battle_stamina\":1"));
@@ -52,6 +52,7 @@ namespace Game.Tests.Battle
 
 			BattlePointRecoveryPopupController popup = Object.FindObjectOfType<BattlePointRecoveryPopupController>();
 			Assert.Contains("BP drink", popup.GetComponentsInChildren<UILabel>().Select(label => label.text));
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(DataPath, "boss", "banner_801.png")));
 		}
 
 		[Fact]
