@@ -33,6 +33,7 @@ namespace Host
 			AddGachaFriends(builders, prefabs);
 			AddBattle(builders, prefabs);
 			AddEvents(builders, prefabs);
+			AddEventDownload(builders, prefabs);
 		}
 
 		public static void RegisterAll()
