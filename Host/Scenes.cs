@@ -39,6 +39,7 @@ namespace Host
 			AddHome(builders, prefabs);
 			AddDeck(builders, prefabs);
 			AddGacha(builders, prefabs);
+			AddEventDownload(builders, prefabs);
 		}
 
 		public static void RegisterAll()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,7 @@ namespace Game.Tests.Events
 			Assert.Equal("35", Text(TOP + "gachaPointLabel"));
 			Assert.True(Fetched("1001_chara_full.png"));
 			Assert.True(Fetched("raid_bg.png"));
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(DataPath, "raid_bg.png")));
 			Assert.True(Active(TOP + "rescueBadge"));
 			Assert.Equal("Dr. Vile", Text(TOP + "myBossView/bossNameLabel"));
 			Assert.Equal("Dr. Grim", Text(TOP + "rescuingCellListView/cellGrid/RescuingBoss_0/bossNameLabel"));
@@ -49,6 +51,17 @@ namespace Game.Tests.Events
 			Assert.True(Active(TOP + "howToPlayButton"));
 			Assert.True(Active(TOP + "rescueListButton"));
 			Assert.False(Active(TOP + "eventFriendButton"));
+		}
+
+		[Fact]
+		public void TheTopDownloadsItsImagesOnceAndAMissingImageGivesOnePopup()
+		{
+			StartRaid();
+			Assert.Equal(1, Server.Received.Count(r => r.Path.EndsWith("raid_bg.png")));
+
+			StartRaid(data => data["raid_common"]["bg_image_file_name"] = "/raid_bg_missing.webp");
+			Assert.Single(Object.FindObjectsOfType<ScriptPopupController>());
+			Assert.Equal("Connection error", PopupText("TitleLabel"));
 		}
 
 		[Fact]
