@@ -9,7 +9,7 @@ namespace Gacha
     {
         public override void SetResponseData(GachaTopApiResponse resData)
         {
-            // An empty list comes as null (ApiRequest turns [] into null).
+            // A kind the reply leaves out has no list.
             gachaTypeObjectList = resData.gacha_list.premium_gacha ?? new List<GachaListTypeData>();
         }
 

@@ -15,7 +15,7 @@ namespace Gacha
 
         public override void SetResponseData(GachaTopApiResponse resData)
         {
-            // An empty list comes as null (ApiRequest turns [] into null).
+            // A kind the reply leaves out has no list.
             gachaTypeObjectTicketList = resData.gacha_list.ticket_gacha ?? new List<GachaListTypeTicketData>();
         }
 
