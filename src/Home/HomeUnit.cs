@@ -38,11 +38,12 @@ namespace Home
 
 		/// <summary>
 		/// The scene's DownloadUnit sends this once the data download has ended: its panel hides,
-		/// and the home reply is asked for.
+		/// the home's music plays (the sound manager leaves HOME to its unit), and the home reply is asked for.
 		/// </summary>
 		public void OnDownloadFinished(bool downloaded)
 		{
 			Download.DownloadUnit.downloadUnit.Hide();
+			Sound.SceneSoundManager.instance.SetBGM(SceneNameType.HOME);
 			StartCoroutine(RequestHome());
 		}
 
