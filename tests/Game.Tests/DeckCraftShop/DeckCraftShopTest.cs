@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -8,8 +7,7 @@ namespace Game.Tests.DeckCraftShop
 {
 	/// <summary>
 	/// Shared setup of the deck, craft, accessory, shop and recovery tests: taps as the UI camera
-	/// sends them, lists in the order a grid lays them out, and scenes for the screens whose scene
-	/// unit is not part of the code (a plain unit under the UI root carries their views).
+	/// sends them, and lists in the order a grid lays them out.
 	/// </summary>
 	public abstract class DeckCraftShopTest : GameTest
 	{
@@ -89,38 +87,6 @@ namespace Game.Tests.DeckCraftShop
 			Settle();
 		}
 
-		/// <summary>
-		/// Registers a scene whose unit is a plain one under the UI root; build adds the views the
-		/// test drives under the unit's object.
-		/// </summary>
-		protected static void AddScene(string scene, Action<GameObject> build)
-		{
-			AddScene<ViewUnit>(scene, unit => build(unit.gameObject));
-		}
-
-		/// <summary>A scene with the unit of the game's own code under the UI root.</summary>
-		protected static void AddScene<TUnit>(string scene, Action<TUnit> build) where TUnit : AttachUnitBehaviour
-		{
-			EngineLoop.AddScene(scene, () =>
-			{
-				GameObject root = GameObject.Placeholder("UI Root");
-				root.AddComponent<UIRoot>();
-				root.ChildPlaceholder("SceneController").AddComponent<AttachSceneController>();
-				build(root.ChildPlaceholder(typeof(TUnit).Name).AddComponent<TUnit>());
-			});
-		}
-
-		/// <summary>The user section of the last reply, as a reply sets it.</summary>
-		protected static void SetUser(string json)
-		{
-			SingletonBehaviour<DataHolder.GlobalData>.Instance.apiCommon.InitUserWithJson(json);
-		}
-
-		protected static T View<T>(GameObject unit, string name) where T : Component
-		{
-			return unit.ChildPlaceholder(name).AddComponent<T>();
-		}
-
 		/// <summary>A tap on a button: press, release and click, as the UI camera sends them.</summary>
 		protected static void Tap(Component button)
 		{
@@ -163,16 +129,6 @@ namespace Game.Tests.DeckCraftShop
 		{
 			return grid.GetComponentsInChildren<T>()
 				.OrderByDescending(item => item.transform.position.y).ThenBy(item => item.transform.position.x).ToList();
-		}
-
-		/// <summary>A unit that sends nothing at the start; the views under it send their requests through it.</summary>
-		protected class ViewUnit : AttachUnitBehaviour
-		{
-			public override void OnExclusion()
-			{
-				base.OnExclusion();
-				OffExclusion();
-			}
 		}
 	}
 }

@@ -106,24 +106,10 @@ namespace Game.Tests.Downloads
 		}
 
 		[Fact]
-		public void InPageCommandsUpdateTheHomeBadgesTicketsAndTimeoutAndKeepThePageOpen()
+		public void SetTimeoutKeepsTheTimeoutAndThePageOpen()
 		{
-			GameObject home = GameObject.Placeholder("Home");
-			Home.HomeUnit unit = home.AddComponent<Home.HomeUnit>();
-			unit.infoIconController = home.ChildPlaceholder("InfoIcons").AddComponent<Home.InfoIconController>();
-
-			GameObject quest = GameObject.Placeholder("QuestStatus");
-			quest.AddComponent<EventQuest.EventQuestCommonStatusView>().Initialize(null);
-
-			Page("UnitHomeBadgeUpdate&p_count=3&w_count=0&w_sign=1&n_count=0");
-			Page("EventQuest&ticket_count=4");
 			Page("SetTimeout&to=12.5");
 
-			Transform icons = unit.infoIconController.transform;
-			Assert.Equal("3", icons.Find("presentBadge").GetComponent<UILabel>().text);
-			Assert.True(icons.Find("achievementBadge").gameObject.activeSelf);
-			Assert.False(icons.Find("infoBadge").gameObject.activeSelf);
-			Assert.Equal("Tickets: 4", quest.transform.Find("currentVoteTicketLabel").GetComponent<UILabel>().text);
 			Assert.Equal(12.5f, PlayerPrefs.GetFloat("to"));
 			Assert.NotNull(Popup());
 		}

@@ -52,6 +52,7 @@ namespace Game.Tests.Events
 
 			Command("page EventQuest&ticket_count=17");
 			Assert.Equal("Tickets: 17", Text(TICKETS));
+			Assert.Contains("[web view]", Host.Program.Screen());
 			Command("page Close");
 			Assert.Null(Popup());
 			Assert.DoesNotContain("[web view]", Host.Program.Screen());

@@ -9,7 +9,7 @@ namespace Game.Tests.GachaFriends
 {
 	/// <summary>
 	/// Shared setup of the gacha, present box, friend, collection and home tests: scene loads with
-	/// parameters, reads of what is on screen, and the scene fields a scene file would fill.
+	/// parameters, and reads of what is on screen and of the scene's fields.
 	/// </summary>
 	public abstract class GachaFriendsTest : GameTest
 	{
@@ -67,11 +67,6 @@ namespace Game.Tests.GachaFriends
 			return (T)Field(target, field).GetValue(target);
 		}
 
-		protected static void Set(object target, string field, object value)
-		{
-			Field(target, field).SetValue(target, value);
-		}
-
 		static FieldInfo Field(object target, string field)
 		{
 			for (System.Type type = target.GetType(); type != null; type = type.BaseType)
@@ -82,28 +77,10 @@ namespace Game.Tests.GachaFriends
 			throw new System.MissingFieldException(target.GetType().Name + "." + field);
 		}
 
-		/// <summary>A scene object whose content is not written: it makes what is asked of it.</summary>
-		protected static GameObject Placeholder(string name)
-		{
-			return GameObject.Placeholder(name);
-		}
-
-		/// <summary>A prefab asset: not in the scene until it is instantiated.</summary>
-		protected static GameObject Prefab(string name)
-		{
-			return GameObject.Placeholder(name, false);
-		}
-
 		/// <summary>A component on a new scene placeholder, with its fields filled.</summary>
 		protected static T Make<T>(string name) where T : Component
 		{
-			return Placeholder(name).AddComponent<T>();
-		}
-
-		/// <summary>The persistent sound manager the boot scene leaves.</summary>
-		protected static void SoundManager()
-		{
-			new GameObject("SceneSoundManager").AddComponent<Sound.SceneSoundManager>();
+			return GameObject.Placeholder(name).AddComponent<T>();
 		}
 
 		/// <summary>The gacha effect bundle, as the data download leaves it.</summary>

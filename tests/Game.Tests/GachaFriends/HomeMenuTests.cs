@@ -15,7 +15,6 @@ namespace Game.Tests.GachaFriends
 
 		public HomeMenuTests()
 		{
-			SoundManager();
 			PlayerPrefs.SetString("dlap_uid", "4711");
 			// Nothing of the home's group 1 to download.
 			Reply("dlc_list_api", Ok("{'dlc_data':{'dlc_list':[{'save_key_name':'/Data/raid.txt','dlc_download_path':'dlc/raid.txt','md5':'','download_group':2}]}}".Replace('\'', '"')));
@@ -160,13 +159,18 @@ namespace Game.Tests.GachaFriends
 		}
 
 		[Fact]
-		public void TheAnnouncementsShowOneAfterAnotherAndExpiredOrEmptyOnesAreSkipped()
+		public void TheAnnouncementsShowOneAfterAnotherAndExpiredEmptyOrUnknownOnesAreSkipped()
 		{
+			string future = System.DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss");
 			LoadHome("'menu_ballon_type':0", "[{'category_type':1,'popup_size':'middle','title':'News','detail':'A new event starts.','close_button_flag':true},"
 				+ "{'category_type':1,'popup_size':'middle','detail':'Over.','end_date':'2000-01-01 00:00:00'},"
-				+ "{'category_type':2,'popup_size':'big','webview_url':'https://portal.example/news?id=3','close_button_flag':true},"
+				+ "{'category_type':1,'detail':'No size.'},"
+				+ "{'category_type':2,'popup_size':'big','webview_url':'http://portal.example/news?id=3','close_button_flag':true},"
 				+ "{'category_type':2,'popup_size':'big'},"
-				+ "{'category_type':3,'popup_size':'small','image_url':'https://img.game.example/news/spring.png','next_url':'https://portal.example/spring','close_button_flag':true}]");
+				+ "{'category_type':9,'popup_size':'middle','detail':'?'},"
+				+ "{'category_type':3,'popup_size':'small','image_url':'https://img.game.example/news/spring.png','next_url':'https://portal.example/spring','close_button_flag':true},"
+				+ "{'category_type':1,'popup_size':'middle','detail':'Still on.','next_url':'https://portal.example/event','end_date':'" + future + "'},"
+				+ "{'category_type':3,'popup_size':'small','image_url':'https://img.game.example/news/summer.png','close_button_flag':false}]");
 
 			Assert.Equal("News", PopupText("TitleLabel"));
 			Assert.Equal("A new event starts.", PopupText("BodyLabel"));
@@ -177,6 +181,14 @@ namespace Game.Tests.GachaFriends
 			Assert.Equal(1, GameObject.Find("AnywherePopup").transform.Find("texture").GetComponent<UITexture>().mainTexture.width);
 			Click("okButton");
 			Assert.Equal("https://portal.example/spring", WebViewUrl());
+			Click("WebViewCloseButton");
+			Click("closeButton");
+			Assert.Null(GameObject.Find("AnywherePopup"));
+			Assert.Equal("Still on.", PopupText("BodyLabel"));
+			Click("Button_1");
+			Assert.Equal("https://portal.example/event", WebViewUrl());
+			Assert.True(Shown("AnywherePopup"));
+			Assert.False(Shown("closeButton"));
 		}
 
 		[Fact]
@@ -193,6 +205,7 @@ namespace Game.Tests.GachaFriends
 			Assert.Equal("3", Text("UI Root/HomeUnit/infoIconController/presentBadge"));
 			Assert.True(Shown("UI Root/HomeUnit/infoIconController/achievementBadge"));
 			Assert.False(Shown("UI Root/HomeUnit/infoIconController/infoBadge"));
+			Assert.NotNull(Popup());
 		}
 	}
 }

@@ -19,11 +19,11 @@ namespace Game.Tests.GachaFriends
 			return "{\"play_pattern_id\":" + id + ",\"play_count\":" + count + ",\"use_item_count\":" + cost + ",\"is_playable\":" + (playable ? "true" : "false") + "}";
 		}
 
-		static string Top(int raidPoint, string autoSale = "{\"is_auto_sale\":true,\"sale_rare\":2}")
+		static string Top(int raidPoint, string autoSale, string rewardUrl)
 		{
 			return Ok("{\"gacha_list\":{\"raid_gacha\":[{\"title\":\"Raid offer\",\"play_pattern\":[" + Pattern(111, 1, 100) + "," + Pattern(112, 10, 1000, false) + "]}],"
 				+ "\"raid_premium_gacha\":[{\"title\":\"Premium raid offer\",\"play_pattern\":[" + Pattern(121, 1, 0) + "]}]},"
-				+ "\"raid_common\":{\"raid_point\":" + raidPoint + "},\"auto_sale_opt\":" + autoSale + ",\"reward_url\":\"/webview/raid_rate.php\"}");
+				+ "\"raid_common\":{\"raid_point\":" + raidPoint + "},\"auto_sale_opt\":" + autoSale + ",\"reward_url\":\"" + rewardUrl + "\"}");
 		}
 
 		static string Drawn(long collectId, long cardId, string name, bool sold = false, bool toPresentBox = false)
@@ -41,11 +41,10 @@ namespace Game.Tests.GachaFriends
 				+ "\"acquire_appli_point\":30,\"after_appli_point\":530}");
 		}
 
-		void StartScene(int raidPoint = 450, string autoSale = "{\"is_auto_sale\":true,\"sale_rare\":2}")
+		void StartScene(int raidPoint = 450, string autoSale = "{\"is_auto_sale\":true,\"sale_rare\":2}", string rewardUrl = "/webview/raid_rate.php")
 		{
-			SoundManager();
 			EffectBundle();
-			Reply(TOP, Top(raidPoint, autoSale));
+			Reply(TOP, Top(raidPoint, autoSale, rewardUrl));
 			Load("EVENT_RAID_GACHA", new Dictionary<string, object> { { "raid_id", "31" } });
 			DataHolder.GlobalData.Instance.raidPointName = "Raid Pt";
 		}
@@ -211,16 +210,15 @@ namespace Game.Tests.GachaFriends
 			Click("RewardListButton");
 
 			Assert.Equal("https://game.example/webview/raid_rate.php?ns=4711&pfid=2", WebViewUrl());
-			EventRaidGachaUnit.raidGachaUnit.rewardUrl = "webview/rate.php?event=3";
+			StartScene(rewardUrl: "webview/rate.php?event=3");
 			Click("RewardListButton");
 			Assert.Equal("https://game.example/webview/rate.php?event=3&ns=4711&pfid=2", WebViewUrl());
-			EventRaidGachaUnit.raidGachaUnit.rewardUrl = "https://game.example/rate";
+			StartScene(rewardUrl: "https://game.example/rate");
 			Click("RewardListButton");
 			Assert.Equal("https://game.example/rate?ns=4711&pfid=2", WebViewUrl());
-			int pages = All<WebViewObject>().Count;
-			EventRaidGachaUnit.raidGachaUnit.rewardUrl = "";
+			StartScene(rewardUrl: "");
 			Click("RewardListButton");
-			Assert.Equal(pages, All<WebViewObject>().Count);
+			Assert.Null(WebViewUrl());
 		}
 	}
 }
