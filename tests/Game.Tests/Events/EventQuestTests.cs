@@ -226,7 +226,6 @@ namespace Game.Tests.Events
 		[Fact]
 		public void AClosedQuestShowsTheEventEndPopupThatReloadsOrLeavesForHome()
 		{
-			var home = Capture("HOME");
 			StartQuest();
 
 			Proceed(2, data => data["quest_common"]["quest_open_status"] = 2);
@@ -238,7 +237,7 @@ namespace Game.Tests.Events
 
 			Proceed(2, data => data["quest_common"]["quest_open_status"] = 3);
 			Click("Button_1");
-			Assert.True(home.ContainsKey("loaded"));
+			Assert.Equal("HOME", Application.loadedLevelName);
 		}
 
 		[Fact]
@@ -288,22 +287,20 @@ namespace Game.Tests.Events
 		[Fact]
 		public void TheBackButtonClosesTheAreaListBeforeLeavingForHome()
 		{
-			var home = Capture("HOME");
 			StartQuest(data => data["area_list_display_flag"] = true);
 			Click(VIEW + "selectAreaButton");
 
 			Click(UNIT + "headerView/backButton");
 			Assert.False(Active(LIST));
-			Assert.False(home.ContainsKey("loaded"));
+			Assert.Equal("EVENT_QUEST_TOP", Application.loadedLevelName);
 
 			Click(UNIT + "headerView/backButton");
-			Assert.True(home.ContainsKey("loaded"));
+			Assert.Equal("HOME", Application.loadedLevelName);
 		}
 
 		[Fact]
 		public void TheStatusAndHeaderShowTheCommonDataAndTheTicketsFollowThePage()
 		{
-			var shop = Capture("SHOP");
 			StartQuest();
 
 			Assert.Matches("^(1:00:00|0:59:[45]\\d)$", Text(STATUS + "earlyRewardRestTimer/timeLabel"));
@@ -322,8 +319,9 @@ namespace Game.Tests.Events
 			Find<WebViewObject>().ReceiveMessage("EventQuest&ticket_count=7");
 			Assert.Equal("Tickets: 7", Text(STATUS + "currentVoteTicketLabel"));
 
+			Serve("shop_list_api");
 			Click(STATUS + "exchangeApRecoveryButton");
-			Assert.Equal("ApRecoveryDrinkPopup", shop["mode"]);
+			Assert.Equal("AP drink", Offer());
 		}
 
 		[Fact]

@@ -33,7 +33,7 @@ namespace Game.Tests.Events
 		public void TheResultRevealsThePointsLevelsUpAndWalksThroughItsRewardsToTheExits()
 		{
 			PlayResult();
-			var top = Capture("EVENT_RAID_TOP");
+			Assert.Equal("4", Field(Sent(PLAY_API)[0], "play_type"));
 			Frames(260);
 			Transform result = Find<EventRaidBossResultUnit>().transform;
 
@@ -68,10 +68,11 @@ namespace Game.Tests.Events
 
 			Assert.True(On(result, "panelWin"));
 			Assert.Equal("Lab 2", Text(result, "labelAreaName"));
+			Serve("raid_area_select_api");
 			Tap(result.Find("buttonBossSearch"));
-			Assert.Equal("encounterEffect", top["view"]);
-			Assert.Equal(2L, top["areaId"]);
-			Assert.Equal(4L, top["raid_id"]);
+			Assert.Equal("EVENT_RAID_TOP", Application.loadedLevelName);
+			Assert.Equal("2", Field(Sent("raid_area_select_api")[0], "area_id"));
+			Assert.NotNull(Shown("UI Root/EventRaidTopUnit/encounterEffectView"));
 		}
 
 		static void Plain(JsonData data)
@@ -85,31 +86,31 @@ namespace Game.Tests.Events
 		public void SkipGoesStraightToTheWinExitsWithAFullBarWhenNoExpIsKnown()
 		{
 			PlayResult(Plain);
-			var top = Capture("EVENT_RAID_TOP");
 			Transform result = Find<EventRaidBossResultUnit>().transform;
 
 			Tap(result.Find("Skip"));
 			Assert.Equal("350 pt", Text(result, "labelTotalPoint"));
 			Assert.Equal(1f, result.Find("bar_exp").GetComponent<UIProgressBar>().value);
 			Assert.Equal("Lab 2", Text(result, "labelAreaName"));
+			Serve("raid_area_list_api");
 			Tap(result.Find("buttonArea"));
 
-			Assert.Equal("areaList", top["view"]);
-			Assert.Equal(4L, top["raid_id"]);
+			Assert.Equal("4", Field(Sent("raid_area_list_api")[0], "raid_id"));
+			Assert.Equal("Lab 1", Text("UI Root/EventRaidTopUnit/areaListView/listGrid/Area_1/Label_AreaName"));
 		}
 
 		[Fact]
 		public void ALostBattleLeadsBackToTheRaidTop()
 		{
 			PlayResult(data => { Plain(data); data["result_info"]["result"] = 2; });
-			var top = Capture("EVENT_RAID_TOP");
 			Transform result = Find<EventRaidBossResultUnit>().transform;
 
 			Tap(result.Find("Skip"));
 			Tap(result.Find("buttonPositiveMob"));
 
-			Assert.Equal(4L, top["raid_id"]);
-			Assert.False(top.ContainsKey("view"));
+			Assert.Equal("EVENT_RAID_TOP", Application.loadedLevelName);
+			Assert.Equal("4", Field(Sent("raid_top_api")[1], "raid_id"));
+			Assert.NotNull(Shown("UI Root/EventRaidTopUnit/topView"));
 		}
 
 		[Fact]
@@ -121,7 +122,6 @@ namespace Game.Tests.Events
 				data["level_up_info"] = null;
 				data["result_info"]["reward_list"] = null;
 			});
-			var top = Capture("EVENT_RAID_TOP");
 			Transform result = Find<EventRaidBossResultUnit>().transform;
 			Assert.Equal("Yui", Text(result, "supportController/supportGrid/Support_0/Label_UserName"));
 			Assert.Equal("Damage 700", Text(result, "supportController/supportGrid/Support_0/Label_Damage"));
@@ -133,12 +133,13 @@ namespace Game.Tests.Events
 			Tap(result.Find("buttonPositiveUnder"));
 			Assert.Equal("Dr. Rare", Text(result, "resultEffect/bossNameLabel"));
 			Assert.Equal("Lv.30", Text(result, "resultEffect/bossLevelLabel"));
-			Assert.False(top.ContainsKey("loaded"));
+			Assert.Equal("BATTLE", Application.loadedLevelName);
+			Serve("raid_boss_list_api");
 			Frames(160);
 
-			Assert.Equal("encounter", top["view"]);
-			Assert.Equal(9100L, top["enemyUserId"]);
-			Assert.Equal(4L, top["raid_id"]);
+			Assert.Equal("EVENT_RAID_TOP", Application.loadedLevelName);
+			Assert.Equal("9100", Field(Sent("raid_boss_list_api")[0], "enemy_user_id"));
+			Assert.Equal("Dr. Vile", Text("UI Root/EventRaidTopUnit/encounterView/bossNameLabel"));
 		}
 	}
 }

@@ -67,14 +67,13 @@ namespace Game.Tests.Events
 		[Fact]
 		public void AnEventClosedForAllShowsTheEndPopupAndGoesHome()
 		{
-			var home = Capture("HOME");
 			StartRaid(data => data["raid_common"]["raid_open_status"] = 3);
 
 			Assert.Equal("Event over", PopupText("TitleLabel"));
 			Assert.Equal("This raid event has ended.", PopupText("BodyLabel"));
 			Click("Button_1");
 
-			Assert.True(home.ContainsKey("loaded"));
+			Assert.Equal("HOME", Application.loadedLevelName);
 		}
 
 		[Fact]
@@ -193,7 +192,6 @@ namespace Game.Tests.Events
 		[Fact]
 		public void BattleStartSendsThePlayAndGoesToTheBattleWithTheReply()
 		{
-			var battle = Capture("BATTLE");
 			StartRaid();
 			Serve("raid_boss_list_api");
 			Click(TOP + "restartBattleButton");
@@ -208,23 +206,8 @@ namespace Game.Tests.Events
 			Assert.Equal("9001", Field(sent, "enemy_user_id"));
 			Assert.Equal("1", Field(sent, "play_type"));
 			Assert.Equal("4", Field(sent, "raid_id"));
-			Assert.Equal("EventRaid", battle["type"]);
-			Assert.Equal(1, battle["enemyType"]);
-			Assert.Equal(4L, battle["raid_id"]);
-			Assert.Equal("NONE", ((JsonData)battle["response"])["request_status"].ToString());
-		}
-
-		[Fact]
-		public void ADefeatedBossReplaysItsResultBattle()
-		{
-			var battle = Capture("BATTLE");
-			StartRaid(data => data["enemy_info"]["hp"] = 0);
-			Serve(PLAY_API);
-
-			Click(TOP + "restartBattleButton");
-
-			Assert.Equal("4", Field(Sent(PLAY_API)[0], "play_type"));
-			Assert.Equal("EventResult", battle["type"]);
+			Assert.Equal("BATTLE", Application.loadedLevelName);
+			Assert.Equal("Dr. Vile", Text("UI Root/BattleManager/parentObject/EventRaidBossResultUnit/labelTitle"));
 		}
 
 		[Fact]
@@ -252,24 +235,26 @@ namespace Game.Tests.Events
 		[Fact]
 		public void TheTopButtonsLeadToFriendsGachaSpecialRescueAndHelp()
 		{
-			var friend = Capture("FRIEND");
 			StartRaid();
 			Assert.False(Active(TOP + "eventFriendButton"));
 
 			StartRaid(data => data["display_mate_button"] = true);
 			Assert.False(Active(TOP + "restartBattleButton"));
+			Serve("raid_mate_list_api");
 			Click(TOP + "eventFriendButton");
-			Assert.Equal("true", friend["evnent_friend_flag"]);
-			Assert.Equal(4L, friend["raid_id"]);
+			Assert.Equal("FRIEND", Application.loadedLevelName);
+			Assert.Equal("4", Field(Sent("raid_mate_list_api")[0], "raid_id"));
 
-			var gacha = Capture("EVENT_RAID_GACHA");
 			StartRaid();
+			Serve("raid_gacha_top_api");
 			Click(TOP + "eventGachaButton");
-			Assert.Equal(4L, gacha["raid_id"]);
+			Assert.Equal("4", Field(Sent("raid_gacha_top_api")[0], "raid_id"));
 
-			var deck = Capture("CARD_DECK");
 			StartRaid();
+			Serve("card_top_deck_api");
 			Click(TOP + "specialRescueButton");
+			Assert.Equal("CARD_DECK", Application.loadedLevelName);
+			var deck = Find<AttachSceneController>().SceneParamSet;
 			Assert.Equal("true", deck["raid_only_deck"]);
 			Assert.Equal("", deck["cost_free"]);
 			Assert.Equal(4L, deck["raid_id"]);
@@ -302,8 +287,6 @@ namespace Game.Tests.Events
 		[Fact]
 		public void TheHeaderAndStatusShowTheRaidDataAndTheirButtonsWork()
 		{
-			var shop = Capture("SHOP");
-			var home = Capture("HOME");
 			StartRaid();
 
 			Assert.True(Fetched("eventraid_title_top.png"));
@@ -333,13 +316,14 @@ namespace Game.Tests.Events
 			Assert.False(Active(STATUS + "earlyRewardContainer"));
 			Click(HEADER + "backButton");
 			Assert.True(Active(TOP));
-			Assert.False(home.ContainsKey("loaded"));
+			Assert.Equal("EVENT_RAID_TOP", Application.loadedLevelName);
 			Click(HEADER + "backButton");
-			Assert.True(home.ContainsKey("loaded"));
+			Assert.Equal("HOME", Application.loadedLevelName);
 
 			StartRaid();
+			Serve("shop_list_api");
 			Click(STATUS + "buyBpRecoveryButton");
-			Assert.Equal("BpRecoveryDrinkPopup", shop["mode"]);
+			Assert.Equal("BP drink", Offer());
 		}
 	}
 }
