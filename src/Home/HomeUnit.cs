@@ -60,7 +60,7 @@ namespace Home
 
 		/// <summary>
 		/// The banners, the guide balloon, the talk balloon, the mission-clear animation, the new
-		/// badges, then the announcements one after another.
+		/// badges, the page the scene was handed, then the announcements one after another.
 		/// </summary>
 		private void OnHomeResponse(ApiRequest.Response response)
 		{
@@ -90,13 +90,20 @@ namespace Home
 			popupList = apiCommon.GetPopupData();
 			popupIndex = 0;
 			AnywherePopupManager.nextPopup = ShowNextPopup;
+			// A battle that leads home with a page to show hands its URL on; the page comes first.
+			System.Action showPopups = ShowNextPopup;
+			object url;
+			if (Controller.SceneParamSet != null && Controller.SceneParamSet.TryGetValue("initial_webview_url", out url))
+			{
+				showPopups = () => PopupUtility.ShowWebViewPopup(url.ToString(), true, null, ShowNextPopup);
+			}
 			if (homeApiResponse.is_story_point_mission_clear)
 			{
-				missionClearAnimation.StartAnimation(ShowNextPopup);
+				missionClearAnimation.StartAnimation(showPopups);
 			}
 			else
 			{
-				ShowNextPopup();
+				showPopups();
 			}
 
 			OffExclusion();

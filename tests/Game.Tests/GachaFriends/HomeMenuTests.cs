@@ -58,6 +58,18 @@ namespace Game.Tests.GachaFriends
 		}
 
 		[Fact]
+		public void ThePageABattleHandsHomeOpensBeforeTheAnnouncements()
+		{
+			ReplyHome("'menu_ballon_type':0", "[{'category_type':1,'popup_size':'middle','detail':'News.','close_button_flag':true}]");
+			Host.Scenes.Load("HOME", new System.Collections.Generic.Dictionary<string, object> { { "initial_webview_url", "https://game.example/boss_clear" } });
+			Settle();
+
+			Assert.Equal("https://game.example/boss_clear", WebViewUrl());
+			Click("WebViewCloseButton");
+			Assert.Equal("News.", PopupText("BodyLabel"));
+		}
+
+		[Fact]
 		public void HomeSendsTheReplyOnceShowsTheTalkAndGuideBalloonsAndPlaysTheMissionClearBeforeTheAnnouncements()
 		{
 			LoadHome(Card + ",'menu_ballon_type':2,'is_story_point_mission_clear':true",
