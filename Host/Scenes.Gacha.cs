@@ -21,7 +21,7 @@ namespace Host
 		{
 			GameObject root = Root();
 			Unit<Gacha.Effect.GachaEffectManager>(root, "GachaEffectManager");
-			Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
+			DetailUnit(root);
 			GachaUnit unit = Unit<GachaUnit>(root, "GachaUnit");
 			// In GachaCategory order: Normal, Ticket, Premium.
 			unit.gachaControllers = new GachaControllerBase[]

@@ -139,7 +139,9 @@ namespace Game.Tests.GachaFriends
 			Assert.True(Fetched("1005_thumb_square.png"));
 
 			Tap(rows[1]);
-			Assert.Equal("Rena, on duty", Text("UI Root/CardDetailUnit/nameLabel"));
+			Assert.Equal("Rena, on duty", Text("UI Root/CardDetailUnit/detailRoot/nameLabel"));
+			Click("UI Root/CardDetailUnit/detailRoot/closeButton");
+			Assert.DoesNotContain("CardDetailUnit/", Host.Program.Screen());
 
 			Click(RESULT + "playAgainButton");
 			Assert.Equal("Draw Point offer 1 time(s)?", Text(POPUP + "messageLabel"));
