@@ -165,7 +165,7 @@ namespace Host
 			var text = new StringBuilder();
 			text.AppendLine("== " + Application.loadedLevelName);
 			foreach (Component popup in UnityEngine.Object.FindObjectsOfType<ScriptPopupController>().Cast<Component>()
-				.Concat(UnityEngine.Object.FindObjectsOfType<TutorialPopupController>()))
+				.Concat(UnityEngine.Object.FindObjectsOfType<TutorialPopupController>()).Concat(UnityEngine.Object.FindObjectsOfType<AnywherePopupController>()))
 				text.AppendLine("[popup] " + PathOf(popup.transform));
 			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
 				if (!string.IsNullOrEmpty(label.text)) text.AppendLine(PathOf(label.transform) + ": " + label.text);

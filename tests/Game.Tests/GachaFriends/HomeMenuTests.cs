@@ -190,6 +190,7 @@ namespace Game.Tests.GachaFriends
 			Assert.Equal("https://portal.example/news?id=3&ns=4711&pfid=2", WebViewUrl());
 			Click("WebViewCloseButton");
 			Assert.Null(Popup());
+			Assert.Contains("[popup] UI Root/AnywherePopup", Host.Program.Screen());
 			Assert.Equal(1, GameObject.Find("AnywherePopup").transform.Find("texture").GetComponent<UITexture>().mainTexture.width);
 			Click("okButton");
 			Assert.Equal("https://portal.example/spring", WebViewUrl());
