@@ -33,6 +33,7 @@ namespace Host
 
 			OnPanel(unit.popupController, "popup");
 			Get<GameObject>(unit.popupController, "popup").SetActive(false);
+			Get<UILabel>(unit.popupController, "extraItemLabel").text = "A bonus item comes with this draw.";
 
 			GachaResultViewController result = unit.gachaResultViewController;
 			result.transform.SetParent(unit.resultPanel.transform, false);

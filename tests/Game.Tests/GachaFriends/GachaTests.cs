@@ -94,6 +94,18 @@ namespace Game.Tests.GachaFriends
 		}
 
 		[Fact]
+		public void ADrawWithAnExtraItemNotesItAndOneWithoutDoesNot()
+		{
+			StartScene(1000);
+
+			Click(NORMAL + "PlayButton2");
+			Assert.Equal("A bonus item comes with this draw.", Text(POPUP + "extraItemLabel"));
+			Click(POPUP + "negativeButton");
+			Click(NORMAL + "PlayButton1");
+			Assert.Null(Shown(POPUP + "extraItemLabel"));
+		}
+
+		[Fact]
 		public void ThePremiumAndTicketDrawsAskWithTheirOwnLabels()
 		{
 			StartScene();
