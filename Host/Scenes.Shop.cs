@@ -33,6 +33,7 @@ namespace Host
 			OnClick(purchase.transform.Find("crystal"), purchase.OnChangeTab);
 			OnClick(purchase.transform.Find("storypass"), purchase.OnChangeTab);
 			OnClick(purchase.transform.Find("close"), purchase.OnClose);
+			Get<UILabel>(purchase, "nothingMessage").text = "No packs right now.";
 
 			Prefab(unit, "useExchangeCoinItemPopupPrefab", "UseExchangeCoinItemPopup");
 			UseExchangeCoinItemPopupController exchange = Get<GameObject>(unit, "useExchangeCoinItemPopupPrefab").AddComponent<UseExchangeCoinItemPopupController>();
@@ -40,6 +41,7 @@ namespace Host
 			Get<GameObject>(exchange, "itemObjectPrefab").AddComponent<UseExchangeCoinItemController>();
 			OnClick(exchange.transform.Find("close"), exchange.OnClose);
 			Nest(exchange, "listObject", "scrollView", "grid", "scrollBar");
+			Get<UILabel>(exchange, "listNothingMessage").text = "No offers right now.";
 			Nest(exchange, "listPanel", "listNothingMessage", "listObject", "listTitle", "itemTitle", "itemLabel");
 			Nest(exchange, "exchangePanel", "exchangePanelCtrl");
 			Nest(exchange, "resultPanel", "resultPanelCtrl");

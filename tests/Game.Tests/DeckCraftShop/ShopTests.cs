@@ -90,6 +90,7 @@ namespace Game.Tests.DeckCraftShop
 			PurchasePopupController popup = Find<PurchasePopupController>();
 			Assert.Empty(Packs(popup));
 			Assert.True(Shown(popup, "nothingMessage"));
+			Assert.Equal("No packs right now.", Text(popup, "nothingMessage"));
 
 			Click("crystal");
 			Assert.False(Shown(popup, "nothingMessage"));
@@ -196,6 +197,7 @@ namespace Game.Tests.DeckCraftShop
 
 			UseExchangeCoinItemPopupController tickets = OpenExchange(UseExchangeCoinItemPopupController.UseExchangeType.BATTLE_TICKET, shopList);
 			Assert.Equal("Battle tickets | 0", Panel(tickets, "listPanel", "listTitle", "itemLabel"));
+			Assert.Equal("No offers right now.", Text(tickets, "listPanel/listNothingMessage"));
 			Assert.True(Shown(tickets, "listPanel/listNothingMessage"));
 			Assert.False(Shown(tickets, "listPanel/listObject"));
 		}
