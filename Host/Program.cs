@@ -139,8 +139,9 @@ namespace Host
 
 		/// <summary>
 		/// Runs frames until the screen has stayed the same for half a second of game time, with no
-		/// invoke due within a second (a longer one is a timed view, e.g. a balloon that hides) and no file of the HTTP plug-in being saved. Frames while a request that the
-		/// game waits for is out don't count toward the limit, up to 20 real seconds.
+		/// invoke due within a second (a longer one is a timed view, e.g. a balloon that hides), no
+		/// animation event still to come and no file of the HTTP plug-in being saved. Frames while a
+		/// request that the game waits for is out don't count toward the limit, up to 20 real seconds.
 		/// </summary>
 		public static void Settle(int maxFrames = 900)
 		{
@@ -153,7 +154,8 @@ namespace Host
 				EngineLoop.Step();
 				string now = Screen();
 				bool waiting = EngineLoop.delayed.Any(d => d.time <= Time.time + 1f && ((object)d.owner == null || d.owner))
-					|| EngineLoop.coroutines.Any(co => !co.finished && co.Runs(typeof(VHttp)));
+					|| EngineLoop.coroutines.Any(co => !co.finished && co.Runs(typeof(VHttp)))
+					|| UnityEngine.Object.FindObjectsOfType<Animator>().Any(a => a.EventsPending);
 				still = now == last && !EngineLoop.Busy && !waiting ? still + 1 : 0;
 				last = now;
 			}

@@ -75,6 +75,9 @@ namespace UnityEngine
 			eventsRaised = 0;
 		}
 
+		/// <summary>Whether an event of the playing clip is still to come (the host waits for it).</summary>
+		internal bool EventsPending { get { return clip != null && eventsRaised < clip.events.Length && isActiveAndEnabled; } }
+
 		/// <summary>Each event of the playing clip is sent to the object once the clip has played up to its time.</summary>
 		void Update()
 		{

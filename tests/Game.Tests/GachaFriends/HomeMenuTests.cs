@@ -72,8 +72,10 @@ namespace Game.Tests.GachaFriends
 		[Fact]
 		public void HomeSendsTheReplyOnceShowsTheTalkAndGuideBalloonsAndPlaysTheMissionClearBeforeTheAnnouncements()
 		{
-			LoadHome(Card + ",'menu_ballon_type':2,'is_story_point_mission_clear':true",
+			ReplyHome(Card + ",'menu_ballon_type':2,'is_story_point_mission_clear':true",
 				"[{'category_type':1,'popup_size':'middle','detail':'After the clear.','close_button_flag':true}]");
+			Host.Scenes.Load("HOME");
+			Assert.True(EngineLoop.RunUntil(() => Sent("home_api").Count == 1 && MissionClear.GetCurrentAnimatorStateInfo(0).IsName("MissionClear"), 3000));
 
 			Assert.Single(Sent("home_api"));
 			Assert.Equal("Good morning!", Text(Talk));
@@ -81,7 +83,6 @@ namespace Game.Tests.GachaFriends
 			Assert.True(MissionClear.GetCurrentAnimatorStateInfo(0).IsName("MissionClear"));
 			Assert.Null(Popup());
 
-			EngineLoop.Step(60);
 			Settle();
 			Assert.False(MissionClear.GetCurrentAnimatorStateInfo(0).IsName("MissionClear"));
 			Assert.Equal("After the clear.", PopupText("BodyLabel"));
