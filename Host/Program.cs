@@ -113,13 +113,13 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>"name#n" is the n-th active object of that name, for rows that share one name.</summary>
+		/// <summary>"name#n" is the n-th active object of that name (#1 included, in one order), for rows that share one name.</summary>
 		static GameObject Find(string path)
 		{
-			int nth = 1;
+			int nth = 0;
 			int hash = path.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
-			return nth == 1 ? GameObject.Find(path)
+			return nth == 0 ? GameObject.Find(path)
 				: GameObject.all.Where(g => g && g.activeInHierarchy && g.name == path).ElementAtOrDefault(nth - 1);
 		}
 

@@ -156,6 +156,17 @@ namespace Game.Tests.DeckCraftShop
 	
 
 		[Fact]
+		public void TheHostsFirstTileIsTheListsFirstAfterAFilterIsCleared()
+		{
+			OpenSellPanel();
+			foreach (string tap in new[] { "showSortPopupButton", "filterPow", "fixButton", "showSortPopupButton", "filterPow", "fixButton" })
+				Click(tap);
+
+			Click("button#1");
+			Assert.Equal(new[] { "Charm selected", "Anklet set", "Tiara locked", "Brooch", "Ribbon" }, SellTiles());
+		}
+
+		[Fact]
 		public void AFreeAccessoryShowsNoCardItsCharacterAndALockToggledBackSendsNothing()
 		{
 			OpenSellPanel();
