@@ -13,16 +13,19 @@ namespace Host
 			scenes["EVENT_ARENA_RESULT"] = BuildEventArenaResult;
 			scenes["EVENT_RAID_TOP"] = BuildEventRaidTop;
 			prefabs["PhasePrefabs/EventRaidBossResultUnit"] = EventRaidBossResult;
+			prefabs["EventRaidCommonStatusView"] = EventRaidCommonStatus;
 		}
 
 		/// <summary>
 		/// The quest top: its unit holds the header, status, top, area list and area-clear views. The stamina sits on
-		/// the proceed button, a spot's item images and count in its item container.
+		/// the proceed button, a spot's item images and count in its item container, the early reward's countdown in its container.
 		/// </summary>
 		static void BuildEventQuestTop()
 		{
 			GameObject root = Root();
-			Component view = Get<Component>(Unit<EventQuest.EventQuestTopUnit>(root, "EventQuestTopUnit"), "topView");
+			EventQuest.EventQuestTopUnit unit = Unit<EventQuest.EventQuestTopUnit>(root, "EventQuestTopUnit");
+			Nest(unit.commonStatusView, "earlyRewardContainer", "earlyRewardRestTimer");
+			Component view = Get<Component>(unit, "topView");
 			Nest(view, "proceedAreaButton", "consumeStaminaLabel");
 			Component map = Get<Component>(view, "mapManager");
 			Prefab(map, "spotIconPrefab", "QuestMapIcon");
@@ -43,6 +46,14 @@ namespace Host
 		{
 			GameObject root = Root();
 			Unit<EventRaidTop.EventRaidTopUnit>(root, "EventRaidTopUnit");
+		}
+
+		/// <summary>The raid's status view prefab: the early-clear reward's points and countdown lie in its container.</summary>
+		static GameObject EventRaidCommonStatus()
+		{
+			GameObject prefab = GameObject.Placeholder("EventRaidCommonStatusView", false);
+			Nest(prefab.AddComponent<EventRaidHeader.EventRaidCommonStatusView>(), "earlyRewardContainer", "earlyRewardRestPointLabel", "earlyRewardRestTimer");
+			return prefab;
 		}
 
 		/// <summary>The raid battle result phase that the battle scene adds: the prefab carries its component; the member growth and drops lie on their popups.</summary>

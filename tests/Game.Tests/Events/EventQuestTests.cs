@@ -303,7 +303,7 @@ namespace Game.Tests.Events
 		{
 			StartQuest();
 
-			Assert.Matches("^(1:00:00|0:59:[45]\\d)$", Text(STATUS + "earlyRewardRestTimer/timeLabel"));
+			Assert.Matches("^(1:00:00|0:59:[45]\\d)$", Text(STATUS + "earlyRewardContainer/earlyRewardRestTimer/timeLabel"));
 			Assert.Equal("2", Text(STATUS + "currentAreaNumber"));
 			Assert.Equal("Harbor", Text(STATUS + "currentAreaName"));
 			Assert.Equal("AP recovery: 12", Text(STATUS + "currentApRecoveryLabel"));

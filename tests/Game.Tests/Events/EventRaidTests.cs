@@ -300,8 +300,8 @@ namespace Game.Tests.Events
 			Assert.Equal("420", Text(STATUS + "totalPointLabel"));
 			Assert.Equal("1200", Text(STATUS + "userLevelLabel"));
 			Assert.Equal("Next reward at 80: Gems x5", Text(STATUS + "nextPointRewardLabel"));
-			Assert.Equal("Early reward at 1000", Text(STATUS + "earlyRewardRestPointLabel"));
-			Assert.Matches("^(1:30:00|1:29:[45]\\d)$", Text(STATUS + "earlyRewardRestTimer/timeLabel"));
+			Assert.Equal("Early reward at 1000", Text(STATUS + "earlyRewardContainer/earlyRewardRestPointLabel"));
+			Assert.Matches("^(1:30:00|1:29:[45]\\d)$", Text(STATUS + "earlyRewardContainer/earlyRewardRestTimer/timeLabel"));
 			Assert.True(Active(STATUS + "rewardBadge"));
 
 			Serve("raid_ranking_api");
@@ -314,6 +314,7 @@ namespace Game.Tests.Events
 			Serve("raid_help_list_api");
 			Click(TOP + "rescueListButton");
 			Assert.False(Active(STATUS + "earlyRewardContainer"));
+			Assert.DoesNotContain("Early reward", Host.Program.Screen());
 			Click(HEADER + "backButton");
 			Assert.True(Active(TOP));
 			Assert.Equal("EVENT_RAID_TOP", Application.loadedLevelName);
