@@ -138,7 +138,7 @@ namespace Host
 			return panel.GetComponent<T>();
 		}
 
-		/// <summary>The battle scene: the manager with its shared parts, the card detail, the friend popup.</summary>
+		/// <summary>The battle scene: the manager with its shared parts, the card detail, the friend popup with its views on its panel.</summary>
 		static void BuildBattle()
 		{
 			GameObject root = Root();
@@ -146,7 +146,7 @@ namespace Host
 			manager.gameObject.AddComponent<BattleCommon.BattleCommonUnit>();
 			manager.gameObject.ChildPlaceholder("Training").AddComponent<TrainingManager>();
 			DetailUnit(root);
-			Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit");
+			OnPanel(Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit"), "popupPanel");
 			// The scene's battle sprites bring the battle atlas that a result opened at once waits for.
 			GameObject sprites = root.ChildPlaceholder("BattleSprites");
 			InstatiateController.Instance.Refresh(sprites.AddComponent<UISprite>().gameObject, "battle_atlas");

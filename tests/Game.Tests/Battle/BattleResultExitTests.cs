@@ -37,11 +37,11 @@ namespace Game.Tests.Battle
 			Until(() => Shown(Touch), "the tap screen");
 
 			Click(Touch);
-			Assert.True(Shown("UI Root/FriendPopupUnit/popupPanel"));
-			Assert.True(Shown("UI Root/FriendPopupUnit/beforeActionView"));
+			Assert.True(Shown("UI Root/FriendPopupUnit/popupPanel/beforeActionView"));
 			Assert.False(Shown(Touch));
 
-			Click("UI Root/FriendPopupUnit/beforeActionView/cancelButton");
+			Click("UI Root/FriendPopupUnit/popupPanel/beforeActionView/cancelButton");
+			Assert.Null(GameObject.Find("beforeActionView"));
 			TapToLeave(1);
 			Assert.Equal(2, Sent("battle_girls_list_api").Count);
 		}
