@@ -117,6 +117,21 @@ namespace Game.Tests.Battle
 		}
 
 		[Fact]
+		public void TheExampleHelperWhoIsNoFriendGetsARequestWithItsName()
+		{
+			ReplyOk("battle_girls_list_api", GirlsList());
+			Reply(API, System.IO.File.ReadAllText(System.IO.Path.Combine(Events.EventTest.Examples, API + ".json")));
+			LoadBattle();
+			Click(Top + "/historyButton");
+			Choose(0);
+
+			Click(Detail + "/Friend_Button");
+			Assert.Equal("Rin ", Text("UI Root/FriendPopupUnit/popupPanel/beforeActionView/friendInfoView/nameLabel"));
+			Click("UI Root/FriendPopupUnit/popupPanel/beforeActionView/executeButton");
+			Assert.Equal("502", Field(Assert.Single(Sent("mate_request_api")), "target_dlap_uid"));
+		}
+
+		[Fact]
 		public void ReplayAfterOpeningASecondBattleSendsOnlyThatOne()
 		{
 			Open(List());
