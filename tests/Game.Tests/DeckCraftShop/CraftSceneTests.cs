@@ -104,6 +104,7 @@ namespace Game.Tests.DeckCraftShop
 
 			Click(Rows<EquipmentFlameController>(Unit.transform)[1], "equipmentButton");
 			Assert.Equal("Choose a craft", Text(Unit, "craftTabController/tabLabel"));
+			Assert.Null(GameObject.Find("equipButton"));
 			TapCraft("Swift shoes");
 
 			CraftEquipPopupController popup = Find<CraftEquipPopupController>();
