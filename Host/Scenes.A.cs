@@ -26,7 +26,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The download scene: the UI camera, the unit with its bar, tips (their button with a tap sound) and carousel,
+		/// The download scene: the UI camera, the unit with its bar, tips (their button with a tap sound) and carousel (turned by a flick),
 		/// the retry dialog with its message and tap-sound buttons.
 		/// </summary>
 		static void BuildDownload()
@@ -35,6 +35,7 @@ namespace Host
 			root.ChildPlaceholder("Camera").AddComponent<UICamera>();
 			Download.DownloadUnit unit = Unit<Download.DownloadUnit>(root, "DownloadUnit");
 			unit.downloadSmallTipsController.transform.Find("smallTipsButton").gameObject.AddComponent<ButtonActionManager>();
+			unit.carouselController.gameObject.AddComponent<Download.FlickController>();
 			GameObject retry = root.ChildPlaceholder("DownloadRetry");
 			retry.ChildPlaceholder("Message").AddComponent<UILabel>().text = "The download failed. Check the connection and retry.";
 			retry.ChildPlaceholder("ButtonYes").AddComponent<ButtonActionManager>();

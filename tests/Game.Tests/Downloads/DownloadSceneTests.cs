@@ -37,6 +37,19 @@ namespace Game.Tests.Downloads
 		}
 
 		[Fact]
+		public void TheLargeTipsOfTheListTurnWithAFlick()
+		{
+			Serve("dlc/a.txt", "alpha");
+			Reply("dlc_list_api", Ok("{\"dlc_data\":{\"dlc_list\":[" + Dlc("a.txt", Md5("alpha")) + "],\"download_display_info\":{\"image_path\":[\"/tips/1.png\",\"/tips/2.png\"]}}}"));
+			LoadDownloadScene();
+			Assert.Equal("1/2", Label("UI Root/DownloadUnit/carouselController/pageLabel"));
+
+			Host.Program.Command(new[] { "flick", "carouselController", "left" });
+
+			Assert.Equal("2/2", Label("UI Root/DownloadUnit/carouselController/pageLabel"));
+		}
+
+		[Fact]
 		public void ASecondRunWithTheSameListFetchesNothingAndOtherGroupsAreLeft()
 		{
 			Serve("dlc/a.txt", "alpha");
