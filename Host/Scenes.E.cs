@@ -46,7 +46,7 @@ namespace Host
 			return lobby;
 		}
 
-		/// <summary>The girls battle lobby: an opponent row is its own select button.</summary>
+		/// <summary>The girls battle lobby: an opponent row is its own select button; a flick turns the deck change popup's carousel.</summary>
 		static GameObject GirlsBattleSelect()
 		{
 			GameObject prefab = Phase<GirlsBattle.GirlsBattleSelectUnit>("GirlsBattleSelectUnit");
@@ -55,6 +55,8 @@ namespace Host
 			row.SetActive(false);
 			Set(row.AddComponent<GirlsBattleEnemyInfoController>(), "buttonSelect", row.GetComponent<UIButton>());
 			Set(list, "objectEnemyInfo", row);
+			Component deck = Get<Component>(Get<Component>(prefab.GetComponent<GirlsBattle.GirlsBattleSelectUnit>(), "deckChangePopupController"), "selfDeckController");
+			Get<Component>(deck, "mainScroll").gameObject.AddComponent<BattleCommon.FlickController>();
 			return prefab;
 		}
 

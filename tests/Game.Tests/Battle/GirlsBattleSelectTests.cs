@@ -134,7 +134,7 @@ namespace Game.Tests.Battle
 
 			Click(Select + "/deckChangeButton");
 			Assert.Equal("Second Team", Text(Popup + "/selfDeckController/labelName"));
-			Click(Popup + "/selfDeckController/arrowLeft");
+			Host.Program.Command(new[] { "flick", Popup + "/selfDeckController/mainScroll", "right" });
 			Click(Popup + "/okButton");
 
 			Assert.False(Shown(Popup));
