@@ -29,7 +29,7 @@ namespace Host
 			return prefab;
 		}
 
-		/// <summary>The craft scene: the unit with its five panels and tabs, its back button, the equip button on its popup; the popups and the main menu's member menu start closed.</summary>
+		/// <summary>The craft scene: the unit with its five panels and tabs, its back button, the equip button on its popup, the card detail; the popups and the main menu's member menu start closed.</summary>
 		static void BuildCraft()
 		{
 			GameObject root = Root();
@@ -37,6 +37,7 @@ namespace Host
 			Craft.CraftUnit unit = Unit<Craft.CraftUnit>(root, "CraftUnit");
 			OnClick(unit.transform.Find("BackButton"), unit.OnBackButton);
 			Nest(unit.choiceEquipCraftPanelController, "equipPopupController", "equipButton");
+			DetailUnit(root);
 			foreach (string popup in new[] { "craftListPanelController/craftDetailController", "choiceRecipePanelController/recipePopupController",
 				"choiceRecipePanelController/completePopupController" })
 				unit.transform.Find(popup).gameObject.SetActive(false);

@@ -271,6 +271,16 @@ namespace Game.Tests.DeckCraftShop
 	
 
 		[Fact]
+		public void ALongTapOnACardOpensItsDetail()
+		{
+			StartScene();
+
+			Host.Program.Command(new[] { "hold", "UI Root/CraftUnit/choiceEquipCardPanelController/cardListController/cardGrid/itemPrefab/button" });
+
+			Assert.Equal("Aoi", Text(Find<CardDetail.CardDetailUnit>(), "detailRoot/nameLabel"));
+		}
+
+		[Fact]
 		public void AMaterialOfTheCraftListOpensItsDetailWithoutACard()
 		{
 			StartScene(("panel", "list"));
