@@ -46,7 +46,7 @@ namespace Host
 			return lobby;
 		}
 
-		/// <summary>The girls battle lobby: an opponent row is its own select button.</summary>
+		/// <summary>The girls battle lobby: an opponent row is its own select button; a flick turns the deck change popup's carousel.</summary>
 		static GameObject GirlsBattleSelect()
 		{
 			GameObject prefab = Phase<GirlsBattle.GirlsBattleSelectUnit>("GirlsBattleSelectUnit");
@@ -55,6 +55,8 @@ namespace Host
 			row.SetActive(false);
 			Set(row.AddComponent<GirlsBattleEnemyInfoController>(), "buttonSelect", row.GetComponent<UIButton>());
 			Set(list, "objectEnemyInfo", row);
+			Component deck = Get<Component>(Get<Component>(prefab.GetComponent<GirlsBattle.GirlsBattleSelectUnit>(), "deckChangePopupController"), "selfDeckController");
+			Get<Component>(deck, "mainScroll").gameObject.AddComponent<BattleCommon.FlickController>();
 			return prefab;
 		}
 
@@ -138,7 +140,7 @@ namespace Host
 			return panel.GetComponent<T>();
 		}
 
-		/// <summary>The battle scene: the manager with its shared parts, the card detail, the friend popup.</summary>
+		/// <summary>The battle scene: the manager with its shared parts, the card detail, the friend popup with its views on its panel.</summary>
 		static void BuildBattle()
 		{
 			GameObject root = Root();
@@ -146,7 +148,7 @@ namespace Host
 			manager.gameObject.AddComponent<BattleCommon.BattleCommonUnit>();
 			manager.gameObject.ChildPlaceholder("Training").AddComponent<TrainingManager>();
 			DetailUnit(root);
-			Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit");
+			OnPanel(Unit<FriendPopup.FriendPopupUnit>(root, "FriendPopupUnit"), "popupPanel");
 			// The scene's battle sprites bring the battle atlas that a result opened at once waits for.
 			GameObject sprites = root.ChildPlaceholder("BattleSprites");
 			InstatiateController.Instance.Refresh(sprites.AddComponent<UISprite>().gameObject, "battle_atlas");

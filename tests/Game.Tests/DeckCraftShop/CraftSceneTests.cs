@@ -104,6 +104,7 @@ namespace Game.Tests.DeckCraftShop
 
 			Click(Rows<EquipmentFlameController>(Unit.transform)[1], "equipmentButton");
 			Assert.Equal("Choose a craft", Text(Unit, "craftTabController/tabLabel"));
+			Assert.Null(GameObject.Find("equipButton"));
 			TapCraft("Swift shoes");
 
 			CraftEquipPopupController popup = Find<CraftEquipPopupController>();
@@ -268,6 +269,16 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Equal(new[] { "Mei", "Rin", "Aoi" }, Cards());
 		}
 	
+
+		[Fact]
+		public void ALongTapOnACardOpensItsDetail()
+		{
+			StartScene();
+
+			Host.Program.Command(new[] { "hold", "UI Root/CraftUnit/choiceEquipCardPanelController/cardListController/cardGrid/itemPrefab/button" });
+
+			Assert.Equal("Aoi", Text(Find<CardDetail.CardDetailUnit>(), "detailRoot/nameLabel"));
+		}
 
 		[Fact]
 		public void AMaterialOfTheCraftListOpensItsDetailWithoutACard()
