@@ -38,9 +38,7 @@ namespace Host
 			Nest(auto, "topContainer", "totalButton", "hpButton", "powButton", "tecButton", "spdButton", "executeButton", "cancelButton");
 			Nest(auto, "resultContainer", "closeButton");
 			Hide(unit, "changeNameController", "exchangeCardController", "autoSelectController");
-			CardDetail.CardDetailUnit detail = Unit<CardDetail.CardDetailUnit>(root, "CardDetailUnit");
-			Transform detailRoot = detail.transform.Find("detailRoot");
-			foreach (Transform part in detail.transform.Cast<Transform>().Where(part => part != detailRoot).ToArray()) part.SetParent(detailRoot, false);
+			DetailUnit(root);
 		}
 
 		/// <summary>
