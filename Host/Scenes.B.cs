@@ -54,7 +54,7 @@ namespace Host
 			TapScreen(effect._tapScreen_GoNext, effect.OnTapGoNext);
 		}
 
-		/// <summary>The evolution effect: six rarity stars, material slots (thumbnail, glitter, copies) that animate, skip and next taps.</summary>
+		/// <summary>The evolution effect: six rarity stars with the path they move in along, material slots (thumbnail, glitter, copies) that animate, skip and next taps.</summary>
 		static void BuildEvolutionEffect()
 		{
 			EffectController_Awake effect = EffectRoot<EffectController_Awake>();
@@ -64,6 +64,9 @@ namespace Host
 				effect._stars[i] = effect._Panel_Star.gameObject.ChildPlaceholder("Star" + i);
 				effect._stars[i].SetActive(false);
 			}
+			iTweenPath starPath = effect._Panel_Star.gameObject.AddComponent<iTweenPath>();
+			starPath.pathName = "StarAppearPath";
+			starPath.nodes.AddRange(new[] { new Vector3(0, -200, 0), Vector3.zero });
 			foreach (MaterialCardController slot in MaterialSlots(effect._MaterialCardPanel))
 			{
 				slot.gameObject.ChildPlaceholder("Texture").AddComponent<UITexture>();
