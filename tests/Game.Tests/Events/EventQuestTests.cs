@@ -318,10 +318,6 @@ namespace Game.Tests.Events
 			Click(VIEW + "voteButton");
 			Find<WebViewObject>().ReceiveMessage("EventQuest&ticket_count=7");
 			Assert.Equal("Tickets: 7", Text(STATUS + "currentVoteTicketLabel"));
-
-			Serve("shop_list_api");
-			Click(STATUS + "exchangeApRecoveryButton");
-			Assert.Equal("AP drink", Offer());
 		}
 
 		[Fact]

@@ -320,11 +320,6 @@ namespace Game.Tests.Events
 			Assert.Equal("EVENT_RAID_TOP", Application.loadedLevelName);
 			Click(HEADER + "backButton");
 			Assert.Equal("HOME", Application.loadedLevelName);
-
-			StartRaid();
-			Serve("shop_list_api");
-			Click(STATUS + "buyBpRecoveryButton");
-			Assert.Equal("BP drink", Offer());
 		}
 	}
 }

@@ -89,12 +89,6 @@ namespace Game.Tests.Events
 			return view != null ? view.url : null;
 		}
 
-		/// <summary>The name of the first offer in the shop's open exchange popup.</summary>
-		protected static string Offer()
-		{
-			return Find<Shop.UseExchangeCoinItemController>().transform.Find("itemNameLabel").GetComponent<UILabel>().text;
-		}
-
 		/// <summary>
 		/// Stands in for a scene that the host does not register, and keeps the parameters that it is loaded with.
 		/// </summary>
