@@ -221,7 +221,7 @@ namespace Game.Tests.DeckCraftShop
 		public void TheRaidTopsSpecialRescueOpensTheDeckOnItsCardTop()
 		{
 			foreach (string api in new[] { "raid_top_api", TOP })
-				File.Copy(Path.Combine(Examples(), api + ".json"), Path.Combine(Replies, api + ".json"));
+				File.Copy(Path.Combine(Events.EventTest.Examples, api + ".json"), Path.Combine(Replies, api + ".json"));
 			Host.Scenes.Load("EVENT_RAID_TOP", new System.Collections.Generic.Dictionary<string, object> { { "raid_id", "4" } });
 			Settle();
 
@@ -230,13 +230,6 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Equal("CARD_DECK", Application.loadedLevelName);
 			Assert.Equal("3", Field(Assert.Single(Sent(TOP)), "scene_type"));
 			Assert.Equal(new[] { "Aoi", "Rin", "Hikari", "", "" }, Deck());
-		}
-
-		static string Examples()
-		{
-			DirectoryInfo dir = new DirectoryInfo(System.AppContext.BaseDirectory);
-			while (!Directory.Exists(Path.Combine(dir.FullName, "examples", "replies"))) dir = dir.Parent;
-			return Path.Combine(dir.FullName, "examples", "replies");
 		}
 	}
 }
