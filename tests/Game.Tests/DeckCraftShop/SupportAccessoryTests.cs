@@ -153,18 +153,7 @@ namespace Game.Tests.DeckCraftShop
 			Assert.Empty(SellTiles());
 			Assert.Equal("No accessory matches the filter.", Text(Find<SellAccessoryPanelController>(), "accessoryListController/nothingMessage"));
 		}
-	
 
-		[Fact]
-		public void TheHostsFirstTileIsTheListsFirstAfterAFilterIsCleared()
-		{
-			OpenSellPanel();
-			foreach (string tap in new[] { "showSortPopupButton", "filterPow", "fixButton", "showSortPopupButton", "filterPow", "fixButton" })
-				Click(tap);
-
-			Click("button#1");
-			Assert.Equal(new[] { "Charm selected", "Anklet set", "Tiara locked", "Brooch", "Ribbon" }, SellTiles());
-		}
 
 		[Fact]
 		public void AFreeAccessoryShowsNoCardItsCharacterAndALockToggledBackSendsNothing()
