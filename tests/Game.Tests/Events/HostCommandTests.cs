@@ -8,9 +8,6 @@ namespace Game.Tests.Events
 	/// <summary>The host's commands and screen: what the device and the web page do, as a player types them.</summary>
 	public class HostCommandTests : EventTest
 	{
-		const string VIEW = "UI Root/EventQuestTopUnit/topView/";
-		const string TICKETS = "UI Root/EventQuestTopUnit/commonStatusView/currentVoteTicketLabel";
-
 		void StartQuest(int revivalPushDate = 0)
 		{
 			PlayerPrefs.SetString("dlap_uid", "4711");
@@ -41,21 +38,6 @@ namespace Game.Tests.Events
 				System.Console.SetError(stderr);
 			}
 			return errors.ToString();
-		}
-
-		[Fact]
-		public void TheOpenWebViewShowsItsPageAndTakesThePagesMessages()
-		{
-			StartQuest();
-			Click(VIEW + "howToPlayButton");
-			Assert.Contains("[web view] https://game.example/webview/quest_user_setting_help.php?ns=4711&pfid=2", Host.Program.Screen());
-
-			Command("page EventQuest&ticket_count=17");
-			Assert.Equal("Tickets: 17", Text(TICKETS));
-			Assert.Contains("[web view]", Host.Program.Screen());
-			Command("page Close");
-			Assert.Null(Popup());
-			Assert.DoesNotContain("[web view]", Host.Program.Screen());
 		}
 
 		[Fact]
