@@ -47,16 +47,6 @@ namespace Game.Tests.GachaFriends
 			return string.Concat(Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).GetComponent<UISprite>().spriteName == "object_carousel_on" ? "o" : "."));
 		}
 
-		static void Flick(float fromX, float toX)
-		{
-			GameObject banner = GameObject.Find(Banners);
-			Input.mousePosition = new Vector3(fromX, 0, 0);
-			banner.SendMessage("OnPress", true);
-			Input.mousePosition = new Vector3(toX, 0, 0);
-			banner.SendMessage("OnPress", false);
-			Settle();
-		}
-
 		[Fact]
 		public void ThePageABattleHandsHomeOpensBeforeTheAnnouncements()
 		{
@@ -129,9 +119,11 @@ namespace Game.Tests.GachaFriends
 			Click("ArrowLeft");
 			Click("ArrowLeft");
 			Assert.Equal("..o", Dots());
-			Flick(100, 40);
+			Host.Program.Command(new[] { "flick", "bannerController", "left" });
+			Settle();
 			Assert.Equal("o..", Dots());
-			Flick(100, 160);
+			Host.Program.Command(new[] { "flick", "bannerController", "right" });
+			Settle();
 			Assert.Equal("..o", Dots());
 
 			EngineLoop.Step(30 * 3 + 20);
