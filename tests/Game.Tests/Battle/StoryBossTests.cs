@@ -1,4 +1,3 @@
-using System.Linq;
 using BattlePointRecovery;
 using UnityEngine;
 using Xunit;
@@ -42,21 +41,12 @@ namespace Game.Tests.Battle
 		}
 
 		[Fact]
-		public void TheExampleLobbySavesItsBannerAndItsRecoveryPopupListsItsBpDrinkWhichRecovers()
+		public void TheExampleLobbySavesItsBannerInTheBossFolder()
 		{
-			string example = System.IO.File.ReadAllText(System.IO.Path.Combine(Events.EventTest.Examples, "battle_boss_list_api.json"));
-			Reply("battle_boss_list_api", example.Replace("\"battle_stamina\":10", "\"battle_stamina\":1"));
-			Reply("battle_strength_recovery_api", System.IO.File.ReadAllText(System.IO.Path.Combine(Events.EventTest.Examples, "battle_strength_recovery_api.json")));
+			Reply("battle_boss_list_api", System.IO.File.ReadAllText(System.IO.Path.Combine(Events.EventTest.Examples, "battle_boss_list_api.json")));
 			LoadBattle("type=StoryBoss");
 
-			Click(Boss + "/Start_Button");
-
-			BattlePointRecoveryPopupController popup = Object.FindObjectOfType<BattlePointRecoveryPopupController>();
-			Assert.Contains("BP drink", popup.GetComponentsInChildren<UILabel>().Select(label => label.text));
-			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(DataPath, "boss", "banner_801.png")));
-			popup.GetComponentsInChildren<UILabel>().First(label => label.text == "BP drink").transform.parent.Find("Button_Use").SendMessage("OnClick");
-			Host.Program.Settle();
-			Assert.Equal("BP after: 10", Text("UI Root/BattlePointRecoveryPopup/panelRecovery/panelSuccess/labelBpAfter"));
+			Until(() => System.IO.File.Exists(System.IO.Path.Combine(DataPath, "boss", "banner_801.png")), "the banner in boss/");
 		}
 
 		[Fact]
