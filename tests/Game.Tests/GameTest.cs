@@ -76,6 +76,23 @@ namespace Game.Tests
 			return Popup().transform.Find("ScriptPopupPanel/" + label).GetComponent<UILabel>().text;
 		}
 
+		/// <summary>What the game writes to its log (standard error) while the action runs.</summary>
+		protected static string Logged(Action action)
+		{
+			var log = new StringWriter();
+			TextWriter stderr = Console.Error;
+			Console.SetError(log);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Console.SetError(stderr);
+			}
+			return log.ToString();
+		}
+
 		public void Dispose()
 		{
 			Server.Dispose();

@@ -64,18 +64,14 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void LeavingTheBattleThrowsNothing()
 		{
-			var log = new System.IO.StringWriter();
-			System.IO.TextWriter stderr = System.Console.Error;
-			System.Console.SetError(log);
-			try
+			string log = Logged(() =>
 			{
 				BossResult("StoryBoss", "battle_boss_play_api", Play(), "{'clear_mission_info':{'route_id':4,'spot_id':9}}");
 				TapToLeave();
-			}
-			finally { System.Console.SetError(stderr); }
+			});
 
 			Assert.Equal("STORY_MAP", Application.loadedLevelName);
-			Assert.DoesNotContain("Exception", log.ToString());
+			Assert.DoesNotContain("Exception", log);
 		}
 
 		[Fact]

@@ -50,12 +50,13 @@ namespace Game.Tests.Downloads
 		{
 			Reply("user_push_set_api", Ok("{\"result\":true}"));
 
-			Page("Setting&soundValue=0.3&pushKey=bp_recovery_push&pushValue=false&pushTag=7");
+			string log = Logged(() => Page("Setting&soundValue=0.3&pushKey=bp_recovery_push&pushValue=false&pushTag=7"));
 
 			Assert.Equal(0.3f, Sound.SceneSoundManager.instance.bgmMasterVolume, 3);
 			Assert.Equal(0.3f, PlayerPrefs.GetFloat("se_volume"), 3);
 			Assert.Equal("off", Field(Assert.Single(Sent("user_push_set_api")), "bp_recovery_push"));
 			Assert.Equal("false", PlayerPrefs.GetString("bp_recovery_push"));
+			Assert.Contains("local push 7 cancelled", log);
 			Assert.Equal("The BP reminder setting was saved.", PopupText("BodyLabel"));
 		}
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -21,23 +20,6 @@ namespace Game.Tests.Events
 		{
 			Host.Program.Command(line.Split(new[] { ' ' }, 3));
 			Host.Program.Settle();
-		}
-
-		/// <summary>What the game writes to its log (standard error) while the action runs.</summary>
-		static string Logged(System.Action action)
-		{
-			var errors = new StringWriter();
-			TextWriter stderr = System.Console.Error;
-			System.Console.SetError(errors);
-			try
-			{
-				action();
-			}
-			finally
-			{
-				System.Console.SetError(stderr);
-			}
-			return errors.ToString();
 		}
 
 		[Fact]
