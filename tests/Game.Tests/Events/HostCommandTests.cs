@@ -7,15 +7,6 @@ namespace Game.Tests.Events
 	/// <summary>The host's commands and screen: what the device and the web page do, as a player types them.</summary>
 	public class HostCommandTests : EventTest
 	{
-		void StartQuest(int revivalPushDate = 0)
-		{
-			PlayerPrefs.SetString("dlap_uid", "4711");
-			LitJson.JsonData reply = Example("quest_top_api");
-			reply["user"]["revival_push_date"] = revivalPushDate;
-			Reply("quest_top_api", reply.ToJson());
-			Load("EVENT_QUEST_TOP", new Dictionary<string, object> { { "quest_id", "5" } });
-		}
-
 		static void Command(string line)
 		{
 			Host.Program.Command(line.Split(new[] { ' ' }, 3));
@@ -35,7 +26,10 @@ namespace Game.Tests.Events
 		[Fact]
 		public void PauseStoresTheTimeAndReservesTheReturnPushWhichResumeCancels()
 		{
-			StartQuest(revivalPushDate: 86400);
+			LitJson.JsonData reply = Example("quest_top_api");
+			reply["user"]["revival_push_date"] = 86400;
+			Reply("quest_top_api", reply.ToJson());
+			Load("EVENT_QUEST_TOP", new Dictionary<string, object> { { "quest_id", "5" } });
 
 			Assert.EndsWith("local push 1 in 86400s: " + ExternalTextController.Instance.GetText("local_push_label_return_user"), Logged(() => Command("pause")).Trim());
 			Assert.InRange((System.DateTime.Now - System.DateTime.Parse(PlayerPrefs.GetString("pauseTime"))).TotalSeconds, 0, 5);
