@@ -41,9 +41,13 @@ namespace Host
 		static GameObject Flicked<T>(string name, string deckField) where T : Component
 		{
 			GameObject lobby = Phase<T>(name);
-			Component deck = Get<Component>(lobby.GetComponent<T>(), deckField);
-			Get<Component>(deck, "mainScroll").gameObject.AddComponent<BattleCommon.FlickController>();
+			FlickDeck(lobby.GetComponent<T>(), deckField);
 			return lobby;
+		}
+
+		static void FlickDeck(Component owner, string deckField)
+		{
+			Get<Component>(Get<Component>(owner, deckField), "mainScroll").gameObject.AddComponent<BattleCommon.FlickController>();
 		}
 
 		/// <summary>The girls battle lobby: an opponent row is its own select button; a flick turns the deck change popup's carousel.</summary>
@@ -55,8 +59,7 @@ namespace Host
 			row.SetActive(false);
 			Set(row.AddComponent<GirlsBattleEnemyInfoController>(), "buttonSelect", row.GetComponent<UIButton>());
 			Set(list, "objectEnemyInfo", row);
-			Component deck = Get<Component>(Get<Component>(prefab.GetComponent<GirlsBattle.GirlsBattleSelectUnit>(), "deckChangePopupController"), "selfDeckController");
-			Get<Component>(deck, "mainScroll").gameObject.AddComponent<BattleCommon.FlickController>();
+			FlickDeck(Get<Component>(prefab.GetComponent<GirlsBattle.GirlsBattleSelectUnit>(), "deckChangePopupController"), "selfDeckController");
 			return prefab;
 		}
 
