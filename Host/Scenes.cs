@@ -18,8 +18,6 @@ namespace Host
 			{ "NAME", BuildName },
 		};
 
-		public static IEnumerable<string> Names { get { return builders.Keys; } }
-
 		/// <summary>Prefab content that the game's code reads beyond what a placeholder makes.</summary>
 		static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>
 		{
