@@ -40,7 +40,7 @@ namespace Host
 			Prefab(result, "resultRowPrefab", "GachaResultRow");
 			GachaResultController row = Get<GameObject>(result, "resultRowPrefab").AddComponent<GachaResultController>();
 			OnClick(row, row.OnGachaCardDetail);
-			OnClick(Get<UIButton>(result, "playAgainButton"), result.OnGachaPlayAgain);
+			OnClick(result.gameObject.ChildPlaceholder("playAgainButton").transform, result.OnGachaPlayAgain);
 		}
 
 		/// <summary>

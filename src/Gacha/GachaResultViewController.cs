@@ -22,8 +22,6 @@ namespace Gacha
         UIGrid resultGrid;
         [SerializeField]
         GameObject resultRowPrefab;
-        [SerializeField]
-        UIButton playAgainButton;
 
         CardDetail.CardDetailUnit cardDetailUnit;
 
@@ -74,7 +72,6 @@ namespace Gacha
                 }
             }
             resultGrid.Reposition();
-            playAgainButton.gameObject.SetActive(playData.play_pattern != null && playData.play_pattern.Count > 0);
         }
 
         public void OnGachaPlayAgain()
