@@ -112,7 +112,7 @@ namespace Home
 		/// <summary>Shows the next announcement; one that cannot be shown is skipped.</summary>
 		private void ShowNextPopup()
 		{
-			while (popupList != null && popupIndex < popupList.Count)
+			while (popupIndex < popupList.Count)
 			{
 				if (new AnywherePopupManager().Init(popupList[popupIndex++]))
 				{
