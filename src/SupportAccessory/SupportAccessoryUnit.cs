@@ -34,8 +34,6 @@ public class SupportAccessoryUnit : AttachUnitBehaviour
 			sharedData.cardDataHolder = new CardDataHolder();
 			sharedData.cardDataHolder.InitWithJson(responseData.card_list);
 			sharedData.cardDataHolder.SetAccessoryData(sharedData.accessoryDataHolder);
-			// No card is chosen on this screen.
-			sharedData.cardData = null;
 			sharedData.accessoryCount = responseData.accessory_count;
 			sharedData.accessoryMaxCount = responseData.accessory_count_max;
 			// The points owned come from the common user data, as after a sale.
