@@ -42,8 +42,6 @@ namespace Gacha
 		public string extra_item_info;
 		public string direction_name;
 		public TicketInfoData ticket_info;
-		public List<GetCardListData> get_card_list;
-		public List<GachaOptions> gacha_options;
 	}
 
 	public class GetCardListData
