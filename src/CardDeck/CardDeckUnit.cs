@@ -163,7 +163,7 @@ namespace CardDeck
             deckNameLabel.text = deckData.deck_name;
             for (int i = 0; i < cardNameLabels.Length; i++)
             {
-                cardNameLabels[i].text = (i < cardList.Count && cardList[i] != null) ? cardList[i].Item.name : string.Empty;
+                cardNameLabels[i].text = (cardList[i] != null) ? cardList[i].Item.name : string.Empty;
             }
         }
 
