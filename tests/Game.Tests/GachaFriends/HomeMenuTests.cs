@@ -198,14 +198,15 @@ namespace Game.Tests.GachaFriends
 		}
 
 		[Fact]
-		public void TheMenuBadgesFollowTheReplyAndThePageUpdatesTheInfoIconBadges()
+		public void TheMenuBadgesFollowTheReplyAndTheHostsPageCommandUpdatesTheInfoIconBadges()
 		{
 			LoadHome(ThreeBanners, menu: "{'new_badge_info':{'shop':true,'gacha':false,'battle':true,'member':false}}");
 			Transform badges = GameObject.Find("UI Root/HomeUnit/newBadgeController").transform;
 			Assert.Equal(new[] { true, false, true, false }, new[] { "shopBadge", "gachaBadge", "battleBadge", "memberBadge" }.Select(b => badges.Find(b).gameObject.activeSelf));
 
 			Click("bannerController");
-			Object.FindObjectOfType<WebViewObject>().ReceiveMessage("UnitHomeBadgeUpdate&p_count=3&w_count=0&w_sign=1&n_count=0");
+			Assert.Contains("[web view] https://game.example/a", Host.Program.Screen());
+			Host.Program.Command(new[] { "page", "UnitHomeBadgeUpdate&p_count=3&w_count=0&w_sign=1&n_count=0" });
 			Settle();
 
 			Assert.Equal("3", Text("UI Root/HomeUnit/infoIconController/presentBadge"));
