@@ -388,6 +388,8 @@ public class ApiRequest
 					receiveText = www.text;
 				}
 
+				receiveText = receiveText.Replace("[]", "null");// デフォルトではDictionaryに対応していないので空の配列(配列は","区切りになるので[と]をつなげて書いた文字列)が来た場合はnullに置き換える.
+
 				bool isValidJson	= false;
 
 				ServerResult serverRes = TryGetServerResult(receiveText);

@@ -25,7 +25,7 @@ namespace Game.Tests.Battle
 				+ "{'battle_date':'12/01 20:15','battle_result_type':1,'card_id':301,'help_use_flag':true,'self_info':" + Side("Mio", 103, "Green Wind") + ",'enemy_info':" + Side("Kana", 301, "")
 				+ ",'help_info':{'player_name':'Rin','level':15,'card_id':202,'leader_skill_name':'Swift','is_friend_flag':true},'battle_detail':{'battle_training_detail_id':9001,'total_turn_number':3},'exec_skill_list':" + Skills + "},"
 				+ "{'battle_date':'11/30 08:02','battle_result_type':2,'card_id':303,'help_use_flag':false,'self_info':" + Side("Mio", 101, "") + ",'enemy_info':" + Side("Yuna", 303, "Night")
-				+ ",'battle_detail':{'battle_training_detail_id':9002,'total_turn_number':5},'exec_skill_list':[]}]}";
+				+ ",'battle_detail':{'battle_training_detail_id':9002,'total_turn_number':5}}]}";
 		}
 
 		void Open(string data)

@@ -85,7 +85,7 @@ namespace Game.Tests.DeckCraftShop
 		[Fact]
 		public void EmptyCraftListsShowEmptyAndTheCardsStillShow()
 		{
-			Reply(TOP, Ok(CraftLists("{\"collects\":{},\"equips\":{},\"items\":{}}")));
+			Reply(TOP, Ok(CraftLists("{\"collects\":{},\"equips\":{},\"items\":{}}", "[]")));
 			Load("CRAFT", ("panel", "list"));
 
 			Assert.Equal("Crafts", Text(Unit, "craftTabController/tabLabel"));
