@@ -14,8 +14,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The gacha: the unit with a view and a button per tab on its top panel, the confirm popup (hidden), the result
-		/// view on its result panel, the card detail and the effect manager.
+		/// The gacha: the unit with a view and a button per tab on its top panel, the tabs' one grid of dots, the confirm
+		/// popup (hidden), the result view on its result panel, the card detail and the effect manager.
 		/// </summary>
 		static void BuildGacha()
 		{
@@ -23,10 +23,11 @@ namespace Host
 			Unit<Gacha.Effect.GachaEffectManager>(root, "GachaEffectManager");
 			DetailUnit(root);
 			GachaUnit unit = Unit<GachaUnit>(root, "GachaUnit");
+			UIGrid dots = unit.topPanel.ChildPlaceholder("carouselGrid").GetComponent<UIGrid>();
 			// In GachaCategory order: Normal, Ticket, Premium.
 			unit.gachaControllers = new GachaControllerBase[]
 			{
-				GachaTab<NormalGachaController>(unit, "normalGacha", 2), GachaTab<TicketGachaController>(unit, "ticketGacha", 1), GachaTab<PremiumGachaController>(unit, "premiumGacha", 2),
+				GachaTab<NormalGachaController>(unit, "normalGacha", dots), GachaTab<TicketGachaController>(unit, "ticketGacha", dots), GachaTab<PremiumGachaController>(unit, "premiumGacha", dots),
 			};
 			foreach (GachaCategory tab in Enum.GetValues(typeof(GachaCategory)))
 				OnClick(unit.topPanel.ChildPlaceholder(tab + "TabButton").transform, () => unit.ShowTab(tab));
@@ -44,20 +45,17 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A tab's view: the carousel with its dot template (kept hidden), the panel with a draw button per play pattern of
-		/// the first series, and the nothing message with its label.
+		/// A tab's view: its dot template (kept hidden) for the tabs' one grid of dots, the panel with the page prefab of
+		/// a series (a title, a banner and a draw button prefab), and the nothing message with its label.
 		/// </summary>
-		static T GachaTab<T>(GachaUnit unit, string name, int patterns) where T : GachaControllerBase
+		static T GachaTab<T>(GachaUnit unit, string name, UIGrid dots) where T : GachaControllerBase
 		{
 			T tab = unit.topPanel.ChildPlaceholder(name).AddComponent<T>();
 			tab.transform.Find("carouselPrefab").gameObject.SetActive(false);
-			Transform panel = tab.transform.Find("gachaTypePanel");
-			tab.transform.Find("carouselGrid").SetParent(panel, false);
-			for (int i = 0; i < patterns; i++)
-			{
-				int pattern = i;
-				OnClick(panel.gameObject.ChildPlaceholder("PlayButton" + (i + 1)).transform, () => tab.OnGachaPlay(0, pattern));
-			}
+			UnityEngine.Object.DestroyImmediate(tab.transform.Find("carouselGrid").gameObject);
+			Set(tab, "carouselGrid", dots);
+			Prefab(tab, "showObjectPrefab", "GachaPage");
+			Prefab(Get<GameObject>(tab, "showObjectPrefab").AddComponent<GachaTypeManager>(), "playButtonPrefab", "PlayButton");
 			tab.transform.Find("gachaTypeNothingMessage").gameObject.ChildPlaceholder("nothingLabel").AddComponent<UILabel>().text = "No offers right now.";
 			return tab;
 		}

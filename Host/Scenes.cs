@@ -97,12 +97,18 @@ namespace Host
 		/// <summary>A serialized field that the scene file fills (an array, a prefab, a link).</summary>
 		static void Set(object target, string field, object value)
 		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+			FieldOf(target.GetType(), field).SetValue(target, value);
 		}
 
 		static T Get<T>(object target, string field)
 		{
-			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+			return (T)FieldOf(target.GetType(), field).GetValue(target);
+		}
+
+		/// <summary>The field of the type or of a base type (a base's private field too).</summary>
+		static FieldInfo FieldOf(Type type, string field)
+		{
+			return type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? FieldOf(type.BaseType, field);
 		}
 
 		/// <summary>A prefab field: a prefab asset, not an object of the scene (none without a name).</summary>

@@ -22,6 +22,11 @@ namespace Gacha
 		protected GameObject commonPopupInstance;
 
 		/// <summary>
+		/// The series pages made so far; the lists stay for the scene, so a page once made is kept.
+		/// </summary>
+		int pageCount;
+
+		/// <summary>
 		/// The series title and the play pattern of the last draw asked for; draw-again keeps the title.
 		/// </summary>
 		protected string playTitle;
@@ -39,6 +44,7 @@ namespace Gacha
 		/// The ticket tab counts gachaTypeObjectTicketList; every other tab counts
 		/// gachaTypeObjectList. With no entries, the panel is hidden and the empty message is
 		/// shown.
+		/// Otherwise the panel gets a page per series (made once), and the tabs' one grid a dot each.
 		/// </summary>
 		public virtual void Init() {
 			// カルーセルのリストを初期化
@@ -54,6 +60,8 @@ namespace Gacha
 			if (listCount == 0) {
 				gachaTypePanel.SetActive(false);
 				gachaTypeNothingMessage.SetActive(true);
+				// The dots' grid is shared by the tabs: the last tab's dots go.
+				GachaUnit.gachaUnit.carouselList.ForEach(dot => dot.gameObject.SetActive(false));
 				return;
 			}
 			gachaTypePanel.SetActive(true);
@@ -75,6 +83,21 @@ namespace Gacha
 			}
 			// Reposition after the active flags change, so the grid lays out the new set.
 			carouselGrid.Reposition();
+
+			// シリーズごとのページ
+			for (; pageCount < listCount; ++pageCount) {
+				GachaTypeManager page = NGUITools.AddChild(gachaTypePanel, showObjectPrefab).GetComponent<GachaTypeManager>();
+				if (GachaUnit.gachaUnit.currentTab != GachaCategory.Ticket)
+				{
+					GachaListTypeData data = gachaTypeObjectList[pageCount];
+					page.SetListData(this, pageCount, data.title, data.introduction_image_path, data.play_pattern);
+				}
+				else
+				{
+					GachaListTypeTicketData ticketData = gachaTypeObjectTicketList[pageCount];
+					page.SetListData(this, pageCount, ticketData.title, ticketData.introduction_image_path, ticketData.play_pattern);
+				}
+			}
 		}
         #endregion Initialize
 

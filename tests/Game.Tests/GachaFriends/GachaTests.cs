@@ -13,7 +13,6 @@ namespace Game.Tests.GachaFriends
 	{
 		const string UNIT = "UI Root/GachaUnit/";
 		const string TOP = UNIT + "topPanel/";
-		const string NORMAL = TOP + "normalGacha/gachaTypePanel/";
 		const string POPUP = UNIT + "popupController/popup/";
 		const string RESULT = UNIT + "resultPanel/gachaResultViewController/";
 		const string EFFECT = "GachaRoot/EffectController/";
@@ -32,32 +31,33 @@ namespace Game.Tests.GachaFriends
 			Load("GACHA");
 		}
 
-		static int[] Dots()
+		static int Dots()
 		{
-			List<UISprite> dots = GachaUnit.gachaUnit.carouselList;
-			return new[] { dots.Count, dots.Count(dot => dot.gameObject.activeSelf) };
+			return GachaUnit.gachaUnit.carouselList.Count(dot => dot.gameObject.activeInHierarchy);
+		}
+
+		/// <summary>The shown series pages: the title, then each draw button's message and shoulder message.</summary>
+		static string[] Pages()
+		{
+			return Object.FindObjectsOfType<GachaTypeManager>().Select(page => string.Join(" | ", page.GetComponentsInChildren<UILabel>().Select(label => label.text))).ToArray();
 		}
 
 		[Fact]
-		public void EachTabsCarouselShowsItsSeriesAndATabWithNoneTheNothingMessage()
+		public void EachTabShowsAPageAndADotPerSeriesAndATabWithNoneTheNothingMessage()
 		{
-			StartScene(changeList: list =>
-			{
-				list["premium_gacha"].Clear();
-				JsonData tickets = list["ticket_gacha"];
-				tickets.Add(tickets[0]);
-				tickets.Add(tickets[0]);
-			});
+			StartScene(changeList: list => list["premium_gacha"].Clear());
 
-			Assert.Equal(new[] { 2, 2 }, Dots());
-			Assert.Null(Shown(TOP + "ticketGacha"));
+			Assert.Equal(new[] { "Point offer | Draw 1 (100 Pt) | Draw 10 (1000 Pt) | Bonus item", "Spring point offer | Draw 1 (100 Pt)",
+				"Summer point offer | Draw 1 (100 Pt) | Draw 10 (1000 Pt) | Bonus item" }, Pages());
+			Assert.Equal(3, Dots());
+			Assert.True(Fetched("normal2.png"));
 			Click(TOP + "TicketTabButton");
-			Assert.Equal(new[] { 3, 3 }, Dots());
-			Click(TOP + "NormalTabButton");
-			Assert.Equal(new[] { 3, 2 }, Dots());
+			Assert.Equal(new[] { "Ticket offer | Use 1 ticket", "Festival ticket offer | Use 1 ticket" }, Pages());
+			Assert.Equal(2, Dots());
 
 			Click(TOP + "PremiumTabButton");
-			Assert.Null(Shown(TOP + "premiumGacha/gachaTypePanel"));
+			Assert.Empty(Pages());
+			Assert.Equal(0, Dots());
 			Assert.Equal("No offers right now.", Text(TOP + "premiumGacha/gachaTypeNothingMessage/nothingLabel"));
 		}
 
@@ -66,21 +66,21 @@ namespace Game.Tests.GachaFriends
 		{
 			StartScene(999, 200);
 
-			Click(NORMAL + "PlayButton2");
+			Click("PlayButton#2");
 			Assert.Equal("Not enough to draw", PopupText("TitleLabel"));
 			Click("Button_1");
-			Click(NORMAL + "PlayButton1");
+			Click("PlayButton#1");
 			Assert.Equal("Your members are full (200/200). Make room before drawing.", PopupText("BodyLabel"));
 			Assert.Null(Shown(POPUP + "titleLabel"));
 			Assert.Empty(Sent("gacha_play_api"));
 		}
 
 		[Fact]
-		public void TheExactCostAndCardRoomAskToConfirmBackClosesAndOkDrawsOnce()
+		public void TheExactCostAndCardRoomAskToConfirmBackClosesAndOkDrawsTheSeriesPatternOnce()
 		{
 			StartScene(100, 199);
 
-			Click(NORMAL + "PlayButton1");
+			Click("PlayButton#1");
 			Assert.Equal("Point Offer", Text(POPUP + "titleLabel"));
 			Assert.Equal("Draw Point offer 1 time(s)?", Text(POPUP + "messageLabel"));
 			Assert.Equal(new[] { "100 Pt", "100 Pt" }, new[] { Text(POPUP + "needCountLabel"), Text(POPUP + "haveCountLabel") });
@@ -88,9 +88,9 @@ namespace Game.Tests.GachaFriends
 			Assert.Null(Shown(POPUP + "titleLabel"));
 			Assert.Empty(Sent("gacha_play_api"));
 
-			Click(NORMAL + "PlayButton1");
+			Click("PlayButton#3");
 			Click(POPUP + "positiveButton");
-			Assert.Equal(new[] { "11" }, Sent("gacha_play_api").Select(r => Field(r, "play_pattern_id")));
+			Assert.Equal(new[] { "21" }, Sent("gacha_play_api").Select(r => Field(r, "play_pattern_id")));
 		}
 
 		[Fact]
@@ -98,10 +98,10 @@ namespace Game.Tests.GachaFriends
 		{
 			StartScene(1000);
 
-			Click(NORMAL + "PlayButton2");
+			Click("PlayButton#2");
 			Assert.Equal("A bonus item comes with this draw.", Text(POPUP + "extraItemLabel"));
 			Click(POPUP + "negativeButton");
-			Click(NORMAL + "PlayButton1");
+			Click("PlayButton#1");
 			Assert.Null(Shown(POPUP + "extraItemLabel"));
 		}
 
@@ -111,25 +111,25 @@ namespace Game.Tests.GachaFriends
 			StartScene();
 
 			Click(TOP + "PremiumTabButton");
-			Click(TOP + "premiumGacha/gachaTypePanel/PlayButton1");
+			Click("PlayButton#1");
 			Assert.Equal("Premium Offer", Text(POPUP + "titleLabel"));
 			Assert.Equal("Crystals held:", Text(POPUP + "haveTitleLabel"));
 			Assert.Equal(new[] { "50", "120" }, new[] { Text(POPUP + "needCountLabel"), Text(POPUP + "haveCountLabel") });
 			Click(POPUP + "negativeButton");
 
 			Click(TOP + "TicketTabButton");
-			Click(TOP + "ticketGacha/gachaTypePanel/PlayButton1");
-			Assert.Equal("Use a ticket on Ticket offer?", Text(POPUP + "messageLabel"));
-			Assert.Equal("2", Text(POPUP + "haveCountLabel"));
+			Click("PlayButton#2");
+			Assert.Equal("Use a ticket on Festival ticket offer?", Text(POPUP + "messageLabel"));
+			Assert.Equal("5", Text(POPUP + "haveCountLabel"));
 			Click(POPUP + "positiveButton");
-			Assert.Equal("41", Field(Sent("gacha_play_api")[0], "play_pattern_id"));
+			Assert.Equal("61", Field(Sent("gacha_play_api")[0], "play_pattern_id"));
 		}
 
 		[Fact]
 		public void TheEffectShowsTheDrawnCardsThenARowEachOpensItsDetailAndDrawAgainAsksAgain()
 		{
 			StartScene();
-			Click(NORMAL + "PlayButton1");
+			Click("PlayButton#1");
 			Click(POPUP + "positiveButton");
 
 			Assert.Equal("Airi, first day", Text(EFFECT + "nameLabel"));
@@ -164,7 +164,7 @@ namespace Game.Tests.GachaFriends
 		public void TheSkipButtonEndsTheEffectAtOnce()
 		{
 			StartScene();
-			Click(NORMAL + "PlayButton1");
+			Click("PlayButton#1");
 			Click(POPUP + "positiveButton");
 
 			Click(EFFECT + "skipButton");
