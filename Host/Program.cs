@@ -46,6 +46,7 @@ namespace Host
 					Settle();
 					Console.Write(Screen());
 				}
+				PlayerPrefs.Save();
 			}
 			return 0;
 		}
@@ -58,11 +59,11 @@ namespace Host
 				case "click":
 					return words.Length > 1 && Click(string.Join(" ", words.Skip(1))) ? "> clicked" : "> nothing to click there";
 				case "type":
-					if (words.Length < 3) return "> type <input name> <text>";
+					if (words.Length < 2) return "> type <input name> [text]";
 					GameObject input = GameObject.Find(words[1]);
 					UIInput field = input != null ? input.GetComponent<UIInput>() : null;
 					if (field == null) return "> no input " + words[1];
-					field.value = words[2];
+					field.value = words.Length > 2 ? words[2] : "";
 					return "> typed";
 				case "key":
 					if (words.Length < 2 || words[1] != "escape") return "> key escape";
@@ -93,7 +94,7 @@ namespace Host
 					EngineLoop.Step(n);
 					return "> ran " + n + " frames";
 				default:
-					return "> commands: click <object>[#n], hold <object>[#n], flick <object> left|right, type <input> <text>, key escape, page <message>, pause, resume, frames <n>, quit";
+					return "> commands: click <object>[#n], hold <object>[#n], flick <object> left|right, type <input> [text], key escape, page <message>, pause, resume, frames <n>, quit";
 			}
 		}
 
@@ -113,12 +114,13 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>"name#n" is the n-th active object of that name (#1 included, in one order), for rows that share one name.</summary>
+		/// <summary>"name#n" is the n-th active object of that name (#1 included, in one order), for rows that share one name; a path finds only what exists.</summary>
 		static GameObject Find(string path)
 		{
 			int nth = 0;
 			int hash = path.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
+			if (path.Contains('/')) return GameObject.all.FirstOrDefault(g => g && g.activeInHierarchy && PathOf(g.transform) == path.TrimStart('/'));
 			return nth == 0 ? GameObject.Find(path)
 				: GameObject.all.Where(g => g && g.activeInHierarchy && g.name == path).ElementAtOrDefault(nth - 1);
 		}
@@ -161,7 +163,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>Every active label's text and every open popup, with their object paths; the open web view's page, the BGM and the volumes.</summary>
+		/// <summary>Every active label's text, every open popup and tutorial balloon, with their object paths; the open web view's page, the BGM and the volumes.</summary>
 		public static string Screen()
 		{
 			var text = new StringBuilder();
@@ -171,6 +173,8 @@ namespace Host
 				text.AppendLine("[popup] " + PathOf(popup.transform));
 			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
 				if (!string.IsNullOrEmpty(label.text)) text.AppendLine(PathOf(label.transform) + ": " + label.text);
+			foreach (Tutorial.TutorialBalloon balloon in UnityEngine.Object.FindObjectsOfType<Tutorial.TutorialBalloon>())
+				text.AppendLine("[balloon] " + PathOf(balloon.transform));
 			foreach (WebViewObject page in UnityEngine.Object.FindObjectsOfType<WebViewObject>())
 				if (page.visible) text.AppendLine("[web view] " + page.url);
 			Sound.SceneSoundManager sound = Sound.SceneSoundManager.instance;

@@ -63,9 +63,8 @@ namespace Game.Tests.DeckCraftShop
 
 		static void Rename(string name)
 		{
-			CardDeckChangeNameController popup = Popup<CardDeckChangeNameController>();
-			popup.transform.Find("deckNameInput").GetComponent<UIInput>().value = name;
-			Click(popup, "executeButton");
+			Host.Program.Command(name == "" ? new[] { "type", "deckNameInput" } : new[] { "type", "deckNameInput", name });
+			Click(Popup<CardDeckChangeNameController>(), "executeButton");
 		}
 
 		[Fact]
@@ -85,7 +84,7 @@ namespace Game.Tests.DeckCraftShop
 			Assert.False(popup.gameObject.activeSelf);
 
 			Click("changeNameButton");
-			foreach (var (name, error) in new[] { ("  ", "Enter a name of 1 to 15 characters."), ("Sixteen letters!", "Enter a name of 1 to 15 characters."),
+			foreach (var (name, error) in new[] { ("", "Enter a name of 1 to 15 characters."), ("  ", "Enter a name of 1 to 15 characters."), ("Sixteen letters!", "Enter a name of 1 to 15 characters."),
 				("Very bad team", "The name holds a word that cannot be used.") })
 			{
 				Rename(name);
@@ -205,7 +204,7 @@ namespace Game.Tests.DeckCraftShop
 			StartDeck(20, 51);
 			Click("autoSelectButton");
 			CardDeckAutoSelectController popup = Popup<CardDeckAutoSelectController>();
-			Assert.Single(popup.transform.Find("topContainer/executeButton").GetComponentsInChildren<Tutorial.TutorialBalloon>());
+			Assert.Contains("[balloon] UI Root/CardDeckUnit/autoSelectController/topContainer/executeButton/TutorialBalloon", Host.Program.Screen());
 
 			StartDeck(20, 61);
 			Click("autoSelectButton");

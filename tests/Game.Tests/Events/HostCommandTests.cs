@@ -7,10 +7,11 @@ namespace Game.Tests.Events
 	/// <summary>The host's commands and screen: what the device and the web page do, as a player types them.</summary>
 	public class HostCommandTests : EventTest
 	{
-		static void Command(string line)
+		static string Command(string line)
 		{
-			Host.Program.Command(line.Split(new[] { ' ' }, 3));
+			string answer = Host.Program.Command(line.Split(new[] { ' ' }, 3));
 			Host.Program.Settle();
+			return answer;
 		}
 
 		[Fact]
@@ -21,6 +22,22 @@ namespace Game.Tests.Events
 			Load("EVENT_RAID_TOP", new Dictionary<string, object> { { "raid_id", "4" } });
 
 			Assert.Contains("[bgm] bgm_event_raid.mp3, volume bgm 1 se 1", Host.Program.Screen());
+		}
+
+		[Fact]
+		public void AClickOnAPathThatNamesNothingUnderTheUnitFindsNothing()
+		{
+			Serve("raid_top_api");
+			Load("EVENT_RAID_TOP", new Dictionary<string, object> { { "raid_id", "4" } });
+			Assert.Equal("> nothing to click there", Command("click UI Root/EventRaidTopUnit/noSuchButton"));
+		}
+
+		[Fact]
+		public void AVolumeSetOnTheSettingPageIsSavedForTheNextStartWhenTheInputEnds()
+		{
+			System.Console.SetIn(new System.IO.StringReader("page Setting&soundValue=0.4\n"));
+			Host.Program.Main(new[] { "HOME", Examples, "initial_webview_url=https://portal.example/settings" });
+			Assert.Equal(0.4, (double)LitJson.JsonMapper.ToObject(System.IO.File.ReadAllText(System.IO.Path.Combine(DataPath, "playerprefs.json")))["bgm_volume"], 3);
 		}
 
 		[Fact]
