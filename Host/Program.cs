@@ -14,7 +14,7 @@ namespace Host
 		/// <summary>Popup prefab buttons and the popup method each one's wiring calls.</summary>
 		static readonly Dictionary<string, string> popupButtons = new Dictionary<string, string>
 		{
-			{ "Button_1", "OnBtn1" }, { "Button_2", "OnBtn2" }, { "Button_3", "OnBtn3" }, { "Button_4", "OnBtn4" },
+			{ "Button_1", "OnBtn1" }, { "Button_2", "OnBtn2" }, { "Button_3", "OnBtn3" },
 			{ "OKButton", "OnBtnOK" }, { "CloseButton", "OnBtnClose" }, { "WebViewCloseButton", "OnBtnClose" },
 		};
 

@@ -32,8 +32,6 @@ public enum ScriptPopupButton
 	Button_2,
 
 	Button_3,
-
-	Button_4,
 }
 
 public delegate void ScriptPopupButtonHandler(ScriptPopupButton button);

@@ -1113,15 +1113,6 @@ public class ScriptPopupController : MonoBehaviour
 		this.AutoClosePopup();
 	}
 
-	public void OnBtn4()
-	{
-		if (this.OnButton != null)
-		{
-			this.OnButton(ScriptPopupButton.Button_4);
-		}
-		this.AutoClosePopup();
-	}
-
 	/// <summary>
 	/// Unlike the other buttons, All never closes the popup.
 	/// </summary>

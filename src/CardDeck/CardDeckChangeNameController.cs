@@ -127,8 +127,6 @@ namespace CardDeck
                         {
                             OnFinishChangeName(this.currentDeckIndex, currentDeckData.deck_name);
                         }
-                        // An unchanged name needs no request.
-                        return;
                     }
 
                     // Empty names, including all-whitespace names after trimming, fail here, as do
@@ -177,7 +175,7 @@ namespace CardDeck
         void DoChangeNameRequest()
         {
             // The request identifies the deck by deck_num, not by the list index.
-            CardDeckChangeNameRequestData sendApi = new CardDeckChangeNameRequestData(this.currentDeckData.deck_num, deckNameInput.value);
+            CardDeckChangeNameRequestData sendApi = new CardDeckChangeNameRequestData(this.currentDeckData.deck_num, deckNameInput.label.text);
 
             DoRequest(CardDeckChangeNameRequestData.API_NAME, sendApi,
                 delegate(ApiRequest.Response response)

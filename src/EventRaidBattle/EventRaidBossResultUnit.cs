@@ -1017,13 +1017,13 @@ namespace EventRaidBattle
 			if( performEffectsFlagData.up_level_flag ){
 
 				//バーが上がると同時にその都度　そのレベルのMaxまで到達したらリトライ100%サイズに再度戻してあげる演出
-				yield return StartCoroutine( progress( ( total_before_exp == 0 ? 1.0f : (float)levelUpInfo.before_change_experience / (float)total_before_exp ), ( total_before_exp == 0 ? 1.0f : (float)total_before_exp / (float)total_before_exp ), bar_exp ) );
+				yield return StartCoroutine( progress( (float)levelUpInfo.before_change_experience / (float)total_before_exp, (float)total_before_exp / (float)total_before_exp, bar_exp ) );
 
 				// The first pass filled the old level, and each further level gained adds one full
 				// sweep from 0. With level_rise_number 3 the bar fills from the old ratio to 1,
 				// makes two sweeps from 0 to 1, then goes from 0 to currentExp/totalRankExp.
 				for(int i = 0; i < levelUpInfo.level_rise_number - 1; i++){
-					yield return StartCoroutine( progress( 0f, ( total_before_exp == 0 ? 1.0f : (float)total_before_exp / (float)total_before_exp ), bar_exp ) );
+					yield return StartCoroutine( progress( 0f, (float)total_before_exp / (float)total_before_exp, bar_exp ) );
 					
 				}
 
@@ -1031,7 +1031,7 @@ namespace EventRaidBattle
 				yield return StartCoroutine( progress( 0f, (float)currentExp / (float)totalRankExp, bar_exp ) );
 
 			}else{
-				yield return StartCoroutine( progress( ( total_before_exp == 0 ? 1.0f : (float)levelUpInfo.before_change_experience / (float)total_before_exp ), ( total_before_exp == 0 ? 1.0f : (float)currentExp / (float)total_before_exp ), bar_exp ) );
+				yield return StartCoroutine( progress( (float)levelUpInfo.before_change_experience / (float)total_before_exp, (float)currentExp / (float)total_before_exp, bar_exp ) );
 
 			}
 
@@ -1126,7 +1126,7 @@ namespace EventRaidBattle
 				// before and 70 to go gives 100, and a currentExp of 55 puts the bar at 0.55.
 				bar_exp.value = (float)currentExp / (float)totalRankExp;
 			}else{
-				bar_exp.value = ( total_before_exp == 0 ? 1.0f : (float)currentExp / (float)total_before_exp );
+				bar_exp.value = (float)currentExp / (float)total_before_exp;
 			}
 			//リザルトスキップで進む時も鳴らすために、isRewardPlaySeがfalseなら最終的に実行する。
 			if( isRewardPlaySe == false ){

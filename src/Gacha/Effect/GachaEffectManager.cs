@@ -37,7 +37,7 @@ namespace Gacha.Effect
         /// </summary>
         private void EffectComplete()
         {
-            GameObject obj = FindObjectOfType<GachaRootController>()?.gameObject;
+            GameObject obj = FindObjectOfType<GachaRootController>().gameObject;
             if (obj != null)
             {
                 // The reveal root is destroyed before UnloadUnusedAssets so that assets only it

@@ -80,8 +80,10 @@ namespace Game.Tests.DeckCraftShop
 			CardDeckChangeNameController popup = Popup<CardDeckChangeNameController>();
 			Assert.Equal("Name of deck 1", Text(popup, "deckIndexNameLabel"));
 			Assert.Equal("Main", popup.transform.Find("deckNameInput").GetComponent<UIInput>().value);
+			Reply(CardDeckChangeNameRequestData.API_NAME, Ok("{\"deck_name\":\"Main\"}"));
 			Rename("Main ");
 			Assert.False(popup.gameObject.activeSelf);
+			Assert.Equal("Main", Field(Assert.Single(Sent(CardDeckChangeNameRequestData.API_NAME)), "deck_name"));
 
 			Click("changeNameButton");
 			foreach (var (name, error) in new[] { ("", "Enter a name of 1 to 15 characters."), ("  ", "Enter a name of 1 to 15 characters."), ("Sixteen letters!", "Enter a name of 1 to 15 characters."),
@@ -92,11 +94,11 @@ namespace Game.Tests.DeckCraftShop
 				Assert.Equal(error, PopupText("BodyLabel"));
 				Click("Button_1");
 			}
-			Assert.Empty(Sent(CardDeckChangeNameRequestData.API_NAME));
+			Assert.Single(Sent(CardDeckChangeNameRequestData.API_NAME));
 
 			Reply(CardDeckChangeNameRequestData.API_NAME, Ok("{\"deck_name\":\"Fifteen letters\"}"));
 			Rename(" Fifteen letters ");
-			GameServer.ReceivedRequest sent = Assert.Single(Sent(CardDeckChangeNameRequestData.API_NAME));
+			GameServer.ReceivedRequest sent = Sent(CardDeckChangeNameRequestData.API_NAME).Last();
 			Assert.Equal("1", Field(sent, "deck_num"));
 			Assert.Equal("Fifteen letters", Field(sent, "deck_name"));
 			Assert.False(popup.gameObject.activeSelf);

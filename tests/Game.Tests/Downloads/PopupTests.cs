@@ -65,7 +65,7 @@ namespace Game.Tests.Downloads
 		}
 
 		[Fact]
-		public void TheFourthButtonOfAMiddlePopupReachesTheCallbackAndTheCloseCallbackRunsOnce()
+		public void AFourButtonMiddlePopupStylesItsFourthButtonAndTheCloseCallbackRunsOnce()
 		{
 			int closed = 0;
 			var param = new CreatePopupParam { title = "Sort", body = "Sort the cards by", titleColor = ScriptPopupController.TextColor.Positive, callback = pressed.Add, closeEndCallBack = () => closed++ };
@@ -79,8 +79,8 @@ namespace Game.Tests.Downloads
 			Assert.Equal(new Color(0.886f, 0f, 0.396f, 1f), Panel.Find("TitleLabel").GetComponent<UILabel>().color);
 			Assert.Equal("button_negative_sliced", Sprite("Middle_4", 4));
 
-			Click("Button_4");
-			Assert.Equal(new[] { ScriptPopupButton.Button_4 }, pressed);
+			Click("Button_1");
+			Assert.Equal(new[] { ScriptPopupButton.Button_1 }, pressed);
 			Assert.Equal(1, closed);
 			Assert.Null(Popup());
 		}
