@@ -60,7 +60,7 @@ namespace Host
 					return words.Length > 1 && Click(string.Join(" ", words.Skip(1))) ? "> clicked" : "> nothing to click there";
 				case "type":
 					if (words.Length < 2) return "> type <input name> [text]";
-					GameObject input = GameObject.Find(words[1]);
+					GameObject input = Find(words[1]);
 					UIInput field = input != null ? input.GetComponent<UIInput>() : null;
 					if (field == null) return "> no input " + words[1];
 					field.value = words.Length > 2 ? words[2] : "";
