@@ -67,7 +67,7 @@ public sealed class AssetManager
 			AssetManager.AssetData data = new AssetManager.AssetData();
 			data.bundle = bundleRequest.assetBundle;
 			data.searchKey = searchKey;
-			assetList.Add(key, data);
+			if(data.bundle != null) assetList.Add(key, data);
 			
 			loadQueueKey.Remove(key);
 		}
@@ -99,7 +99,7 @@ public sealed class AssetManager
 				AssetManager.AssetData data = new AssetManager.AssetData();
 				data.bundle = bundleRequest.assetBundle;
 				data.searchKey = searchKey;
-				assetList.Add(key, data);
+				if(data.bundle != null) assetList.Add(key, data);
 				
 				loadQueueKey.Remove(key);
 			}
@@ -142,7 +142,7 @@ public sealed class AssetManager
 			AssetManager.AssetData data = new AssetManager.AssetData();
 			data.bundle = bundleRequest;
 			data.searchKey = searchKey;
-			assetList.Add(key, data);
+			if(data.bundle != null) assetList.Add(key, data);
 			
 			loadQueueKey.Remove(key);
 		}
