@@ -103,7 +103,7 @@ namespace BattleDeck {
 
             // data初期化
             if (enemyList != null)
-                enemyList.Clear();
+                enemyList = null;
 
             // nullならreturn
             if (TrainingManager.trainingManager.enemy_list == null)
