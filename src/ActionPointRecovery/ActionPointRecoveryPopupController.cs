@@ -157,6 +157,13 @@ namespace ActionPointRecovery
             userEntityData = new DataHolder.UserEntity();
             userEntityData = SingletonBehaviour<DataHolder.GlobalData>.Instance.apiCommon.GetUserData();
 
+            for (int i = Grid.transform.childCount - 1; i >= 0; i--)
+            {
+                var oldRow = Grid.transform.GetChild(i);
+                oldRow.parent = null;
+                Destroy(oldRow.gameObject);
+            }
+
             if (crystalId != 0)
             {
                 CreateCrystal(crystalId, userEntityData);
@@ -164,7 +171,7 @@ namespace ActionPointRecovery
 
             if (recoveryItemList != null)
             {
-                recoveryItemList.Clear();
+                recoveryItemList = null;
             }
 
             if (itemList == null)

@@ -145,6 +145,11 @@ namespace BattlePointRecovery
 
 			userEntityData = new DataHolder.UserEntity();
 			userEntityData = SingletonBehaviour<DataHolder.GlobalData>.Instance.apiCommon.GetUserData();
+			for (int i = Grid.transform.childCount - 1; i >= 0; i--) {
+				var oldRow = Grid.transform.GetChild (i);
+				oldRow.parent = null;
+				Destroy (oldRow.gameObject);
+			}
 			// A crystalId of 0 means no premium-currency row. When one is given, its row is added
 			// before the item rows.
 			if (crystalId != 0) {
@@ -152,7 +157,7 @@ namespace BattlePointRecovery
 			}
 
 			if (recoveryItemList != null) {
-				recoveryItemList.Clear ();
+				recoveryItemList = null;
 			}
 
 			// A null list becomes an empty one, so CreateItemList still lays out the grid.
