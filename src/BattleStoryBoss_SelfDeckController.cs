@@ -139,6 +139,7 @@ public class BattleStoryBoss_SelfDeckController : MonoBehaviour {
 
         // data初期化
         deckList           = new List<GameObject>();
+        lastUseDeckIndex   = 0;
         if (deckList != null)
             deckList.Clear();
 

@@ -77,8 +77,7 @@ public class Battle_SelfDeckController : MonoBehaviour {
 		currentIndex = 0;
 		firstAccessFlag = true;
 		SetSelfDeck (battle_self_data, user_deck_list);
-		// lastUseDeckIndex keeps its earlier value (0 on first use) when no deck id matches
-		// last_choose_deck_no.
+		// lastUseDeckIndex is 0 when no deck id matches last_choose_deck_no.
 		UICenterOnChild.CenterOn (deckList[lastUseDeckIndex].transform);
 		labelName.text = TrainingManager.trainingManager.user_deck_list [lastUseDeckIndex].deck_name;
 	
@@ -106,6 +105,7 @@ public class Battle_SelfDeckController : MonoBehaviour {
 	public void SetSelfDeck(BattleSelfData self_data, List<UserCardDeckList> deck_list) {
 		selfDeckController = this;
 		deckList = new List<GameObject> ();
+		lastUseDeckIndex = 0;
 
 		if (deckList != null) {
 			deckList.Clear ();
