@@ -70,7 +70,7 @@ public class Battle_SupportDeckController : MonoBehaviour {
 		}
 
 		if (SupportList != null) {
-			SupportList.Clear ();
+			SupportList = null;
 		}
 		// With no helper list the grid is left empty.
 		if(TrainingManager.trainingManager.help_user_list == null) return;
