@@ -61,8 +61,8 @@ namespace CardCollection
 		{
 			// DestroyImmediate removes the old checks before Reposition runs; a deferred Destroy
 			// would leave them in the layout.
-			foreach (Transform rarityTransform in rarityCheckGrid.transform) {
-				UnityEngine.Object.DestroyImmediate(rarityTransform.gameObject);
+			for (int i = rarityCheckGrid.transform.childCount - 1; i >= 0; i--) {
+				UnityEngine.Object.DestroyImmediate(rarityCheckGrid.transform.GetChild(i).gameObject);
 			}
 			rarityCheckList = new List<CardCollectionFilterRarityCheck>();
 			if (null != rarityFilterInfoList) {
