@@ -127,6 +127,8 @@ namespace CardDeck
                         {
                             OnFinishChangeName(this.currentDeckIndex, currentDeckData.deck_name);
                         }
+
+                        return;
                     }
 
                     // Empty names, including all-whitespace names after trimming, fail here, as do

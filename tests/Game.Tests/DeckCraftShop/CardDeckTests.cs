@@ -80,10 +80,9 @@ namespace Game.Tests.DeckCraftShop
 			CardDeckChangeNameController popup = Popup<CardDeckChangeNameController>();
 			Assert.Equal("Name of deck 1", Text(popup, "deckIndexNameLabel"));
 			Assert.Equal("Main", popup.transform.Find("deckNameInput").GetComponent<UIInput>().value);
-			Reply(CardDeckChangeNameRequestData.API_NAME, Ok("{\"deck_name\":\"Main\"}"));
 			Rename("Main ");
 			Assert.False(popup.gameObject.activeSelf);
-			Assert.Equal("Main", Field(Assert.Single(Sent(CardDeckChangeNameRequestData.API_NAME)), "deck_name"));
+			Assert.Empty(Sent(CardDeckChangeNameRequestData.API_NAME));
 
 			Click("changeNameButton");
 			foreach (var (name, error) in new[] { ("", "Enter a name of 1 to 15 characters."), ("  ", "Enter a name of 1 to 15 characters."), ("Sixteen letters!", "Enter a name of 1 to 15 characters."),
@@ -94,7 +93,7 @@ namespace Game.Tests.DeckCraftShop
 				Assert.Equal(error, PopupText("BodyLabel"));
 				Click("Button_1");
 			}
-			Assert.Single(Sent(CardDeckChangeNameRequestData.API_NAME));
+			Assert.Empty(Sent(CardDeckChangeNameRequestData.API_NAME));
 
 			Reply(CardDeckChangeNameRequestData.API_NAME, Ok("{\"deck_name\":\"Fifteen letters\"}"));
 			Rename(" Fifteen letters ");
