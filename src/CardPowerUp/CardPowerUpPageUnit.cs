@@ -231,7 +231,6 @@ namespace CardPowerUp
             // The response replaces cardDataHolder, so the saved limit-over list is dropped.
             CardPowerUpShareData.Instance.cardDataHolderLimitOver = null;
             SetResponseData(response);
-            OnMovePowerUpPanel();
 
             // 選択中のカードデータのリロード
             if (CardPowerUpShareData.Instance.cardData != null)
@@ -240,6 +239,7 @@ namespace CardPowerUp
               // again by collect_id in the new one.
               CardPowerUpShareData.Instance.cardData = CardPowerUpShareData.Instance.cardDataHolder.GetCardByCollectId(CardPowerUpShareData.Instance.cardData.Collect.collect_id);
             }
+            OnMovePowerUpPanel();
 
             // 強化上限になったら
             DataHolder.CardEntity cardEntity = CardPowerUpShareData.Instance.cardData;
