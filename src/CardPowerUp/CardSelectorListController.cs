@@ -362,13 +362,13 @@ namespace CardPowerUp
             // empty list. The emptiness check uses GetComponentsInChildren, which skips inactive
             // objects by default. It counts correctly here because every visible item was just
             // activated above.
-            this.showSortPopupButton.isEnabled = true;
+            if (null != this.showSortPopupButton) { this.showSortPopupButton.isEnabled = true; }
 
             // 表示するカードがひとつもない場合
             if (cardGrid.GetComponentsInChildren<CardSelectorItemController>().Length == 0)
             {
                 this.nothingMessage.gameObject.SetActive(true);
-                if (filterTypeList.Count == 0)
+                if (filterTypeList.Count == 0 && null != this.showSortPopupButton)
                 {
                     this.showSortPopupButton.isEnabled = false;
                 }
