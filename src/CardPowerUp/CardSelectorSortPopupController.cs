@@ -134,6 +134,13 @@ namespace CardPowerUp
         }
 
         EventDelegate.Set(allRemove.onClick, () => { ClearFilterType(); });
+
+        for (int i = 0; i < filterButtonList.Count; ++i)
+        {
+          filterButtonList[i].normalSprite = currentFilterTypeList.Contains(filterTypeList[i])
+            ? BUTTON_IMAGE_FILTER_SELECTED
+            : BUTTON_IMAGE_FILTER_UNSELECTED;
+        }
       }
 
       // 決定ボタンの処理
@@ -201,9 +208,8 @@ namespace CardPowerUp
       }
 
       int selectedIndex = filterTypeList.IndexOf(filterType);
-      // The sprite is flipped by itself rather than read from the list. It stays in step with the
-      // list only while every change goes through this method or ClearFilterType.
-      if (filterButtonList[selectedIndex].normalSprite == BUTTON_IMAGE_FILTER_UNSELECTED)
+      // The sprite is read from the list, so it matches the filter state after each toggle.
+      if (currentFilterTypeList.Contains(filterType))
       {
         filterButtonList[selectedIndex].normalSprite = BUTTON_IMAGE_FILTER_SELECTED;
       }
