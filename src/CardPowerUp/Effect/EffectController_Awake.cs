@@ -214,7 +214,10 @@ namespace CardPowerUp.Effect
 			yield return StartCoroutine( FadeInAll() );
 			
 			// Stored so that a skip can stop this sequence.
-			_EffectMainTask = StartCoroutine( EffectStart_core() );
+			if( !_isSkiped )
+			{
+				_EffectMainTask = StartCoroutine( EffectStart_core() );
+			}
 			yield return null;
 		}
 		
@@ -443,7 +446,10 @@ namespace CardPowerUp.Effect
 		{
 			// iTween.Stop() with no target stops every tween in the scene, not only the ones on
 			// this object.
-			StopCoroutine( _EffectMainTask );
+			if( _EffectMainTask != null )
+			{
+				StopCoroutine( _EffectMainTask );
+			}
 			iTween.Stop();
 			
 			StartCoroutine( Skip() );

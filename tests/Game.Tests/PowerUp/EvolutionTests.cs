@@ -37,6 +37,22 @@ namespace Game.Tests.PowerUp
 			Assert.Equal("Blue Flash　Lv.1", Text(effect.transform, "_label_SkillNameAndLevel"));
 		}
 
+		[Fact]
+		public void ASkipWhileTheEffectFadesInLeavesTheMaterialsHidden()
+		{
+			Choose("Evolution", 101, Top(Cards.Append(Card(106, 2001, 5, 160, 20, 0))));
+			Reply(API, Ok("{\"card_list\":{\"collect\":{" + Card(101, 1002, 1, 0, 60, 5, "\"hp\":500") + "}},"
+				+ "\"evolution\":{\"collect_id\":101,\"before_card_id\":1001,\"after_card_id\":1002}}"));
+			Tap(ConfirmButton.gameObject);
+			Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Effect_Root/TapScreen_Skip") != null, 300));
+
+			Tap(GameObject.Find("Effect_Root/TapScreen_Skip"));
+			GameObject effect = EffectShown();
+			EngineLoop.Step(150);
+
+			Assert.False(effect.GetComponent<CardPowerUp.Effect.EffectController_Awake>()._MaterialCardPanel.activeSelf);
+		}
+
 		/// <summary>103 locked, or the only other Mika in a deck, or too few points: the evolution cannot start.</summary>
 		[Theory]
 		[InlineData("\"is_protect\":1", "[101,105,0]", 1000, "Mika 1/2", "Not enough materials")]
