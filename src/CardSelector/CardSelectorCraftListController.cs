@@ -626,9 +626,9 @@ namespace CardSelector
             }
 
             foreach (CardSelectorCraftController itemCtrl in this.itemList) {
-                // Only active items change. Items that Update deactivated for being off screen,
-                // and items hidden by SetCardEntities, keep their previous selectable state.
-                if (itemCtrl.gameObject.activeSelf == true) {
+                // Only grid children change, including items that Update deactivated for being
+                // off screen. Items hidden by SetCardEntities keep their previous selectable state.
+                if (itemCtrl.transform.parent == this.cardGrid.transform) {
                     itemCtrl.SetSelectable(selectable);
                 }
             }
