@@ -418,8 +418,8 @@ namespace Craft
         }
 
         /// <summary>
-        /// Also marks every pooled thumbnail selectable and reports an empty selection to
-        /// listeners.
+        /// Also restores the rule-based selectable state of every pooled thumbnail and reports an
+        /// empty selection to listeners.
         /// </summary>
         public void UnselectAll()
         {

@@ -138,12 +138,12 @@ namespace Craft
             this.selectedMark.SetActive(false);
             this.equipCraftMark.SetActive(false);
 
-            // An item set on a card starts with the temporary flag false. It is shown as
-            // unselectable whatever initialSelectable says.
+            // An item set on a card starts with the initial flag false. It stays unselectable
+            // whatever initialSelectable says.
             if (craftEntity.Equip != null && craftEntity.Equip.card_collect_id != 0)
             {
                 this.equipCraftMark.SetActive(true);
-                this.isTemporarySelectable = false;
+                this.isInitialSelectable = false;
             }
 
             //新表示クラフトのテクスチャを指定
