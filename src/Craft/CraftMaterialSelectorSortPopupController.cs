@@ -167,10 +167,10 @@ namespace Craft
             }
 
             // filterType must be one of the four registered types. An index of -1 throws
-            // ArgumentOutOfRangeException on the next line. The sprite is flipped from its current
-            // value, not recomputed from the list.
+            // ArgumentOutOfRangeException below. The sprite is recomputed from the list, not
+            // flipped from its current value.
             int index = this.filterTypeList.IndexOf(filterType);
-            if(this.filterButtonList[index].normalSprite == BUTTON_FILTER_IMAGE_UNSELECTED)
+            if(this.currentFilterTypeList.Contains(filterType))
             {
                 this.filterButtonList[index].normalSprite = BUTTON_FILTER_IMAGE_SELECTED;
             }

@@ -172,9 +172,9 @@ namespace Craft
 
             // フィルターボタンの表示変更
             int selectFilterTypeIndex = this.filterTypeList.IndexOf(filterType);
-            // The sprite is flipped on its own, not derived from list membership. Sprite and list
-            // stay in step only while every change goes through this method or ClearFilterType.
-            if (filterButtonList[selectFilterTypeIndex].normalSprite == BUTTON_FILTER_IMAGE_UNSELECTED)
+            // The sprite is derived from list membership, so it matches the filter state after
+            // each toggle.
+            if (this.currentFilterTypeList.Contains(filterType))
             {
                 filterButtonList[selectFilterTypeIndex].normalSprite = BUTTON_FILTER_IMAGE_SELECTED;
             }

@@ -189,8 +189,8 @@ public class AccessorySelectorSortPopupController : MonoBehaviour
 		}
 
 		var index = this.filterTypeList.IndexOf(filterType);
-		// The sprite is flipped from its current name, separately from the list contents.
-		if (filterButtonList[index].normalSprite == BUTTON_FILTER_IMAGE_UNSELECTED)
+		// The sprite is set from the list contents, not flipped from its current name.
+		if (currentFilterTypeList.Contains(filterType))
 		{
 			filterButtonList[index].normalSprite = BUTTON_FILTER_IMAGE_SELECTED;
 		}
