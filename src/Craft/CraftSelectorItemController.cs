@@ -157,6 +157,10 @@ namespace Craft
                 this.labelHaveNumber.gameObject.SetActive(true);
                 this.labelHaveNumber.text = "×" + craftEntity.Collect.count;
             }
+            else
+            {
+                this.labelHaveNumber.gameObject.SetActive(false);
+            }
 
             this.Redraw();
         }

@@ -154,6 +154,19 @@ namespace Game.Tests.DeckCraftShop
 			Load("CRAFT", ("panel", "list"));
 			Assert.Equal(new[] { "Silk thread", "Gold dust", "Iron ore" }, Crafts("craftListPanelController"));
 		}
+
+		[Fact]
+		public void AMaterialWithNoCountShowsNoCountAfterTheListIsSortedAgain()
+		{
+			Reply(TOP, Ok(CraftLists(CraftList.Replace("\"craft_id\":13,\"count\":2", "\"craft_id\":13,\"count\":0"))));
+			Load("CRAFT", ("panel", "list"));
+
+			Click("showSortPopupButton");
+			Click("sortPastGet");
+			Click("fixButton");
+
+			Assert.False(Shown(Rows<CraftSelectorItemController>(Unit.transform).First(c => c.craftData.Item.name == "Gold dust"), "labelHaveNumber"));
+		}
 	
 
 		[Fact]
