@@ -2,7 +2,7 @@ using System;
 
     /// <summary>
     /// Raises OnLongTap once a press has been held for longTapInterval seconds, and OnTap on the
-    /// button's click.
+    /// button's click unless that press raised OnLongTap.
     /// </summary>
     [UnityEngine.RequireComponent(typeof(UIButton))]
     public class LongTapButton : UnityEngine.MonoBehaviour
@@ -33,7 +33,9 @@ using System;
                 this.initialized = true;
                 EventDelegate.Add(this.GetComponent<UIButton>().onClick, () =>
                 {
-                    this.DispatchTap();
+                    if (!this.doneLongTapAction) {
+                        this.DispatchTap();
+                    }
                 });
             }
             this.pressed = pressed;

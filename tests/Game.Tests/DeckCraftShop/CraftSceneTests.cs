@@ -294,6 +294,18 @@ namespace Game.Tests.DeckCraftShop
 		}
 
 		[Fact]
+		public void ACardHeldAndReleasedInPlaceOpensOnlyItsDetail()
+		{
+			StartScene();
+
+			Host.Program.Command(new[] { "hold", "UI Root/CraftUnit/choiceEquipCardPanelController/cardListController/cardGrid/itemPrefab/button" });
+			Click(Unit, "choiceEquipCardPanelController/cardListController/cardGrid/itemPrefab/button");
+
+			Assert.Equal("Aoi", Text(Find<CardDetail.CardDetailUnit>(), "detailRoot/nameLabel"));
+			Assert.Equal("Choose a card", Text(Unit, "craftTabController/tabLabel"));
+		}
+
+		[Fact]
 		public void AMaterialOfTheCraftListOpensItsDetailWithoutACard()
 		{
 			StartScene(("panel", "list"));
