@@ -165,6 +165,7 @@ namespace Download
 
             PlayerPrefs.DeleteKey("downloadingFileName");
             PlayerPrefs.DeleteKey("downloadingFileSize");
+            downloading = false;
 
             OffExclusion ();
 			controller.SendUnitMessage (this, "OnDownloadFinished", true);
