@@ -147,6 +147,10 @@ public class EffectManager : MonoBehaviour
             }
             // A failed load stores null, and the check below then ends the coroutine without
             // calling the callback.
+            if (_temporary[((int)type)] != null && _temporary[((int)type)] != obj)
+            {
+                UnityEngine.Object.Destroy(_temporary[((int)type)]);
+            }
             _temporary[((int)type)] = obj;
         }));
 
