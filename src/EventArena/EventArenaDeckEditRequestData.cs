@@ -17,7 +17,7 @@ namespace EventArena
             // 0, 0, 0, 0]. An empty list sends no slots at all.
             for (int i = 0; i < 9; i++)
             {
-                if (0 == collectIds.Count)
+                if (collectIds != null && 0 == collectIds.Count)
                 {
                     continue;
                 }
