@@ -96,6 +96,11 @@ namespace EventRaidGacha
         /// Tint for the parts of a button whose pattern is not playable.
         /// </summary>
         Color grayout = new Color(0.3f, 0.3f, 0.3f);
+        /// <summary>
+        /// Original tint of the left and right button parts, taken before any graying.
+        /// </summary>
+        private Color[] leftDefaultColors = null;
+        private Color[] rightDefaultColors = null;
 
         /// <summary>
         /// APIレスポンス完了時実行
@@ -358,6 +363,12 @@ namespace EventRaidGacha
                 return;
             }
 
+            if (leftDefaultColors == null)
+            {
+                leftDefaultColors = new Color[] { leftNumSprite.color, leftIconSprite.color, leftLabelSprite.color, leftLabel.color };
+                rightDefaultColors = new Color[] { rightNumSprite.color, rightIconSprite.color, rightLabelSprite.color, rightLabel.color };
+            }
+
             var count = resPlayData.play_pattern.Count;
             // Only one or two patterns are handled. For any other count the buttons are left as
             // they are.
@@ -379,6 +390,10 @@ namespace EventRaidGacha
                         if (resPlayData.play_pattern[0].is_playable == true)
                         {
                             leftButton.isEnabled = true;
+                            leftNumSprite.color = leftDefaultColors[0];
+                            leftIconSprite.color = leftDefaultColors[1];
+                            leftLabelSprite.color = leftDefaultColors[2];
+                            leftLabel.color = leftDefaultColors[3];
                         }
                         else
                         {
@@ -410,6 +425,10 @@ namespace EventRaidGacha
                     if (resPlayData.play_pattern[0].is_playable == true)
                     {
                         rightButton.isEnabled = true;
+                        rightNumSprite.color = rightDefaultColors[0];
+                        rightIconSprite.color = rightDefaultColors[1];
+                        rightLabelSprite.color = rightDefaultColors[2];
+                        rightLabel.color = rightDefaultColors[3];
                     }
                     else
                     {
@@ -441,6 +460,10 @@ namespace EventRaidGacha
                             if (resPlayData.play_pattern[i].is_playable == true)
                             {
                                 leftButton.isEnabled = true;
+                                leftNumSprite.color = leftDefaultColors[0];
+                                leftIconSprite.color = leftDefaultColors[1];
+                                leftLabelSprite.color = leftDefaultColors[2];
+                                leftLabel.color = leftDefaultColors[3];
                             }
                             else
                             {
@@ -462,6 +485,10 @@ namespace EventRaidGacha
                             if (resPlayData.play_pattern[i].is_playable == true)
                             {
                                 rightButton.isEnabled = true;
+                                rightNumSprite.color = rightDefaultColors[0];
+                                rightIconSprite.color = rightDefaultColors[1];
+                                rightLabelSprite.color = rightDefaultColors[2];
+                                rightLabel.color = rightDefaultColors[3];
                             }
                             else
                             {

@@ -163,6 +163,20 @@ namespace Game.Tests.GachaFriends
 		}
 
 		[Fact]
+		public void AButtonGrayedForOneDrawLosesItsGrayWhenTheNextDrawCanPlayIt()
+		{
+			StartScene();
+			Reply(PLAY, Play(Pattern(111, 1, 100, false) + "," + Pattern(112, 10, 1000, false), Drawn(5001, 1001, "Airi")));
+			Draw(RowButton(0, "left"));
+			Click("backButton");
+			Reply(PLAY, Play(Pattern(111, 1, 100) + "," + Pattern(112, 10, 100), Drawn(5001, 1001, "Airi")));
+			Draw(RowButton(0, "left"));
+
+			Assert.Equal(Color.white, Get<UILabel>(EventRaidGachaUnit.raidGachaUnit.resultController, "leftLabel").color);
+			Assert.Equal(Color.white, Get<UILabel>(EventRaidGachaUnit.raidGachaUnit.resultController, "rightLabel").color);
+		}
+
+		[Fact]
 		public void ThePremiumRepeatAsksAgainWithTheSameTitle()
 		{
 			StartScene();
