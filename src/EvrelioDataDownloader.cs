@@ -66,7 +66,7 @@ public class EvrelioDataDownloader : MonoBehaviour {
 
     _progress = 0f;
     WWW www = new WWW(requestUrl);
-    yield return(www);
+    yield return null;
 
     float elapsedTime = 0f;
     while(!www.isDone) {
@@ -184,9 +184,13 @@ public class EvrelioDataDownloader : MonoBehaviour {
       // 置き換え時にエラーが発生した
       _ErrorStatus = ErrorStatusType.FILE_OPERATION_ERROR;
 
-      // After a failed swap, no file is left at filePath, so it has to be downloaded again.
-      if(File.Exists(filePath)) {
-        File.Delete(filePath);
+      // After a failed swap, the file at filePath is removed where possible, so it has to be downloaded again.
+      try {
+        if(File.Exists(filePath)) {
+          File.Delete(filePath);
+        }
+      }
+      catch {
       }
     }
   }
