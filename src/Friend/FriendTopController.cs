@@ -56,6 +56,7 @@ namespace Friend
         /// </summary>
         private bool evnentFriendFlag;
         private long raidId;
+        private bool listenersAdded;
         #region Public Methods
         /// <summary>
         /// Call this before SetResponseData, because it builds the tab set and list view that the
@@ -132,6 +133,7 @@ namespace Friend
 			tabButtonSet.Initialize(initialSelectedListType);
 			// Visibility and badge layout are updated before the tab is forwarded, because the
 			// listener then starts a list request.
+			if (!listenersAdded) {
 			tabButtonSet.OnSelectTab += (FriendListType listType) => {
 				denyAllButton.gameObject.SetActive(listType == FriendListType.APPLIED);
                 AdjustBadgePosition(listType);
@@ -139,13 +141,17 @@ namespace Friend
 					OnSelectTab(listType);
 				}
 			};
+			}
 
 			friendListView.Initialize(initialSelectedListType);
+			if (!listenersAdded) {
 			friendListView.OnTapButton += (DataHolder.FriendEntity friendData, FriendListItem.ButtonType buttonType) => {
 				if (OnTapFriendListButton != null) {
 					OnTapFriendListButton(friendData, buttonType);
 				}
 			};
+			listenersAdded = true;
+			}
 
             // OnSelectTab fires only on taps, so the starting tab's layout is applied here.
             AdjustBadgePosition(initialSelectedListType);
