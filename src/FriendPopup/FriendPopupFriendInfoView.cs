@@ -61,13 +61,18 @@ namespace FriendPopup
             }
             else //扉開通済みの場合
             {
-                // The play-style tag is turned on only when a message exists, and the empty case
-                // makes no SetActive call here.
+                // The play-style tag is turned on only when a message exists, and is turned off
+                // otherwise.
                 if( !string.IsNullOrEmpty(data.play_style_message) )
                 {
                     BgStance.gameObject.SetActive( true );
                     LabelStance.gameObject.SetActive( true );
                     LabelStance.text = data.play_style_message;
+                }
+                else
+                {
+                    BgStance.gameObject.SetActive( false );
+                    LabelStance.gameObject.SetActive( false );
                 }
                 //レイドのポイントを表すテキストと、合計戦力を掛け合わせたものを表示する
                     levelInfoLabel.text = string.Format(extText.GetText("eventraid_commonstatus_label_event_total_point_name"), extText.GetText("eventraid_commonstatus_label_event_point_name_simple"));

@@ -127,6 +127,22 @@ namespace Game.Tests.GachaFriends
 		}
 
 		[Fact]
+		public void TheEventVariantHidesThePlayStyleOfAPlayerWithoutOne()
+		{
+			Reply("raid_mate_list_api", List(10, 50, Player(201, "Sato")));
+			Load("FRIEND", new Dictionary<string, object> { { "evnent_friend_flag", "true" }, { "raid_id", "77" } });
+			Assert.Equal("Attacker", ChildText(Rows()[0], "friendInfoView/LabelStance"));
+
+			Reply("raid_mate_list_api", List(10, 50, Player(202, "Kato").Replace("Attacker", "")));
+			Click("ApplyingTab");
+
+			FriendListItem row = Assert.Single(Rows());
+			Assert.Equal("Kato Yui", ChildText(row, "friendInfoView/nameLabel"));
+			Assert.Null(Child(row, "friendInfoView/LabelStance"));
+			Assert.Null(Child(row, "friendInfoView/BgStance"));
+		}
+
+		[Fact]
 		public void RemovingAFriendSendsTheRequestShowsTheResultAndReloadsTheList()
 		{
 			StartScene();
