@@ -200,6 +200,7 @@ public class SceneController : MonoBehaviour
 				message = string.Format(ExternalTextController.Instance.GetText("common_template_error"), e.ErrorCode);
 				message += GetErrorDetailMessageByCode(e.ErrorCode);
         commonPopupInstance = GotoBootPopup(title, message);
+        yield break;
       }
       else
       {

@@ -47,6 +47,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnUnknownErrorCodeKeepsTheSceneOnHoldBehindItsPopup()
+		{
+			Reply(API, Error(777));
+			Load("NAME");
+
+			Input.Press(KeyCode.Escape);
+			Host.Program.Settle();
+
+			Assert.Single(Object.FindObjectsOfType<ScriptPopupController>());
+			Assert.Equal("An error occurred. (code 777)", PopupText("BodyLabel"));
+		}
+
+		[Fact]
 		public void AFailedCallOffersRetryThenRetryAndReportAfterThreeRetries()
 		{
 			Load("NAME");
