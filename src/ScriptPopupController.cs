@@ -200,7 +200,7 @@ public class ScriptPopupController : MonoBehaviour
 
 	public ButtonActionManager.SoundType seType;
 
-	private Texture2D allPopupTex = new Texture2D(2, 2);
+	private Texture2D allPopupTex;
 
 	public event ScriptPopupButtonHandler OnButton;
 
