@@ -278,19 +278,19 @@ namespace Craft
                 if (craftList.Count == 0)
                 {
                     nothingText = "craft_material_label_no_material_message";
-                    showSortPopupButton.isEnabled = false;
+                    if (null != showSortPopupButton) showSortPopupButton.isEnabled = false;
                 }
                 else
                 {
                     nothingText = "craft_material_label_no_material_message";
-                    showSortPopupButton.isEnabled = true;
+                    if (null != showSortPopupButton) showSortPopupButton.isEnabled = true;
                 }
                 nothingMessage.text = SingletonBehaviour<ExternalTextController>.Instance.GetText(nothingText);
                 return;
             }
 
             nothingMessage.gameObject.SetActive(false);
-            showSortPopupButton.isEnabled = true;
+            if (null != showSortPopupButton) showSortPopupButton.isEnabled = true;
         }
 
         /// <summary>

@@ -350,13 +350,13 @@ namespace Craft
                 {
                     //すべてのクラフトを所持していない場合
                     externalCode = "craft_label_no_craft_message";
-                    this.showSortPopupButton.isEnabled = false;
+                    if (null != this.showSortPopupButton) this.showSortPopupButton.isEnabled = false;
                 }
                 else
                 {
                     //選択中のフィルターでは表示するクラフトがない場合
                     externalCode = "craft_label_no_craft_message";
-                    this.showSortPopupButton.isEnabled = true;
+                    if (null != this.showSortPopupButton) this.showSortPopupButton.isEnabled = true;
                 }
 
                 this.nothingMessage.text = SingletonBehaviour<ExternalTextController>.Instance.GetText(externalCode);
@@ -364,7 +364,7 @@ namespace Craft
             else
             {
                 this.nothingMessage.gameObject.SetActive(false);
-                this.showSortPopupButton.isEnabled = true;
+                if (null != this.showSortPopupButton) this.showSortPopupButton.isEnabled = true;
 
             }
         }

@@ -277,16 +277,16 @@ namespace SupportAccessory{
                 // 所持アクセサリーが0枚だった場合と、絞込によって1枚も表示していない時とではテキストを分ける
                 if(accessoryList.Count == 0){
                     message = "accessory_label_have_nothing_message";
-                    showSortPopupButton.isEnabled = false;
+                    if(showSortPopupButton != null) showSortPopupButton.isEnabled = false;
                 }else{
                     message = "accessory_label_filter_nothing_message";
-                    showSortPopupButton.isEnabled = true;
+                    if(showSortPopupButton != null) showSortPopupButton.isEnabled = true;
                 }
 
                 nothingMessage.text = SingletonBehaviour<ExternalTextController>.Instance.GetText(message);
             }else{
                 nothingMessage.gameObject.SetActive(false);
-                showSortPopupButton.isEnabled = true;
+                if(showSortPopupButton != null) showSortPopupButton.isEnabled = true;
             }
         }
 
