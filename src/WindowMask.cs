@@ -108,8 +108,8 @@ public class WindowMask : AttachUnitBehaviour
 
         SetPosition( maskTop, topPosition.x, ( xAbsPosition * -1.0f ), topPosition.z );
         SetPosition( maskBottom, bottomPosition.x, xAbsPosition, bottomPosition.z );
-        SetSize( maskTop, curWidth, uiRoot.manualWidth, 1.0f );
-        SetSize( maskBottom, curWidth, uiRoot.manualWidth, 1.0f );
+        SetSize( maskTop, uiRoot.manualWidth, curWidth, 1.0f );
+        SetSize( maskBottom, uiRoot.manualWidth, curWidth, 1.0f );
     }
 
 
