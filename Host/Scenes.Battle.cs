@@ -1,4 +1,4 @@
-// Scene and prefab content of the battle and results (issues 10 and 11).
+// Scene and prefab content of the battle and results.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

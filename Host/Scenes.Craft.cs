@@ -1,4 +1,4 @@
-// Scene and prefab content of the deck, craft, accessories, shop and recovery (issues 6 and 7).
+// Scene and prefab content of the craft scene and the AP and BP recovery popups.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,7 +7,7 @@ namespace Host
 {
 	public static partial class Scenes
 	{
-		static void AddDeckCraftShop(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
+		static void AddCraft(Dictionary<string, Action> scenes, Dictionary<string, Func<GameObject>> prefabs)
 		{
 			scenes["CRAFT"] = BuildCraft;
 			prefabs["ActionPointRecoveryPopup"] = () => RecoveryPopup<ActionPointRecovery.ActionPointRecoveryPopupController>("ActionPointRecoveryPopup");

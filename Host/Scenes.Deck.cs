@@ -1,4 +1,4 @@
-// Scene and prefab content of the card deck and support accessory scenes (issue 21).
+// Scene and prefab content of the card deck and support accessory scenes.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Scene and prefab content of the downloads, sound and popups (issues 3 and 4).
+// Scene and prefab content of the download scene and the announcement popup.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Scene content of the event download scenes (issue 22): the download scene's content, with the unit that
+// Scene content of the event download scenes: the download scene's content, with the unit that
 // moves on to the event's top once the event's files are there.
 using System;
 using System.Collections.Generic;

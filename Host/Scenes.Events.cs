@@ -1,4 +1,4 @@
-// Scene and prefab content of the event quest, arena and raid (issues 12 to 14).
+// Scene and prefab content of the event quest, arena and raid.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Scene content of the gacha (issue 19).
+// Scene content of the gacha.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

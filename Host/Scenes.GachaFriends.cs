@@ -1,4 +1,4 @@
-// Scene and prefab content of the gacha, present box, friends, collection and home (issues 8 and 9).
+// Scene content of the friends, card collection, raid gacha and gacha effect scenes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

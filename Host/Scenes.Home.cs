@@ -1,4 +1,4 @@
-// Scene and prefab content of the home scene (issue 17).
+// Scene and prefab content of the home scene.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Scene and prefab content of the card data and the power-up scene (issue 5).
+// Scene content of the power-up scene and its three effect scenes.
 using System;
 using System.Collections.Generic;
 using CardPowerUp;

@@ -1,4 +1,4 @@
-// Scene and prefab content of the present box (issue 20).
+// Scene and prefab content of the present box.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

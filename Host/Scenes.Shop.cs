@@ -1,4 +1,4 @@
-// Scene and prefab content of the shop (issue 18).
+// Scene and prefab content of the shop.
 using System;
 using System.Collections.Generic;
 using Shop;

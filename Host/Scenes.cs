@@ -28,7 +28,7 @@ namespace Host
 		{
 			AddDownloads(builders, prefabs);
 			AddPowerUp(builders, prefabs);
-			AddDeckCraftShop(builders, prefabs);
+			AddCraft(builders, prefabs);
 			AddGachaFriends(builders, prefabs);
 			AddBattle(builders, prefabs);
 			AddEvents(builders, prefabs);
