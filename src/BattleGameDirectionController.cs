@@ -283,11 +283,11 @@ public class BattleGameDirectionController : MonoBehaviour
 			float effectWaitTime = 0f;
 			if (attack_list == null)
 			{
-				effectWaitTime = 1f;
+				effectWaitTime = BATTLE_WAIT_NORMAL;
 			}
 			else
 			{
-				effectWaitTime = 1.8f;
+				effectWaitTime = BATTLE_WAIT_LONG;
 			}
 			this.AmimationList.Add(new Step_FaceTypeSkill(skill_list, attack_list, effectWaitTime));
 		}
@@ -303,11 +303,11 @@ public class BattleGameDirectionController : MonoBehaviour
 			float effectWaitTime = 0f;
 			if (attack_list == null)
 			{
-				effectWaitTime = 1f;
+				effectWaitTime = BATTLE_WAIT_NORMAL;
 			}
 			else
 			{
-				effectWaitTime = 1.8f;
+				effectWaitTime = BATTLE_WAIT_LONG;
 			}
 			this.AmimationList.Add(new Step_BustUpTypeSkill(skill_list, attack_list, effectWaitTime));
 		}
@@ -323,11 +323,11 @@ public class BattleGameDirectionController : MonoBehaviour
 			float effectWaitTime = 0f;
 			if (attack_list == null)
 			{
-				effectWaitTime = 1f;
+				effectWaitTime = BATTLE_WAIT_NORMAL;
 			}
 			else
 			{
-				effectWaitTime = 1.8f;
+				effectWaitTime = BATTLE_WAIT_LONG;
 			}
 			this.AmimationList.Add(new Step_FriendAttack(skill_list, attack_list, effectWaitTime));
 		}
