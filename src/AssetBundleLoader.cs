@@ -15,7 +15,7 @@ public class AssetBundleLoader : MonoBehaviour
 		get
 		{
 			// Platform id 8 selects the "app" file suffix. Every other id uses "ggl".
-			if(8 == PlatformPlugin.GetPlatformID())
+			if(PlatformPlugin.Platform.AmazonAppStore == PlatformPlugin.GetPlatformID())
 			{
 				return("app");
 			}
