@@ -367,7 +367,7 @@ public class ApiRequest
 
 			// With TRIES set to 1, each pass makes a single attempt limited to getTimeout()
 			// seconds (8).
-			IEnumerator it = RequestExtension.WithTimoutAndTries(sendReq, (float)getTimeout(), TRIES);
+			IEnumerator it = RequestExtension.WithTimoutAndTries(sendReq, getTimeout(), TRIES);
 			while(it.MoveNext())
 			{
 				yield return it.Current;
