@@ -191,7 +191,7 @@ namespace BattleDeck {
                 for (int i = 0; i < deckData.Count; i++){
                     var card_position  = deckData[i].card_position;
                     switch (card_position) {
-                        case 0:
+                        case DeckConst.LEADER_POSITION:
                             // TypeSprite
                             SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                                 ImageLoader.CardImageType.THUMB_SQUARE,
@@ -199,22 +199,22 @@ namespace BattleDeck {
                             var type= deckData[i].type;
                             SetLeaderType(type);
                             break;
-                        case 1:
+                        case DeckConst.MEMBER_POSITION_1:
                             SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                                 ImageLoader.CardImageType.THUMB_SQUARE,
                                 Texture_Enemy_Member_1, deckData[i].card_id, null);
                             break;
-                        case 2:
+                        case DeckConst.MEMBER_POSITION_2:
                             SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                                 ImageLoader.CardImageType.THUMB_SQUARE,
                                 Texture_Enemy_Member_2, deckData[i].card_id, null);
                             break;
-                        case 3:
+                        case DeckConst.MEMBER_POSITION_3:
                             SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                                 ImageLoader.CardImageType.THUMB_SQUARE,
                                 Texture_Enemy_Member_3, deckData[i].card_id, null);
                             break;
-                        case 4:
+                        case DeckConst.MEMBER_POSITION_4:
                             SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                                 ImageLoader.CardImageType.THUMB_SQUARE,
                                 Texture_Enemy_Member_4, deckData[i].card_id, null);
@@ -235,13 +235,13 @@ namespace BattleDeck {
             // Same mapping as the self deck: types 1–3 pick a sprite, and other values leave it
             // unchanged.
             switch (type) {
-                case 1: 
+                case DeckConst.RUBY: 
                     Type.spriteName = "object_type_ruby";
                     break;
-                case 2: 
+                case DeckConst.SAPPHIRE: 
                     Type.spriteName = "object_type_sapphire";
                     break;
-                case 3: 
+                case DeckConst.EMERALD: 
                     Type.spriteName = "object_type_emerald";
                     break;
                 default:
