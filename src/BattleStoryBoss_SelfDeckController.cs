@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Battle;
 using BattleCommon;
+using BattleConfig;
 
 /// <summary>
 /// Carousel of the player's own decks. Each deck object is named by its list index, so the centered
@@ -216,29 +217,29 @@ public class BattleStoryBoss_SelfDeckController : MonoBehaviour {
         for (int i = 0; i < userDeckData.Count; i++) {
             var card_position  = userDeckData[i].card_position;
             switch (card_position) {
-                case 0:
+                case DeckConst.LEADER_POSITION:
                     SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                         ImageLoader.CardImageType.THUMB_TALL,
                         textureLeader, userDeckData[i].card_id, null);
                     var type       = userDeckData[i].type;
                     SetLeaderType(type);
                     break;
-                case 1:
+                case DeckConst.MEMBER_POSITION_1:
                     SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                         ImageLoader.CardImageType.THUMB_TALL,
                         textureMember1, userDeckData[i].card_id, null);
                     break;
-                case 2:
+                case DeckConst.MEMBER_POSITION_2:
                     SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                         ImageLoader.CardImageType.THUMB_TALL,
                         textureMember2, userDeckData[i].card_id, null);
                     break;
-                case 3:
+                case DeckConst.MEMBER_POSITION_3:
                     SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                         ImageLoader.CardImageType.THUMB_TALL,
                         textureMember3, userDeckData[i].card_id, null);
                     break;
-                case 4:
+                case DeckConst.MEMBER_POSITION_4:
                     SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
                         ImageLoader.CardImageType.THUMB_TALL,
                         textureMember4, userDeckData[i].card_id, null);
@@ -283,11 +284,11 @@ public class BattleStoryBoss_SelfDeckController : MonoBehaviour {
     /// </summary>
     private void SetLeaderType(int type){
         switch (type) {
-            case 1: spriteType.spriteName = "object_type_ruby";
+            case DeckConst.RUBY: spriteType.spriteName = "object_type_ruby";
                 break;
-            case 2: spriteType.spriteName = "object_type_sapphire";
+            case DeckConst.SAPPHIRE: spriteType.spriteName = "object_type_sapphire";
                 break;
-            case 3: spriteType.spriteName = "object_type_emerald";
+            case DeckConst.EMERALD: spriteType.spriteName = "object_type_emerald";
                 break;
             default:
                 break;
