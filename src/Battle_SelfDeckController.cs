@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Battle;
+using BattleConfig;
 
 public class Battle_SelfDeckController : MonoBehaviour {
 
@@ -178,25 +179,25 @@ public class Battle_SelfDeckController : MonoBehaviour {
 		for (int i = 0; i < userDeckData.Count; i++) {
 			switch (userDeckData[i].card_position) {
 			//リーダー
-			case 0:
+			case DeckConst.LEADER_POSITION:
 				SingletonBehaviour<ImageLoader>.Instance.LoadCardImage (ImageLoader.CardImageType.THUMB_TALL, textureLeader, userDeckData[i].card_id);
 				int type = userDeckData[i].type;
 				SetLeaderType (type);
 				break;
 				//メンバー１
-			case 1:
+			case DeckConst.MEMBER_POSITION_1:
 				SingletonBehaviour<ImageLoader>.Instance.LoadCardImage (ImageLoader.CardImageType.THUMB_TALL, textureMember1, userDeckData[i].card_id);
 				break;
 				//メンバー２
-			case 2:
+			case DeckConst.MEMBER_POSITION_2:
 				SingletonBehaviour<ImageLoader>.Instance.LoadCardImage (ImageLoader.CardImageType.THUMB_TALL, textureMember2, userDeckData[i].card_id);
 				break;
 				//メンバー３
-			case 3:
+			case DeckConst.MEMBER_POSITION_3:
 				SingletonBehaviour<ImageLoader>.Instance.LoadCardImage (ImageLoader.CardImageType.THUMB_TALL, textureMember3, userDeckData[i].card_id);
 				break;
 				//メンバー４
-			case 4:
+			case DeckConst.MEMBER_POSITION_4:
 				SingletonBehaviour<ImageLoader>.Instance.LoadCardImage (ImageLoader.CardImageType.THUMB_TALL, textureMember4, userDeckData[i].card_id);
 				break;
 			default:
@@ -233,13 +234,13 @@ public class Battle_SelfDeckController : MonoBehaviour {
 	/// </summary>
 	private void SetLeaderType(int type) {
 		switch (type) {
-		case 1:
+		case DeckConst.RUBY:
 			spriteType.spriteName = "object_type_ruby";
 			break;
-		case 2:
+		case DeckConst.SAPPHIRE:
 			spriteType.spriteName = "object_type_sapphire";
 			break;
-		case 3:
+		case DeckConst.EMERALD:
 			spriteType.spriteName = "object_type_emerald";
 			break;
 		default:
