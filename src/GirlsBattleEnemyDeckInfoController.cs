@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Battle;
+using BattleConfig;
 
 /// <summary>
 /// Shows one opponent team: the leader and four members in card positions 0 to 4, the team name,
@@ -144,7 +145,7 @@ public class GirlsBattleEnemyDeckInfoController : MonoBehaviour
 			int cardId = getCharacterList[i].card_id;
 
 			switch (position) {
-			case 0:
+			case DeckConst.LEADER_POSITION:
 				// card_id 0 marks an empty slot. It stays blank and gets no long-tap.
 				if (cardId != 0) {
 					// リーダーに割り当てる画像
@@ -162,7 +163,7 @@ public class GirlsBattleEnemyDeckInfoController : MonoBehaviour
 				break;
 
 			// メンバー１
-			case 1:
+			case DeckConst.MEMBER_POSITION_1:
 				// 対象カードが空欄カードで無ければメンバー１に刺す
 				if (cardId != 0) {
 					// メンバー１に割り当てる画像
@@ -175,7 +176,7 @@ public class GirlsBattleEnemyDeckInfoController : MonoBehaviour
 				}
 				break;
 			// メンバー２
-			case 2:
+			case DeckConst.MEMBER_POSITION_2:
 				if (cardId != 0) {
 					// メンバー２に割り当てる画像
 					SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
@@ -187,7 +188,7 @@ public class GirlsBattleEnemyDeckInfoController : MonoBehaviour
 				}
 				break;
 			// メンバー３
-			case 3:
+			case DeckConst.MEMBER_POSITION_3:
 				if (cardId != 0) {
 					// メンバー３に割り当てる画像
 					SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
@@ -199,7 +200,7 @@ public class GirlsBattleEnemyDeckInfoController : MonoBehaviour
 				}
 				break;
 			// メンバー４
-			case 4:
+			case DeckConst.MEMBER_POSITION_4:
 				if (cardId != 0) {
 					// メンバー４に割り当てる画像
 					SingletonBehaviour<ImageLoader>.Instance.LoadCardImage(
@@ -223,19 +224,19 @@ public class GirlsBattleEnemyDeckInfoController : MonoBehaviour
 		// 1 is ruby, 2 sapphire, 3 emerald. Any other value leaves the sprite unchanged.
 		switch (type) {
 		
-		case 1:
+		case DeckConst.RUBY:
 			//属性SETルビー
 			Type.spriteName = "object_type_ruby";
 			
 			break;
 			
-		case 2:
+		case DeckConst.SAPPHIRE:
 			//属性SET サファイア
 			Type.spriteName = "object_type_sapphire";
 
 			break;
 			
-		case 3:
+		case DeckConst.EMERALD:
 			//属性SET エメラルド
 			Type.spriteName = "object_type_emerald";
 			break;
