@@ -190,7 +190,7 @@ public class ScriptPopupController : MonoBehaviour
 
 	private float rotTime = 0.3f;
 
-	private float rotTimer = -3.40282347E+38f;
+	private float rotTimer = float.MinValue;
 
 	private ScriptPopupController.EState eState;
 
@@ -223,7 +223,7 @@ public class ScriptPopupController : MonoBehaviour
 	{
 		// rotTimer holds -float.MaxValue when no open or close animation is running. Any other
 		// value is the start time of the current animation.
-		if (this.rotTimer != -3.40282347E+38f)
+		if (this.rotTimer != float.MinValue)
 		{
 			if (this.eState != ScriptPopupController.EState.None)
 			{
@@ -264,7 +264,7 @@ public class ScriptPopupController : MonoBehaviour
 				}
 				if (num >= 1f)
 				{
-					this.rotTimer = -3.40282347E+38f;
+					this.rotTimer = float.MinValue;
 					// On a finished close, the close callback runs before Destroy. The return
 					// skips the rest of Update on an object that is being destroyed.
 					if (this.eState == ScriptPopupController.EState.Close)
@@ -1005,8 +1005,8 @@ public class ScriptPopupController : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = new Vector3(3.40282347E+38f, 3.40282347E+38f, 0f);
-		Vector3 vector2 = new Vector3(-3.40282347E+38f, -3.40282347E+38f, 0f);
+		Vector3 vector = new Vector3(float.MaxValue, float.MaxValue, 0f);
+		Vector3 vector2 = new Vector3(float.MinValue, float.MinValue, 0f);
 		// This is a depth-first walk with an explicit stack, so nested buttons and the reparented
 		// labels are included.
 		Stack<Transform> stack = new Stack<Transform>();
