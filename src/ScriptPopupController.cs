@@ -732,15 +732,15 @@ public class ScriptPopupController : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = this.panel.transform.FindChild("Popup_Sprite/PopupFlame").gameObject;
-		UISprite component = gameObject.GetComponent<UISprite>();
-		GameObject gameObject2 = this.panel.transform.FindChild("Popup_Sprite/Line").gameObject;
+		GameObject popupFrame = this.panel.transform.FindChild("Popup_Sprite/PopupFlame").gameObject;
+		UISprite frameSprite = popupFrame.GetComponent<UISprite>();
+		GameObject line = this.panel.transform.FindChild("Popup_Sprite/Line").gameObject;
 		// The divider line under the title is shown only when there is a title.
-		gameObject2.SetActive(!string.IsNullOrEmpty(this.titleText));
-		GameObject gameObject3 = this.panel.transform.FindChild("AllPopupImage").gameObject;
+		line.SetActive(!string.IsNullOrEmpty(this.titleText));
+		GameObject allPopupImage = this.panel.transform.FindChild("AllPopupImage").gameObject;
 		// The image is hidden for every size and shown again only for All, and only when a texture
 		// is set.
-		gameObject3.SetActive(false);
+		allPopupImage.SetActive(false);
 		switch (this.size)
 		{
 		case ScriptPopupController.ScriptPopupSize.Large:
@@ -755,88 +755,88 @@ public class ScriptPopupController : MonoBehaviour
 		case ScriptPopupController.ScriptPopupSize.AutoSmall:
 			this.scriptBlock.SetActive(false);
 			{
-				BoxCollider component2 = this.panel.GetComponent<BoxCollider>();
-				component2.enabled = false;
+				BoxCollider panelCollider = this.panel.GetComponent<BoxCollider>();
+				panelCollider.enabled = false;
 			}
 			break;
 		case ScriptPopupController.ScriptPopupSize.WebView:
 		{
 			// WebView uses a fixed 566×874 frame. MakePixelPerfect is skipped for it because it
 			// would resize the sprite.
-			component.height = 874;
-			component.width = 566;
-			Transform transform = this.panel.transform.FindChild("Popup_Sprite");
-			transform.transform.localPosition = new Vector3(0f, 50f, 0f);
+			frameSprite.height = 874;
+			frameSprite.width = 566;
+			Transform popupSprite = this.panel.transform.FindChild("Popup_Sprite");
+			popupSprite.transform.localPosition = new Vector3(0f, 50f, 0f);
 			break;
 		}
 		}
 		if (this.size != ScriptPopupController.ScriptPopupSize.WebView)
 		{
-			component.MakePixelPerfect();
+			frameSprite.MakePixelPerfect();
 		}
-		UILabel component3 = this.panel.transform.Find("TitleLabel").GetComponent<UILabel>();
-		component3.text = this.titleText;
+		UILabel titleLabel = this.panel.transform.Find("TitleLabel").GetComponent<UILabel>();
+		titleLabel.text = this.titleText;
 		// COLOR_MAP is indexed by TextColor, so its entries must stay in the enum's order: Black,
 		// White, Positive, Negative.
-		component3.color = this.COLOR_MAP[(int)this.titleColor];
-		component3.fontSize = this.titleFontSize;
-		component3.spacingX = this.TitleSpaceX;
-		component3.spacingY = this.TitleSpaceY;
-		component3.alignment = this.TitleAlignment;
-		UILabel component4 = this.panel.transform.Find("BodyLabel").GetComponent<UILabel>();
-		component4.text = this.bodyText;
-		component4.color = this.COLOR_MAP[(int)this.bodyColor];
-		component4.fontSize = this.bodyFontSize;
-		component4.spacingX = this.BodySpaceX;
-		component4.spacingY = this.BodySpaceY;
-		component4.alignment = this.BodyAlignment;
-		component4.topAnchor.absolute = this.BodyTopAnchorOffset;
-		component4.bottomAnchor.absolute = this.BodyBottomAnchor;
+		titleLabel.color = this.COLOR_MAP[(int)this.titleColor];
+		titleLabel.fontSize = this.titleFontSize;
+		titleLabel.spacingX = this.TitleSpaceX;
+		titleLabel.spacingY = this.TitleSpaceY;
+		titleLabel.alignment = this.TitleAlignment;
+		UILabel bodyLabel = this.panel.transform.Find("BodyLabel").GetComponent<UILabel>();
+		bodyLabel.text = this.bodyText;
+		bodyLabel.color = this.COLOR_MAP[(int)this.bodyColor];
+		bodyLabel.fontSize = this.bodyFontSize;
+		bodyLabel.spacingX = this.BodySpaceX;
+		bodyLabel.spacingY = this.BodySpaceY;
+		bodyLabel.alignment = this.BodyAlignment;
+		bodyLabel.topAnchor.absolute = this.BodyTopAnchorOffset;
+		bodyLabel.bottomAnchor.absolute = this.BodyBottomAnchor;
 		if (this.size == ScriptPopupController.ScriptPopupSize.AutoSmall)
 		{
 			// AutoSmall overrides the body anchor offsets set just above.
-			component4.topAnchor.absolute = -57;
-			component4.bottomAnchor.absolute = -52;
+			bodyLabel.topAnchor.absolute = -57;
+			bodyLabel.bottomAnchor.absolute = -52;
 		}
-		GameObject gameObject4 = this.panel.transform.Find("CloseButton").gameObject;
-		gameObject4.SetActive(this.showCloseButton);
+		GameObject closeButton = this.panel.transform.Find("CloseButton").gameObject;
+		closeButton.SetActive(this.showCloseButton);
 		if (null != this.scriptBlock)
 		{
-			UIButton component5 = GameUtility.FindChildComponent<UIButton>(this.scriptBlock, "Blocker");
+			UIButton blockerButton = GameUtility.FindChildComponent<UIButton>(this.scriptBlock, "Blocker");
 			// The blocker behind the popup responds to clicks only when the close button is shown.
-			component5.enabled = this.showCloseButton;
-			ButtonActionManager component6 = GameUtility.FindChildComponent<ButtonActionManager>(this.scriptBlock, "Blocker");
-			component6.enabled = this.showCloseButton;
+			blockerButton.enabled = this.showCloseButton;
+			ButtonActionManager blockerActionManager = GameUtility.FindChildComponent<ButtonActionManager>(this.scriptBlock, "Blocker");
+			blockerActionManager.enabled = this.showCloseButton;
 		}
 		if (this.size == ScriptPopupController.ScriptPopupSize.AutoSmall)
 		{
-			UISprite component7 = gameObject4.GetComponent<UISprite>();
-			component7.bottomAnchor.absolute = -257;
-			component7.topAnchor.absolute = -203;
-			component7.leftAnchor.absolute = -70;
-			component7.rightAnchor.absolute = -16;
+			UISprite closeSprite = closeButton.GetComponent<UISprite>();
+			closeSprite.bottomAnchor.absolute = -257;
+			closeSprite.topAnchor.absolute = -203;
+			closeSprite.leftAnchor.absolute = -70;
+			closeSprite.rightAnchor.absolute = -16;
 		}
 		if (this.size == ScriptPopupController.ScriptPopupSize.All)
 		{
-			UISprite component8 = gameObject4.GetComponent<UISprite>();
-			component8.bottomAnchor.absolute = -46;
-			component8.topAnchor.absolute = 8;
-			component8.leftAnchor.absolute = -48;
-			component8.rightAnchor.absolute = 6;
+			UISprite closeSprite = closeButton.GetComponent<UISprite>();
+			closeSprite.bottomAnchor.absolute = -46;
+			closeSprite.topAnchor.absolute = 8;
+			closeSprite.leftAnchor.absolute = -48;
+			closeSprite.rightAnchor.absolute = 6;
 		}
 		if (this.size == ScriptPopupController.ScriptPopupSize.WebView)
 		{
-			gameObject4.SetActive(false);
-			GameObject gameObject5 = this.panel.transform.FindChild("WebViewCloseButton").gameObject;
-			gameObject5.SetActive(this.showCloseButton);
+			closeButton.SetActive(false);
+			GameObject webViewCloseButton = this.panel.transform.FindChild("WebViewCloseButton").gameObject;
+			webViewCloseButton.SetActive(this.showCloseButton);
 		}
-		GameObject gameObject6 = this.panel.transform.Find("ButtonArea").gameObject;
-		foreach (object obj in gameObject6.transform)
+		GameObject buttonArea = this.panel.transform.Find("ButtonArea").gameObject;
+		foreach (object obj in buttonArea.transform)
 		{
 			((Transform)obj).gameObject.SetActive(true);
 		}
 		// This array is indexed by ButtonLayout, so its entries must stay in the enum's order.
-		GameObject[] array = new GameObject[]
+		GameObject[] layouts = new GameObject[]
 		{
 			this.panel.transform.Find("ButtonArea/None").gameObject,
 			this.panel.transform.Find("ButtonArea/All").gameObject,
@@ -851,21 +851,21 @@ public class ScriptPopupController : MonoBehaviour
 			this.panel.transform.Find("ButtonArea/Large_2").gameObject,
 			this.panel.transform.Find("ButtonArea/Large_3").gameObject
 		};
-		GameObject[] array2 = new GameObject[]
+		GameObject[] buttonLabels = new GameObject[]
 		{
 			this.panel.transform.Find("ButtonArea/Labels/Button_1_Text").gameObject,
 			this.panel.transform.Find("ButtonArea/Labels/Button_2_Text").gameObject,
 			this.panel.transform.Find("ButtonArea/Labels/Button_3_Text").gameObject,
 			this.panel.transform.Find("ButtonArea/Labels/Button_4_Text").gameObject
 		};
-		string[] array3 = new string[]
+		string[] buttonTexts = new string[]
 		{
 			this.button1Text,
 			this.button2Text,
 			this.button3Text,
 			this.button4Text
 		};
-		Color[] array4 = new Color[]
+		Color[] buttonColors = new Color[]
 		{
 			this.COLOR_MAP[(int)this.button1Color],
 			this.COLOR_MAP[(int)this.button2Color],
@@ -874,7 +874,7 @@ public class ScriptPopupController : MonoBehaviour
 		};
 		// Style plus one gives 1 to 7 for DarkPink through Negative, so the values 6 and 7 tested
 		// below mean Positive and Negative.
-		int[] array5 = new int[]
+		int[] buttonStyles = new int[]
 		{
 			(int)(this.button1Style + 1),
 			(int)(this.button2Style + 1),
@@ -883,21 +883,21 @@ public class ScriptPopupController : MonoBehaviour
 		};
 		// The font is looked up for all four buttons, including hidden ones, so uiFont needs an
 		// entry for every font type assigned.
-		UIFont[] array6 = new UIFont[]
+		UIFont[] buttonFonts = new UIFont[]
 		{
 			this.uiFont[(int)this.button1FontType],
 			this.uiFont[(int)this.button2FontType],
 			this.uiFont[(int)this.button3FontType],
 			this.uiFont[(int)this.button4FontType]
 		};
-		int[] array7 = new int[]
+		int[] buttonFontSizes = new int[]
 		{
 			this.button1Size,
 			this.button2Size,
 			this.button3Size,
 			this.button4Size
 		};
-		ButtonActionManager.SoundType[] array8 = new ButtonActionManager.SoundType[]
+		ButtonActionManager.SoundType[] buttonSounds = new ButtonActionManager.SoundType[]
 		{
 			this.button1SE,
 			this.button2SE,
@@ -906,78 +906,78 @@ public class ScriptPopupController : MonoBehaviour
 		};
 		// Every child except the anchor reference and the shared labels is hidden, so only the
 		// chosen layout shows.
-		foreach (object obj2 in gameObject6.transform)
+		foreach (object obj in buttonArea.transform)
 		{
-			Transform transform2 = (Transform)obj2;
-			if (!(transform2.gameObject.name == "AnchorRef") && !(transform2.gameObject.name == "Labels"))
+			Transform child = (Transform)obj;
+			if (!(child.gameObject.name == "AnchorRef") && !(child.gameObject.name == "Labels"))
 			{
-				transform2.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 			}
 		}
-		array[(int)this.buttons].SetActive(true);
-		int num = 0;
+		layouts[(int)this.buttons].SetActive(true);
+		int labelCount = 0;
 		// This is the number of numbered labels to show. None, All, OK and YesNo get 0 and keep
 		// only their own prefab buttons.
 		switch (this.buttons)
 		{
 		case ScriptPopupController.ButtonLayout.Middle_1:
 		case ScriptPopupController.ButtonLayout.Large_1:
-			num = 1;
+			labelCount = 1;
 			break;
 		case ScriptPopupController.ButtonLayout.Small_2:
 		case ScriptPopupController.ButtonLayout.Middle_2:
 		case ScriptPopupController.ButtonLayout.Large_2:
-			num = 2;
+			labelCount = 2;
 			break;
 		case ScriptPopupController.ButtonLayout.Middle_3:
 		case ScriptPopupController.ButtonLayout.Large_3:
-			num = 3;
+			labelCount = 3;
 			break;
 		case ScriptPopupController.ButtonLayout.Middle_4:
-			num = 4;
+			labelCount = 4;
 			break;
 		}
 		for (int i = 0; i < 4; i++)
 		{
-			if (i >= num)
+			if (i >= labelCount)
 			{
-				array2[i].SetActive(false);
+				buttonLabels[i].SetActive(false);
 			}
 			else
 			{
-				array2[i].SetActive(true);
+				buttonLabels[i].SetActive(true);
 				string text = "Button_" + (i + 1).ToString();
-				GameObject gameObject7 = array[(int)this.buttons].transform.Find(text).gameObject;
+				GameObject button = layouts[(int)this.buttons].transform.Find(text).gameObject;
 				// The shared label is moved under the layout's 1-based Button_N child and anchored
 				// to it, so it follows that button's placement.
-				array2[i].transform.parent = gameObject7.transform;
+				buttonLabels[i].transform.parent = button.transform;
 				// With SoundType.None the button keeps its prefab sound.
-				if (array8[i] != ButtonActionManager.SoundType.None)
+				if (buttonSounds[i] != ButtonActionManager.SoundType.None)
 				{
-					ButtonActionManager componentInChildren = gameObject7.GetComponentInChildren<ButtonActionManager>();
+					ButtonActionManager componentInChildren = button.GetComponentInChildren<ButtonActionManager>();
 					if (componentInChildren != null)
 					{
-						componentInChildren.SetPlayButtonSE(array8[i]);
+						componentInChildren.SetPlayButtonSE(buttonSounds[i]);
 					}
 				}
-				UISprite component9 = gameObject7.GetComponent<UISprite>();
-				int num2 = array5[i];
+				UISprite buttonSprite = button.GetComponent<UISprite>();
+				int style = buttonStyles[i];
 				// Only Positive and Negative swap the sprite. Every other style keeps whatever
 				// sprite the layout prefab already has.
-				if (num2 == 6)
+				if (style == 6)
 				{
-					component9.spriteName = "button_positive_sliced";
+					buttonSprite.spriteName = "button_positive_sliced";
 				}
-				else if (num2 == 7)
+				else if (style == 7)
 				{
-					component9.spriteName = "button_negative_sliced";
+					buttonSprite.spriteName = "button_negative_sliced";
 				}
-				UIWidget component10 = array2[i].GetComponent<UIWidget>();
-				component10.SetAnchor(gameObject7);
-				UILabel component11 = array2[i].GetComponent<UILabel>();
-				component11.text = array3[i];
-				component11.color = array4[i];
-				component11.fontSize = array7[i];
+				UIWidget labelWidget = buttonLabels[i].GetComponent<UIWidget>();
+				labelWidget.SetAnchor(button);
+				UILabel label = buttonLabels[i].GetComponent<UILabel>();
+				label.text = buttonTexts[i];
+				label.color = buttonColors[i];
+				label.fontSize = buttonFontSizes[i];
 			}
 		}
 		this.resizeAnchorReference();
@@ -999,53 +999,53 @@ public class ScriptPopupController : MonoBehaviour
 	/// </summary>
 	private void resizeAnchorReference()
 	{
-		GameObject gameObject = this.panel.transform.Find("ButtonArea").gameObject;
-		UIWidget component = gameObject.transform.Find("AnchorRef").GetComponent<UIWidget>();
-		if (component == null || gameObject == null)
+		GameObject buttonArea = this.panel.transform.Find("ButtonArea").gameObject;
+		UIWidget anchorRef = buttonArea.transform.Find("AnchorRef").GetComponent<UIWidget>();
+		if (anchorRef == null || buttonArea == null)
 		{
 			return;
 		}
-		Vector3 vector = new Vector3(float.MaxValue, float.MaxValue, 0f);
-		Vector3 vector2 = new Vector3(float.MinValue, float.MinValue, 0f);
+		Vector3 min = new Vector3(float.MaxValue, float.MaxValue, 0f);
+		Vector3 max = new Vector3(float.MinValue, float.MinValue, 0f);
 		// This is a depth-first walk with an explicit stack, so nested buttons and the reparented
 		// labels are included.
 		Stack<Transform> stack = new Stack<Transform>();
-		stack.Push(gameObject.transform);
+		stack.Push(buttonArea.transform);
 		while (stack.Count > 0)
 		{
-			Transform transform = stack.Pop();
-			foreach (object obj in transform)
+			Transform node = stack.Pop();
+			foreach (object obj in node)
 			{
-				Transform transform2 = (Transform)obj;
-				if (transform2.gameObject.transform.childCount > 0)
+				Transform child = (Transform)obj;
+				if (child.gameObject.transform.childCount > 0)
 				{
-					stack.Push(transform2.gameObject.transform);
+					stack.Push(child.gameObject.transform);
 				}
-				UIWidget component2 = transform2.GetComponent<UIWidget>();
-				if (!(component2 == null))
+				UIWidget widget = child.GetComponent<UIWidget>();
+				if (!(widget == null))
 				{
 					// AnchorRef itself is excluded so its old size cannot widen the new bounds.
-					if (!(component2 == component))
+					if (!(widget == anchorRef))
 					{
-						if (component2.gameObject.activeInHierarchy)
+						if (widget.gameObject.activeInHierarchy)
 						{
 							// Anchors are refreshed first so the sides reflect the label
 							// reparenting done in CalcPopup.
-							component2.ResetAndUpdateAnchors();
-							Vector3[] sides = component2.GetSides(gameObject.transform);
+							widget.ResetAndUpdateAnchors();
+							Vector3[] sides = widget.GetSides(buttonArea.transform);
 							for (int i = 0; i < 4; i++)
 							{
-								vector.x = Mathf.Min(vector.x, sides[i].x);
-								vector.y = Mathf.Min(vector.y, sides[i].y);
-								vector2.x = Mathf.Max(vector2.x, sides[i].x);
-								vector2.y = Mathf.Max(vector2.y, sides[i].y);
+								min.x = Mathf.Min(min.x, sides[i].x);
+								min.y = Mathf.Min(min.y, sides[i].y);
+								max.x = Mathf.Max(max.x, sides[i].x);
+								max.y = Mathf.Max(max.y, sides[i].y);
 							}
 						}
 					}
 				}
 			}
 		}
-		component.SetRect(vector.x, vector.y, vector2.x - vector.x, vector2.y - vector.y);
+		anchorRef.SetRect(min.x, min.y, max.x - min.x, max.y - min.y);
 	}
 
 	public void OnBtnClose()
