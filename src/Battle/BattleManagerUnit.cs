@@ -127,9 +127,9 @@ namespace Battle
 		/// </summary>
 		private void CreatePrefab(BattleConfig.BattlePlayType phase)
 		{
-			foreach (Transform item_0 in this.parentObject.transform)
+			foreach (Transform child in this.parentObject.transform)
 			{
-				UnityEngine.Object.Destroy(item_0.gameObject);
+				UnityEngine.Object.Destroy(child.gameObject);
 			}
 			Resources.UnloadUnusedAssets();
             string path;
@@ -219,8 +219,8 @@ namespace Battle
 			dictionary = Controller.SceneParamSet;
 			if (dictionary != null && dictionary.ContainsKey("type"))
 			{
-				string item_0 = dictionary["type"].ToString();
-				switch (item_0)
+				string type = dictionary["type"].ToString();
+				switch (type)
 				{
 				case "StoryBoss":
 					result = BattleConfig.BattlePlayType.BOSS;
@@ -306,30 +306,30 @@ namespace Battle
 		/// </summary>
 		private Dictionary<string, object> GetSceneParam()
 		{
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			dictionary = Controller.SceneParamSet;
-			Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
-			if (dictionary != null && dictionary.ContainsKey("boss_battle_id"))
+			Dictionary<string, object> paramSet = new Dictionary<string, object>();
+			paramSet = Controller.SceneParamSet;
+			Dictionary<string, object> sceneParam = new Dictionary<string, object>();
+			if (paramSet != null && paramSet.ContainsKey("boss_battle_id"))
 			{
-				long item_0 = long.Parse(dictionary["boss_battle_id"].ToString());
-				dictionary2.Add("boss_battle_id", item_0);
+				long bossBattleId = long.Parse(paramSet["boss_battle_id"].ToString());
+				sceneParam.Add("boss_battle_id", bossBattleId);
 			}
-			if (dictionary != null && dictionary.ContainsKey("boss_strength_id"))
+			if (paramSet != null && paramSet.ContainsKey("boss_strength_id"))
 			{
-				long item_ = long.Parse(dictionary["boss_strength_id"].ToString());
-				dictionary2.Add("boss_strength_id", item_);
+				long bossStrengthId = long.Parse(paramSet["boss_strength_id"].ToString());
+				sceneParam.Add("boss_strength_id", bossStrengthId);
 			}
-			if (dictionary != null && dictionary.ContainsKey("chapter_id"))
+			if (paramSet != null && paramSet.ContainsKey("chapter_id"))
 			{
-				long item_2 = long.Parse(dictionary["chapter_id"].ToString());
-				dictionary2.Add("chapter_id", item_2);
+				long chapterId = long.Parse(paramSet["chapter_id"].ToString());
+				sceneParam.Add("chapter_id", chapterId);
 			}
-			if (dictionary != null && dictionary.ContainsKey("spot_id"))
+			if (paramSet != null && paramSet.ContainsKey("spot_id"))
 			{
-				long item_3 = long.Parse(dictionary["spot_id"].ToString());
-				dictionary2.Add("spot_id", item_3);
+				long spotId = long.Parse(paramSet["spot_id"].ToString());
+				sceneParam.Add("spot_id", spotId);
 			}
-			return dictionary2;
+			return sceneParam;
 		}
 
 		/// <summary>
@@ -355,8 +355,8 @@ namespace Battle
 			case BattleConfig.BattlePlayType.GUERRILLBOSS:
 				{
 					apiName = "battle_guerrilla_list_api";
-					Dictionary<string, object> sceneParam2 = this.GetSceneParam();
-					battleTopRequestData = new BattleTopRequestData(sceneParam2);
+					Dictionary<string, object> sceneParam = this.GetSceneParam();
+					battleTopRequestData = new BattleTopRequestData(sceneParam);
 					break;
 				}
 			case BattleConfig.BattlePlayType.EVENT_RAIDBOSS:
@@ -571,58 +571,58 @@ namespace Battle
 		/// </summary>
 		private List<ImageLoader.ImageDownloadeList> SetImageData(BattlePlay.BattlePlayResponseData battlePlayResponseData, Dictionary<string, BattleOptions> battleOptions)
 		{
-			List<ImageLoader.ImageDownloadeList> list = new List<ImageLoader.ImageDownloadeList>();
+			List<ImageLoader.ImageDownloadeList> imageList = new List<ImageLoader.ImageDownloadeList>();
 			if (battlePlayResponseData != null)
 			{
 				if (battlePlayResponseData.battle_info != null && battlePlayResponseData.battle_info[0].phase_content[0] != null && battlePlayResponseData.battle_info[0].phase_content[0].turn_content != null)
 				{
 					if (battlePlayResponseData.battle_info[0].phase_content[0].turn_content.self_deck_thumbnail_info != null)
 					{
-						DeckThumbnailInfo item_ = battlePlayResponseData.battle_info[0].phase_content[0].turn_content.self_deck_thumbnail_info;
-						for (int i = 0; i < item_.deck_info.Count; i++)
+						DeckThumbnailInfo selfDeck = battlePlayResponseData.battle_info[0].phase_content[0].turn_content.self_deck_thumbnail_info;
+						for (int i = 0; i < selfDeck.deck_info.Count; i++)
 						{
-							if (item_.deck_info[i].card_id != 0)
+							if (selfDeck.deck_info[i].card_id != 0)
 							{
-								list.Add(new ImageLoader.ImageDownloadeList(item_.deck_info[i].card_id.ToString(), ImageLoader.CardImageType.THUMB_SQUARE));
-								list.Add(new ImageLoader.ImageDownloadeList(item_.deck_info[i].card_id.ToString(), ImageLoader.CardImageType.CUTIN_BUSTUP));
-								list.Add(new ImageLoader.ImageDownloadeList(item_.deck_info[i].card_id.ToString(), ImageLoader.CardImageType.CUTIN_FACE));
-								list.Add(new ImageLoader.ImageDownloadeList(item_.deck_info[i].card_id.ToString(), ImageLoader.CardImageType.THUMB_TALL));
+								imageList.Add(new ImageLoader.ImageDownloadeList(selfDeck.deck_info[i].card_id.ToString(), ImageLoader.CardImageType.THUMB_SQUARE));
+								imageList.Add(new ImageLoader.ImageDownloadeList(selfDeck.deck_info[i].card_id.ToString(), ImageLoader.CardImageType.CUTIN_BUSTUP));
+								imageList.Add(new ImageLoader.ImageDownloadeList(selfDeck.deck_info[i].card_id.ToString(), ImageLoader.CardImageType.CUTIN_FACE));
+								imageList.Add(new ImageLoader.ImageDownloadeList(selfDeck.deck_info[i].card_id.ToString(), ImageLoader.CardImageType.THUMB_TALL));
 							}
 						}
 					}
 					if (battlePlayResponseData.battle_info[0].phase_content[0].turn_content.enemy_deck_thumbnail_info != null)
 					{
-						DeckThumbnailInfo item_2 = battlePlayResponseData.battle_info[0].phase_content[0].turn_content.enemy_deck_thumbnail_info;
-						for (int j = 0; j < item_2.deck_info.Count; j++)
+						DeckThumbnailInfo enemyDeck = battlePlayResponseData.battle_info[0].phase_content[0].turn_content.enemy_deck_thumbnail_info;
+						for (int j = 0; j < enemyDeck.deck_info.Count; j++)
 						{
-							if (item_2.deck_info[j].card_id != 0)
+							if (enemyDeck.deck_info[j].card_id != 0)
 							{
-								list.Add(new ImageLoader.ImageDownloadeList(item_2.deck_info[j].card_id.ToString(), ImageLoader.CardImageType.THUMB_SQUARE));
-								list.Add(new ImageLoader.ImageDownloadeList(item_2.deck_info[j].card_id.ToString(), ImageLoader.CardImageType.CUTIN_BUSTUP));
-								list.Add(new ImageLoader.ImageDownloadeList(item_2.deck_info[j].card_id.ToString(), ImageLoader.CardImageType.CUTIN_FACE));
+								imageList.Add(new ImageLoader.ImageDownloadeList(enemyDeck.deck_info[j].card_id.ToString(), ImageLoader.CardImageType.THUMB_SQUARE));
+								imageList.Add(new ImageLoader.ImageDownloadeList(enemyDeck.deck_info[j].card_id.ToString(), ImageLoader.CardImageType.CUTIN_BUSTUP));
+								imageList.Add(new ImageLoader.ImageDownloadeList(enemyDeck.deck_info[j].card_id.ToString(), ImageLoader.CardImageType.CUTIN_FACE));
 							}
 						}
 					}
 				}
-				List<GetRewordList> list2;
+				List<GetRewordList> rewardList;
 				// Reward images are never queued when viewing history.
 				if (this.nowBattleType != BattleConfig.NowBattleType.HISTORY)
 				{
 					if (battlePlayResponseData.result_display_info != null && battlePlayResponseData.result_display_info.get_reward_list != null)
 					{
-						list2 = battlePlayResponseData.result_display_info.get_reward_list;
-						for (int k = 0; k < list2.Count; k++)
+						rewardList = battlePlayResponseData.result_display_info.get_reward_list;
+						for (int k = 0; k < rewardList.Count; k++)
 						{
-							if (list2[k].item_type == "card")
+							if (rewardList[k].item_type == "card")
 							{
-								list.Add(new ImageLoader.ImageDownloadeList(list2[k].card_id.ToString(), ImageLoader.CardImageType.THUMB_SQUARE));
+								imageList.Add(new ImageLoader.ImageDownloadeList(rewardList[k].card_id.ToString(), ImageLoader.CardImageType.THUMB_SQUARE));
 								// A large card image is added only when the option for the
 								// reward's collect_id has is_new_mark set.
 								if (battleOptions != null && battleOptions.Count > 0)
 								{
-									if (battleOptions[list2[k].collect_id.ToString()].is_new_mark)
+									if (battleOptions[rewardList[k].collect_id.ToString()].is_new_mark)
 									{
-										list.Add(new ImageLoader.ImageDownloadeList(list2[k].card_id.ToString(), ImageLoader.CardImageType.CARD_LARGE));
+										imageList.Add(new ImageLoader.ImageDownloadeList(rewardList[k].card_id.ToString(), ImageLoader.CardImageType.CARD_LARGE));
 									}
 								}
 							}
@@ -630,7 +630,7 @@ namespace Battle
 					}
 				}
 			}
-			return list;
+			return imageList;
 		}
 
 		/// <summary>
@@ -698,9 +698,9 @@ namespace Battle
 		/// </summary>
 		private string GetBattleBgm(BattleConfig.BattlePlayType playType)
 		{
-			string text = string.Empty;
-			string text2 = string.Empty;
-			text = string.Concat(new string[]
+			string bgmKey = string.Empty;
+			string bgmName = string.Empty;
+			bgmKey = string.Concat(new string[]
 			{
 				SceneNameUtility.GetSceneNameByType(SceneNameType.BATTLE),
 				"/",
@@ -709,10 +709,10 @@ namespace Battle
 				BattleConfig.BattleNameUtility.GetBattleTypeName(playType),
 				BattleConfig.BattleNameUtility.GetBattleSubTypeName(playType)
 			});
-			text2 = this.GetBGMName(text);
-			if (".mp3".Equals(text2))
+			bgmName = this.GetBGMName(bgmKey);
+			if (".mp3".Equals(bgmName))
 			{
-				text = string.Concat(new string[]
+				bgmKey = string.Concat(new string[]
 				{
 					SceneNameUtility.GetSceneNameByType(SceneNameType.BATTLE),
 					"/",
@@ -720,14 +720,14 @@ namespace Battle
 					"/",
 					"Default"
 				});
-				text2 = this.GetBGMName(text);
-				if (".mp3".Equals(text2))
+				bgmName = this.GetBGMName(bgmKey);
+				if (".mp3".Equals(bgmName))
 				{
-					text = SceneNameUtility.GetSceneNameByType(SceneNameType.HOME);
-					text2 = this.GetBGMName(text);
+					bgmKey = SceneNameUtility.GetSceneNameByType(SceneNameType.HOME);
+					bgmName = this.GetBGMName(bgmKey);
 				}
 			}
-			return text2;
+			return bgmName;
 		}
 
 		private string GetBGMName(string sceneType)
