@@ -284,12 +284,12 @@ namespace CardPowerUp
 				return;
 			}
 			selectedMark.SetActive(ShowSelectedMarkFlag && isSelected);
-			bool active = ShowLockMarkFlag && cardData.Locked;
-			lockedMark.SetActive(active);
-			bool active2 = ShowSettledDeckMarkFlag && null != cardData.DeckNumList;
-			settledDeckMark.SetActive(active2);
-			bool active3 = ShowAccessoryFlag && cardData.AccessoryList != null && 0 != cardData.AccessoryList.Count;
-			equipAccessoryMark.SetActive(active3);
+			bool showLock = ShowLockMarkFlag && cardData.Locked;
+			lockedMark.SetActive(showLock);
+			bool showDeckMark = ShowSettledDeckMarkFlag && null != cardData.DeckNumList;
+			settledDeckMark.SetActive(showDeckMark);
+			bool showAccessory = ShowAccessoryFlag && cardData.AccessoryList != null && 0 != cardData.AccessoryList.Count;
+			equipAccessoryMark.SetActive(showAccessory);
 			// A preset multiplier string is shown even when ShowEventMultipyFlag is off.
 			if (!string.IsNullOrEmpty(cardData.EventMultiplyString))
 			{
@@ -299,16 +299,16 @@ namespace CardPowerUp
 			else
 			{
 				// A multiplier of 0 or 1 means no bonus, so the badge is hidden.
-				bool active4 = ShowEventMultipyFlag && cardData.EventMultiply != 0f && cardData.EventMultiply != 1f;
-				eventMultiplyContainer.gameObject.SetActive(active4);
-				if (active4)
+				bool showMultiplier = ShowEventMultipyFlag && cardData.EventMultiply != 0f && cardData.EventMultiply != 1f;
+				eventMultiplyContainer.gameObject.SetActive(showMultiplier);
+				if (showMultiplier)
 				{
 					eventMultiplyLabel.text = string.Format(SingletonBehaviour<ExternalTextController>.Instance.GetText("cardselector_template_event_multiply"), cardData.EventMultiply);
 				}
 			}
-			bool active5 = ShowLimitOverMarkFlag && 0 < cardData.Item.max_limit_over_level;
-			limitOverMark.gameObject.SetActive(active5);
-			if (active5)
+			bool showLimitOver = ShowLimitOverMarkFlag && 0 < cardData.Item.max_limit_over_level;
+			limitOverMark.gameObject.SetActive(showLimitOver);
+			if (showLimitOver)
 			{
 				limitOverMark.SetLimitOverLevelThumbnail(cardData.Collect.limit_over_image_type);
 			}
