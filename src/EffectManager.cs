@@ -102,7 +102,7 @@ public class EffectManager : MonoBehaviour
         {
             // The parent is read before the instance is destroyed, because the reference is gone
             // afterwards. For attack effects the parent holder is removed as well.
-            GameObject newParent = _temporary[((int)type)].transform.parent.gameObject;
+            GameObject newParent = _temporary[((int)type)].transform.parent != null ? _temporary[((int)type)].transform.parent.gameObject : null;
 
             // Removed at once so the slot can be cleared and the assets unloaded within the same
             // frame.
@@ -138,9 +138,9 @@ public class EffectManager : MonoBehaviour
         {
             if (obj != null)
             {
-                // parentObj must be non-null whenever a load succeeds. The instance is placed at
-                // the parent's origin with unit scale.
-                obj.transform.parent = parentObj.transform;
+                // The instance is placed at the parent's origin with unit scale; without a parent it
+                // stays at the scene root.
+                obj.transform.parent = parentObj != null ? parentObj.transform : null;
                 obj.transform.localPosition = Vector3.zero;
                 obj.transform.localRotation = Quaternion.identity;
                 obj.transform.localScale = Vector3.one;
@@ -185,7 +185,7 @@ public class EffectManager : MonoBehaviour
         {
             if (_temporary[i])
             {
-                var cnode = _temporary[i].transform.parent.gameObject;
+                var cnode = _temporary[i].transform.parent != null ? _temporary[i].transform.parent.gameObject : null;
 
                 UnityEngine.Object.DestroyImmediate(_temporary[i], true);
 

@@ -253,8 +253,8 @@ namespace EventArena
                 }
 
                 topView.Initialize(this, 
-                                   commonData.arena_open_period,
-                                   commonData.background_image_file_name, 
+                                   commonData != null ? commonData.arena_open_period : null,
+                                   commonData != null ? commonData.background_image_file_name : null, 
                                    feverBgName, 
                                    self_player_name, 
                                    enemy_player_name );
@@ -517,7 +517,7 @@ namespace EventArena
             if( this.result_reward_info != null )
             {
                 this.isPopup = true;
-                arenaResultDetailPopup.OpenPopup(this.isRewardOpenFlag, this.total_battle_result_info.battle_result, result_reward_info, fever_start_flag, commonData.fever_info, 
+                arenaResultDetailPopup.OpenPopup(this.isRewardOpenFlag, this.total_battle_result_info.battle_result, result_reward_info, fever_start_flag, commonData != null ? commonData.fever_info : null, 
                     () => {
                     arenaResultDetailPopup.gameObject.SetActive(false);
                         isPopup = false;

@@ -75,7 +75,8 @@ namespace StoryBoss
 
         private void OnStart()
         {
-            // The unit survives scene loads and is released only through OnDestroy.
+            // BattleManagerUnit.CreatePrefab adds the unit as a child, and DontDestroyOnLoad keeps only
+            // root objects, so the unit still goes with the scene and with the next phase.
             DontDestroyOnLoad(gameObject);
             GetData();
 

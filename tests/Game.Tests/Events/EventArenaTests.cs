@@ -151,6 +151,28 @@ namespace Game.Tests.Events
 		}
 
 		[Fact]
+		public void AReplyWithoutTheArenaCommonStillShowsTheResultAndItsDetail()
+		{
+			StartResult(data =>
+			{
+				data["arena_common"] = null;
+				data["arena_rank_info"] = JsonMapper.ToObject("[]");
+				data["battle_reward_info"] = JsonMapper.ToObject("[]");
+				data["win_reward_open_flag"] = false;
+			});
+			Assert.Equal(9, Shown(TOP + "pairGrid").transform.childCount);
+			Assert.False(Active(TOP + "feverMark"));
+
+			Click(TOP + "nextButton");
+			Frames(30);
+			Assert.Equal("Victory", Text(UNIT + "arenaResultDetailPopup/resultLabel"));
+			Assert.False(Active(UNIT + "arenaResultDetailPopup/feverBonusContainer"));
+			Close("arenaResultDetailPopup");
+
+			Assert.Equal(3L, arenaTop["arena_id"]);
+		}
+
+		[Fact]
 		public void TheAlertPopupsShowTheirTextsAndCallBackOnOk()
 		{
 			var alerts = new (System.Action<System.Action> show, string title, string body)[]
